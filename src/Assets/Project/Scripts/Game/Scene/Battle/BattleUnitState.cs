@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BattleUnitState
+{
+    public BattleUnit m_unit;
+}

@@ -1,0 +1,4 @@
+public class FighterPara
+{
+    public int seat;
+}

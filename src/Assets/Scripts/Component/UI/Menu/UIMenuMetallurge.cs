@@ -1,0 +1,8 @@
+using MiniJSONHelper;
+using SimpleJson;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public class UIMenuMetallurge : MenuRootController
+{
+}

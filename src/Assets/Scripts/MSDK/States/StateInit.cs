@@ -1,0 +1,26 @@
+using System;
+using Assets.Scripts.FSM;
+
+namespace Assets.Scripts.Mobage.States
+{
+	internal sealed class StateInit : AbstractState
+	{
+		public override Action OnEnterAction
+		{
+			get
+			{
+				return delegate
+				{
+				};
+			}
+		}
+
+		public override Action OnUpdateAction
+		{
+			get
+			{
+				return null;
+			}
+		}
+	}
+}

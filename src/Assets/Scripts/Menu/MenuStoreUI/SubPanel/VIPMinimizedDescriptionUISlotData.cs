@@ -1,0 +1,4 @@
+namespace Assets.Scripts.Menu.MenuStoreUI.SubPanel {
+    public class VIPMinimizedDescriptionUISlotData {
+    }
+}

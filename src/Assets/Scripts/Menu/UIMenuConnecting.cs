@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIMenuConnecting : MenuRootController
+{
+    public TweenAlpha m_tweenAlpha;
+}

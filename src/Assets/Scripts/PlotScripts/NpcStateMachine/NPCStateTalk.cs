@@ -1,0 +1,25 @@
+using UnityEngine;
+
+//NPCMachine
+public class NPCStateTalk : State<NPCController>
+{
+	public override void Enter(NPCController pNPCController)
+	{
+	}
+
+	public override void Execute(NPCController pNPCController)
+	{
+	}
+
+	public override void Exit(NPCController pNPCController)
+	{
+	}
+
+	public override bool OnMessage(NPCController pNPCController, Telegraph telegraph)
+	{
+		return false;
+	}
+	void Update()
+	{
+	}
+}

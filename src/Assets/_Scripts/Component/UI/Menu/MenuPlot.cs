@@ -1,0 +1,7 @@
+using UnityEngine;
+
+using SimpleJson;
+
+public class MenuPlot : MenuBase<MenuPlot>
+{  
+}

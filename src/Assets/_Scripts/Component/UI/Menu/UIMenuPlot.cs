@@ -1,0 +1,8 @@
+using UnityEngine;
+using SimpleJson;
+
+
+
+public class UIMenuPlot : MenuRootController
+{
+}

@@ -1,0 +1,5 @@
+public class JFAttackParam
+{
+	public int type;
+	public int attack_value;
+}

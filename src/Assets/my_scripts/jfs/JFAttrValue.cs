@@ -1,0 +1,5 @@
+public class JFAttrValue
+{
+	public float relation;
+	public float ratio;
+}

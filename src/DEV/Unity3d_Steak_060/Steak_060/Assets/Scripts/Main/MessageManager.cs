@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MessageManager : MonoBehaviour
+{
+    void Update()
+    {
+        MessageDispatcher.Instance().DispatchDelay();
+    }
+}

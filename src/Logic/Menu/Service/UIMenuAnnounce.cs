@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIMenuAnnounce : MenuRootController
+{
+	void OnButtonClickClose(GameObject go)
+	{
+		Unload();
+	}
+}

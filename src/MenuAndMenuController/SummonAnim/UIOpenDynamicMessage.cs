@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIOpenDynamicMessage : MonoBehaviour
+{
+    void OpenDynamicMessage(string message)
+    {
+        Singleton<MenuDynamicMessage>.ins.Show(message);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UserInfo
+{
+    public long id;                     //usser guid
+    public string name;                 //user name
+}

@@ -1,0 +1,10 @@
+using ProtoBuf;
+using CodeTitans.JSon;
+
+[ProtoContract]
+[JSonSerializable]
+public class KillFriendInfo
+{
+    [ProtoMember(1), JSonMemberAttribute]
+    public FriendInfo friend;
+}

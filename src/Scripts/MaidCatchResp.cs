@@ -1,0 +1,8 @@
+using CodeTitans.JSon;
+
+[JSonSerializable]
+public class MaidCatchResp
+{
+    [JSonMember]
+    public MaidCatchResultPair[] capture_result;
+}
