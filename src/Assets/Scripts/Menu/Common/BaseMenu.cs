@@ -1,15 +1,6 @@
 using UnityEngine;
 using System;
 
-public interface IMenuInterface
-{
-    string MenuName { get; }
-    MenuRootController Controller { get; set; }
-	void Show(bool isModal);
-	void Hide();
-	void Unload();
-}
-
 public abstract class MenuBase<T> : Singleton<T>, IMenuInterface where T : class, new()
 {
 	protected bool m_isShown = false;

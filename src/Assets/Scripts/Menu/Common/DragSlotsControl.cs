@@ -53,6 +53,19 @@ namespace Assets.Scripts.Menu.Common
 			gameObject.SetActive(true);
         }
 
+        public override void Init()
+        {
+            Show();
+        }
+
+        public override void Refresh()
+        {
+            foreach (TDragSlotItem dragSlotItem in SlotItemList)
+            {
+                dragSlotItem.Show();
+            }
+        }
+
 		public virtual void Refresh(List<TSlotData> allSlotDatas, uint springslotTo)
 		{
             Init(allSlotDatas, springslotTo);

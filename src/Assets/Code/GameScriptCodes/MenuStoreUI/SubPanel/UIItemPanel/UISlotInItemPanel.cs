@@ -1,3 +1,4 @@
+using SimpleJson;
 using System.Collections.Generic;
 using Assets.Scripts.FSM;
 using Assets.Scripts.Menu.Common;

@@ -1,0 +1,262 @@
+// Stand-in for the Unity engine's asset loading: Resources (reads src/Resources/ as copied to the output;
+// a prefab or art that is not there is a blank placeholder), TextAsset, AssetBundle, AsyncOperation and WWW
+// (real HTTP with HttpClient, file:// read from disk).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] m_bytes;
+        public TextAsset(byte[] bytes) { m_bytes = bytes ?? new byte[0]; }
+        public byte[] bytes { get { return m_bytes; } }
+        public string text
+        {
+            get
+            {
+                int skip = m_bytes.Length >= 3 && m_bytes[0] == 0xEF && m_bytes[1] == 0xBB && m_bytes[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(m_bytes, skip, m_bytes.Length - skip);
+            }
+        }
+        public override string ToString() { return text; }
+    }
+
+    public static class Resources
+    {
+        static string s_root;
+        static readonly string[] TextExtensions = { ".txt", ".bytes", ".csv", ".json", ".xml", ".proto", ".html", ".htm", ".yaml" };
+
+        /// <summary>The folder holding the game's Resources (src/Resources copied to the output).</summary>
+        public static string RootPath
+        {
+            get { return s_root ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
+            set { s_root = value; }
+        }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            string basePath = Path.Combine(RootPath, path.Replace('\\', '/'));
+            bool wantsAny = systemTypeInstance == null || systemTypeInstance == typeof(Object);
+            if (wantsAny || systemTypeInstance == typeof(TextAsset))
+                foreach (string ext in TextExtensions)
+                    if (File.Exists(basePath + ext)) return new TextAsset(File.ReadAllBytes(basePath + ext)) { name = Path.GetFileName(path) };
+            if (wantsAny || systemTypeInstance == typeof(GameObject))
+                return Prefab(path, basePath + ".prefab.txt");
+            if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(AssetBundle)) return null;
+            if (typeof(Object).IsAssignableFrom(systemTypeInstance) && !systemTypeInstance.IsAbstract && !typeof(Component).IsAssignableFrom(systemTypeInstance))
+            {
+                Object art = (Object)Activator.CreateInstance(systemTypeInstance, true);
+                art.name = Path.GetFileName(path);
+                return art;
+            }
+            return null;
+        }
+
+        public static Object[] LoadAll(string path)
+        {
+            List<Object> list = new List<Object>();
+            string dir = Path.Combine(RootPath, path);
+            if (!Directory.Exists(dir)) return list.ToArray();
+            foreach (string file in Directory.GetFiles(dir))
+            {
+                string rel = path.TrimEnd('/') + "/" + Path.GetFileName(file);
+                if (file.EndsWith(".prefab.txt")) rel = rel.Substring(0, rel.Length - ".prefab.txt".Length);
+                else rel = rel.Substring(0, rel.Length - Path.GetExtension(file).Length);
+                Object o = Load(rel);
+                if (o != null) list.Add(o);
+            }
+            return list.ToArray();
+        }
+
+        /// <summary>A prefab asset: a placeholder GameObject named after the path; where a .prefab.txt file is there,
+        /// it carries the components it lists. A line "Name" adds a component to the root; a line "a/b: X, Y" adds
+        /// them to the child at that path, made where missing.</summary>
+        static GameObject Prefab(string path, string prefabFile)
+        {
+            GameObject go = new GameObject(Path.GetFileName(path), true);
+            go.m_isPlaceholder = true;
+            if (!File.Exists(prefabFile)) return go;
+            foreach (string raw in File.ReadAllLines(prefabFile))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                GameObject target = go;
+                int colon = line.IndexOf(':');
+                if (colon >= 0)
+                {
+                    target = ChildAt(go, line.Substring(0, colon).Trim());
+                    line = line.Substring(colon + 1);
+                }
+                foreach (string part in line.Split(','))
+                {
+                    string typeName = part.Trim();
+                    if (typeName.Length == 0) continue;
+                    Type t = Engine.FindType(typeName);
+                    if (t == null) { Debug.LogError("Prefab " + path + ": no component named " + typeName); continue; }
+                    if (target.GetComponent(t) == null) target.AddComponent(t);
+                }
+            }
+            return go;
+        }
+
+        static GameObject ChildAt(GameObject root, string childPath)
+        {
+            Transform t = root.transform;
+            foreach (string name in childPath.Split('/'))
+            {
+                if (name.Length == 0) continue;
+                Transform next = t.Find(name);
+                if (next == null)
+                {
+                    GameObject child = new GameObject(name, root.m_isAsset);
+                    child.m_isPlaceholder = true;
+                    child.m_transform.m_parent = t;
+                    t.m_children.Add(child.m_transform);
+                    next = child.transform;
+                }
+                t = next;
+            }
+            return t.gameObject;
+        }
+
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(true); }
+    }
+
+    public class AsyncOperation : YieldInstruction, IWaitable
+    {
+        public AsyncOperation() { }
+        internal AsyncOperation(bool done) { isDone = done; }
+        public bool isDone { get; internal set; }
+        public float progress { get { return isDone ? 1f : 0f; } }
+        bool IWaitable.IsDone { get { return isDone; } }
+    }
+
+    public class AssetBundle : Object
+    {
+        /// <summary>Bundles hold art that is not here: the main asset is a blank placeholder.</summary>
+        public Object mainAsset { get; private set; }
+
+        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
+        {
+            if (binary == null || binary.Length == 0) return new AssetBundleCreateRequest(null);
+            AssetBundle bundle = new AssetBundle();
+            GameObject placeholder = new GameObject("AssetBundle", true);
+            placeholder.m_isPlaceholder = true;
+            bundle.mainAsset = placeholder;
+            return new AssetBundleCreateRequest(bundle);
+        }
+
+        public Object Load(string name) { return mainAsset; }
+        public Object Load(string name, Type type) { return type == null || type.IsInstanceOfType(mainAsset) ? mainAsset : null; }
+        public void Unload(bool unloadAllLoadedObjects) { }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundleCreateRequest(AssetBundle bundle) : base(true) { assetBundle = bundle; }
+        public AssetBundle assetBundle { get; private set; }
+    }
+
+    public sealed class WWWForm
+    {
+        readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+        public byte[] data
+        {
+            get
+            {
+                StringBuilder sb = new StringBuilder();
+                foreach (KeyValuePair<string, string> kv in m_fields)
+                {
+                    if (sb.Length > 0) sb.Append('&');
+                    sb.Append(Uri.EscapeDataString(kv.Key)).Append('=').Append(Uri.EscapeDataString(kv.Value ?? string.Empty));
+                }
+                return Encoding.UTF8.GetBytes(sb.ToString());
+            }
+        }
+        public Dictionary<string, string> headers
+        {
+            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
+        }
+    }
+
+    /// <summary>A download: http(s) through HttpClient, file:// from disk. isDone turns true when it ends;
+    /// error is null on success.</summary>
+    public class WWW : IDisposable, IWaitable
+    {
+        static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        volatile bool m_done;
+        byte[] m_bytes;
+        string m_error;
+
+        public WWW(string url) : this(url, null, null) { }
+        public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers) { }
+        public WWW(string url, byte[] postData) : this(url, postData, null) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            Task.Run(() => Fetch(url, postData, headers));
+        }
+
+        void Fetch(string address, byte[] postData, Dictionary<string, string> headers)
+        {
+            try
+            {
+                Uri uri;
+                if (Uri.TryCreate(address, UriKind.Absolute, out uri) && uri.IsFile)
+                {
+                    string path = uri.LocalPath;
+                    if (!File.Exists(path)) throw new FileNotFoundException("Couldn't open file " + path);
+                    m_bytes = File.ReadAllBytes(path);
+                }
+                else
+                {
+                    HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, address);
+                    if (postData != null)
+                    {
+                        req.Content = new ByteArrayContent(postData);
+                        if (headers != null)
+                            foreach (KeyValuePair<string, string> h in headers)
+                                if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value)) req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    }
+                    HttpResponseMessage resp = s_http.SendAsync(req).GetAwaiter().GetResult();
+                    m_bytes = resp.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+                    if (!resp.IsSuccessStatusCode) m_error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
+                }
+            }
+            catch (Exception e)
+            {
+                m_error = e.Message;
+                m_bytes = new byte[0];
+            }
+            m_done = true;
+        }
+
+        public string url { get; private set; }
+        public bool isDone { get { return m_done; } }
+        bool IWaitable.IsDone { get { return m_done; } }
+        public float progress { get { return m_done ? 1f : 0f; } }
+        public string error { get { return m_done ? m_error : null; } }
+        public byte[] bytes { get { return m_done ? m_bytes : new byte[0]; } }
+        public string text { get { return new TextAsset(bytes).text; } }
+        public Texture2D texture { get { return m_done && m_error == null ? new Texture2D(2, 2) { name = url } : null; } }
+        public Texture2D textureNonReadable { get { return texture; } }
+        public AssetBundle assetBundle { get { return m_done && m_error == null ? AssetBundle.CreateFromMemory(m_bytes).assetBundle : null; } }
+
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? string.Empty).Replace("%20", "+"); }
+        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? string.Empty).Replace("+", " ")); }
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+        public void Dispose() { }
+    }
+}
