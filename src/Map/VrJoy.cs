@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace VrJoystick
+{
+    public class VrJoy : MonoBehaviour
+    {
+    }
+}
