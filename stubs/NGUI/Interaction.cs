@@ -353,4 +353,5 @@ public class UIStretch : MonoBehaviour
     public UIPanel panelContainer;
     public Style style = Style.None;
     public Vector2 relativeSize = Vector2.one;
+    public bool disableInFixedRatio;
 }

@@ -51,6 +51,12 @@ public abstract class UIWidget : MonoBehaviour
         Vector3 pos = cachedTransform.localPosition;
         cachedTransform.localPosition = new Vector3(Mathf.Round(pos.x), Mathf.Round(pos.y), pos.z);
     }
+    /// <summary>Attaches the widget to the panel above it.</summary>
+    public void CreatePanel()
+    {
+        mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
+        if (mPanel != null) mPanel.AddWidget(this);
+    }
     public virtual void MarkAsChanged() { mChanged = true; }
     public void MarkAsChangedLite() { mChanged = true; }
     /// <summary>Fills the geometry of the widget (nothing is drawn here; the lists only collect it).</summary>
@@ -68,6 +74,8 @@ public class UILabel : UIWidget
     public string text { get { return mText; } set { mText = value ?? string.Empty; } }
     public UIFont font { get { return mFont; } set { mFont = value; } }
     public int lineWidth { get; set; }
+    public int spacingX { get; set; }
+    public int spacingY { get; set; }
     public int lineHeight { get; set; }
     public int maxLineCount { get; set; }
     public bool multiLine { get { return maxLineCount != 1; } set { maxLineCount = value ? 0 : 1; } }
@@ -172,6 +180,7 @@ public class UIPanel : MonoBehaviour
     public bool widgetsAreStatic { get; set; }
     public int depth { get; set; }
     public Transform cachedTransform { get { return transform; } }
+    public GameObject cachedGameObject { get { return gameObject; } }
     readonly List<UIWidget> mWidgets = new List<UIWidget>();
     public List<UIWidget> widgets { get { return mWidgets; } }
     public void AddWidget(UIWidget w) { if (w != null && !mWidgets.Contains(w)) mWidgets.Add(w); }
@@ -260,6 +269,15 @@ public class UIFont : MonoBehaviour
     public Material material { get; set; }
 
     /// <summary>One unit a character, one line a row (no glyph metrics are known here).</summary>
+    public Vector2 CalculatePrintedSize(string text, bool encoding, SymbolStyle symbolStyle, int spacingX, int spacingY)
+    {
+        Vector2 size = CalculatePrintedSize(text, encoding, symbolStyle);
+        string[] lines = (text ?? string.Empty).Split('\n');
+        int longest = 0;
+        foreach (string l in lines) longest = Math.Max(longest, l.Length);
+        return new Vector2(size.x + Math.Max(0, longest - 1) * spacingX, size.y + Math.Max(0, lines.Length - 1) * spacingY);
+    }
+
     public Vector2 CalculatePrintedSize(string text, bool encoding, SymbolStyle symbolStyle)
     {
         string t = encoding ? NGUITools.StripSymbols(text) : text;

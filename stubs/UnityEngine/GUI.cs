@@ -43,6 +43,20 @@ namespace UnityEngine
         public GUIStyle toggle { get; set; } = new GUIStyle();
         public GUIStyle window { get; set; } = new GUIStyle();
         public Font font { get; set; }
+        public GUIStyle GetStyle(string styleName)
+        {
+            switch (styleName)
+            {
+                case "label": return label;
+                case "button": return button;
+                case "box": return box;
+                case "textfield": return textField;
+                case "textarea": return textArea;
+                case "toggle": return toggle;
+                case "window": return window;
+                default: return new GUIStyle();
+            }
+        }
     }
 
     public class GUIContent
@@ -70,6 +84,7 @@ namespace UnityEngine
         public static Event current { get; internal set; } = new Event();
         public EventType type { get; set; } = EventType.Repaint;
         public KeyCode keyCode { get; set; }
+        public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
         public Vector2 mousePosition { get; set; }
         public void Use() { type = EventType.Used; }
     }

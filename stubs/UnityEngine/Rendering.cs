@@ -73,9 +73,15 @@ namespace UnityEngine
         public byte[] EncodeToPNG() { return new byte[0]; }
     }
 
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, RGB565 = 4, ARGB4444 = 5, Default = 7 }
+
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
+        public RenderTextureFormat format { get; set; }
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
+        public static void ReleaseTemporary(RenderTexture temp) { }
         public int depth { get; set; }
         public bool Create() { return true; }
         public void Release() { }
@@ -89,6 +95,7 @@ namespace UnityEngine
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
+        public Vector2[] uv1 { get; set; } = new Vector2[0];
         public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Color[] colors { get; set; } = new Color[0];
@@ -156,6 +163,8 @@ namespace UnityEngine
         }
         public static Camera[] allCameras { get { return s_all.FindAll(c => c && c.isActiveAndEnabled).ToArray(); } }
         public bool orthographic { get; set; }
+        public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+        public void ResetAspect() { }
         public float orthographicSize { get; set; } = 1f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
@@ -225,6 +234,11 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
     }
 
     public class SphereCollider : Collider
@@ -317,6 +331,12 @@ namespace UnityEngine
             }
         }
         public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states.Values).GetEnumerator(); }
+    }
+
+    /// <summary>The device: there is nothing to vibrate here.</summary>
+    public static class Handheld
+    {
+        public static void Vibrate() { }
     }
 
     public class AudioClip : Object

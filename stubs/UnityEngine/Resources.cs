@@ -252,6 +252,7 @@ namespace UnityEngine
         public string text { get { return new TextAsset(bytes).text; } }
         public Texture2D texture { get { return m_done && m_error == null ? new Texture2D(2, 2) { name = url } : null; } }
         public Texture2D textureNonReadable { get { return texture; } }
+        public AudioClip audioClip { get { return m_done && m_error == null ? new AudioClip { name = url } : null; } }
         public AssetBundle assetBundle { get { return m_done && m_error == null ? AssetBundle.CreateFromMemory(m_bytes).assetBundle : null; } }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? string.Empty).Replace("%20", "+"); }

@@ -1,3 +1,4 @@
+using Extension;
 using System.Collections;
 
 using UnityEngine;
