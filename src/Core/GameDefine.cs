@@ -4,7 +4,7 @@ using UnityEngine;
 /// The game's settings: which servers it talks to, and the debug switches. The fields can be set at run time
 /// (the debug console sets GATE_IP; MobageClient sets GATE_IP/GATE_PORT from the server list).
 /// </summary>
-public class GameDefine
+public class GameDefine : Singleton<GameDefine>
 {
     /// <summary>Whether sign-in and billing go through the Mobage SDK.</summary>
     public bool MOBAGE = false;

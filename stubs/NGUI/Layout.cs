@@ -168,15 +168,22 @@ public class UIDraggablePanel : MonoBehaviour
     }
 
     public void UpdateScrollbars(bool recalculateBounds) { }
-    public void SetDragAmount(float x, float y, bool updateScrollbars)
+    public void SetDragAmount(float x, float y, bool updateScrollbars, bool unrestricted)
+    {
+        MoveToAmount(Mathf.Clamp01(x), unrestricted ? y : Mathf.Clamp01(y));
+    }
+
+    public void SetDragAmount(float x, float y, bool updateScrollbars) { MoveToAmount(Mathf.Clamp01(x), Mathf.Clamp01(y)); }
+
+    void MoveToAmount(float x, float y)
     {
         UIPanel p = panel;
         if (p == null) return;
         Bounds b = bounds;
         Vector4 clip = p.clipRange;
         float spanX = Math.Max(0f, b.size.x - clip.z), spanY = Math.Max(0f, b.size.y - clip.w);
-        float targetX = b.min.x + clip.z * 0.5f + spanX * Mathf.Clamp01(x);
-        float targetY = b.max.y - clip.w * 0.5f - spanY * Mathf.Clamp01(y);
+        float targetX = b.min.x + clip.z * 0.5f + spanX * x;
+        float targetY = b.max.y - clip.w * 0.5f - spanY * y;
         MoveRelative(new Vector3(scale.x != 0f ? clip.x - targetX : 0f, scale.y != 0f ? clip.y - targetY : 0f, 0f));
     }
     public void DisableSpring() { SpringPanel sp = GetComponent<SpringPanel>(); if (sp != null) sp.enabled = false; }

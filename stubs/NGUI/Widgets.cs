@@ -287,8 +287,24 @@ public class UIFont : MonoBehaviour
         return new Vector2(longest * size, lines.Length * size);
     }
 
-    public string WrapText(string text, float maxWidth, int maxLineCount, bool encoding, SymbolStyle symbolStyle)
+    /// <summary>Breaks the text into lines of at most maxWidth (at one unit a character, with the spacing), and
+    /// at most maxLineCount lines when that is above 0.</summary>
+    public string WrapText(string text, float maxWidth, int maxLineCount, bool encoding, SymbolStyle symbolStyle, int spacingX = 0, int spacingY = 0)
     {
-        return text;
+        if (string.IsNullOrEmpty(text) || maxWidth <= 0f) return text ?? string.Empty;
+        int perLine = Math.Max(1, (int)(maxWidth / Math.Max(1, size + spacingX)));
+        List<string> lines = new List<string>();
+        foreach (string paragraph in text.Split('\n'))
+        {
+            string rest = paragraph;
+            do
+            {
+                int take = Math.Min(perLine, rest.Length);
+                lines.Add(rest.Substring(0, take));
+                rest = rest.Substring(take);
+            } while (rest.Length > 0);
+        }
+        if (maxLineCount > 0 && lines.Count > maxLineCount) lines.RemoveRange(maxLineCount, lines.Count - maxLineCount);
+        return string.Join("\n", lines.ToArray());
     }
 }

@@ -271,6 +271,7 @@ namespace UnityEngine
         public bool enabled { get; set; }
         public float length { get { return clip == null ? 0f : clip.length; } }
         public WrapMode wrapMode { get; set; }
+        public static implicit operator bool(AnimationState state) { return state != null; }
     }
 
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }

@@ -16,6 +16,10 @@ public class CKResMgr : MonoSingleton<CKResMgr>
         IgnoreBundleInfo = 2,
         NoCache = 4,
         CustomizeLocalPath = 8,
+        NoVersion = IgnoreLocalFile | IgnoreBundleInfo,
+        NoCipherability = 16,
+        JAVA_URL = 32,
+        LAN_ALLOWED = 64,
     }
     public enum E_CKResState
     {

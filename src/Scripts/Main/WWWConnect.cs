@@ -70,11 +70,11 @@ public class WWWConnect : MonoSingleton<WWWConnect>
         {
             try
             {
-                return m_isLocalMode ? E_ConnectionState.LocalMode : (Singleton<PC>.ins.pc != null && !Singleton<PC>.ins.pc.Closed() ? E_ConnectionState.Online : E_ConnectionState.Offline);
+                return m_isLocalMode ? E_ConnectionState.Local : (Singleton<PC>.ins.pc != null && !Singleton<PC>.ins.pc.Closed() ? E_ConnectionState.Online : E_ConnectionState.Offline);
             }
             catch
             {
-                return m_isLocalMode ? E_ConnectionState.LocalMode : E_ConnectionState.Offline;
+                return m_isLocalMode ? E_ConnectionState.Local : E_ConnectionState.Offline;
             }
         }
     }
@@ -375,7 +375,7 @@ public class WWWConnect : MonoSingleton<WWWConnect>
     }
 
     //请求
-    public void Request(string route, JsonObject msg, E_SignalType signal, Action<JsonObject> action)
+    public void Request(string route, JsonObject msg, E_SignalType signal, Action<JsonObject> action = null)
     {
         StartCoroutine(RadicalRoutine.Run(RequestCoroutine(route, msg, signal, action)));
     }

@@ -217,7 +217,7 @@ public class MenuManager : MonoSingleton<MenuManager>
 
     public void UnloadAllMenus()
     {
-        int count = (int)E_ModalLayer.Count;
+        int count = (int)E_ModalLayer.SIZE;
         List<Transform> lll = new List<Transform>();
         for (int i = 0; i < count; ++i)
         {
@@ -276,7 +276,7 @@ public class MenuManager : MonoSingleton<MenuManager>
     private void RemoveModalMenu(Transform menuTrans)
     {
         bool removed = false;
-        int count = (int)E_ModalLayer.Count;
+        int count = (int)E_ModalLayer.SIZE;
         for (int i = 0; i < count; ++i)
         {
             int index = m_modalMenuTranses[i].IndexOf(menuTrans);
@@ -301,7 +301,7 @@ public class MenuManager : MonoSingleton<MenuManager>
     private void UpdateModalColliderDepth()
     {
         int idx = 0;
-        int count = (int)E_ModalLayer.Count;
+        int count = (int)E_ModalLayer.SIZE;
         for (int i = count - 1; i >= 0; --i)
         {
             if (m_modalMenuTranses[i].Count > 0)

@@ -324,6 +324,7 @@ public enum E_ItemType
     SweepPoint=17,
     Attack = 18,
     Charge=19,
+    MAID=20,
 }
 
 public enum E_LockType

@@ -86,7 +86,7 @@ public class MenuBulletin : MenuBase<MenuBulletin>
                 m_menuCtrl = Controller as UIMenuBulletin;
                 m_menuCtrl.Initialize(bulletinList);
             });
-        }, null, ".bytes", CKResMgr.E_AsyncLoadOptions.JAVA_URL | CKResMgr.E_AsyncLoadOptions.DONT_CACHE | CKResMgr.E_AsyncLoadOptions.LAN_ALLOWED);
+        }, null, ".bytes", CKResMgr.E_AsyncLoadOptions.JAVA_URL | CKResMgr.E_AsyncLoadOptions.NoCache | CKResMgr.E_AsyncLoadOptions.LAN_ALLOWED);
     }
 
     public static bool IsNull(string menuName)

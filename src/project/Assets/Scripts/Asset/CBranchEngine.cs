@@ -82,11 +82,11 @@ public class CBranchEngine
         for (int i = 0; i < m_branchInfoArray.Length; ++i)
         {
             BranchInfo branchInfo = m_branchInfoArray[i];
-            if (branchInfo.state != (int)E_MissionState.FINISH && branchInfo.state != (int)E_MissionState.LOCK)
+            if (branchInfo.state != (int)E_MissionState.State_MissionFinish && branchInfo.state != (int)E_MissionState.State_Init)
             {
                 return true;
             }
-            if (branchInfo.state == (int)E_MissionState.FINISH)
+            if (branchInfo.state == (int)E_MissionState.State_MissionFinish)
             {
                 m_branch2run[branchInfo.branchid] = 1;
             }
@@ -153,7 +153,7 @@ public class CBranchEngine
         {
             m_currentBranchId = branch_id;
 
-            if (state == (int)E_MissionState.FINISH)
+            if (state == (int)E_MissionState.State_MissionFinish)
             {
                 BranchConfigure branchConfigure = StaticConfigureExtension.Find<BranchConfigure>(StaticConfigure.ins.branchs, x => x.id == branch_id);
                 m_entityDataIndex = 0;
@@ -258,7 +258,7 @@ public class CBranchEngine
                 {
                     case E_EntityType.Type_Dialog:
                         {
-                            if (entityData.state == (int)E_MissionState.FINISH - 1 || m_entityDataIndex >= (m_entityDataArray.Length - 1))
+                            if (entityData.state == (int)E_MissionState.State_MissionFinish - 1 || m_entityDataIndex >= (m_entityDataArray.Length - 1))
                             {
 
                             }
@@ -374,7 +374,7 @@ public class CBranchEngine
     {
         ArrayList entityList = new ArrayList();
 
-        for (int i = currentState; i <= (int)E_MissionState.FINISH - 1; ++i)
+        for (int i = currentState; i <= (int)E_MissionState.State_MissionFinish - 1; ++i)
         {
             int dialogID = branchConfigure.GetDialogIdByIndex(i);
 
@@ -394,7 +394,7 @@ public class CBranchEngine
     /*================== 回顾副本剧情数据处理 =======================*/
     public EntityData[] CreateBranchRecallEntityList(BranchConfigure branchConfigure)
     {
-        ArrayList entityList = CreateBranchDialogEntityList(branchConfigure, (int)E_MissionState.OPEN);
+        ArrayList entityList = CreateBranchDialogEntityList(branchConfigure, (int)E_MissionState.State_DialogStart);
         EntityData[] entityDataArray = new EntityData[entityList.Count];
 
         for (int i = 0; i < entityList.Count; i++)

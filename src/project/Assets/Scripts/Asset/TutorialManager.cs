@@ -170,7 +170,7 @@ public class TutorialManager : Singleton<TutorialManager>
         return mask;
     }
 
-    public TutorialBehaviour RecallTutorial(int tutorialID, Action onEnd)
+    public TutorialBehaviour RecallTutorial(int tutorialID, Action onEnd = null)
     {
         var tutorialNode = StaticConfigureExtension.Find<TutorialNode>(TutorialsToRecall, x => x.m_id == tutorialID);
         var mask = MonoUtil.CreateBehaviour(tutorialNode.m_type) as TutorialBehaviour;
@@ -180,6 +180,13 @@ public class TutorialManager : Singleton<TutorialManager>
     }
 
     #region 闯关后的教程
+    // the client tutorials that the world map triggers
+    public enum TriggerClientTutorialID
+    {
+        ClosedActivity = (int)Tutorial.Activity,
+        FirstKillGoblin = (int)Tutorial.Sweep,
+    }
+
     [JSonSerializable]
     class ClientTutorialState
     {

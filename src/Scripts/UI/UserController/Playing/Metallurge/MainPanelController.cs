@@ -467,7 +467,7 @@ public class MainPanelController : BasePanelController
                         dataCenter.StartAlchemy(mCurrentAlchemyPotId);
                         RefreshData();
                     }
-                    else if (state == E_ConnectionState.Connected || state == E_ConnectionState.Offline)
+                    else if (state == E_ConnectionState.Online || state == E_ConnectionState.Offline)
                     {
                         RequestStartAlchemy();
                     }

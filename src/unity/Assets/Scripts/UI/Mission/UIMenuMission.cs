@@ -97,7 +97,7 @@ public class UIMenuMission : MenuRootController
     {
         UIMissionSelNode view = go.GetComponent<UIMissionSelNode>();
         
-        if (view != null && view.m_node != null && view.m_node.m_info.State != BranchInfo.BranchState.Locked)
+        if (view != null && view.m_node != null && view.m_node.m_info.State != E_MissionState.State_Init)
         {
             PlayerInfoManager.ins.BranchEngine.StartOneBranch(view.m_node.m_info.branchid, view.m_node.m_info.state);
         }

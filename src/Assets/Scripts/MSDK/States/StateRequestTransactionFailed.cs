@@ -1,0 +1,27 @@
+using System;
+using Assets.Scripts.FSM;
+
+namespace Assets.Scripts.Mobage.States
+{
+	internal sealed class StateRequestTransactionFailed : AbstractState
+	{
+		public override Action OnEnterAction
+		{
+			get
+			{
+				return delegate
+				{
+
+				};
+			}
+		}
+
+		public override Action OnUpdateAction
+		{
+			get
+			{
+				return null;
+			}
+		}
+	}
+}
