@@ -565,7 +565,7 @@ public class DataCenter : SingletonProvider<DataCenter> {
 	}
 
 	/// <returns>The valid maids.</returns>
-	public MaidInfo[] GetValidMaidsUsedAutoFormation(int index) {
+	public MaidInfo[] GetValidMaidsUsedAutoFormation(int index = 0) {
 		Debug.Log("GetValidMaids");
 		MaidInfo[] unUsedMaid = null;
 		switch (index) {
@@ -641,7 +641,7 @@ public class DataCenter : SingletonProvider<DataCenter> {
 		return unUsedMaid;
 	}
 
-	public long[] GetSinglePotMembers(long[] formation, int index, bool isEliminateZero) {
+	public long[] GetSinglePotMembers(long[] formation, int index, bool isEliminateZero = true) {
 		long[] members = null;
 		int arrayLength = 4;
 		long[] pot1Members = new long[arrayLength];

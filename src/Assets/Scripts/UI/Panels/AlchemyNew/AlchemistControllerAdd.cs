@@ -68,7 +68,7 @@ public class AlchemistControllerAdd : MonoBehaviour
     public void ExpressData()
     {
 
-        if (mAlchemyPotInfo.PotState == AlchemyPotState.Free)
+        if (mAlchemyPotInfo.PotState == AlchemyPotState.Idle)
         {
             mAdd.SetActive(true);
         }
@@ -93,7 +93,7 @@ public class AlchemistControllerAdd : MonoBehaviour
     /// </summary>
     private void OnButtonAddClick(GameObject go = null)
     {
-        if (mAlchemyPotInfo.PotState == AlchemyPotState.Free)
+        if (mAlchemyPotInfo.PotState == AlchemyPotState.Idle)
         {
             DataCenter dataCenter = SingletonProvider<DataCenter>.Instance;
 

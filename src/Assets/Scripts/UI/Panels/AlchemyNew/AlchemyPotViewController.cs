@@ -356,7 +356,7 @@ public class AlchemyPotViewController : BasePanelController
 
         HideAllWidgets();
 
-        if (mAlchemyPotInfo.PotState == AlchemyPotState.Free)
+        if (mAlchemyPotInfo.PotState == AlchemyPotState.Idle)
         {
             mElectricityEffect.SetActive(false);
             if (mAlchemyPotInfo.currentFormulation == 0)

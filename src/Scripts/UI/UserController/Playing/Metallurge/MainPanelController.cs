@@ -289,7 +289,7 @@ public class MainPanelController : BasePanelController
         alchemyPotView.ExpressData();
 
         // button: formation, surebutton, cancelbutton
-        if (currentPotInfo.PotState == AlchemyPotState.Lock)
+        if (currentPotInfo.PotState == AlchemyPotState.Idle)
         {
             if (currentPotInfo.currentFormulation == 0)
             {
@@ -416,7 +416,7 @@ public class MainPanelController : BasePanelController
         AlchemyPotInfo currentPotInfo = mAlchemyPotsInfo[mCurrentAlchemyPot];
 
         string operation = "operation";
-        if (currentPotInfo.PotState == AlchemyPotState.Lock)
+        if (currentPotInfo.PotState == AlchemyPotState.Idle)
         {
             if (currentPotInfo.currentFormulation == 0)
             {
@@ -523,7 +523,7 @@ public class MainPanelController : BasePanelController
         AlchemyPotInfo currentPotInfo = mAlchemyPotsInfo[mCurrentAlchemyPot];
 
         string operation = "operation";
-        if (currentPotInfo.PotState == AlchemyPotState.Lock)
+        if (currentPotInfo.PotState == AlchemyPotState.Idle)
         {
             if (currentPotInfo.currentFormulation == 0)
             {
@@ -1344,7 +1344,7 @@ public class MainPanelController : BasePanelController
         for (int i = 0; i < mAlchemyPotsInfo.Length; ++i)
         {
             AlchemyPotInfo pot = mAlchemyPotsInfo[i];
-            if (pot.PotState == AlchemyPotState.Lock)
+            if (pot.PotState == AlchemyPotState.Idle)
             {
                 int lv = dataCenter.PlayerInfo.profile.lv;
                 if (!unlockPot1)

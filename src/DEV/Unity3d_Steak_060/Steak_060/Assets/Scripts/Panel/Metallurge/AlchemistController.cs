@@ -97,7 +97,7 @@ public class AlchemistController : MonoBehaviour
     //  buttonclick event
     private void OnButtonClick(GameObject go)
     {
-        if (mAlchemyPotInfo.PotState == AlchemyPotState.IDLE)
+        if (mAlchemyPotInfo.PotState == AlchemyPotState.Idle)
         {
             ReadyUnLoad();
         }
