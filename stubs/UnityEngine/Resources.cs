@@ -200,9 +200,19 @@ namespace UnityEngine
         byte[] m_bytes;
         string m_error;
 
-        public WWW(string url) : this(url, null, null) { }
+        public WWW(string url) : this(url, null, (Dictionary<string, string>)null) { }
         public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
+        public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>)null) { }
+        public WWW(string url, byte[] postData, System.Collections.Hashtable headers) : this(url, postData, ToDictionary(headers)) { }
+
+        static Dictionary<string, string> ToDictionary(System.Collections.Hashtable headers)
+        {
+            if (headers == null) return null;
+            Dictionary<string, string> d = new Dictionary<string, string>();
+            foreach (System.Collections.DictionaryEntry e in headers) d[e.Key.ToString()] = e.Value == null ? string.Empty : e.Value.ToString();
+            return d;
+        }
+
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;

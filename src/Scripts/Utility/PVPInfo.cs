@@ -12,7 +12,7 @@ public class PVPEntity
 	[ProtoMember(1)]
 	public long nDBID;
 	[JSonMember]
-	[ProtoMember(2)]
+	[ProtoMember(24)]
 	public int nLv;
 	
 	[ProtoMember(2)]

@@ -329,7 +329,7 @@ public class CMissionEngine
 			break;
 		case E_EntityType.Type_Explore:
 			Debug.Log("StartEntity.Type_Explore");
-			MonoSingleton<GameStateManager>.ins.ChangeToState(typeof(GS_Explore), entityData.level, entityData.stage, null, typeof(GS_Lobby), StaticFinishEntityHandlerWithStateChange, 0, SceneType.MissionType);
+			MonoSingleton<GameStateManager>.ins.ChangeToState(typeof(GS_Explore), entityData.level, entityData.stage, null, typeof(GS_Lobby), (System.Action)StaticFinishEntityHandlerWithStateChange, 0, SceneType.MissionType);
 			break;
 		case E_EntityType.Type_Newbie:
 			Debug.Log("StartEntity.Type_Newbie newbie = " + entityData.value);
