@@ -1,11 +1,187 @@
-// The short example that does Unity's part: the start issue fills it.
+// The short example that does Unity's part: it sets up the scenes as the scene files would (the first scene
+// "Splash", then "Startup" when the game loads it), runs the engine stand-in's frame loop and reads the
+// commands typed on standard input.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
 namespace Host
 {
+    public class Player
+    {
+        readonly string m_firstScript;
+
+        /// <param name="firstScript">The script of the first scene's object: Splash, or a tool such as CKBulletinEditor.</param>
+        public Player(string firstScript = "Splash")
+        {
+            m_firstScript = string.IsNullOrEmpty(firstScript) ? "Splash" : firstScript;
+            Engine.SceneLoader = SetUpScene;
+        }
+
+        /// <summary>Sets up the first scene.</summary>
+        public void Start()
+        {
+            SetUpScene(m_firstScript == "Splash" ? "Splash" : m_firstScript);
+        }
+
+        /// <summary>A scene: its camera and the object carrying its script.</summary>
+        void SetUpScene(string level)
+        {
+            Console.Out.WriteLine("[host] scene " + level);
+            GameObject camera = new GameObject("Main Camera", typeof(Camera));
+            camera.tag = "MainCamera";
+            string script = level == "Startup" ? "GameMain" : level == "Splash" ? m_firstScript : level;
+            Type type = Engine.FindType(script);
+            if (type == null)
+            {
+                Console.Out.WriteLine("[host] no script named " + script);
+                return;
+            }
+            new GameObject(level, type);
+        }
+
+        /// <summary>Runs one typed command; false for quit.</summary>
+        public bool Execute(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return true;
+            switch (parts[0])
+            {
+                case "frames":
+                    int n;
+                    Engine.RunFrames(parts.Length > 1 && int.TryParse(parts[1], out n) ? n : 1);
+                    break;
+                case "click":
+                    if (parts.Length > 1) Click(parts[1], parts.Length > 2 ? parts[2] : "OnClick");
+                    break;
+                case "type":
+                    if (parts.Length > 1) Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
+                    break;
+                case "key":
+                    KeyCode key;
+                    if (parts.Length > 1 && Enum.TryParse(parts[1], true, out key)) Input.PressKey(key);
+                    else Console.Out.WriteLine("[host] unknown key");
+                    break;
+                case "dump":
+                    Console.Out.Write(Dump());
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], type NAME TEXT, key NAME, dump, quit");
+                    break;
+            }
+            return !Engine.QuitRequested;
+        }
+
+        /// <summary>A tap on the object of that name: the message goes to it as the UI camera would send it; where
+        /// no object has that name, the GUI button of that label is pressed at the next OnGUI.</summary>
+        public void Click(string name, string method)
+        {
+            GameObject go = FindActive(name);
+            if (go == null)
+            {
+                GUI.PressButton(name);
+                Engine.RunFrames(1);
+                return;
+            }
+            go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>Text typed into the UIInput of that object (NAME gui: into the GUI text field).</summary>
+        public void Type(string name, string text)
+        {
+            if (name == "gui")
+            {
+                GUI.TypeText(text);
+                return;
+            }
+            GameObject go = FindActive(name);
+            UIInput input = go == null ? null : go.GetComponent<UIInput>();
+            if (input == null)
+            {
+                Console.Out.WriteLine("[host] no input named " + name);
+                return;
+            }
+            input.text = text;
+        }
+
+        /// <summary>The active object of that name (or path), the latest made first.</summary>
+        public static GameObject FindActive(string name)
+        {
+            UnityEngine.Object[] all = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
+            for (int i = all.Length - 1; i >= 0; i--)
+            {
+                GameObject go = (GameObject)all[i];
+                if (go.name == name || Path(go.transform).EndsWith("/" + name)) return go;
+            }
+            return null;
+        }
+
+        static string Path(Transform t)
+        {
+            string path = t.name;
+            for (Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+            return "/" + path;
+        }
+
+        /// <summary>The screen: the active objects, with the text of their labels and inputs, and what OnGUI drew.</summary>
+        public static string Dump()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+            {
+                GameObject go = (GameObject)o;
+                if (go.transform.parent == null) DumpTree(go.transform, 0, sb);
+            }
+            foreach (string item in GUI.LastFrame) sb.Append("[gui] ").Append(item).Append('\n');
+            return sb.ToString();
+        }
+
+        static void DumpTree(Transform t, int depth, StringBuilder sb)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            sb.Append(' ', depth * 2).Append(t.name);
+            UILabel label = t.GetComponent<UILabel>();
+            if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+            UIInput input = t.GetComponent<UIInput>();
+            if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
+            sb.Append('\n');
+            foreach (Transform child in t) DumpTree(child, depth + 1, sb);
+        }
+    }
+
     public static class Program
     {
         public static int Main(string[] args)
         {
-            System.Console.WriteLine("Host: the program does not start yet.");
+            Player player = new Player(args.Length > 0 ? args[0] : "Splash");
+            player.Start();
+
+            BlockingCollection<string> commands = new BlockingCollection<string>();
+            Thread reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.In.ReadLine()) != null) commands.Add(line);
+                commands.CompleteAdding();
+            });
+            reader.IsBackground = true;
+            reader.Start();
+
+            while (!Engine.QuitRequested)
+            {
+                string line;
+                if (commands.TryTake(out line))
+                {
+                    Console.Out.WriteLine("> " + line);
+                    if (!player.Execute(line)) break;
+                }
+                else if (commands.IsCompleted) break;
+                else Engine.RunFrames(1);
+            }
             return 0;
         }
     }

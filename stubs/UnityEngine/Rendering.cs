@@ -117,8 +117,10 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+        Mesh m_mesh;
+        /// <summary>As in Unity, a filter without a mesh makes an empty one on first use.</summary>
+        public Mesh mesh { get { if (m_mesh == null) m_mesh = new Mesh(); return m_mesh; } set { m_mesh = value; } }
+        public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; } }
     }
 
     public class Renderer : Component
