@@ -1740,7 +1740,7 @@ public class LoadMap : MonoSingleton<LoadMap>
             {
                 MapEditorStruct.InstanceObjList[i] = new MapSrcObject();
                 MapEditorStruct.InstanceObjList[i].GetSrcObjectFrom(LoadData.MapObject[i]);
-                if (MapEditorStruct.InstanceObjList[i].Blend == BlendType.NoBlend)
+                if (MapEditorStruct.InstanceObjList[i].Blend == BlendType.CutOff)
                 {
                     if (MapEditorStruct.InstanceObjList[i].ObjAni == 1)
                     {
@@ -2098,7 +2098,7 @@ public class LoadMap : MonoSingleton<LoadMap>
             {
                 MapEditorStruct.InstanceObjList[i] = new MapSrcObject();
                 MapEditorStruct.InstanceObjList[i].GetSrcObjectFrom(LoadData.MapObject[i]);
-                if (MapEditorStruct.InstanceObjList[i].Blend == BlendType.NoBlend)
+                if (MapEditorStruct.InstanceObjList[i].Blend == BlendType.CutOff)
                 {
                     if (MapEditorStruct.InstanceObjList[i].ObjAni == 1)
                     {

@@ -638,7 +638,7 @@ public class MapStruct
 			int[] triangles=mesh.triangles;
 			for(int i=0;i<InstanceObjList.Length;i++)
 			{
-				if(InstanceObjList[i].Blend==BlendType.Null)
+				if(InstanceObjList[i].Blend==BlendType.CutOff)
 				{
 					countID=GenObjMesh(false, countID, vertices, uv, triangles, InstanceObjList[i]);
 				}
@@ -760,7 +760,7 @@ public class MapStruct
 			int[] triangles=mesh.triangles;
 			for(int i=0;i<InstanceObjList.Length;i++)
 			{
-				if(InstanceObjList[i].Blend==BlendType.Null)
+				if(InstanceObjList[i].Blend==BlendType.CutOff)
 				{
 					countID=GenObjAniMesh(false, countID, vertices, uv, triangles, InstanceObjList[i]);
 				}
@@ -900,7 +900,7 @@ public class MapStruct
 			Vector3[] vertices=mesh.vertices;
 			for(int i=0;i<InstanceObjList.Length;i++)
 			{
-				if(InstanceObjList[i].Blend==BlendType.Null)
+				if(InstanceObjList[i].Blend==BlendType.CutOff)
 				{
 					countID=GenObjAniMesh(false, countID, vertices, null, null, InstanceObjList[i]);
 				}
@@ -1304,7 +1304,7 @@ public class MapStruct
 	public int GenObjAniMesh(bool ShadowObj, int countID, Vector3[] vertices, Vector2[] uv, int[] triangles, MapSrcObject SourceObj)
 	{
 		if(SourceObj.ObjAni!=1){ return countID;}
-		if(SourceObj.Type!=ObjType.BlankObject){ return countID;}
+		if(SourceObj.Type!=ObjType.StandObject){ return countID;}
 		if(SourceObj.HideSelf==1){ return countID;}
 		if(ShadowObj)
 		{

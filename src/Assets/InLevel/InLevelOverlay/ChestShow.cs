@@ -19,7 +19,7 @@ public class ChestShow : MonoBehaviour {
 		CloseTime=0;
 		Panel.transform.localPosition=new Vector3(0,	500,	-10);
 	}
-	public void OpenPanel(string PanelDesc,string ItemIcon,float CloseTimes,bool showName){
+	public void OpenPanel(string PanelDesc,string ItemIcon,float CloseTimes,bool showName = true){
 		
 		if(showName){
 			Name.SetActive(true);

@@ -48,7 +48,7 @@ public class GameStageData : MonoSingleton<GameStageData>
 		}
 	}
 	
-	public void RequestSingleLeveInfo(bool Activity, bool Force, int LevelID, System.Action<RespLevelInfo> action)
+	public void RequestSingleLeveInfo(bool Activity, bool Force, int LevelID, System.Action<RespLevelInfo> action = null)
     {
 		if(MonoSingleton<WWWConnect>.ins.State!=E_ConnectionState.Local)
 		{

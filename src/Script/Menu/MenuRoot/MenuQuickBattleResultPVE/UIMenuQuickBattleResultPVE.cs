@@ -94,7 +94,7 @@ public class UIMenuQuickBattleResultPVE : MenuRootController
         });
 
         if (null != Singleton<MenuWorldMap>.ins.m_menuWorldMap && null != Singleton<MenuWorldMap>.ins.m_menuWorldMap.LevelInfo
-            && Singleton<MenuWorldMap>.ins.m_menuWorldMap.CurrType != E_WorldMapType.Activity)
+            && Singleton<MenuWorldMap>.ins.m_menuWorldMap.CurrType != (int)E_WorldMapType.Activity)
         {
             for (int i = 0; i < Singleton<MenuWorldMap>.ins.m_menuWorldMap.LevelInfo.stages[Singleton<MenuWorldMap>.ins.m_menuWorldMap.SelectId].achievementCompeleted.Length; i++)
             {
@@ -308,7 +308,7 @@ public class UIMenuQuickBattleResultPVE : MenuRootController
         {
             return;
         }
-        if (Singleton<MenuWorldMap>.ins.m_menuWorldMap.CurrType != E_WorldMapType.Activity)
+        if (Singleton<MenuWorldMap>.ins.m_menuWorldMap.CurrType != (int)E_WorldMapType.Activity)
         {
             Singleton<MenuWorldMap>.ins.m_menuWorldMap.LevelInfo.stages[Singleton<MenuWorldMap>.ins.m_menuWorldMap.SelectId].achievementCompeleted = m_achievementCompeleted;
             MonoSingleton<LoadMap>.ins.GetStandLevelInfo(data_, Singleton<MenuQuickBattleResultPVE>.ins.m_levelID);
