@@ -38,7 +38,7 @@ public class PathFinder
     /**
      * @brief 可否通行
      */
-    public bool IsWalkable(int X, int Y)
+    private bool IsWalkable(int X, int Y)
     {
         if (m_blocks == null || X < 0 || Y < 0 || X >= m_width || Y >= m_height)
         {
