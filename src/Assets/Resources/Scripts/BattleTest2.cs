@@ -115,7 +115,7 @@ public class BattleTest2 : MonoBehaviour
             maidInfo.UpdateForm();
 
             BattleUnit bu = maidInfo.GetBattleUnit(i, 0, testMaid.m_position + 1,
-                testMaid.m_position == m_testMaidCaptain ? E_BattleUnitType.Captain : 0);
+                testMaid.m_position == m_testMaidCaptain ? E_BattleUnitType.Leader : 0);
             team1.Add(bu);
         }
         initInfo.m_team1Init.SetFighters(team1);
@@ -139,7 +139,7 @@ public class BattleTest2 : MonoBehaviour
                 maidInfo.UpdateForm();
 
                 BattleUnit bu = maidInfo.GetBattleUnit(i + 5, 1, enemyMaid.m_position + 1,
-                    enemyMaid.m_position == m_enemyMaidCaptain ? E_BattleUnitType.Captain : 0);
+                    enemyMaid.m_position == m_enemyMaidCaptain ? E_BattleUnitType.Leader : 0);
                 team2.Add(bu);
             }
         }

@@ -25,7 +25,7 @@ public class MenuLOMO : MenuBase<MenuLOMO>
 	/// <summary>
 	/// start fade in.
 	/// </summary>
-	public void FadeIn(Color color, float duration, System.Action onFadeIn)
+	public void FadeIn(Color color, float duration, System.Action onFadeIn = null)
 	{
 		SetLayer(E_ModalLayer.Top);
 		Show(false);

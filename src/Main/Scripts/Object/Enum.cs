@@ -550,6 +550,7 @@ public enum E_SkillShakeType
     None = 0,
     ShakeTarget = 1,
     ShakeScreen = 2,
+    ShakeAttacker = 3,
 }
 
 public enum E_SkillTarget

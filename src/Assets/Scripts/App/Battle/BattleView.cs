@@ -51,7 +51,7 @@ public class BattleView : MonoBehaviour
 		}
 	}
 
-	public static void Play(BattleLog report, long myPlayerID)
+	public static void Play(BattleLog report, long myPlayerID = 0)
 	{
 		if (BattleManager.ins == null)
 		{
@@ -583,7 +583,7 @@ public class BattleView : MonoBehaviour
 		yield break;
 	}
 
-	public static void ScreenFlash(Action onFlashEnd)
+	public static void ScreenFlash(Action onFlashEnd = null)
 	{
 		Singleton<MenuBattle>.ins.m_menuCtrl.m_frontSprite.color = new Color(0f, 0f, 0f, 0f);
 		GameObject go = Singleton<MenuBattle>.ins.m_menuCtrl.m_frontSprite.gameObject;
@@ -605,7 +605,7 @@ public class BattleView : MonoBehaviour
 		};
 	}
 
-	public static void ShakeScreen(bool flag)
+	public static void ShakeScreen(bool flag = true)
 	{
 		Animation shakeAnim = MonoSingleton<MenuManager>.ins.StageCamera.animation;
 		if (flag)
@@ -835,7 +835,7 @@ public class BattleView : MonoBehaviour
 		yield break;
 	}
 
-	public static void PlayBattleResult(BattleLog battleLog, long myPlayerID)
+	public static void PlayBattleResult(BattleLog battleLog, long myPlayerID = 0)
 	{
 		if (Singleton<MenuBlackScreen>.ins.IsShown)
 		{

@@ -19,7 +19,7 @@ public class BattleProxy
 		Action<BattleLog> onFinished, 
 		E_BattleAssistType assistType,
 		int assistID,
-		Texture texBattle,
+		Texture texBattle = null,
 		int revengeFlag = 0)
     {
 		// for resume BGM purpose
@@ -219,7 +219,7 @@ public class BattleProxy
         return result;
     }
 
-    public static StartBattleResult StartTutorialBattle(BattleLog battleLog, bool redoBattle, Action<BattleLog> onFinished)
+    public static StartBattleResult StartTutorialBattle(BattleLog battleLog, bool redoBattle = false, Action<BattleLog> onFinished = null)
     {
         // for resume BGM purpose
 		s_lastBGMName = MonoSingleton<AudioManager>.ins.GetCurBGMName();

@@ -744,6 +744,7 @@ public class JFFighter
         BattleAction ba = team.InitOneActionLog();
         ba.Action = E_BattleAction.Heal;
         ba.m_actorIDs = new long[] { seat + team.teamId * 5 };
+        ba.m_targetIDs = new long[] { seat + team.teamId * 5 };
         ba.m_buffID = buff_data.id;
         ba.m_heals = new int[] { add_hp };
         actions_log.Add(ba);
@@ -759,8 +760,9 @@ public class JFFighter
         currentHP += add_hp;
 
         BattleAction ba = team.InitOneActionLog();
-        ba.Action = E_BattleAction.Damage;
+        ba.Action = E_BattleAction.Heal;
         ba.m_actorIDs = new long[] { seat + team.teamId * 5 };
+        ba.m_targetIDs = new long[] { seat + team.teamId * 5 };
         ba.m_actorTeam = team.teamId;
         ba.m_buffID = buff_data.id;
         ba.m_heals = new int[] { add_hp };

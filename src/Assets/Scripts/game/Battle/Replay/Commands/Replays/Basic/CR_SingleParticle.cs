@@ -74,7 +74,7 @@ public class CR_SingleParticle : CoroutineReturn
 		this.m_damageTime = damageTime;
 		this.m_soundName = string.Empty;
 		this.m_displayDamage = true;
-		this.m_shakeType = ((!flashScreen) ? E_SkillShakeType.NoShake : E_SkillShakeType.ShakeAttacker);
+		this.m_shakeType = ((!flashScreen) ? E_SkillShakeType.None : E_SkillShakeType.ShakeAttacker);
 		this.m_vibrate = flashScreen;
 		this.m_flashScreen = flashScreen;
 		this.m_playOneByOne = true;
