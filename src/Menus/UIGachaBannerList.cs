@@ -1,5 +1,6 @@
-using UnityEngine;
-
-public class UIGachaBannerList : MonoBehaviour
+/// <summary>
+/// 扭蛋界面的活动横幅列表
+/// </summary>
+public class UIGachaBannerList : UICKDraggableList<GachaBannerNode>
 {
 }

@@ -23,7 +23,7 @@ public class MenuBag : MenuBase<MenuBag>
     }
 
     //显示背包菜单
-    public void Show(System.Action onClose)
+    public void Show(System.Action onClose = null)
     {
         Show(true);
 

@@ -64,7 +64,7 @@ public class MenuBattlePrepare : MenuBase<MenuBattlePrepare>
         m_BGM = BGM;
 		m_revengeFlag = revengeFlag;
 
-        E_FormationCategory formationType = battleType == E_BattleType.Tower ? E_FormationCategory.Tower : E_FormationCategory.NormalMaid;
+        E_FormationCategory formationType = battleType == E_BattleType.Tower ? E_FormationCategory.Tower : E_FormationCategory.Explore;
         System.Collections.Generic.List<BattleUnit> units0 = Singleton<PlayerInfoManager>.ins.LocalPlayer.GetFrontBattleUnits( formationType );
         
         m_maidsBeforeBattle = new System.Collections.Generic.List<MaidInfo>();
@@ -105,7 +105,7 @@ public class MenuBattlePrepare : MenuBase<MenuBattlePrepare>
         m_BGM = BGM;
         m_revengeFlag = 0;
 
-        E_FormationCategory formationType = battleType == E_BattleType.Tower ? E_FormationCategory.Tower : E_FormationCategory.NormalMaid;
+        E_FormationCategory formationType = battleType == E_BattleType.Tower ? E_FormationCategory.Tower : E_FormationCategory.Explore;
         System.Collections.Generic.List<BattleUnit> units0 = Singleton<PlayerInfoManager>.ins.LocalPlayer.GetFrontBattleUnits(formationType);
 
         m_maidsBeforeBattle = new System.Collections.Generic.List<MaidInfo>();

@@ -5,7 +5,7 @@ public class MenuAnnounce : MenuBase<MenuAnnounce>
 {
 	public Action m_onClose;
 	
-	public void Show(Action onClose)
+	public void Show(Action onClose = null)
 	{
 		Singleton<MenuBulletin>.ins.Show();
 	}

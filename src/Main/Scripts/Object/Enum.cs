@@ -69,6 +69,7 @@ public enum ERewardType : byte
     REWARD_GOLD = 4,
     REWARD_FP = 5,
     REWARD_GACHA = 6,
+    REWARD_EXP = 7,
     REWARD_AP = 15,
     REWARD_BP = 16,
 }
@@ -82,6 +83,7 @@ public enum ETowerBoxReward : byte
     GOLD = 4,
     FP = 5,
     TICKET = 6,
+    RING = 7,
 }
 
 public enum ETowerTips : byte

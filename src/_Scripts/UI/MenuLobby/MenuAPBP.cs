@@ -12,7 +12,7 @@ public class MenuAPBP : MenuBase<MenuAPBP>
 		}
 	}
 
-	public void Show(E_MenuAPBP APOrBPOrSweepPoint, Action onChanged)
+	public void Show(E_MenuAPBP APOrBPOrSweepPoint, Action onChanged = null)
 	{
 		if (StaticConfigure.APP_REAGION == "CN" && APOrBPOrSweepPoint == E_MenuAPBP.AP)
 		{

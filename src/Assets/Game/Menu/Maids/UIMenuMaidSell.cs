@@ -25,7 +25,7 @@ public class UIMenuMaidSell : MenuRootController
 
 	public void UpdateCurMaidCost()
 	{
-		if (this.curDisintegrateType == E_MaidDisintegrateType.Money)
+		if (this.curDisintegrateType == E_MaidDisintegrateType.Sell)
 		{
 			if (this.m_curMaidNode == null)
 			{
@@ -65,7 +65,7 @@ public class UIMenuMaidSell : MenuRootController
 		{
 			if (maidSellNode != null)
 			{
-				if (this.curDisintegrateType == E_MaidDisintegrateType.Money)
+				if (this.curDisintegrateType == E_MaidDisintegrateType.Sell)
 				{
 					num += maidSellNode.m_info.CachedConf.sdGain;
 				}
@@ -75,7 +75,7 @@ public class UIMenuMaidSell : MenuRootController
 				}
 			}
 		}
-		this.m_lbMoneyTotal.text = num.ToString() + ((this.curDisintegrateType != E_MaidDisintegrateType.Money) ? string.Empty : "cc");
+		this.m_lbMoneyTotal.text = num.ToString() + ((this.curDisintegrateType != E_MaidDisintegrateType.Sell) ? string.Empty : "cc");
 	}
 
 	private void OnOK()
@@ -83,11 +83,11 @@ public class UIMenuMaidSell : MenuRootController
 		MaidInfo[] maidInfos = this.m_maidList.GetMaidInfos();
 		if (maidInfos.Length < 1)
 		{
-			Singleton<MenuMessageBox>.ins.Show(Localization.instance.Get((this.curDisintegrateType != E_MaidDisintegrateType.Money) ? "MAID_DedicationSelectTarget" : "MAID_DismissSelectTarget"), string.Empty, UIWidget.Pivot.Center, null, 0, E_ModalLayer.System);
+			Singleton<MenuMessageBox>.ins.Show(Localization.instance.Get((this.curDisintegrateType != E_MaidDisintegrateType.Sell) ? "MAID_DedicationSelectTarget" : "MAID_DismissSelectTarget"), string.Empty, UIWidget.Pivot.Center, null, 0, E_ModalLayer.System);
 		}
 		else if (StaticConfigureExtension.Exists<MaidInfo>(maidInfos, (MaidInfo x) => x.CachedConf.rarity >= 3))
 		{
-			Singleton<MenuMessageBox>.ins.Show(Localization.instance.Get((this.curDisintegrateType != E_MaidDisintegrateType.Money) ? "MAID_DedicationConfirm" : "MAID_DismissConfirm"), string.Empty, new Action<bool>(this.ConfirmOK), UIWidget.Pivot.Center, 0, E_ModalLayer.System);
+			Singleton<MenuMessageBox>.ins.Show(Localization.instance.Get((this.curDisintegrateType != E_MaidDisintegrateType.Sell) ? "MAID_DedicationConfirm" : "MAID_DismissConfirm"), string.Empty, new Action<bool>(this.ConfirmOK), UIWidget.Pivot.Center, 0, E_ModalLayer.System);
 		}
 		else
 		{
@@ -107,7 +107,7 @@ public class UIMenuMaidSell : MenuRootController
 		{
 			list.Add(maidIDs[i]);
 		}
-		if (this.curDisintegrateType == E_MaidDisintegrateType.Money)
+		if (this.curDisintegrateType == E_MaidDisintegrateType.Sell)
 		{
 			this.m_moneyBefore = Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money;
 		}
@@ -123,7 +123,7 @@ public class UIMenuMaidSell : MenuRootController
 		SimpleJson.JsonObject jsonObject = new SimpleJson.JsonObject();
 		jsonObject.Add("playerid", Singleton<PlayerInfoManager>.ins.LocalPlayer.id);
 		jsonObject.Add("target", list);
-		if (this.curDisintegrateType == E_MaidDisintegrateType.Money)
+		if (this.curDisintegrateType == E_MaidDisintegrateType.Sell)
 		{
 			MonoSingleton<WWWConnect>.ins.Request("area.playerHandler.soulSold", jsonObject, E_SignalType.OnPlayerChange, new Action<SimpleJson.JsonObject>(this.OnSoulSold));
 		}
@@ -139,7 +139,7 @@ public class UIMenuMaidSell : MenuRootController
 		{
 			return;
 		}
-		if (this.curDisintegrateType == E_MaidDisintegrateType.Money)
+		if (this.curDisintegrateType == E_MaidDisintegrateType.Sell)
 		{
 			int num = Mathf.Max(0, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money - this.m_moneyBefore);
 			Singleton<MenuMessageBox>.ins.Show(Localization.instance.Get("BTL_YouGot") + "\n" + string.Format(Localization.instance.Get("QUEST_GetCoin"), num), string.Empty, UIWidget.Pivot.Center, null, 0, E_ModalLayer.System);
@@ -190,7 +190,7 @@ public class UIMenuMaidSell : MenuRootController
 			{
 				MaidSelNode maidSelNode = new MaidSelNode();
 				maidSelNode.m_info = localPlayer.maidList[i];
-				if (this.curDisintegrateType == E_MaidDisintegrateType.Money && maidSelNode.m_info.CachedConf.canSoulDismiss == 0)
+				if (this.curDisintegrateType == E_MaidDisintegrateType.Sell && maidSelNode.m_info.CachedConf.canSoulDismiss == 0)
 				{
 					maidSelNode.m_isExcluded = true;
 					maidSelNode.m_reason = "MAID_ReasonCannotSell";

@@ -16,7 +16,7 @@ public class MenuWorldMap : MenuBase<MenuWorldMap>
 
         return true;
     }
-    public void Show(Action onClose)
+    public void Show(Action onClose = null)
     {
         base.Show(true);
         m_menuWorldMap = Controller as UIMenuWorldMap;

@@ -4,7 +4,7 @@ public class MenuCDKey : MenuBase<MenuCDKey>
 {
     public UIMenuCDKey m_menuCtrl;
 
-    public void Show(Action onClose)
+    public void Show(Action onClose = null)
     {
         base.Show(true);
         m_menuCtrl = Controller as UIMenuCDKey;

@@ -23,7 +23,7 @@ public class MenuAssistBoss : MenuBase<MenuAssistBoss>
         }
     }
 
-    public void Show (Action onClose)
+    public void Show (Action onClose = null)
     {
         Singleton<PlayerInfoManager>.ins.AssistBossData.MsgAssistBossList();
         m_onClose = onClose;

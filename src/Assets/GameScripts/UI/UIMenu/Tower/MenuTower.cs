@@ -21,7 +21,7 @@ public class MenuTower : MenuBase<MenuTower>
         return true;
     }
 
-    public void Show(Action onClose)
+    public void Show(Action onClose = null)
     {
         if (Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.lv < StaticConfigure.ins.playerAttr.towerLv)
         {

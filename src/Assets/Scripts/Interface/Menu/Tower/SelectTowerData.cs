@@ -195,7 +195,7 @@ public class SelectTowerData : MonoBehaviour {
         {
             switch (boxRewards[i].type)
             {
-                case (int)ERewardType.ITEM:
+                case (int)ERewardType.REWARD_PROPS:
                     ItemConfigure itemConfigure = StaticConfigure.ins.items.Find(x => x.ItemId == boxRewards[i].id);
                     if (itemConfigure != null)
                     {
@@ -209,7 +209,7 @@ public class SelectTowerData : MonoBehaviour {
                         m_boxInfo.Add(towerBoxInfo);
                     }
                     break;
-                case (int)ERewardType.MAID:
+                case (int)ERewardType.REWARD_MAID:
                     MaidConfigure maidInfo = StaticConfigure.ins.maids.Find(x => x.id == boxRewards[i].id);
                     bool checkMaids = false;
                     if (maidInfo != null)
@@ -235,7 +235,7 @@ public class SelectTowerData : MonoBehaviour {
                         }
                     }
                     break;
-                case (int)ERewardType.SILVER:
+                case (int)ERewardType.REWARD_SILVER:
                     TowerBoxInfo towerBoxInfo_Silver = new TowerBoxInfo();
                     towerBoxInfo_Silver.amount = boxRewards[i].count;
                     towerBoxInfo_Silver.name = "EXPLORE_Coin";
@@ -243,7 +243,7 @@ public class SelectTowerData : MonoBehaviour {
                     towerBoxInfo_Silver.type = ETowerBoxReward.SILVER;
                     m_boxInfo.Add(towerBoxInfo_Silver);
                     break;
-                case (int)ERewardType.GOLD:
+                case (int)ERewardType.REWARD_GOLD:
                     TowerBoxInfo towerBoxInfo_Gold = new TowerBoxInfo();
                     towerBoxInfo_Gold.amount = boxRewards[i].count;
                     towerBoxInfo_Gold.name = "EXPLORE_Gold";
@@ -251,7 +251,7 @@ public class SelectTowerData : MonoBehaviour {
                     towerBoxInfo_Gold.type = ETowerBoxReward.GOLD;
                     m_boxInfo.Add(towerBoxInfo_Gold);
                     break;
-                case (int)ERewardType.FPOINT:
+                case (int)ERewardType.REWARD_FP:
                     TowerBoxInfo towerBoxInfo_FP = new TowerBoxInfo();
                     towerBoxInfo_FP.amount = boxRewards[i].count;
                     towerBoxInfo_FP.name = "GACHA_Friend";
@@ -259,7 +259,7 @@ public class SelectTowerData : MonoBehaviour {
                     towerBoxInfo_FP.type = ETowerBoxReward.FP;
                     m_boxInfo.Add(towerBoxInfo_FP);
                     break;
-                case (int)ERewardType.TICKET:
+                case (int)ERewardType.REWARD_GACHA:
                     TowerBoxInfo towerBoxInfo_Ticket = new TowerBoxInfo();
                     towerBoxInfo_Ticket.amount = boxRewards[i].count;
                     towerBoxInfo_Ticket.name = "BAG_GachaTicket";
@@ -267,7 +267,7 @@ public class SelectTowerData : MonoBehaviour {
                     towerBoxInfo_Ticket.type = ETowerBoxReward.TICKET;
                     m_boxInfo.Add(towerBoxInfo_Ticket);
                     break;
-                case (int)ERewardType.EXP:
+                case (int)ERewardType.REWARD_EXP:
                     break;
             }
         }
@@ -1602,7 +1602,7 @@ public class SelectTowerData : MonoBehaviour {
         foreach (KeyValuePair<int, int> kvp in itemReward)
         {
             BoxReward boxReward = new BoxReward();
-            boxReward.type = (int)ERewardType.ITEM;
+            boxReward.type = (int)ERewardType.REWARD_PROPS;
             boxReward.id = kvp.Key;
             boxReward.mail = 0;
             boxReward.count = kvp.Value;
@@ -1611,7 +1611,7 @@ public class SelectTowerData : MonoBehaviour {
         foreach (KeyValuePair<int, int> kvp in maidReward)
         {
             BoxReward boxReward = new BoxReward();
-            boxReward.type = (int)ERewardType.MAID;
+            boxReward.type = (int)ERewardType.REWARD_MAID;
             boxReward.id = kvp.Key;
             boxReward.mail = 0;
             boxReward.count = kvp.Value;

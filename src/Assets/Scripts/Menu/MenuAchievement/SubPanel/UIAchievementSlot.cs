@@ -243,7 +243,7 @@ namespace Assets.Scripts.Menu.MenuAchievement.SubPanel
             SetMainUI(iconName, title, description, rewardDescription);
 
             yield return null;
-            if (CurrentState == AchievementDragSlotData.State.InProcessing)
+            if (CurrentState == AchievementDragSlotData.State.NotAvailable)
             {
                 if (CurrentCategory == 103 && !PlayerInfoManager.ins.LocalPlayer.profile.IsMonthlyPlayer)
                 {

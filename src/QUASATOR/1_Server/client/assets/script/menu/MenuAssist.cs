@@ -11,7 +11,7 @@ public class MenuAssist : MenuBase<MenuAssist>
 	{
 	}
 
-	public void Show(int fpScale)
+	public void Show(int fpScale = 1)
 	{
 		if (MonoSingleton<WWWConnect>.ins.State == E_ConnectionState.Local)
 			return;

@@ -58,7 +58,7 @@ namespace Assets.Scripts.Menu.MenuStoreUI.SubPanel.gold
 														}
 														else
 														{
-															Singleton<Assets.Scripts.Menu.MenuStore>.ins.Unload();
+															Singleton<MenuStore>.ins.Unload();
 														}
 													},
 													UIWidget.Pivot.Center,
@@ -78,7 +78,7 @@ namespace Assets.Scripts.Menu.MenuStoreUI.SubPanel.gold
 														}
 														else
 														{
-															Singleton<Assets.Scripts.Menu.MenuStore>.ins.Unload();
+															Singleton<MenuStore>.ins.Unload();
 														}
 													},
 													UIWidget.Pivot.Center,

@@ -61,7 +61,7 @@ namespace Assets.Scripts.Menu.MenuStoreUI.SubPanel.item
 														}
 														else
 														{
-															Singleton<Assets.Scripts.Menu.MenuStore>.ins.Unload();
+															Singleton<MenuStore>.ins.Unload();
 														}
 													},
 													UIWidget.Pivot.Center,
@@ -81,7 +81,7 @@ namespace Assets.Scripts.Menu.MenuStoreUI.SubPanel.item
 														}
 														else
 														{
-															Singleton<Assets.Scripts.Menu.MenuStore>.ins.Unload();
+															Singleton<MenuStore>.ins.Unload();
 														}
 													},
 													UIWidget.Pivot.Center,

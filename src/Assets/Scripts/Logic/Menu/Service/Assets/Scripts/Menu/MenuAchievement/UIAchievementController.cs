@@ -250,7 +250,7 @@ namespace Assets.Scripts.Menu.MenuAchievement
 					    configAchievement.ID == (index + 1) &&
 						!temp.Keys.Contains(configAchievement.CategoryType))
 					{
-						if (resultValue[index] == (Int32)AchievementDragSlotData.State.Receive)
+						if (resultValue[index] == (Int32)AchievementDragSlotData.State.Completed)
 						{
 							// 已领取的成就隐藏起来
 							continue;
@@ -342,7 +342,7 @@ namespace Assets.Scripts.Menu.MenuAchievement
 				{
 					availableList.Add(singleItem.Value);
 				}
-				else if (singleItem.Value.DataState == AchievementDragSlotData.State.Unavailable)
+				else if (singleItem.Value.DataState == AchievementDragSlotData.State.NotAvailable)
 				{
 					switch (singleItem.Value.Category)
 					{

@@ -46,7 +46,7 @@ public class UIMenuMaidFormation : MenuRootController
         m_tutorialPlayer = player;
         PlayerInfo _Player = LocalPlayer;
         {
-            if (m_category == E_FormationCategory.Normal)
+            if (m_category == E_FormationCategory.Explore)
             {
                 // front team
                 m_frontTeam = new List<long>(_Player.profile.formation.SubArray(0, 4)).FindAll(x => x > 0);
@@ -184,7 +184,7 @@ public class UIMenuMaidFormation : MenuRootController
 
     private void OnOK()
     {
-        if (m_frontTeam.Count < 1 && m_category == E_FormationCategory.Normal)
+        if (m_frontTeam.Count < 1 && m_category == E_FormationCategory.Explore)
         {
             OnFront();
             Singleton<MenuMessageBox>.ins.Show(Localization.instance.Get("MAID_frontOneMaid"), string.Empty, UIWidget.Pivot.Center, null);
@@ -206,7 +206,7 @@ public class UIMenuMaidFormation : MenuRootController
             _Send.Add("battleformation", _BattleFormation);
             _Send.Add("itemformation", m_itemFormation);
             _Send.Add("captain", m_captain);
-            if (m_category == E_FormationCategory.Normal)
+            if (m_category == E_FormationCategory.Explore)
             {
                 MonoSingleton<WWWConnect>.ins.Request("area.playerHandler.adjustBattleInfo", _Send, E_SignalType.OnUpdateFormation, (data) =>
                 {
@@ -239,7 +239,7 @@ public class UIMenuMaidFormation : MenuRootController
 
     private void SaveToLocalPlayer()
     {
-        if (m_category == E_FormationCategory.Normal)
+        if (m_category == E_FormationCategory.Explore)
         {
             for (int i = 0; i < 4; ++i)
             {
