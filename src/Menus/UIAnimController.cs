@@ -56,7 +56,7 @@ public class UIAnimController : MonoBehaviour
         get { return m_ignoreTimeScale ? Time.realtimeSinceStartup : Time.time; }
     }
 
-    public void Play(Action onFinished)
+    public void Play(Action onFinished = null)
     {
         Play(onFinished, 0f);
     }

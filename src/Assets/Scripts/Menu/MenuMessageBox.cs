@@ -28,7 +28,7 @@ public class MenuMessageBox : MenuBase<MenuMessageBox>
 	/// Show the specified text.
 	/// </summary>
 	/// <param name="text">Text.</param>
-	public void Show(string text, string title = "", UIWidget.Pivot pivot = UIWidget.Pivot.Center, System.Action onClick = null, int priority = 0, E_ModalLayer layer = E_ModalLayer.System)
+	public void Show(string text, string title = "", UIWidget.Pivot pivot = UIWidget.Pivot.Center, System.Action callbackEvent = null, int priority = 0, E_ModalLayer layer = E_ModalLayer.System)
 	{
 		SetLayer(layer);
 		if(IsShown && priority < m_curPriority) return;
@@ -36,7 +36,7 @@ public class MenuMessageBox : MenuBase<MenuMessageBox>
 		Show(true);
 
 		m_menuCtrl = Controller as UIMenuMessageBox;
-		m_menuCtrl.Initialize(text, title, onClick, null, pivot);
+		m_menuCtrl.Initialize(text, title, callbackEvent, null, pivot);
 		FadeIn();
 	}
 

@@ -1427,7 +1427,7 @@ public class UIMenuTower : MenuRootController
         {
             PlayerPrefs.SetInt("TipsQBNo", 1); //一个月只弹一次提示
             Singleton<MenuMessageBox>.ins.Show(string.Format(Localization.instance.Get("TOWER_TipsQBNo"),
-                StaticConfigure.ins.playerAttr.towerVipLv), callbackEvent: BuyMoneyTips);
+                StaticConfigure.ins.playerAttr.towerVipLv), string.Empty, BuyMoneyTips);
         }
     }
 
