@@ -396,6 +396,7 @@ namespace UnityEngine
             lock (s_types)
             {
                 if (s_types.TryGetValue(name, out found)) return found;
+                LoadReferencedAssemblies();
                 foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
                 {
                     if (a.IsDynamic) continue;
@@ -411,6 +412,20 @@ namespace UnityEngine
                 s_types[name] = found;
             }
             return found;
+        }
+
+        static bool s_referencesLoaded;
+
+        /// <summary>The scripts live in the game's script assemblies (Assembly-CSharp*.dll beside the program), which
+        /// the runtime loads only when first used: load them as the player does.</summary>
+        static void LoadReferencedAssemblies()
+        {
+            if (s_referencesLoaded) return;
+            s_referencesLoaded = true;
+            foreach (string file in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "Assembly-CSharp*.dll"))
+            {
+                try { Assembly.Load(AssemblyName.GetAssemblyName(file)); } catch (Exception) { }
+            }
         }
 
         internal static bool IsSerialized(FieldInfo f)
