@@ -445,14 +445,25 @@ namespace UnityEngine
         /// that are still null get blank placeholder children carrying that component (depth 3 at most).</summary>
         internal static void WirePlaceholderFields(Component c, int depth)
         {
-            if (depth >= 3 || c is Transform) return;
+            // the stand-ins' own components (NGUI's and the engine's) wire nothing: their fields hold assets
+            if (depth >= 3 || c.GetType().Assembly == typeof(Engine).Assembly) return;
             foreach (FieldInfo f in ScriptFields(c.GetType()))
             {
                 if (!IsSerialized(f)) continue;
                 Type ft = f.FieldType;
                 bool isGo = ft == typeof(GameObject);
-                if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft == typeof(Component))) continue;
+                if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft == typeof(Component))) continue;
                 if (f.GetValue(c) != null) continue;
+                Transform named = c.transform.Find(f.Name);
+                if (named != null)
+                {
+                    Component existing = isGo ? null : named.gameObject.GetComponent(ft);
+                    if (isGo) f.SetValue(c, named.gameObject);
+                    else if (existing != null) f.SetValue(c, existing);
+                    else if (!ft.IsAbstract) f.SetValue(c, named.gameObject.AddComponent(ft));
+                    continue;
+                }
+                if (!isGo && ft.IsAbstract) continue;
                 GameObject child = new GameObject(f.Name, c.m_gameObject.m_isAsset);
                 child.m_isPlaceholder = true;
                 child.m_placeholderDepth = depth + 1;

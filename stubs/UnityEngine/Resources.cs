@@ -85,10 +85,21 @@ namespace UnityEngine
             GameObject go = new GameObject(Path.GetFileName(path), true);
             go.m_isPlaceholder = true;
             if (!File.Exists(prefabFile)) return go;
+            // the children first
+            // (the deepest first), so that scripts find the children under their fields' names
+            List<string> children = new List<string>(), roots = new List<string>();
             foreach (string raw in File.ReadAllLines(prefabFile))
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
+                (line.IndexOf(':') >= 0 ? children : roots).Add(line);
+            }
+            List<string> lines = new List<string>(children);
+            lines.Sort((a, b) => Depth(b).CompareTo(Depth(a)));
+            lines.AddRange(roots);
+            foreach (string entry in lines)
+            {
+                string line = entry;
                 GameObject target = go;
                 int colon = line.IndexOf(':');
                 if (colon >= 0)
@@ -107,6 +118,8 @@ namespace UnityEngine
             }
             return go;
         }
+
+        static int Depth(string line) { return line.Substring(0, line.IndexOf(':')).Split('/').Length; }
 
         static GameObject ChildAt(GameObject root, string childPath)
         {
