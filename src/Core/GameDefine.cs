@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -21,9 +22,28 @@ public class GameDefine : Singleton<GameDefine>
     public string AUTH_IP = "127.0.0.1";
     public int AUTH_PORT = 3014;
 
-    /// <summary>The bundle servers: a folder of this machine read through file://.</summary>
+    /// <summary>The analytics (DMP) server, host:port: the stand-in game server answers it.</summary>
+    public string DMP_HOST = "127.0.0.1:3014";
+
+    /// <summary>The bundle servers: the checkout's BundleServer folder, read through file://.</summary>
     public string[] BUNDLE_SERVER_PATH_ROOT_LIST = new string[]
     {
-        "file://" + Application.dataPath + "/BundleServer/",
+        "file://" + FindBundleServerFolder() + "/",
     };
+
+    /// <summary>
+    /// The BundleServer folder of the checkout the program runs from (the nearest one above it).
+    /// </summary>
+    public static string FindBundleServerFolder()
+    {
+        for (DirectoryInfo dir = new DirectoryInfo(Application.dataPath); dir != null; dir = dir.Parent)
+        {
+            string candidate = Path.Combine(dir.FullName, "BundleServer");
+            if (Directory.Exists(candidate))
+            {
+                return candidate;
+            }
+        }
+        return Path.Combine(Application.dataPath, "BundleServer");
+    }
 }

@@ -1,11 +1,19 @@
-// Stand-in for the game's Pomelo server: the start issue fills it.
+// Stand-in for the game's Pomelo server: `dotnet run --project stubs/GameServer [PORT]` listens on 127.0.0.1
+// (the port in GameDefine by default) and serves until it is stopped.
+using System;
+using System.Threading;
+
 namespace GameServer
 {
     public static class Program
     {
         public static int Main(string[] args)
         {
-            System.Console.WriteLine("GameServer stand-in: nothing to serve yet.");
+            int port = args.Length > 0 ? int.Parse(args[0]) : Singleton<GameDefine>.ins.GATE_PORT;
+            World world = new World(BundleData.FindFolder(AppContext.BaseDirectory));
+            Server server = new Server(port, world);
+            server.Start();
+            Thread.Sleep(Timeout.Infinite);
             return 0;
         }
     }

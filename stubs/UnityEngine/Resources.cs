@@ -43,7 +43,8 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            if (string.IsNullOrEmpty(path)) return null;
+            // a path that climbs out of the Resources folder names nothing in it
+            if (string.IsNullOrEmpty(path) || Array.IndexOf(path.Replace('\\', '/').Split('/'), "..") >= 0) return null;
             string basePath = Path.Combine(RootPath, path.Replace('\\', '/'));
             bool wantsAny = systemTypeInstance == null || systemTypeInstance == typeof(Object);
             if (wantsAny || systemTypeInstance == typeof(TextAsset))
@@ -239,7 +240,8 @@ namespace UnityEngine
                 Uri uri;
                 if (Uri.TryCreate(address, UriKind.Absolute, out uri) && uri.IsFile)
                 {
-                    string path = uri.LocalPath;
+                    string path = Uri.UnescapeDataString(uri.AbsolutePath);
+                    if (!string.IsNullOrEmpty(uri.Host)) path = "/" + uri.Host + path; // "file:////dir": no UNC hosts here
                     if (!File.Exists(path)) throw new FileNotFoundException("Couldn't open file " + path);
                     m_bytes = File.ReadAllBytes(path);
                 }

@@ -45,7 +45,7 @@ public class WWWConnect : MonoSingleton<WWWConnect>
     private E_PlayerStage m_stage = E_PlayerStage.Lobby;
 
     // for cloud analytics
-    string DMPHost = "dmp.mobage.cn";
+    string DMPHost { get { return Singleton<GameDefine>.ins.DMP_HOST; } }
     int MobageAppId = 0;
     string DMPKey = "YOUR_DMP_KEY&";
     string DMPPath = "/action";

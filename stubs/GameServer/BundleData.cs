@@ -1,0 +1,74 @@
+// Stand-in game server: makes the bundle server's binary files from the readable ones beside them, with the
+// game's own SerializerExtension and CLZF2 – Configure.bytes from Configure.json, BundleInfo.bytes from the
+// bundle files present and BundleVersion.txt.
+using System.Collections.Generic;
+using System.IO;
+
+namespace GameServer
+{
+    public static class BundleData
+    {
+        const string PLATFORM = "Android";
+
+        /// <summary>The checkout's BundleServer folder, the nearest one above the given folder.</summary>
+        public static string FindFolder(string start)
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+            {
+                string candidate = Path.Combine(dir.FullName, "BundleServer");
+                if (Directory.Exists(candidate)) return candidate;
+            }
+            throw new DirectoryNotFoundException("No BundleServer folder above " + start);
+        }
+
+        /// <summary>Writes Configure.bytes and BundleInfo.bytes; gives back the tables.</summary>
+        public static StaticConfigure Make(string bundleFolder)
+        {
+            string platform = Path.Combine(bundleFolder, PLATFORM);
+            StaticConfigure configure = File.ReadAllText(Path.Combine(platform, "Configure.json")).FromJSonString<StaticConfigure>();
+            configure.version = int.Parse(File.ReadAllText(Path.Combine(platform, "ConfigureVersion.txt")).Trim());
+            WriteIfChanged(Path.Combine(platform, "Configure.bytes"), CLZF2.Compress(configure.ToProtoBuff()));
+
+            BundleInfo info = new BundleInfo();
+            info.version = int.Parse(File.ReadAllText(Path.Combine(platform, "BundleVersion.txt")).Trim());
+            List<string> bundles = new List<string>(Directory.GetFiles(platform, "*.unity3d", SearchOption.AllDirectories));
+            bundles.Sort(System.StringComparer.Ordinal);
+            foreach (string file in bundles)
+            {
+                string path = Path.GetRelativePath(platform, file).Replace('\\', '/');
+                path = path.Substring(0, path.Length - ".unity3d".Length);
+                info.metaList.Add(new BundleMeta { path = path, md5 = BundleMeta.GetMD5HashFromFile(file) });
+            }
+            // the server's own files beside the bundles (banners, bulletins), which CKResMgr loads as "../WWWLoad/..."
+            string wwwLoad = Path.Combine(bundleFolder, "WWWLoad");
+            string bulletins = Path.Combine(wwwLoad, "BulletinRes", "bulletins.json");
+            if (File.Exists(bulletins))
+                WriteIfChanged(Path.ChangeExtension(bulletins, ".bytes"), File.ReadAllText(bulletins).FromJSonString<List<CKBulletin>>().ToProtoBuff());
+            if (Directory.Exists(wwwLoad))
+            {
+                List<string> files = new List<string>(Directory.GetFiles(wwwLoad, "*", SearchOption.AllDirectories));
+                files.Sort(System.StringComparer.Ordinal);
+                foreach (string file in files)
+                {
+                    if (file.EndsWith(".json")) continue;
+                    string path = "../" + Path.GetRelativePath(bundleFolder, file).Replace('\\', '/');
+                    path = path.Substring(0, path.Length - Path.GetExtension(file).Length);
+                    info.metaList.Add(new BundleMeta { path = path, md5 = BundleMeta.GetMD5HashFromFile(file) });
+                }
+            }
+            WriteIfChanged(Path.Combine(platform, "BundleInfo.bytes"), info.ToProtoBuff());
+            StaticConfigure.CreateByBytes(File.ReadAllBytes(Path.Combine(platform, "Configure.bytes")));
+            return configure;
+        }
+
+        static void WriteIfChanged(string path, byte[] bytes)
+        {
+            if (File.Exists(path))
+            {
+                byte[] old = File.ReadAllBytes(path);
+                if (old.Length == bytes.Length && System.Linq.Enumerable.SequenceEqual(old, bytes)) return;
+            }
+            File.WriteAllBytes(path, bytes);
+        }
+    }
+}
