@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public class GameDefine : Singleton<GameDefine>
 {
-    /// <summary>Whether sign-in and billing go through the Mobage SDK.</summary>
-    public bool MOBAGE = false;
+    /// <summary>Whether sign-in and billing go through the Mobage SDK (on where the MOBAGE environment variable is 1).</summary>
+    public bool MOBAGE = System.Environment.GetEnvironmentVariable("MOBAGE") == "1";
 
     public bool SHOW_CHEAT = false;
     public bool SHOW_FPS = false;

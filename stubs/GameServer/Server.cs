@@ -139,6 +139,7 @@ namespace GameServer
             }
             if (type != PomeloProtocol.Request && type != PomeloProtocol.Notify) return;
             string route = frame["route"] as string;
+            Log((session.Player != null ? session.Player.UserName : "-") + " " + route);
             JsonObject ack;
             RouteHandler handler;
             lock (World)

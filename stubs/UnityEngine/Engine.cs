@@ -98,6 +98,19 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Ends the running program's scene in this process, as quitting the player does: every object
+        /// (those kept through loads too) is destroyed and nothing is left pending, so the host can start again.</summary>
+        public static void Reset()
+        {
+            foreach (GameObject go in GameObject.SceneObjects())
+                if (!go.m_destroyed && go.m_transform.parent == null) go.DestroyNow();
+            s_destroyAtEnd.Clear();
+            s_destroyLater.Clear();
+            s_invokes.Clear();
+            s_pendingLevel = null;
+            QuitRequested = false;
+        }
+
         static string s_pendingLevel;
         internal static void LoadLevel(string name) { s_pendingLevel = name; }
 
