@@ -16,14 +16,24 @@ public class GameDefine : Singleton<GameDefine>
 
     /// <summary>The gate server (Pomelo) that hands out the connector.</summary>
     public string GATE_IP = "127.0.0.1";
-    public int GATE_PORT = 3014;
+    public int GATE_PORT = ServerPort;
 
     /// <summary>The Mobage auth server (Pomelo).</summary>
     public string AUTH_IP = "127.0.0.1";
-    public int AUTH_PORT = 3014;
+    public int AUTH_PORT = ServerPort;
 
     /// <summary>The analytics (DMP) server, host:port: the stand-in game server answers it.</summary>
-    public string DMP_HOST = "127.0.0.1:3014";
+    public string DMP_HOST = "127.0.0.1:" + ServerPort;
+
+    /// <summary>The port of the servers on this machine: GAME_SERVER_PORT in the environment, else 3014.</summary>
+    public static int ServerPort
+    {
+        get
+        {
+            int port;
+            return int.TryParse(System.Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out port) ? port : 3014;
+        }
+    }
 
     /// <summary>The bundle servers: the checkout's BundleServer folder, read through file://.</summary>
     public string[] BUNDLE_SERVER_PATH_ROOT_LIST = new string[]

@@ -1,8 +1,9 @@
 // Stand-in game server: makes the bundle server's binary files from the readable ones beside them, with the
-// game's own SerializerExtension and CLZF2 – Configure.bytes from Configure.json, BundleInfo.bytes from the
+// game's own SerializerExtension and CLZF2 – Configure.bytes from the tables in Configure/, BundleInfo.bytes from the
 // bundle files present and BundleVersion.txt.
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 namespace GameServer
 {
@@ -25,7 +26,7 @@ namespace GameServer
         public static StaticConfigure Make(string bundleFolder)
         {
             string platform = Path.Combine(bundleFolder, PLATFORM);
-            StaticConfigure configure = File.ReadAllText(Path.Combine(platform, "Configure.json")).FromJSonString<StaticConfigure>();
+            StaticConfigure configure = ReadTables(Path.Combine(platform, "Configure"));
             configure.version = int.Parse(File.ReadAllText(Path.Combine(platform, "ConfigureVersion.txt")).Trim());
             WriteIfChanged(Path.Combine(platform, "Configure.bytes"), CLZF2.Compress(configure.ToProtoBuff()));
 
@@ -59,6 +60,38 @@ namespace GameServer
             WriteIfChanged(Path.Combine(platform, "BundleInfo.bytes"), info.ToProtoBuff());
             StaticConfigure.CreateByBytes(File.ReadAllBytes(Path.Combine(platform, "Configure.bytes")));
             return configure;
+        }
+
+        /// <summary>The tables: Configure/NAME.jsonl holds the rows of table NAME, one JSON object a line;
+        /// Configure/NAME.json the value of a single member. A table without a file is empty.</summary>
+        static StaticConfigure ReadTables(string folder)
+        {
+            StaticConfigure configure = (StaticConfigure)System.Activator.CreateInstance(typeof(StaticConfigure), true);
+            foreach (FieldInfo f in typeof(StaticConfigure).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                string rows = Path.Combine(folder, f.Name + ".jsonl");
+                string single = Path.Combine(folder, f.Name + ".json");
+                if (f.FieldType.IsArray)
+                {
+                    System.Type element = f.FieldType.GetElementType();
+                    List<object> list = new List<object>();
+                    if (File.Exists(rows))
+                        foreach (string line in File.ReadAllLines(rows))
+                            if (line.Trim().Length > 0) list.Add(FromJson(line, element));
+                    System.Array array = System.Array.CreateInstance(element, list.Count);
+                    for (int i = 0; i < list.Count; i++) array.SetValue(list[i], i);
+                    f.SetValue(configure, array);
+                }
+                else if (File.Exists(single)) f.SetValue(configure, FromJson(File.ReadAllText(single), f.FieldType));
+                else if (!f.FieldType.IsValueType && f.GetValue(configure) == null) f.SetValue(configure, System.Activator.CreateInstance(f.FieldType, true));
+            }
+            return configure;
+        }
+
+        static object FromJson(string json, System.Type type)
+        {
+            MethodInfo read = typeof(SerializerExtension).GetMethod("FromJSonString").MakeGenericMethod(type);
+            return read.Invoke(null, new object[] { json });
         }
 
         static void WriteIfChanged(string path, byte[] bytes)

@@ -41,8 +41,9 @@ namespace GameServer
         public static void Register(Server server)
         {
             World world = server.World;
-            RegisterLobby(server);
-            RegisterMap(server);
+            // each part's routes: every static RegisterX(Server) of this class
+            foreach (System.Reflection.MethodInfo m in typeof(Routes).GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+                if (m.Name.StartsWith("Register") && m.GetParameters().Length == 1) m.Invoke(null, new object[] { server });
 
             server.On("gate.gateHandler.queryconnector", (s, msg) => new JsonObject
             {

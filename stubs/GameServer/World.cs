@@ -7,7 +7,7 @@ using SimpleJson;
 namespace GameServer
 {
     /// <summary>One player of the server: the data the client's PlayerInfo reads, and what only the server keeps.</summary>
-    public class PlayerState
+    public partial class PlayerState
     {
         public string UserName;
         public string Password;
@@ -31,16 +31,16 @@ namespace GameServer
         {
             BundleFolder = bundleFolder;
             Configure = BundleData.Make(bundleFolder);
-            string seeds = Path.Combine(AppContext.BaseDirectory, "Players.json");
-            if (File.Exists(seeds)) Seed(File.ReadAllText(seeds));
+            string seeds = Path.Combine(AppContext.BaseDirectory, "Players.jsonl");
+            if (File.Exists(seeds))
+                foreach (string line in File.ReadAllLines(seeds))
+                    if (line.Trim().Length > 0) Seed((JsonObject)SimpleJson.SimpleJson.DeserializeObject(line));
         }
 
-        /// <summary>Players who have played before (the beginner guide done): user, password, name, level, money, gold.</summary>
-        public void Seed(string json)
+        /// <summary>A player who has played before (the beginner guide done): user, password, name, level, money, gold.</summary>
+        public PlayerState Seed(JsonObject seed)
         {
-            foreach (object o in (JsonArray)SimpleJson.SimpleJson.DeserializeObject(json))
             {
-                JsonObject seed = (JsonObject)o;
                 PlayerState p = Create(Routes.Str(seed, "user"), Routes.Str(seed, "password"));
                 p.GuideCompleted = true;
                 p.Info.profile.name = Routes.Str(seed, "name");
@@ -48,6 +48,13 @@ namespace GameServer
                 p.Info.profile.exp = Routes.Int(seed, "exp");
                 p.Info.profile.money = Routes.Int(seed, "money");
                 p.Info.profile.gold = Routes.Int(seed, "gold");
+                object list;
+                if (seed.TryGetValue("maids", out list))
+                    foreach (object configid in (JsonArray)list) AddMaid(p, Convert.ToInt32(configid));
+                if (seed.TryGetValue("items", out list))
+                    foreach (object item in (JsonArray)list)
+                        AddItem(p, Routes.Int((JsonObject)item, "configid"), Routes.Int((JsonObject)item, "amount", 1));
+                return p;
             }
         }
 
@@ -100,6 +107,29 @@ namespace GameServer
             PlayerState player = new PlayerState { UserName = userName, Password = password, Info = info };
             m_players[userName] = player;
             return player;
+        }
+
+        long m_nextMaidId = 1;
+
+        /// <summary>A new maid of that configure id, at level 1, in the player's collection.</summary>
+        public MaidInfo AddMaid(PlayerState p, int configid)
+        {
+            MaidInfo maid = new MaidInfo { id = m_nextMaidId++, configid = configid, lv = 1 };
+            p.Info.maidList.Add(maid);
+            return maid;
+        }
+
+        /// <summary>Adds items of that configure id to the player's bag.</summary>
+        public ItemInfo AddItem(PlayerState p, int configid, int amount)
+        {
+            ItemInfo item = p.Info.itemList.Find(x => x.configid == configid);
+            if (item == null)
+            {
+                item = new ItemInfo { configid = configid, amount = 0 };
+                p.Info.itemList.Add(item);
+            }
+            item.amount += amount;
+            return item;
         }
 
         /// <summary>The player's data as the onPlayerAll push carries it.</summary>
