@@ -13,7 +13,7 @@ namespace Game.Tests
 {
     /// <summary>The program as the host starts it (the Splash scene, then Startup), against a stand-in game
     /// server of its own on a free port, in a fresh data folder.</summary>
-    public sealed class TestGame : IDisposable
+    public sealed partial class TestGame : IDisposable
     {
         public readonly Server Server;
         public readonly Host.Player Player;
