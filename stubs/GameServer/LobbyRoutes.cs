@@ -9,10 +9,18 @@ namespace GameServer
         {
             World world = server.World;
 
-            // the lobby's hint flags: none pending on this server
+            // the lobby's hint flags the player has pending
             server.On("area.mailHandler.getNotifyFlag", (s, msg) =>
             {
-                s.Push("onNotifyFlag", new JsonObject { { "flag", 0 } });
+                s.Push("onNotifyFlag", new JsonObject { { "flag", s.Player.NotifyFlag } });
+                return null;
+            });
+
+            // a hint seen: its bits cleared, the flags left pushed back
+            server.On("area.mailHandler.clearNotifyFlag", (s, msg) =>
+            {
+                s.Player.NotifyFlag &= ~(uint)Long(msg, "mask");
+                s.Push("onNotifyFlag", new JsonObject { { "flag", s.Player.NotifyFlag } });
                 return null;
             });
 

@@ -161,6 +161,8 @@ namespace GameServer
             }
             if (!ack.ContainsKey("_c")) ack["_c"] = OK;
             ack["_t"] = World.Now;
+            // every ack carries the player's hint flags (the client's WWWConnect reads "_n")
+            if (session.Player != null && !ack.ContainsKey("_n")) ack["_n"] = session.Player.NotifyFlag;
             if (type == PomeloProtocol.Request)
                 session.Send(new JsonObject { { "type", PomeloProtocol.Response }, { "id", frame["id"] }, { "body", ack } });
         }

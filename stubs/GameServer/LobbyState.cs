@@ -1,0 +1,11 @@
+// Stand-in game server: what the lobby part keeps of a player (hint flags, gift codes taken, profile texts).
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    public partial class PlayerState
+    {
+        /// <summary>The lobby's hint flags (E_HintType bits: new mail, friend request...) not yet cleared.</summary>
+        public uint NotifyFlag;
+    }
+}

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LobbyTests
+    {
+        static string L(string key) { return Localization.instance.Get(key); }
+
+        [Fact]
+        public void LobbyShowsThePlayerAsksForHintsAndStagesAndItsButtonsOpenTheirMenus()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.NotifyFlag = (uint)E_HintType.NewFriendRequest;
+                alice.Stages[5001] = new List<StageInfoData> { new StageInfoData { configid = 5001, firstCompeleted = 1 } };
+                game.EnterLobby();
+                string screen = game.Screen;
+                Assert.Contains("m_lbPlayerName \"Alice\"", screen);
+                Assert.Contains("m_lbAPCurrent \"100\"", screen);
+                Assert.Contains("m_lbGold \"120", screen);
+                // the stage records the lobby preloaded (getAllLevelInfo), the activity level (getActivityLevels)
+                GameStageData stages = MonoSingleton<GameStageData>.ins;
+                int i = System.Array.IndexOf(stages.levelsID, 5001);
+                Assert.True(game.RunUntil(() => stages.levelsInfo[i] != null));
+                Assert.Equal(1, stages.levelsInfo[i].stages[0].firstCompeleted);
+                Assert.NotNull(stages.ActivitylevelsInfo);
+                // the hint flag the server holds shows in the lobby tip once the stone maid wakes up
+                Assert.True(MonoSingleton<GameHintManager>.ins.IsNew(E_HintType.NewFriendRequest));
+                game.Do("click m_stone Activate");
+                Assert.True(game.RunUntil(() => TestGame.Label("LobbyTip/m_label") == L("HINT_NewFriendRequest")));
+                MonoSingleton<GameHintManager>.ins.ResetFlag(E_HintType.NewFriendRequest);
+                Assert.True(game.RunUntil(() => !MonoSingleton<GameHintManager>.ins.IsNew(E_HintType.NewFriendRequest)));
+                Assert.Equal(0u, alice.NotifyFlag);
+                // the buttons
+                game.Do("click MenuLobby OnOpenCDKey");
+                Assert.True(game.RunUntil(() => Singleton<MenuCDKey>.ins.IsShown));
+                Singleton<MenuCDKey>.ins.Hide();
+                Singleton<MenuBulletin>.ins.Hide();
+                game.Do("click MenuLobby OnPublicInfo");
+                Assert.True(game.RunUntil(() => Singleton<MenuBulletin>.ins.IsShown));
+            }
+        }
+    }
+}
