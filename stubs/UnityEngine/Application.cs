@@ -67,7 +67,14 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
-        public static void Quit() { Debug.Log("Application.Quit"); Engine.QuitRequested = true; }
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+            Engine.QuitRequested = true;
+            // as Unity does before the player quits: every script's OnApplicationQuit
+            foreach (Object o in Object.FindObjectsOfType(typeof(GameObject)))
+                ((GameObject)o).SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+        }
         public static void CancelQuit() { Engine.QuitRequested = false; }
         public static void LoadLevel(string name) { Engine.LoadLevel(name); }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }

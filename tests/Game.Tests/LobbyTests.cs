@@ -42,5 +42,21 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Singleton<MenuBulletin>.ins.IsShown));
             }
         }
+
+        [Fact]
+        public void BackKeyAsksBeforeQuittingNoCancelsYesQuits()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobby();
+                game.Do("key Escape", "frames 3");
+                Assert.Equal(L("LOBBY_SureQuitGame"), game.MessageBoxText);
+                game.Do("click MenuMessageBox OnCancel", "frames 3");
+                Assert.False(UnityEngine.Engine.QuitRequested);
+                Assert.Null(game.MessageBoxText);
+                game.Do("key Escape", "frames 3", "click MenuMessageBox OnOK");
+                Assert.True(UnityEngine.Engine.QuitRequested);
+            }
+        }
     }
 }
