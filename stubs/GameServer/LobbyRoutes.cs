@@ -1,4 +1,8 @@
-// Stand-in game server: what the lobby asks for when it opens (hints, the news ticker).
+// Stand-in game server: what the lobby asks for when it opens (hints, the news ticker) and its menus' routes
+// (AP/BP restore, profile, gift codes, bulletins).
+using System;
+using System.Collections.Generic;
+using System.IO;
 using SimpleJson;
 
 namespace GameServer
@@ -8,6 +12,11 @@ namespace GameServer
         static void RegisterLobby(Server server)
         {
             World world = server.World;
+            // the broadcasts the server starts with
+            string seeds = Path.Combine(AppContext.BaseDirectory, "Broadcasts.jsonl");
+            if (File.Exists(seeds))
+                foreach (string line in File.ReadAllLines(seeds))
+                    if (line.Trim().Length > 0) world.Broadcasts.Add((JsonObject)SimpleJson.SimpleJson.DeserializeObject(line));
 
             // the lobby's hint flags the player has pending
             server.On("area.mailHandler.getNotifyFlag", (s, msg) =>
@@ -40,11 +49,14 @@ namespace GameServer
                 return null;
             });
 
-            // the news ticker: the broadcasts the server holds now
+            // the news ticker: the broadcasts whose time (starttime, for duration seconds) covers now, the
+            // highest priority first
             server.On("connector.entryHandler.getBroadcast", (s, msg) =>
             {
+                List<JsonObject> now = world.Broadcasts.FindAll(b => Int(b, "starttime") <= world.Now && world.Now < Int(b, "starttime") + Int(b, "duration"));
+                now.Sort((a, b) => Int(b, "priority").CompareTo(Int(a, "priority")));
                 JsonArray content = new JsonArray();
-                foreach (JsonObject b in world.Broadcasts) content.Add(b);
+                foreach (JsonObject b in now) content.Add(b);
                 return new JsonObject { { "content", content } };
             });
         }

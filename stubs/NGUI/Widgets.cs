@@ -72,7 +72,10 @@ public class UILabel : UIWidget
     [SerializeField] UIFont mFont;
 
     public string text { get { return mText; } set { mText = value ?? string.Empty; } }
-    public UIFont font { get { return mFont; } set { mFont = value; } }
+    /// <summary>The label's font; a label of a prefab that is not here has a blank one, as the prefab's would be set.</summary>
+    public UIFont font { get { if (mFont == null) mFont = BlankFont; return mFont; } set { mFont = value; } }
+    static UIFont s_blankFont;
+    static UIFont BlankFont { get { if (s_blankFont == null) s_blankFont = new GameObject("Font", true).AddComponent<UIFont>(); return s_blankFont; } }
     public int lineWidth { get; set; }
     public int spacingX { get; set; }
     public int spacingY { get; set; }

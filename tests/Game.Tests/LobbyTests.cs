@@ -58,5 +58,32 @@ namespace Game.Tests
                 Assert.True(UnityEngine.Engine.QuitRequested);
             }
         }
+
+        static SimpleJson.JsonObject Broadcast(int start, int duration, int priority, string content)
+        {
+            return new SimpleJson.JsonObject { { "starttime", start }, { "duration", duration }, { "priority", priority }, { "interval", 1 }, { "repeat", 1 }, { "content", content } };
+        }
+
+        [Fact]
+        public void NewsTickerShowsTheBroadcastsOfNowAndAsksAgainEvery300Seconds()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.World world = game.Server.World;
+                world.Broadcasts.Clear();
+                world.Broadcasts.Add(Broadcast(world.Now - 100, 50, 9, "Over already"));
+                world.Broadcasts.Add(Broadcast(world.Now - 100, 3600, 1, "Double gold this week"));
+                world.Broadcasts.Add(Broadcast(world.Now + 3600, 3600, 9, "Not yet"));
+                game.EnterLobby();
+                Assert.True(game.RunUntil(() => TestGame.Label("MenuBusyText/m_lab") == "Double gold this week"));
+                world.Broadcasts.Add(Broadcast(world.Now - 1, 3600, 5, "New maid arrived"));
+                try
+                {
+                    UnityEngine.Time.timeScale = 2000f;
+                    Assert.True(game.RunUntil(() => TestGame.Label("MenuBusyText/m_lab") == "New maid arrived", 200));
+                }
+                finally { UnityEngine.Time.timeScale = 1f; }
+            }
+        }
     }
 }
