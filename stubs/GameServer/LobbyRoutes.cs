@@ -9,9 +9,72 @@ namespace GameServer
 {
     public static partial class Routes
     {
+        /// <summary>Error codes of the lobby's routes (the client shows ERR_code).</summary>
+        const int ERR_ITEM_NOT_ENOUGH = 5001;
+
+        /// <summary>The item each restore type uses when the request names none (MenuAPBP: AP, BP, sweep points).</summary>
+        static readonly Dictionary<int, int> RestoreItems = new Dictionary<int, int> { { 1, 108 }, { 2, 109 }, { 3, 110 } };
+
+        /// <summary>Sweep points one sweep ticket gives back (as MenuSP counts the tickets it needs).</summary>
+        const int SWEEP_POINTS_A_TICKET = 5;
+
+        /// <summary>Takes that many items of the player's bag; false (nothing taken) when there are fewer.</summary>
+        internal static bool LobbyTakeItem(PlayerState p, int configid, int amount)
+        {
+            ItemInfo item = p.Info.itemList.Find(x => x.configid == configid);
+            if (item == null || item.amount < amount) return false;
+            item.amount -= amount;
+            if (item.amount == 0) p.Info.itemList.Remove(item);
+            return true;
+        }
+
+        /// <summary>The player's change as the onPlayerChange push carries it: the profile fields given, the items
+        /// of those ids as they are now (deleted where none are left).</summary>
+        internal static void LobbyPushChange(Session s, JsonObject profile, params int[] itemIds)
+        {
+            PlayerInfo info = s.Player.Info;
+            JsonObject change = new JsonObject { { "uid", info.uid }, { "id", info.id } };
+            if (profile != null) change["profile"] = profile;
+            JsonArray mod = new JsonArray(), del = new JsonArray();
+            foreach (int id in itemIds)
+            {
+                int n = info.GetItemCount(id);
+                if (n > 0) mod.Add(new JsonObject { { "configid", id }, { "amount", n } });
+                else del.Add(id);
+            }
+            if (mod.Count > 0) change["items_mod"] = mod;
+            if (del.Count > 0) change["items_del"] = del;
+            s.Push("onPlayerChange", change);
+        }
+
+        /// <summary>A refusal of a route the client waits on onPlayerChange for: the push carries the error code
+        /// (the ack stays OK: an error ack is the client's fatal case).</summary>
+        internal static JsonObject LobbyRefuseChange(Session s, int code)
+        {
+            s.Push("onPlayerChange", new JsonObject { { "uid", s.Player.Info.uid }, { "id", s.Player.Info.id }, { "_c", code } });
+            return null;
+        }
+
         static void RegisterLobby(Server server)
         {
             World world = server.World;
+            // the seed players' AP, BP, sweep points and hint flags, where their line gives them
+            string players = Path.Combine(AppContext.BaseDirectory, "Players.jsonl");
+            if (File.Exists(players))
+                foreach (string line in File.ReadAllLines(players))
+                {
+                    if (line.Trim().Length == 0) continue;
+                    JsonObject seed = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(line);
+                    PlayerState p = world.Find(Str(seed, "user"));
+                    if (p == null) continue;
+                    ProfileInfo prof = p.Info.profile;
+                    prof.AP = Int(seed, "AP", prof.AP);
+                    prof.BP = Int(seed, "BP", prof.BP);
+                    if (seed.ContainsKey("AP")) prof.useAPTime = world.Now;
+                    if (seed.ContainsKey("BP")) prof.useBPTime = world.Now;
+                    if (seed.ContainsKey("sweepPoint")) { prof.sweepPoint = Int(seed, "sweepPoint"); prof.lastSweepTime = world.Now; }
+                    p.NotifyFlag = (uint)Long(seed, "notify", p.NotifyFlag);
+                }
             // the broadcasts the server starts with
             string seeds = Path.Combine(AppContext.BaseDirectory, "Broadcasts.jsonl");
             if (File.Exists(seeds))
@@ -58,6 +121,46 @@ namespace GameServer
                 JsonArray content = new JsonArray();
                 foreach (JsonObject b in now) content.Add(b);
                 return new JsonObject { { "content", content } };
+            });
+
+            // AP, BP or sweep points given back with an item (type 1, 2, 3; the item named or the type's own; MenuSP
+            // sends how many sweep tickets)
+            server.On("area.playerHandler.restoreAPBP", (s, msg) =>
+            {
+                int type = Int(msg, "type");
+                int itemId;
+                if (!RestoreItems.TryGetValue(type, out itemId)) return Error(500);
+                itemId = Int(msg, "itemid", itemId);
+                int amount = Int(msg, "amount", 1);
+                if (amount < 1) return Error(500);
+                if (!LobbyTakeItem(s.Player, itemId, amount)) return LobbyRefuseChange(s, ERR_ITEM_NOT_ENOUGH);
+                ProfileInfo prof = s.Player.Info.profile;
+                JsonObject change = new JsonObject();
+                if (type == 1)
+                {
+                    prof.AP = prof.MaxAP;
+                    prof.useAPTime = world.Now;
+                    change["AP"] = prof.AP;
+                    change["useAPTime"] = prof.useAPTime;
+                }
+                else if (type == 2)
+                {
+                    prof.BP = prof.MaxBP;
+                    prof.useBPTime = world.Now;
+                    change["BP"] = prof.BP;
+                    change["useBPTime"] = prof.useBPTime;
+                }
+                else
+                {
+                    // sweep points come back a day after they were last used (the CN rule of ProfileInfo.CurSweepPoint)
+                    int cur = world.Now < prof.lastSweepTime + 86400 ? prof.sweepPoint : prof.MaxSweepPoint;
+                    prof.sweepPoint = System.Math.Min(prof.MaxSweepPoint, cur + SWEEP_POINTS_A_TICKET * amount);
+                    prof.lastSweepTime = world.Now;
+                    change["sweepPoint"] = prof.sweepPoint;
+                    change["lastSweepTime"] = prof.lastSweepTime;
+                }
+                LobbyPushChange(s, change, itemId);
+                return null;
             });
         }
     }

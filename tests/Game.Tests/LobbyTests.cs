@@ -85,5 +85,63 @@ namespace Game.Tests
                 finally { UnityEngine.Time.timeScale = 1f; }
             }
         }
+
+        [Fact]
+        public void ItemsRestoreAPAndSweepPointsOnTheServer()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.profile.AP = 20;
+                alice.Info.profile.useAPTime = game.Server.World.Now;
+                alice.Info.profile.sweepPoint = 1;
+                alice.Info.profile.lastSweepTime = game.Server.World.Now;
+                game.Server.World.AddItem(alice, 115, 2);
+                game.Server.World.AddItem(alice, 110, 3);
+                game.EnterLobby();
+                Assert.Contains("m_lbAPCurrent \"20\"", game.Screen);
+                // AP (CN: the AP items' menu), the big potion
+                game.Do("click MenuLobby OnAP", "frames 3", "click MenuAPItems OnRight");
+                Assert.True(game.RunUntil(() => game.MessageBoxText == L("LOBBY_APRestored")));
+                Assert.Equal(100, alice.Info.profile.AP);
+                Assert.Equal(1, alice.Info.GetItemCount(115));
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbAPCurrent \"100\"")));
+                game.Do("click MenuMessageBox OnOK", "frames 3");
+                // sweep points as the world map opens MenuSP: as many tickets as fill them (5 each)
+                Singleton<MenuSP>.ins.Show(null);
+                game.Do("frames 3", "click MenuSP OnUseMany");
+                Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.LocalPlayer.GetItemCount(110) == 1));
+                Assert.Equal(10, alice.Info.profile.sweepPoint);
+                Assert.Equal(10, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.CurSweepPoint);
+            }
+        }
+
+        [Fact]
+        public void WithoutTheItemTheStoreIsOfferedAndTheServerRefusesWhatIsGone()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.profile.AP = 20;
+                alice.Info.profile.useAPTime = game.Server.World.Now;
+                alice.Info.profile.BP = 2;
+                alice.Info.profile.useBPTime = game.Server.World.Now;
+                game.Server.World.AddItem(alice, 115, 1);
+                game.EnterLobby();
+                // BP: no potion, the store is offered
+                game.Do("click MenuLobby OnBP", "frames 3", "click MenuAPBP OnUse", "frames 3");
+                Assert.Equal(string.Format(L("LOBBY_ItemNotEnoughAndBuy"), L("ITEM_109")), game.MessageBoxText);
+                game.Do("click MenuMessageBox OnCancel", "click MenuAPBP OnClose", "frames 3");
+                // AP: the small potion is not sold, so only its lack is told
+                game.Do("click MenuLobby OnAP", "frames 3", "click MenuAPItems OnLeft", "frames 3");
+                Assert.Equal(string.Format(L("LOBBY_ItemNotEnough"), L("ITEM_116")), game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK", "frames 3");
+                // the big potion was used up elsewhere: the server refuses, nothing changes
+                alice.Info.itemList.Clear();
+                game.Do("click MenuAPItems OnRight");
+                Assert.True(game.RunUntil(() => game.MessageBoxText == L("ERR_5001")));
+                Assert.Equal(20, alice.Info.profile.AP);
+            }
+        }
     }
 }
