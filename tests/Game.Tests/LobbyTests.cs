@@ -1,0 +1,147 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LobbyTests
+    {
+        static string L(string key) { return Localization.instance.Get(key); }
+
+        [Fact]
+        public void LobbyShowsThePlayerAsksForHintsAndStagesAndItsButtonsOpenTheirMenus()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.NotifyFlag = (uint)E_HintType.NewFriendRequest;
+                alice.Stages[5001] = new List<StageInfoData> { new StageInfoData { configid = 5001, firstCompeleted = 1 } };
+                game.EnterLobby();
+                string screen = game.Screen;
+                Assert.Contains("m_lbPlayerName \"Alice\"", screen);
+                Assert.Contains("m_lbAPCurrent \"100\"", screen);
+                Assert.Contains("m_lbGold \"120", screen);
+                // the stage records the lobby preloaded (getAllLevelInfo), the activity level (getActivityLevels)
+                GameStageData stages = MonoSingleton<GameStageData>.ins;
+                int i = System.Array.IndexOf(stages.levelsID, 5001);
+                Assert.True(game.RunUntil(() => stages.levelsInfo[i] != null));
+                Assert.Equal(1, stages.levelsInfo[i].stages[0].firstCompeleted);
+                Assert.NotNull(stages.ActivitylevelsInfo);
+                // the hint flag the server holds shows in the lobby tip once the stone maid wakes up
+                Assert.True(MonoSingleton<GameHintManager>.ins.IsNew(E_HintType.NewFriendRequest));
+                game.Do("click m_stone Activate");
+                Assert.True(game.RunUntil(() => TestGame.Label("LobbyTip/m_label") == L("HINT_NewFriendRequest")));
+                MonoSingleton<GameHintManager>.ins.ResetFlag(E_HintType.NewFriendRequest);
+                Assert.True(game.RunUntil(() => !MonoSingleton<GameHintManager>.ins.IsNew(E_HintType.NewFriendRequest)));
+                Assert.Equal(0u, alice.NotifyFlag);
+                // the buttons
+                game.Do("click MenuLobby OnOpenCDKey");
+                Assert.True(game.RunUntil(() => Singleton<MenuCDKey>.ins.IsShown));
+                Singleton<MenuCDKey>.ins.Hide();
+                Singleton<MenuBulletin>.ins.Hide();
+                game.Do("click MenuLobby OnPublicInfo");
+                Assert.True(game.RunUntil(() => Singleton<MenuBulletin>.ins.IsShown));
+            }
+        }
+
+        [Fact]
+        public void BackKeyAsksBeforeQuittingNoCancelsYesQuits()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobby();
+                game.Do("key Escape", "frames 3");
+                Assert.Equal(L("LOBBY_SureQuitGame"), game.MessageBoxText);
+                game.Do("click MenuMessageBox OnCancel", "frames 3");
+                Assert.False(UnityEngine.Engine.QuitRequested);
+                Assert.Null(game.MessageBoxText);
+                game.Do("key Escape", "frames 3", "click MenuMessageBox OnOK");
+                Assert.True(UnityEngine.Engine.QuitRequested);
+            }
+        }
+
+        static SimpleJson.JsonObject Broadcast(int start, int duration, int priority, string content)
+        {
+            return new SimpleJson.JsonObject { { "starttime", start }, { "duration", duration }, { "priority", priority }, { "interval", 1 }, { "repeat", 1 }, { "content", content } };
+        }
+
+        [Fact]
+        public void NewsTickerShowsTheBroadcastsOfNowAndAsksAgainEvery300Seconds()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.World world = game.Server.World;
+                world.Broadcasts.Clear();
+                world.Broadcasts.Add(Broadcast(world.Now - 100, 50, 9, "Over already"));
+                world.Broadcasts.Add(Broadcast(world.Now - 100, 3600, 1, "Double gold this week"));
+                world.Broadcasts.Add(Broadcast(world.Now + 3600, 3600, 9, "Not yet"));
+                game.EnterLobby();
+                Assert.True(game.RunUntil(() => TestGame.Label("MenuBusyText/m_lab") == "Double gold this week"));
+                world.Broadcasts.Add(Broadcast(world.Now - 1, 3600, 5, "New maid arrived"));
+                try
+                {
+                    UnityEngine.Time.timeScale = 2000f;
+                    Assert.True(game.RunUntil(() => TestGame.Label("MenuBusyText/m_lab") == "New maid arrived", 200));
+                }
+                finally { UnityEngine.Time.timeScale = 1f; }
+            }
+        }
+
+        [Fact]
+        public void ItemsRestoreAPAndSweepPointsOnTheServer()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.profile.AP = 20;
+                alice.Info.profile.useAPTime = game.Server.World.Now;
+                alice.Info.profile.sweepPoint = 1;
+                alice.Info.profile.lastSweepTime = game.Server.World.Now;
+                game.Server.World.AddItem(alice, 115, 2);
+                game.Server.World.AddItem(alice, 110, 3);
+                game.EnterLobby();
+                Assert.Contains("m_lbAPCurrent \"20\"", game.Screen);
+                // AP (CN: the AP items' menu), the big potion
+                game.Do("click MenuLobby OnAP", "frames 3", "click MenuAPItems OnRight");
+                Assert.True(game.RunUntil(() => game.MessageBoxText == L("LOBBY_APRestored")));
+                Assert.Equal(100, alice.Info.profile.AP);
+                Assert.Equal(1, alice.Info.GetItemCount(115));
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbAPCurrent \"100\"")));
+                game.Do("click MenuMessageBox OnOK", "frames 3");
+                // sweep points as the world map opens MenuSP: as many tickets as fill them (5 each)
+                Singleton<MenuSP>.ins.Show(null);
+                game.Do("frames 3", "click MenuSP OnUseMany");
+                Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.LocalPlayer.GetItemCount(110) == 1));
+                Assert.Equal(10, alice.Info.profile.sweepPoint);
+                Assert.Equal(10, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.CurSweepPoint);
+            }
+        }
+
+        [Fact]
+        public void WithoutTheItemTheStoreIsOfferedAndTheServerRefusesWhatIsGone()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.profile.AP = 20;
+                alice.Info.profile.useAPTime = game.Server.World.Now;
+                alice.Info.profile.BP = 2;
+                alice.Info.profile.useBPTime = game.Server.World.Now;
+                game.Server.World.AddItem(alice, 115, 1);
+                game.EnterLobby();
+                // BP: no potion, the store is offered
+                game.Do("click MenuLobby OnBP", "frames 3", "click MenuAPBP OnUse", "frames 3");
+                Assert.Equal(string.Format(L("LOBBY_ItemNotEnoughAndBuy"), L("ITEM_109")), game.MessageBoxText);
+                game.Do("click MenuMessageBox OnCancel", "click MenuAPBP OnClose", "frames 3");
+                // AP: the small potion is not sold, so only its lack is told
+                game.Do("click MenuLobby OnAP", "frames 3", "click MenuAPItems OnLeft", "frames 3");
+                Assert.Equal(string.Format(L("LOBBY_ItemNotEnough"), L("ITEM_116")), game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK", "frames 3");
+                // the big potion was used up elsewhere: the server refuses, nothing changes
+                alice.Info.itemList.Clear();
+                game.Do("click MenuAPItems OnRight");
+                Assert.True(game.RunUntil(() => game.MessageBoxText == L("ERR_5001")));
+                Assert.Equal(20, alice.Info.profile.AP);
+            }
+        }
+    }
+}
