@@ -465,6 +465,24 @@ namespace UnityEngine
                 if (!IsSerialized(f)) continue;
                 Type ft = f.FieldType;
                 bool isGo = ft == typeof(GameObject);
+                if (f.GetValue(c) == null && IsSerializableClass(ft))
+                {
+                    // a serializable class field always holds an instance in Unity; its objects are children of one named after the field
+                    object inst = Activator.CreateInstance(ft, true);
+                    f.SetValue(c, inst);
+                    GameObject holder = PlaceholderChild(c.transform, f.Name, depth + 1);
+                    foreach (FieldInfo g in ft.GetFields(AnyInstance))
+                    {
+                        if (!IsSerialized(g) || g.GetValue(inst) != null) continue;
+                        if (g.FieldType == typeof(GameObject)) g.SetValue(inst, PlaceholderChild(holder.transform, g.Name, depth + 2));
+                        else if (typeof(Component).IsAssignableFrom(g.FieldType) && !g.FieldType.IsAbstract && g.FieldType != typeof(Component))
+                        {
+                            GameObject part = PlaceholderChild(holder.transform, g.Name, depth + 2);
+                            g.SetValue(inst, part.GetComponent(g.FieldType) ?? part.AddComponent(g.FieldType));
+                        }
+                    }
+                    continue;
+                }
                 if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft == typeof(Component))) continue;
                 if (f.GetValue(c) != null) continue;
                 Transform named = c.transform.Find(f.Name);
@@ -486,6 +504,25 @@ namespace UnityEngine
                 else if (ft == typeof(Transform)) f.SetValue(c, child.m_transform);
                 else f.SetValue(c, child.GetComponent(ft) ?? child.AddComponent(ft));
             }
+        }
+
+        static bool IsSerializableClass(Type t)
+        {
+            return t.IsClass && !t.IsAbstract && !t.IsGenericType && !typeof(Object).IsAssignableFrom(t) && t != typeof(string)
+                && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+                && t.GetConstructor(AnyInstance, null, Type.EmptyTypes, null) != null;
+        }
+
+        static GameObject PlaceholderChild(Transform parent, string name, int depth)
+        {
+            Transform named = parent.Find(name);
+            if (named != null) return named.gameObject;
+            GameObject child = new GameObject(name, parent.gameObject.m_isAsset);
+            child.m_isPlaceholder = true;
+            child.m_placeholderDepth = depth;
+            child.m_transform.m_parent = parent;
+            parent.m_children.Add(child.m_transform);
+            return child;
         }
 
         /// <summary>Instantiate: the serialized fields of a script go to its copy, references into the copied

@@ -80,7 +80,9 @@ namespace UnityEngine
 
         /// <summary>A prefab asset: a placeholder GameObject named after the path; where a .prefab.txt file is there,
         /// it carries the components it lists. A line "Name" adds a component to the root; a line "a/b: X, Y" adds
-        /// them to the child at that path, made where missing.</summary>
+        /// them to the child at that path, made where missing; a line "a/b.field = value" sets a serialized field of a
+        /// component there (".field" on the root) as the prefab's inspector would: text, number, true/false, enum
+        /// name, or for an object field the path of an object of the prefab ("/" the root, "/a/b" a child).</summary>
         static GameObject Prefab(string path, string prefabFile)
         {
             GameObject go = new GameObject(Path.GetFileName(path), true);
@@ -88,12 +90,12 @@ namespace UnityEngine
             if (!File.Exists(prefabFile)) return go;
             // the children first
             // (the deepest first), so that scripts find the children under their fields' names
-            List<string> children = new List<string>(), roots = new List<string>();
+            List<string> children = new List<string>(), roots = new List<string>(), values = new List<string>();
             foreach (string raw in File.ReadAllLines(prefabFile))
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
-                (line.IndexOf(':') >= 0 ? children : roots).Add(line);
+                (line.IndexOf('=') >= 0 ? values : line.IndexOf(':') >= 0 ? children : roots).Add(line);
             }
             List<string> lines = new List<string>(children);
             lines.Sort((a, b) => Depth(b).CompareTo(Depth(a)));
@@ -117,7 +119,32 @@ namespace UnityEngine
                     if (target.GetComponent(t) == null) target.AddComponent(t);
                 }
             }
+            foreach (string line in values) SetValue(go, path, line);
             return go;
+        }
+
+        static void SetValue(GameObject root, string path, string line)
+        {
+            int eq = line.IndexOf('='), dot = line.LastIndexOf('.', eq);
+            string field = line.Substring(dot + 1, eq - dot - 1).Trim(), text = line.Substring(eq + 1).Trim();
+            GameObject target = ChildAt(root, line.Substring(0, Math.Max(dot, 0)).Trim());
+            foreach (Component c in target.GetComponents<Component>())
+            {
+                System.Reflection.FieldInfo f = c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                if (f == null) continue;
+                Type ft = f.FieldType;
+                object value;
+                if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
+                {
+                    GameObject other = ChildAt(root, text.Trim('/'));
+                    value = ft == typeof(GameObject) ? (object)other : ft == typeof(Transform) ? other.transform : other.GetComponent(ft);
+                }
+                else if (ft.IsEnum) value = Enum.Parse(ft, text);
+                else value = Convert.ChangeType(text, ft, System.Globalization.CultureInfo.InvariantCulture);
+                f.SetValue(c, value);
+                return;
+            }
+            Debug.LogError("Prefab " + path + ": no field " + line);
         }
 
         static int Depth(string line) { return line.Substring(0, line.IndexOf(':')).Split('/').Length; }

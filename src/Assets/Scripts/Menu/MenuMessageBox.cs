@@ -62,6 +62,9 @@ public class MenuMessageBox : MenuBase<MenuMessageBox>
 	{
 		Singleton<MenuConnecting>.ins.Unload();
 		BlockInput();
+		// shown again from an OK/Cancel callback: the last box's fade-out must not hide this one
+		m_menuCtrl.m_animConfirm.Stop();
+		m_menuCtrl.m_animCancel.Stop();
 		m_menuCtrl.m_animFadein.Play(OpenInput);
 	}
 

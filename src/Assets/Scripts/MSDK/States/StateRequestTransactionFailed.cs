@@ -11,7 +11,7 @@ namespace Assets.Scripts.Mobage.States
 			{
 				return delegate
 				{
-
+					base.Parent.GetContainer<MobageClient>().ClearInDoingStatusFlag();
 				};
 			}
 		}

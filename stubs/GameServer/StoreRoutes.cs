@@ -1,0 +1,168 @@
+// Stand-in game server: the store (buy history, buying with gold), as the store screens ask for them.
+using System.Collections.Generic;
+using SimpleJson;
+
+namespace GameServer
+{
+    /// <summary>What the store keeps of a player: today's purchases by shop id.</summary>
+    public partial class PlayerState
+    {
+        public readonly Dictionary<int, int> DailyPurchases = new Dictionary<int, int>();
+        public readonly Dictionary<int, int> LastPurchaseTimes = new Dictionary<int, int>();
+        /// <summary>The first-time offers (billExtraConfigures ids) already used.</summary>
+        public readonly HashSet<int> BillExtrasUsed = new HashSet<int>();
+        /// <summary>The Mobage transactions whose goods were given.</summary>
+        public readonly HashSet<string> ConfirmedTransactions = new HashSet<string>();
+    }
+
+    public static partial class Routes
+    {
+        /// <summary>The error codes of the store (the client shows ERR_code).</summary>
+        const int ERR_NO_GOLD = 2101, ERR_NO_SUCH_GOODS = 2102, ERR_BUY_LIMIT = 2103, ERR_CARRY_LIMIT = 2104,
+            ERR_NOT_PAID = 2105, ERR_TRANSACTION_USED = 2106;
+
+        /// <summary>A player change (onPlayerChange): the profile's money, and the given items as they are now.</summary>
+        internal static JsonObject PlayerChange(PlayerState p, IEnumerable<int> itemIds)
+        {
+            ProfileInfo pr = p.Info.profile;
+            JsonObject profile = new JsonObject
+            {
+                { "gold", pr.gold }, { "money", pr.money }, { "FP", pr.FP }, { "gachaticket", pr.gachaticket },
+                { "AP", pr.AP }, { "vip", pr.vip }, { "goldrealin", pr.goldrealin }, { "monthly", pr.monthly },
+            };
+            JsonArray mod = new JsonArray();
+            if (itemIds != null)
+                foreach (int id in itemIds)
+                {
+                    ItemInfo item = p.Info.itemList.Find(x => x.configid == id);
+                    mod.Add(new JsonObject { { "configid", id }, { "amount", item != null ? item.amount : 0 } });
+                }
+            return new JsonObject { { "uid", p.Info.uid }, { "id", p.Info.id }, { "profile", profile }, { "items_mod", mod } };
+        }
+
+        /// <summary>A refused change: the error code, with the ids the client's RespPlayerChange reads.</summary>
+        internal static JsonObject ChangeError(PlayerState p, int code)
+        {
+            return new JsonObject { { "_c", code }, { "uid", p.Info.uid }, { "id", p.Info.id } };
+        }
+
+        static JsonArray PurchaseHistory(PlayerState p)
+        {
+            JsonArray list = new JsonArray();
+            foreach (KeyValuePair<int, int> kv in p.DailyPurchases)
+            {
+                int last;
+                p.LastPurchaseTimes.TryGetValue(kv.Key, out last);
+                list.Add(new JsonObject { { "id", kv.Key }, { "dailyPurchaseAmount", kv.Value }, { "lastPurchaseTime", last } });
+            }
+            return list;
+        }
+
+        static int DailyLimit(ShopConfigure shop, int vipLv)
+        {
+            int[] limits = { shop.vip0Limit, shop.vip1Limit, shop.vip2Limit, shop.vip3Limit, shop.vip4Limit, shop.vip5Limit,
+                shop.vip6Limit, shop.vip7Limit, shop.vip8Limit, shop.vip9Limit, shop.vip10Limit };
+            return vipLv >= 0 && vipLv < limits.Length ? limits[vipLv] : 10;
+        }
+
+        /// <summary>The VIP level that much gold bought with real money reaches (vipConfigures' Recharge).</summary>
+        internal static int VipLevel(World world, int goldRealIn)
+        {
+            int lv = 0;
+            foreach (VIPConfigure v in world.Configure.vipConfigures) if (goldRealIn >= v.Recharge && v.Id > lv) lv = v.Id;
+            return lv;
+        }
+
+        static void RegisterStore(Server server)
+        {
+            World world = server.World;
+
+            // the bonus offers on gold packs now running, and which of them the player has used ("1")
+            server.On("area.playerHandler.requestBillingExtra", (s, msg) =>
+            {
+                JsonArray ids = new JsonArray();
+                char[] flags = new char[0];
+                foreach (BillExtraConfigure b in world.Configure.billExtraConfigures)
+                {
+                    ids.Add(b.ID);
+                    if (flags.Length < b.ID) System.Array.Resize(ref flags, b.ID);
+                }
+                for (int i = 0; i < flags.Length; i++) flags[i] = s.Player.BillExtrasUsed.Contains(i + 1) ? '1' : '0';
+                s.Push("onBillExtra", new JsonObject { { "extraIDs", ids }, { "flags", new string(flags) } });
+                return null;
+            });
+
+            // a gold pack bought with Mobage coin: given only for a paid (PREPARED) transaction of that pack, once
+            server.On("area.mobageHandler.confirmBilling", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                int itemId = Int(msg, "item_id");
+                string transactionId = Str(msg, "transaction_id");
+                ItemInPurcaseConfigure pack = System.Array.Find(world.Configure.itemsInPurcase, x => x.id == itemId);
+                MobageTransactionData transaction = null;
+                try { transaction = Str(msg, "transaction").FromJSonString<MobageTransactionData>(); }
+                catch (System.Exception) { }
+                JsonObject push;
+                if (pack == null || transaction == null || transaction.id != transactionId || transaction.items == null || transaction.items.Length == 0
+                    || transaction.items[0].item == null || transaction.items[0].item.id != itemId.ToString()) push = ChangeError(p, ERR_NO_SUCH_GOODS);
+                else if (transaction.state != "PREPARED") push = ChangeError(p, ERR_NOT_PAID);
+                else if (!p.ConfirmedTransactions.Add(transactionId)) push = ChangeError(p, ERR_TRANSACTION_USED);
+                else
+                {
+                    int gold = pack.gold;
+                    foreach (BillExtraConfigure b in world.Configure.billExtraConfigures)
+                        if ((int)b.BillID == pack.id && p.BillExtrasUsed.Add(b.ID)) gold += b.Increment;
+                    p.Info.profile.gold += gold;
+                    p.Info.profile.goldrealin += pack.gold;
+                    p.Info.profile.vip = VipLevel(world, p.Info.profile.goldrealin);
+                    push = PlayerChange(p, null);
+                    Server.Log(p.UserName + " paid transaction " + transactionId + ": +" + gold + " gold");
+                }
+                s.Push("onPlayerChange", push);
+                return null;
+            });
+
+            // today's purchases of the shop's goods
+            server.On("area.playerHandler.getBuyHistory", (s, msg) =>
+            {
+                JsonObject push = PlayerChange(s.Player, null);
+                push["purchaseHistory"] = PurchaseHistory(s.Player);
+                s.Push("onPlayerChange", push);
+                return null;
+            });
+
+            // buying goods of the shop table with gold: the gold goes, the items come, today's count grows
+            server.On("area.playerHandler.buy", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                int goodsId = Int(msg, "goodsid"), amount = Int(msg, "amount");
+                ShopConfigure shop = System.Array.Find(world.Configure.Shops, x => x.id == goodsId);
+                JsonObject push;
+                if (shop == null || amount < 1) push = ChangeError(p, ERR_NO_SUCH_GOODS);
+                else
+                {
+                    int bought;
+                    p.DailyPurchases.TryGetValue(goodsId, out bought);
+                    ItemConfigure conf = System.Array.Find(world.Configure.items, x => x.ItemId == shop.ItemId);
+                    ItemInfo have = p.Info.itemList.Find(x => x.configid == shop.ItemId);
+                    int cost = shop.Cost * amount;
+                    if (cost > p.Info.profile.gold) push = ChangeError(p, ERR_NO_GOLD);
+                    else if (shop.buyLimit == 1 && bought + amount > DailyLimit(shop, p.Info.profile.vip)) push = ChangeError(p, ERR_BUY_LIMIT);
+                    else if (conf != null && conf.CarryLimit > 0 && (have != null ? have.amount : 0) + amount * shop.ItemAmount > conf.CarryLimit) push = ChangeError(p, ERR_CARRY_LIMIT);
+                    else
+                    {
+                        p.Info.profile.gold -= cost;
+                        world.AddItem(p, shop.ItemId, amount * shop.ItemAmount);
+                        p.DailyPurchases[goodsId] = bought + amount;
+                        p.LastPurchaseTimes[goodsId] = world.Now;
+                        push = PlayerChange(p, new[] { shop.ItemId });
+                        push["purchaseHistory"] = PurchaseHistory(p);
+                        Server.Log(p.UserName + " bought " + amount + " x goods " + goodsId + " for " + cost + " gold");
+                    }
+                }
+                s.Push("onPlayerChange", push);
+                return null;
+            });
+        }
+    }
+}

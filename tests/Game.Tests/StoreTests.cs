@@ -1,0 +1,53 @@
+using GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StoreTests
+    {
+        static ItemInfo Item(PlayerState p, int configid) { return p.Info.itemList.Find(x => x.configid == configid); }
+
+        [Fact]
+        public void BuyingAnItemWithGoldTakesTheGoldAndAddsTheItem()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ToLobby();
+                game.OpenStoreTab("BuyItemButton");
+                game.WaitFor("Title \"体力药水\"");
+                game.Do("click ItemPanelScript/SlotControl/slot_00", "click ItemPanelScript/SlotControl/slot_00 OnClickBuy1Copy");
+                Assert.Equal("确定购买吗？", game.ConfirmMessage());
+                Assert.Equal("购买成功", game.ConfirmMessage());
+                PlayerState alice = game.Server.World.Find("alice");
+                Assert.Equal(90, alice.Info.profile.gold);
+                Assert.Equal(1, Item(alice, 6101).amount);
+                game.WaitFor("CurrentHave \"拥有:1\"");
+                game.WaitFor("GoldenValue \"90G\"");
+            }
+        }
+
+        [Fact]
+        public void TooLittleGoldForTenGetsTheCodesMessageAndTheServerRefusesToo()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ToLobby();
+                game.OpenStoreTab("BuyItemButton");
+                game.WaitFor("Title \"女仆之石\"");
+                game.Do("click ItemPanelScript/SlotControl/slot_00", "click ItemPanelScript/SlotControl/slot_00 OnClickBuy10Copy");
+                game.ConfirmMessage();
+                Assert.Equal("金币不足", game.ConfirmMessage());
+                Assert.Equal(120, game.Server.World.Find("alice").Info.profile.gold);
+
+                // the daily-limited goods: two a day at VIP 0; the third is refused by the server
+                PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.profile.gold = 500;
+                alice.DailyPurchases[6002] = 2;
+                game.Do("click ItemPanelScript/SlotControl/slot_01", "click ItemPanelScript/SlotControl/slot_01 OnClickBuy1Copy");
+                game.ConfirmMessage();
+                Assert.Contains("ERR_2103", game.ConfirmMessage());
+                Assert.Null(Item(alice, 6102));
+            }
+        }
+    }
+}
