@@ -57,6 +57,13 @@ namespace Host
                 case "click":
                     if (parts.Length > 1) Click(parts[1], parts.Length > 2 ? parts[2] : "OnClick");
                     break;
+                case "send":
+                    if (parts.Length > 2)
+                    {
+                        string[] rest = parts[2].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                        Send(parts[1], rest[0], rest.Length > 1 ? rest[1] : null);
+                    }
+                    break;
                 case "type":
                     if (parts.Length > 1) Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
                     break;
@@ -71,7 +78,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], type NAME TEXT, key NAME, dump, quit");
+                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], send NAME METHOD ARG, type NAME TEXT, key NAME, dump, quit");
                     break;
             }
             return !Engine.QuitRequested;
@@ -81,7 +88,7 @@ namespace Host
         /// no object has that name, the GUI button of that label is pressed at the next OnGUI.</summary>
         public void Click(string name, string method)
         {
-            GameObject go = FindActive(name);
+            GameObject go = FindNth(name);
             if (go == null)
             {
                 GUI.PressButton(name);
@@ -89,6 +96,40 @@ namespace Host
                 return;
             }
             go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>METHOD sent to the object NAME with the object ARG as its parameter, as a UIButtonMessage on ARG
+        /// sends it (a tapped list node to its menu); a number ARG goes as it is (a wheel's chosen index).</summary>
+        public void Send(string name, string method, string arg)
+        {
+            int number;
+            object value = arg == null ? null : int.TryParse(arg, out number) ? (object)number : FindNth(arg);
+            GameObject go = FindNth(name);
+            if (go == null || (arg != null && value == null))
+            {
+                Console.Out.WriteLine("[host] nothing named " + (go == null ? name : arg));
+                return;
+            }
+            go.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>NAME#N: the Nth (from 1) active object of that name or path in screen (dump) order; NAME alone:
+        /// the active object of that name.</summary>
+        public static GameObject FindNth(string name)
+        {
+            int hash = name.LastIndexOf('#'), n;
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out n)) return FindActive(name);
+            List<GameObject> found = new List<GameObject>();
+            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+                if (((GameObject)o).transform.parent == null) Collect(((GameObject)o).transform, name.Substring(0, hash), found);
+            return n >= 1 && n <= found.Count ? found[n - 1] : null;
+        }
+
+        static void Collect(Transform t, string name, List<GameObject> found)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            if (t.name == name || Path(t).EndsWith("/" + name)) found.Add(t.gameObject);
+            foreach (Transform child in t) Collect(child, name, found);
         }
 
         /// <summary>Text typed into the UIInput of that object (NAME gui: into the GUI text field).</summary>

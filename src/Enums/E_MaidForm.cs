@@ -1,9 +1,10 @@
 /// <summary>
-/// A maid's form, the index of her picture (MaidConfigure.GetSpriteName): the first set is the completed form.
+/// A maid's form, the index of her picture (MaidConfigure.GetSpriteName) and of her collection entry
+/// (UIMenuMaidCollection: beast, orc, human): she is born in the normal form and grows to the completed (human) one.
 /// </summary>
 public enum E_MaidForm
 {
-    Completed = 0,
+    Normal = 0,
     Evolved = 1,
-    Normal = 2,
+    Completed = 2,
 }

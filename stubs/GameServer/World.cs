@@ -116,6 +116,7 @@ namespace GameServer
         {
             MaidInfo maid = new MaidInfo { id = m_nextMaidId++, configid = configid, lv = 1 };
             p.Info.maidList.Add(maid);
+            p.Info.profile.SetCollection(maid.CachedConf, maid.form);
             return maid;
         }
 

@@ -464,6 +464,12 @@ namespace UnityEngine
             {
                 if (!IsSerialized(f)) continue;
                 Type ft = f.FieldType;
+                // a serialized array or list is never null in Unity: the missing prefab's ones stay empty
+                if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && CanSerialize(ft) && f.GetValue(c) == null)
+                {
+                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                    continue;
+                }
                 bool isGo = ft == typeof(GameObject);
                 if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft == typeof(Component))) continue;
                 if (f.GetValue(c) != null) continue;
