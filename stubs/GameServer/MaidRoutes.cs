@@ -94,9 +94,79 @@ namespace GameServer
             return change.profile;
         }
 
+        /// <summary>The experience one material maid gives (the client's preview: the start experience and 55% of
+        /// what she has gained).</summary>
+        internal static int MaterialExp(MaidInfo m)
+        {
+            return (int)(m.CachedConf.startEXP + 0.55f * MaidInfo.GetExpByLevel(m.CachedConf.rarity, m.lv));
+        }
+
+        /// <summary>The maids of the request's list, none of them the target; null where one is not the player's.</summary>
+        static List<MaidInfo> Materials(PlayerState p, List<long> ids, long targetId, int max)
+        {
+            List<MaidInfo> list = new List<MaidInfo>();
+            foreach (long id in ids)
+            {
+                MaidInfo m = FindMaid(p, id);
+                if (m == null || id == targetId || list.Contains(m)) return null;
+                list.Add(m);
+            }
+            return list.Count > max ? null : list;
+        }
+
+        /// <summary>The form the target reached goes into the collection.</summary>
+        static void Collect(PlayerState p, RespPlayerChange change, MaidInfo m)
+        {
+            p.Info.profile.SetCollection(m.CachedConf, m.form);
+            Profile(change).collection = p.Info.profile.collection;
+        }
+
         static void RegisterMaids(Server server)
         {
             World world = server.World;
+
+            // strengthen: the material maids go into the target's experience, for money (type 0) or, with the VIP
+            // right, for gold with the VIP bonus (type 1)
+            server.On("area.playerHandler.soulUpgrade", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                MaidInfo target = FindMaid(p, Long(msg, "target"));
+                List<MaidInfo> materials = target == null ? null : Materials(p, Ids(msg, "sacrificer"), target.id, MaidInfo.MAX_STRENGTHEN_MATERIAL_COUNT);
+                if (materials == null) return Refuse(s, "onPlayerChange", ERR_MAID_NOT_FOUND);
+                if (materials.Count == 0) return Refuse(s, "onPlayerChange", ERR_NO_MATERIAL);
+                if (!target.CanStrengthen || materials.Exists(x => x.configid == target.configid)) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                bool advanced = Int(msg, "type") == 1;
+                VIPConfigure vip = p.Info.profile.GetVIPConfigure();
+                int exp = 0, money = 0, gold = 0;
+                foreach (MaidInfo m in materials)
+                {
+                    exp += MaterialExp(m);
+                    money += m.CachedConf.seCost;
+                    gold += Array.Find(world.Configure.maids, x => x.rarity == m.CachedConf.rarity).seGoldCost;
+                }
+                if (vip != null) exp = (int)(exp * (vip.MaidUpgrade / 10000f + 1));
+                RespPlayerChange change = NewChange(p);
+                if (advanced)
+                {
+                    if (vip == null || vip.AdvancedStrengthen == 0) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                    if (p.Info.profile.gold < gold) return Refuse(s, "onPlayerChange", ERR_GOLD);
+                    exp = (int)(exp * (vip.VIPSEMultiplier / 10000f + 1));
+                    p.Info.profile.gold -= gold;
+                    Profile(change).gold = p.Info.profile.gold;
+                }
+                else
+                {
+                    if (p.Info.profile.money < money) return Refuse(s, "onPlayerChange", ERR_MONEY);
+                    p.Info.profile.money -= money;
+                    Profile(change).money = p.Info.profile.money;
+                }
+                target.AddExp(exp);
+                Collect(p, change, target);
+                AddMaidChange(change, target, false);
+                RemoveMaids(p, change, materials.ConvertAll(x => x.id));
+                PushChange(s, change);
+                return null;
+            });
         }
     }
 }

@@ -80,7 +80,8 @@ namespace UnityEngine
 
         /// <summary>A prefab asset: a placeholder GameObject named after the path; where a .prefab.txt file is there,
         /// it carries the components it lists. A line "Name" adds a component to the root; a line "a/b: X, Y" adds
-        /// them to the child at that path, made where missing.</summary>
+        /// them to the child at that path, made where missing; a line "a/b: X.member = value" sets a value the
+        /// prefab holds (a panel's clip range, a collider's size).</summary>
         static GameObject Prefab(string path, string prefabFile)
         {
             GameObject go = new GameObject(Path.GetFileName(path), true);
@@ -98,6 +99,10 @@ namespace UnityEngine
             List<string> lines = new List<string>(children);
             lines.Sort((a, b) => Depth(b).CompareTo(Depth(a)));
             lines.AddRange(roots);
+            // "path: Comp.member = value" lines set a serialized value, once the components are there
+            List<string> values = lines.FindAll(x => x.IndexOf('=') >= 0);
+            lines.RemoveAll(x => x.IndexOf('=') >= 0);
+            lines.AddRange(values);
             foreach (string entry in lines)
             {
                 string line = entry;
@@ -107,6 +112,11 @@ namespace UnityEngine
                 {
                     target = ChildAt(go, line.Substring(0, colon).Trim());
                     line = line.Substring(colon + 1);
+                }
+                if (line.IndexOf('=') >= 0)
+                {
+                    SetValue(path, target, line);
+                    continue;
                 }
                 foreach (string part in line.Split(','))
                 {
@@ -118,6 +128,32 @@ namespace UnityEngine
                 }
             }
             return go;
+        }
+
+        /// <summary>"Comp.member = value": a number, a word, true/false, an enum name, or a vector's numbers
+        /// separated by spaces.</summary>
+        static void SetValue(string path, GameObject target, string assignment)
+        {
+            int eq = assignment.IndexOf('='), dot = assignment.IndexOf('.');
+            string value = assignment.Substring(eq + 1).Trim();
+            Type t = dot > 0 && dot < eq ? Engine.FindType(assignment.Substring(0, dot).Trim()) : null;
+            Component c = t == null ? null : target.GetComponent(t);
+            string name = dot > 0 ? assignment.Substring(dot + 1, eq - dot - 1).Trim() : string.Empty;
+            System.Reflection.FieldInfo f = c == null ? null : c.GetType().GetField(name);
+            System.Reflection.PropertyInfo p = c == null || f != null ? null : c.GetType().GetProperty(name);
+            Type vt = f != null ? f.FieldType : p != null ? p.PropertyType : null;
+            if (vt == null) { Debug.LogError("Prefab " + path + ": cannot set " + assignment); return; }
+            object v;
+            if (vt == typeof(Vector2) || vt == typeof(Vector3) || vt == typeof(Vector4))
+            {
+                float[] n = Array.ConvertAll(value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture));
+                Array.Resize(ref n, 4);
+                v = vt == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : vt == typeof(Vector3) ? (object)new Vector3(n[0], n[1], n[2]) : new Vector4(n[0], n[1], n[2], n[3]);
+            }
+            else if (vt.IsEnum) v = Enum.Parse(vt, value);
+            else v = Convert.ChangeType(value, vt, System.Globalization.CultureInfo.InvariantCulture);
+            if (f != null) f.SetValue(c, v);
+            else p.SetValue(c, v);
         }
 
         static int Depth(string line) { return line.Substring(0, line.IndexOf(':')).Split('/').Length; }

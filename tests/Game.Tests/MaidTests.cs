@@ -29,5 +29,51 @@ namespace Game.Tests
                 Assert.Equal("贝拉", ((UIMenuMaidCard)Singleton<MenuMaidCard>.ins.Controller).m_lbName.text);
             }
         }
+
+        [Fact]
+        public void StrengthenWithTwoMaterialsLevelsTheTargetUpAndShowsHerEvolve()
+        {
+            using (TestGame game = new TestGame())
+            {
+                var maids = game.EnterLobbyWithMaids(7003, 7005, 7005);
+                game.Do("click MenuLobby OnSoulUpgrade", "frames 5", "send MenuMaidStrengthen OnTargetClicked m_targetMaid");
+                game.Select(maids[0].id);
+                game.Do("send MenuMaidStrengthen OnMaterialClicked MenuMaidStrengthen/m_maidList/m_maidGrid/m_prototype#1");
+                game.Select(maids[1].id, maids[2].id);
+                Assert.Contains("m_lbMoneyCost \"100cc\"", game.Screen);
+                game.Do("click MenuMaidStrengthen OnOK");
+                Assert.True(game.RunUntil(() => Singleton<MenuStrengthenAnim>.ins.IsShown), "the strengthen animation plays");
+
+                MaidInfo clara = game.Alice.Info.maidList.Single(x => x.configid == 7003);
+                Assert.Equal(10, clara.lv);
+                Assert.Equal((int)E_MaidForm.Evolved, clara.form);
+                Assert.Equal(1, game.Alice.Info.maidList.Count);
+                Assert.Equal(5000 - 100, game.LocalPlayer.profile.money);
+                Assert.Equal(10, game.LocalPlayer.maids.Single().lv);
+
+                Assert.True(game.TapUntil("send MenuStrengthenAnim OnClicked", () => Singleton<MenuEvolveAnim>.ins.IsShown), "her new form is shown");
+            }
+        }
+
+        [Fact]
+        public void StrengthenRefusesWithoutTargetOrMaterialAndWithTooLittleMoney()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.Alice.Info.profile.money = 10;
+                var maids = game.EnterLobbyWithMaids(7001, 7002);
+                game.Do("click MenuLobby OnSoulUpgrade", "frames 5", "click MenuMaidStrengthen OnOK");
+                Assert.Equal("MAID_StrengthenSelectTarget", game.TakeMessage());
+                game.Do("send MenuMaidStrengthen OnTargetClicked m_targetMaid");
+                game.Select(maids[0].id);
+                game.Do("click MenuMaidStrengthen OnOK");
+                Assert.Equal("MAID_StrengthenSelectMaterial", game.TakeMessage());
+                game.Do("send MenuMaidStrengthen OnMaterialClicked MenuMaidStrengthen/m_maidList/m_maidGrid/m_prototype#1");
+                game.Select(maids[1].id);
+                game.Do("click MenuMaidStrengthen OnOK");
+                Assert.Equal("MAID_StrengthenMoneyNotEnough", game.TakeMessage());
+                Assert.Equal(2, game.Alice.Info.maidList.Count);
+            }
+        }
     }
 }

@@ -36,6 +36,35 @@ namespace Game.Tests
             return null;
         }
 
+        /// <summary>In the open MenuMaidSelection: taps the maids of these ids, then OK.</summary>
+        public void Select(params long[] maidIds)
+        {
+            Assert.True(RunUntil(() => Singleton<MenuMaidSelection>.ins.IsShown), "the maid selection opens");
+            foreach (long id in maidIds)
+                Tap("MenuMaidSelection", "OnMaidClicked", Node<UIMaidSelNode>(x => x.m_node != null && x.m_node.m_info.id == id));
+            Do("click MenuMaidSelection OnOK", "frames 30");
+        }
+
+        /// <summary>Taps (the command) now and again, as a player taps through an animation, until the condition holds.</summary>
+        public bool TapUntil(string command, Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Do(command);
+                RunUntil(condition, 20);
+            }
+            return condition();
+        }
+
+        /// <summary>The text of the message box, after running until one shows; then closes it.</summary>
+        public string TakeMessage()
+        {
+            Assert.True(RunUntil(() => MessageBoxText != null), "a message shows");
+            string text = MessageBoxText;
+            Do("click MenuMessageBox OnOK", "frames 5");
+            return text;
+        }
+
         /// <summary>A tap on a node whose button sends METHOD with the node to its menu.</summary>
         public void Tap(string menu, string method, GameObject node)
         {
