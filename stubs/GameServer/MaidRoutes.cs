@@ -1,0 +1,172 @@
+// Stand-in game server: the maids' routes (strengthen, soul give, combine, sell, dedicate, train, outfits,
+// formation, capture, gacha). Each checks the request against the player's state, changes that state and pushes
+// the change (onPlayerChange) the client waits for; a refused request pushes its error code instead.
+using System;
+using System.Collections.Generic;
+using SimpleJson;
+
+namespace GameServer
+{
+    public static partial class Routes
+    {
+        /// <summary>Error codes of the maid routes (ERR_ texts in the client's localization).</summary>
+        internal const int ERR_MAID_NOT_FOUND = 7001, ERR_MONEY = 7002, ERR_GOLD = 7003, ERR_ITEM = 7004, ERR_MAID_RULE = 7005,
+            ERR_NO_MATERIAL = 7006;
+
+        static RespPlayerChange NewChange(PlayerState p)
+        {
+            return new RespPlayerChange { uid = p.Info.uid, id = p.Info.id };
+        }
+
+        static RespMaidChange MaidChange(MaidInfo m)
+        {
+            return new RespMaidChange
+            {
+                id = m.id, configid = m.configid, lv = m.lv, form = m.form, SGCount = m.SGCount, exp = m.exp, SCCount = m.SCCount,
+                towerDead = m.towerDead, ATKEnhanced = m.ATKEnhanced, DEFEnhanced = m.DEFEnhanced, HPEnhanced = m.HPEnhanced,
+                ALCEnhanced = m.ALCEnhanced,
+            };
+        }
+
+        static void PushChange(Session s, RespPlayerChange change)
+        {
+            s.Push("onPlayerChange", World.ToJson(change));
+        }
+
+        /// <summary>A refused request: the push the client waits for carries the error code.</summary>
+        static JsonObject Refuse(Session s, string pushRoute, int code)
+        {
+            s.Push(pushRoute, new JsonObject { { "_c", code }, { "uid", s.Player.Info.uid }, { "id", s.Player.Info.id } });
+            return null;
+        }
+
+        static List<long> Ids(JsonObject msg, string key)
+        {
+            List<long> ids = new List<long>();
+            object v;
+            if (msg.TryGetValue(key, out v) && v is JsonArray)
+                foreach (object id in (JsonArray)v) ids.Add(Convert.ToInt64(id));
+            return ids;
+        }
+
+        static MaidInfo FindMaid(PlayerState p, long id)
+        {
+            return p.Info.maidList.Find(x => x.id == id);
+        }
+
+        /// <summary>Takes amount of the item from the bag; the change records the new amount.</summary>
+        static bool TakeItem(PlayerState p, RespPlayerChange change, int configid, int amount)
+        {
+            ItemInfo item = p.Info.itemList.Find(x => x.configid == configid);
+            if (amount <= 0) return true;
+            if (item == null || item.amount < amount) return false;
+            item.amount -= amount;
+            AddItemChange(change, item);
+            return true;
+        }
+
+        static void AddItemChange(RespPlayerChange change, ItemInfo item)
+        {
+            List<RespItemChange> list = new List<RespItemChange>(change.items_mod ?? new RespItemChange[0]);
+            list.RemoveAll(x => x.configid == item.configid);
+            list.Add(new RespItemChange { configid = item.configid, amount = item.amount });
+            change.items_mod = list.ToArray();
+        }
+
+        static void AddMaidChange(RespPlayerChange change, MaidInfo maid, bool added)
+        {
+            List<RespMaidChange> list = new List<RespMaidChange>((added ? change.maids_add : change.maids_mod) ?? new RespMaidChange[0]);
+            list.RemoveAll(x => x.id == maid.id);
+            list.Add(MaidChange(maid));
+            if (added) change.maids_add = list.ToArray();
+            else change.maids_mod = list.ToArray();
+        }
+
+        static void RemoveMaids(PlayerState p, RespPlayerChange change, List<long> ids)
+        {
+            p.Info.maidList.RemoveAll(x => ids.Contains(x.id));
+            change.maids_del = ids.ToArray();
+        }
+
+        static RespProfileChange Profile(RespPlayerChange change)
+        {
+            if (change.profile == null) change.profile = new RespProfileChange();
+            return change.profile;
+        }
+
+        /// <summary>The experience one material maid gives (the client's preview: the start experience and 55% of
+        /// what she has gained).</summary>
+        internal static int MaterialExp(MaidInfo m)
+        {
+            return (int)(m.CachedConf.startEXP + 0.55f * MaidInfo.GetExpByLevel(m.CachedConf.rarity, m.lv));
+        }
+
+        /// <summary>The maids of the request's list, none of them the target; null where one is not the player's.</summary>
+        static List<MaidInfo> Materials(PlayerState p, List<long> ids, long targetId, int max)
+        {
+            List<MaidInfo> list = new List<MaidInfo>();
+            foreach (long id in ids)
+            {
+                MaidInfo m = FindMaid(p, id);
+                if (m == null || id == targetId || list.Contains(m)) return null;
+                list.Add(m);
+            }
+            return list.Count > max ? null : list;
+        }
+
+        /// <summary>The form the target reached goes into the collection.</summary>
+        static void Collect(PlayerState p, RespPlayerChange change, MaidInfo m)
+        {
+            p.Info.profile.SetCollection(m.CachedConf, m.form);
+            Profile(change).collection = p.Info.profile.collection;
+        }
+
+        static void RegisterMaids(Server server)
+        {
+            World world = server.World;
+
+            // strengthen: the material maids go into the target's experience, for money (type 0) or, with the VIP
+            // right, for gold with the VIP bonus (type 1)
+            server.On("area.playerHandler.soulUpgrade", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                MaidInfo target = FindMaid(p, Long(msg, "target"));
+                List<MaidInfo> materials = target == null ? null : Materials(p, Ids(msg, "sacrificer"), target.id, MaidInfo.MAX_STRENGTHEN_MATERIAL_COUNT);
+                if (materials == null) return Refuse(s, "onPlayerChange", ERR_MAID_NOT_FOUND);
+                if (materials.Count == 0) return Refuse(s, "onPlayerChange", ERR_NO_MATERIAL);
+                if (!target.CanStrengthen || materials.Exists(x => x.configid == target.configid)) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                bool advanced = Int(msg, "type") == 1;
+                VIPConfigure vip = p.Info.profile.GetVIPConfigure();
+                int exp = 0, money = 0, gold = 0;
+                foreach (MaidInfo m in materials)
+                {
+                    exp += MaterialExp(m);
+                    money += m.CachedConf.seCost;
+                    gold += Array.Find(world.Configure.maids, x => x.rarity == m.CachedConf.rarity).seGoldCost;
+                }
+                if (vip != null) exp = (int)(exp * (vip.MaidUpgrade / 10000f + 1));
+                RespPlayerChange change = NewChange(p);
+                if (advanced)
+                {
+                    if (vip == null || vip.AdvancedStrengthen == 0) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                    if (p.Info.profile.gold < gold) return Refuse(s, "onPlayerChange", ERR_GOLD);
+                    exp = (int)(exp * (vip.VIPSEMultiplier / 10000f + 1));
+                    p.Info.profile.gold -= gold;
+                    Profile(change).gold = p.Info.profile.gold;
+                }
+                else
+                {
+                    if (p.Info.profile.money < money) return Refuse(s, "onPlayerChange", ERR_MONEY);
+                    p.Info.profile.money -= money;
+                    Profile(change).money = p.Info.profile.money;
+                }
+                target.AddExp(exp);
+                Collect(p, change, target);
+                AddMaidChange(change, target, false);
+                RemoveMaids(p, change, materials.ConvertAll(x => x.id));
+                PushChange(s, change);
+                return null;
+            });
+        }
+    }
+}
