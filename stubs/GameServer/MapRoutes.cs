@@ -9,12 +9,22 @@ namespace GameServer
         /// <summary>The stage type of activity levels (ExploreType.ActivityType).</summary>
         const int ACTIVITY_TYPE = 4;
 
-        static JsonObject LevelInfo(PlayerState p, int levelId)
+        /// <summary>The player's record of a stage (a fresh one for a stage not yet entered).</summary>
+        internal static StageInfoData StageRecord(PlayerState p, int levelId, int stageId)
+        {
+            List<StageInfoData> records;
+            if (!p.Stages.TryGetValue(levelId, out records)) p.Stages[levelId] = records = new List<StageInfoData>();
+            StageInfoData st = records.Find(x => x.configid == stageId);
+            if (st == null) records.Add(st = new StageInfoData { configid = stageId });
+            return st;
+        }
+
+        /// <summary>A level's stage records, one for each stage of the scene table, in the table's order.</summary>
+        static JsonObject LevelInfo(World world, PlayerState p, int levelId)
         {
             JsonArray stages = new JsonArray();
-            List<StageInfoData> records;
-            if (p.Stages.TryGetValue(levelId, out records))
-                foreach (StageInfoData st in records) stages.Add(World.ToJson(st));
+            foreach (SceneConfigure sc in world.Configure.sceneConfig)
+                if (sc.LevelID == levelId) stages.Add(World.ToJson(StageRecord(p, levelId, sc.StageId)));
             return new JsonObject { { "levelId", levelId }, { "stages", stages } };
         }
 
@@ -24,7 +34,7 @@ namespace GameServer
 
             server.On("area.mapHandler.getLevelInfo", (s, msg) =>
             {
-                s.Push("onLevelInfo", LevelInfo(s.Player, Int(msg, "levelId")));
+                s.Push("onLevelInfo", LevelInfo(world, s.Player, Int(msg, "levelId")));
                 return null;
             });
 
@@ -34,7 +44,7 @@ namespace GameServer
                 int levelId = 0;
                 foreach (SceneConfigure sc in world.Configure.sceneConfig)
                     if (sc.StageType == ACTIVITY_TYPE) { levelId = sc.LevelID; break; }
-                s.Push("onLevelInfo", LevelInfo(s.Player, levelId));
+                s.Push("onLevelInfo", LevelInfo(world, s.Player, levelId));
                 return null;
             });
 
@@ -43,7 +53,7 @@ namespace GameServer
                 JsonArray levels = new JsonArray();
                 object ids;
                 if (msg.TryGetValue("levelId", out ids) && ids is JsonArray)
-                    foreach (object id in (JsonArray)ids) levels.Add(LevelInfo(s.Player, System.Convert.ToInt32(id)));
+                    foreach (object id in (JsonArray)ids) levels.Add(LevelInfo(world, s.Player, System.Convert.ToInt32(id)));
                 s.Push("onAllLevelInfo", new JsonObject { { "levels", levels } });
                 return null;
             });

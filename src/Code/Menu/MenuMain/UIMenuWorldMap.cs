@@ -1454,7 +1454,7 @@ public class UIMenuWorldMap : MenuRootController
         if (OnEnterStage)
             return;
         SweepPointObj.SetActive(false);
-        Currenttype = (int)ExploreType.NormalType;
+        if (Currenttype != (int)ExploreType.MarketType) Currenttype = (int)ExploreType.NormalType;
 
         for (int i = 0; i < ListObject.Length; i++)
         {
