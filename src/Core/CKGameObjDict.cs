@@ -17,6 +17,14 @@ public class CKGameObjDict : MonoBehaviour
                 return m_values[i];
             }
         }
+        // a name the dictionary does not list: the prefab's object of that name
+        foreach (Transform t in GetComponentsInChildren<Transform>(true))
+        {
+            if (t.name == key)
+            {
+                return t.gameObject;
+            }
+        }
         return null;
     }
 }
