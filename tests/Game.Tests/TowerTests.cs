@@ -65,5 +65,50 @@ namespace Game.Tests
                 Assert.Contains("m_lblCurrAdvance \"当前进度:2/10层\"", game.Screen);
             }
         }
+
+        [Fact]
+        public void TheFloorsNodesAreTakenInTurnAndABattleNeedsATowerTeam()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ToLobby("alice");
+                OpenTower(game);
+                EnterTower(game);
+                // the second guard before the first: the code's own refusal
+                game.Tap(Tower, "BtnMonster2", "m_towerLevelPanel/1/MonsterPos2");
+                Assert.Equal("请先击败前面的守卫", game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK", "frames 2");
+                // the current guard, with no tower team: no battle starts
+                game.Tap(Tower, "BtnMonster1", "m_towerLevelPanel/1/MonsterPos1");
+                Assert.Equal("爬塔队伍没有女仆,请先调整队伍", game.MessageBoxText);
+            }
+        }
+
+        [Fact]
+        public void ARestartCostsTheDaysPriceAndOnlyAVipMayRestart()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.towerInfo = new[] { new TowerInfo { towerid = 1, level = 3, state = 1, level_record = 3, current_tower = 1 } };
+                game.ToLobby("alice");
+                OpenTower(game);
+                game.Tap(Tower, "BtnResetTower", "m_towerGrid/1/Open/1");
+                game.Do("click MenuTower BtnSure");
+                Assert.Equal("成为VIP后才能重置防卫塔,是否前往?", game.MessageBoxText);
+                Assert.Equal(3, alice.Info.towerInfo[0].level);
+                game.Do("click MenuMessageBox OnCancel", "frames 2");
+
+                Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.vip = alice.Info.profile.vip = 1;
+                game.Tap(Tower, "BtnResetTower", "m_towerGrid/1/Open/1");
+                Assert.Equal("50", Tower.m_resetMoney.text);
+                game.Do("click MenuTower BtnSure");
+                Assert.True(game.RunUntil(() => game.MessageBoxText == "防卫塔重置成功"), "the tower restarts");
+                Assert.Equal(1, alice.Info.towerInfo[0].level);
+                Assert.Equal(1, alice.Info.towerInfo[0].restart_times);
+                Assert.Equal(70, alice.Info.profile.gold);
+                Assert.Equal(70, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.gold);
+            }
+        }
     }
 }
