@@ -68,6 +68,64 @@ namespace Game.Tests
                 Assert.Equal(1, tower.Info.GetItemCount(10001));
                 Assert.Equal(2, tower.Info.GetItemCount(10002));
                 Assert.Equal(2, Singleton<PlayerInfoManager>.ins.LocalPlayer.GetItemCount(10002));
+
+                // the repair: the small hammer takes 10 off the day's damage
+                Singleton<MenuReward>.ins.Unload();
+                game.Do("click MenuCarriage OnRepair");
+                Assert.True(game.RunUntil(() => Singleton<MenuCarriageRepair>.ins.IsShown), "the repair opens");
+                Assert.Equal("暴击强度:10/100", Singleton<MenuCarriageRepair>.ins.m_menuCtrl.m_lbDamage.text);
+                game.Do("click MenuCarriageRepair OnSmallHammer");
+                Assert.True(game.RunUntil(() => c.damageIntensity == 0 && Singleton<MenuCarriageRepair>.ins.m_menuCtrl.m_lbDamage.text == "暴击强度:0/100"), "the carriage is repaired");
+            }
+        }
+
+        [Fact]
+        public void ExpeditionStateSeatsCoolDownAndUnlocksFollowTheTables()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState tower = game.Server.World.Find("tower");
+                OpenCarriage(game);
+                PlayerInfo player = Singleton<PlayerInfoManager>.ins.LocalPlayer;
+                // the state from the server's clock
+                CarriageInfo c = new CarriageInfo { id = 1, unlocked = 1 };
+                Assert.Equal(CarriageInfo.E_State.Idle, c.State);
+                c.state = 1;
+                c.harvestTime = ServerTime.DateTime2CPPTime(ServerTime.Now.AddMinutes(5));
+                Assert.Equal(CarriageInfo.E_State.Collecting, c.State);
+                c.harvestTime = ServerTime.DateTime2CPPTime(ServerTime.Now.AddMinutes(-1));
+                Assert.Equal(CarriageInfo.E_State.ToHarvest, c.State);
+                // seats: 2 at first, 4 at most; the day's speed-ups past the table cost its last price
+                Assert.Equal(2, c.CurSeatCount);
+                Assert.Equal(4, CarriageInfo.MaxSeatCount);
+                c.seatExtendCount = 5;
+                Assert.Equal(4, c.CurSeatCount);
+                Assert.Null(c.CurAddSeatConf);
+                c.resetTime = ServerTime.DateTime2CPPTime(ServerTime.Now.AddHours(-1));
+                c.clearCDCount = 7;
+                Assert.Equal(20, c.CurCDResetConf.cost);
+                c.resetTime = ServerTime.DateTime2CPPTime(ServerTime.Now.AddDays(-2));
+                Assert.Equal(10, c.CurCDResetConf.cost);
+                Assert.Equal(3, CarriageInfo.MaxCarriageCount);
+                Assert.Equal(1, c.GetCurUnlockConf(player).id);
+
+                // a third seat for 20 gold (extendCarriage)
+                Transform third = Carriage.transform.Find("MaidGrid").GetChild(2);
+                Carriage.gameObject.SendMessage("OnMaidClicked", third.gameObject);
+                Assert.Equal("增加位置需要20金币(当前200),确定吗?", game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK");
+                Assert.True(game.RunUntil(() => tower.Info.carriageList.Count > 0 && tower.Info.carriageList[0].seatExtendCount == 1), "the seat is added");
+                Assert.Equal(180, tower.Info.profile.gold);
+                Assert.True(game.RunUntil(() => CarriageInfo.GetCarriageInfo(Singleton<PlayerInfoManager>.ins.LocalPlayer, 0).CurSeatCount == 3));
+
+                // the second carriage for 30 gold, the third needs VIP 1
+                game.Do("frames 2", "click MenuCarriage OnCarriage2");
+                Assert.Equal("解锁需要30金币(当前180),确定吗?", game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK");
+                Assert.True(game.RunUntil(() => game.MessageBoxText == "押运车已解锁"), "the carriage unlocks");
+                Assert.Equal(150, tower.Info.profile.gold);
+                game.Do("click MenuMessageBox OnOK", "frames 2", "click MenuCarriage OnCarriage3");
+                Assert.Equal("VIP1可以解锁", game.MessageBoxText);
             }
         }
     }
