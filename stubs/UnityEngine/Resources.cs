@@ -80,7 +80,7 @@ namespace UnityEngine
 
         /// <summary>A prefab asset: a placeholder GameObject named after the path; where a .prefab.txt file is there,
         /// it carries the components it lists. A line "Name" adds a component to the root; a line "a/b: X, Y" adds
-        /// them to the child at that path, made where missing.</summary>
+        /// them to the child at that path, made where missing; "X field=value" also sets a field of a plain value.</summary>
         static GameObject Prefab(string path, string prefabFile)
         {
             GameObject go = new GameObject(Path.GetFileName(path), true);
@@ -110,11 +110,19 @@ namespace UnityEngine
                 }
                 foreach (string part in line.Split(','))
                 {
-                    string typeName = part.Trim();
-                    if (typeName.Length == 0) continue;
+                    // "Comp field=value ..." sets serialized fields of plain values, as the prefab saved them
+                    string[] words = part.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (words.Length == 0) continue;
+                    string typeName = words[0];
                     Type t = Engine.FindType(typeName);
                     if (t == null) { Debug.LogError("Prefab " + path + ": no component named " + typeName); continue; }
-                    if (target.GetComponent(t) == null) target.AddComponent(t);
+                    Component c = target.GetComponent(t) ?? target.AddComponent(t);
+                    for (int i = 1; i < words.Length; i++)
+                    {
+                        string[] kv = words[i].Split('=');
+                        System.Reflection.FieldInfo f = t.GetField(kv[0]);
+                        if (f != null && kv.Length == 2) f.SetValue(c, Convert.ChangeType(kv[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    }
                 }
             }
             return go;

@@ -1,0 +1,105 @@
+using System.Linq;
+using GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class FriendTests
+    {
+        static string Names(UIFriendList list)
+        {
+            return string.Join(",", list.m_friendInfoList.Select(f => f.sName));
+        }
+
+        [Fact]
+        public void FriendListTabsAndDetailActionsChangeBothPlayers()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ServerPlayer("alice").Messages.Add(new FriendMessage { FromId = game.ServerPlayer("fr_hana").Info.id, Words = "Hi Alice", Time = game.Server.World.Now });
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnFriend");
+                UIMenuFriendList menu = Singleton<MenuFriendList>.ins.m_menuCtrl;
+                Assert.Equal("Fiona,Hana", Names(menu.m_tabFriendList.m_friendList));
+                Assert.Contains("m_lbName \"Fiona\"", game.Screen);
+
+                // Gus asked: accept him
+                game.DoAndWait("click MenuFriendList OnRequest");
+                Assert.Equal("Gus", Names(menu.m_tabRequestList.m_friendList));
+                game.Do("click m_tabRequestList/m_friendList/m_friendGrid/m_prototype OnMaidClicked");
+                game.DoAndWait("click MenuFriendDetail OnAccept");
+                Assert.Equal(Localization.instance.Get("FRND_AcceptOK"), game.MessageBoxText);
+                Assert.Contains(game.ServerPlayer("fr_gus").Info.id, game.ServerPlayer("alice").Friends);
+                Assert.Contains(game.ServerPlayer("alice").Info.id, game.ServerPlayer("fr_gus").Friends);
+                game.CloseMessageBox();
+
+                // find Ivy and ask her
+                game.Do("click MenuFriendList OnSearch", "type m_tabSearchFriend/m_input Ivy");
+                game.DoAndWait("click m_tabSearchFriend OnSearchFriend");
+                Assert.Equal("Ivy", Names(menu.m_tabSearchFriend.m_friendList));
+                game.Do("click m_tabSearchFriend/m_friendList/m_friendGrid/m_prototype OnMaidClicked");
+                game.DoAndWait("click MenuFriendDetail OnApply");
+                Assert.Contains(game.ServerPlayer("alice").Info.id, game.ServerPlayer("fr_ivy").FriendRequests);
+                game.CloseMessageBox();
+                game.Do("click MenuFriendDetail OnBack");
+
+                // what others left for Alice
+                game.DoAndWait("click MenuFriendList OnSocialActivities");
+                Assert.Contains("m_lbMessage \"Hi Alice\"", game.Screen);
+
+                // Fiona: a message, help with her alchemy; Hana: removed
+                UIFriendList friends = menu.m_tabFriendList.m_friendList;
+                int fionaEnd = game.ServerPlayer("fr_fiona").Info.pots[0].endTime;
+                friends.m_uiFriendInfoList[0].SendMessage("OnMaidClicked", null);
+                game.Do("click MenuFriendDetail OnGreet", "type MenuInputBox/m_input Hello", "click MenuInputBox OnSubmit");
+                game.DoAndWait("frames 1");
+                Assert.Equal("Hello", game.ServerPlayer("fr_fiona").Messages[0].Words);
+                game.CloseMessageBox();
+                game.DoAndWait("click MenuFriendDetail OnAlchemy");
+                Assert.Equal(Localization.instance.Get("FRND_AssistOK"), game.MessageBoxText);
+                Assert.True(game.ServerPlayer("fr_fiona").Info.pots[0].endTime < fionaEnd);
+                game.CloseMessageBox();
+                game.Do("click MenuFriendDetail OnBack");
+                friends.m_uiFriendInfoList[1].SendMessage("OnMaidClicked", null);
+                game.Do("click MenuFriendDetail OnDelete");
+                game.DoAndWait("click MenuMessageBox OnOK");
+                Assert.DoesNotContain(game.ServerPlayer("fr_hana").Info.id, game.ServerPlayer("alice").Friends);
+                Assert.Equal("Fiona,Gus", Names(friends));
+            }
+        }
+
+        [Fact]
+        public void FriendMistakesGiveTheCodesMessages()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.Server.World.AddMaid(game.ServerPlayer("alice"), 11002);
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnFriend");
+                UIMenuFriendList menu = Singleton<MenuFriendList>.ins.m_menuCtrl;
+
+                // a name nobody has: nothing found
+                game.Do("click MenuFriendList OnSearch", "type m_tabSearchFriend/m_input Nobody");
+                game.DoAndWait("click m_tabSearchFriend OnSearchFriend");
+                Assert.Empty(menu.m_tabSearchFriend.m_friendList.m_friendInfoList);
+                Assert.True(menu.m_tabSearchFriend.m_lbNoResult.enabled);
+
+                // oneself: the server refuses
+                game.Do("type m_tabSearchFriend/m_input Alice");
+                game.DoAndWait("click m_tabSearchFriend OnSearchFriend");
+                game.Do("click m_tabSearchFriend/m_friendList/m_friendGrid/m_prototype OnMaidClicked");
+                game.DoAndWait("click MenuFriendDetail OnApply");
+                Assert.Equal(Localization.instance.Get("ERR_11001"), game.MessageBoxText);
+                Assert.DoesNotContain(game.ServerPlayer("alice").Info.id, game.ServerPlayer("alice").FriendRequests);
+                game.CloseMessageBox();
+                game.Do("click MenuFriendDetail OnBack");
+
+                // an empty message is not sent
+                menu.m_tabFriendList.m_friendList.m_uiFriendInfoList[0].SendMessage("OnMaidClicked", null);
+                game.Do("click MenuFriendDetail OnGreet", "type MenuInputBox/m_input  ", "click MenuInputBox OnSubmit", "frames 2");
+                Assert.Equal(Localization.instance.Get("FRND_InputIsEmpty"), game.MessageBoxText);
+                Assert.Empty(game.ServerPlayer("fr_fiona").Messages);
+            }
+        }
+    }
+}
