@@ -77,6 +77,7 @@ namespace GameServer
             {
                 if (s.Player == null) return Error(500);
                 s.Player.FromMobage = Int(msg, "frommobage") == 1;
+                Towers(server.World, s.Player);
                 PushPlayer(s);
                 return null;
             });

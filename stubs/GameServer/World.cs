@@ -102,7 +102,6 @@ namespace GameServer
             info.profile.itemformation = new int[0];
             info.profile.alchemyformation = new long[12];
             info.profile.lastSCTime = Now;
-            info.towerInfo = new TowerInfo[] { new TowerInfo { towerid = 1 } };
             info.pots = new AlchemyPotInfo[3];
             for (int i = 0; i < info.pots.Length; i++) info.pots[i] = new AlchemyPotInfo { id = i };
             PlayerState player = new PlayerState { UserName = userName, Password = password, Info = info };

@@ -28,6 +28,7 @@ namespace Game.Tests
                 Assert.NotNull(stages.ActivitylevelsInfo);
                 // the hint flag the server holds shows in the lobby tip once the stone maid wakes up
                 Assert.True(MonoSingleton<GameHintManager>.ins.IsNew(E_HintType.NewFriendRequest));
+                Singleton<MenuLobby>.ins.SetPage(0);  // the first page puts a friend's request before a new map
                 game.Do("click m_stone Activate");
                 Assert.True(game.RunUntil(() => TestGame.Label("LobbyTip/m_label") == L("HINT_NewFriendRequest")));
                 MonoSingleton<GameHintManager>.ins.ResetFlag(E_HintType.NewFriendRequest);
