@@ -49,5 +49,46 @@ namespace Game.Tests
                 Assert.Null(Item(alice, 6102));
             }
         }
+    
+        [Fact]
+        public void BuyingGoldWithMobageCoinEndsUnpaidInTheCodesFailure()
+        {
+            using (TestGame game = new TestGame(mobage: true))
+            {
+                game.ToLobbyWithMobage();
+                game.Do("click MenuLobby OnOpenStore");
+                game.WaitFor("MobageMCost \"梦宝币 30\"");
+                game.Do("click GoldPanelScript/SlotControl/slot_00");
+                Assert.Equal("确定用梦宝币购买吗？", game.ConfirmMessage());
+                Assert.Contains("StateCreateTransaction_UnknownErrorCode", game.ConfirmMessage());
+                Assert.False(MobageClient.Instance.IsTransactionCompleted);
+                Assert.Equal(20, game.Server.World.Find("928988707").Info.profile.gold);
+            }
+        }
+
+        [Fact]
+        public void APaidTransactionIsConfirmedByTheServerOnceWithTheFirstTimeBonus()
+        {
+            using (TestGame game = new TestGame(mobage: true))
+            {
+                try
+                {
+                    MobageBilling.SetPaidForTest(true);
+                    game.ToLobbyWithMobage();
+                    game.Do("click MenuLobby OnOpenStore");
+                    game.WaitFor("MobageMCost \"梦宝币 30\"");
+                    game.Do("click GoldPanelScript/SlotControl/slot_00");
+                    game.ConfirmMessage();
+                    PlayerState player = game.Server.World.Find("928988707");
+                    Assert.True(game.RunUntil(() => MobageClient.Instance.IsTransactionCompleted), "the transaction ends");
+                    Assert.Equal(20 + 300 + 30, player.Info.profile.gold);
+                    Assert.Equal(1, player.Info.profile.vip);
+                    game.WaitFor("GoldenValue \"350G\"");
+                    Assert.Equal(1, player.BillExtrasUsed.Count);
+                    Assert.Equal(1, player.ConfirmedTransactions.Count);
+                }
+                finally { MobageBilling.ResetForTest(); }
+            }
+        }
     }
 }

@@ -14,6 +14,17 @@ namespace Game.Tests
             Do("frames 3");
         }
 
+        /// <summary>Signs in through the Mobage stand-in and waits for the lobby (a TestGame made with mobage: true).</summary>
+        public void ToLobbyWithMobage()
+        {
+            Assert.True(RunUntil(() => Singleton<MenuLogin>.ins.IsShown), "the login screen opens");
+            Do("frames 5", "click MenuLogin OnClickBackground");
+            Assert.True(RunUntil(() => MobageClient.Instance.IsConnectSDKCompleted), "the Mobage credential is got");
+            Do("frames 5", "click MenuLogin OnClickLoginButton");
+            Assert.True(RunUntil(() => State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown), "the lobby opens");
+            Do("frames 3");
+        }
+
         /// <summary>The lobby's store button, then a tab of the store (the name of its checkbox).</summary>
         public void OpenStoreTab(string tab)
         {
