@@ -109,6 +109,12 @@ namespace GameServer
                 else if (!p.ConfirmedTransactions.Add(transactionId)) push = ChangeError(p, ERR_TRANSACTION_USED);
                 else
                 {
+                    MonthlyConfigure monthly = System.Array.Find(world.Configure.monthlyConfigures, x => x.Id == pack.id);
+                    if (monthly != null)
+                    {
+                        // a monthly pass: its days from now, or from the end of the pass the player still has
+                        p.Info.profile.monthly = System.Math.Max(p.Info.profile.monthly, world.Now) + monthly.Days * 86400;
+                    }
                     int gold = pack.gold;
                     foreach (BillExtraConfigure b in world.Configure.billExtraConfigures)
                         if ((int)b.BillID == pack.id && p.BillExtrasUsed.Add(b.ID)) gold += b.Increment;

@@ -90,5 +90,33 @@ namespace Game.Tests
                 finally { MobageBilling.ResetForTest(); }
             }
         }
+    
+        [Fact]
+        public void MonthlyPassUnpaidFailsAndPaidIsGivenAfterTheMonthlyCheck()
+        {
+            using (TestGame game = new TestGame(mobage: true))
+            {
+                try
+                {
+                    game.ToLobbyWithMobage();
+                    game.OpenStoreTab("BuyMonthlyUserButton");
+                    game.WaitFor("Buy1CopyCostLabel \"30梦宝币\"");
+                    game.Do("click BuyMonthlyUserScript OnClickBuy1MonthlyUser");
+                    game.ConfirmMessage();
+                    Assert.Contains("StateCreateTransaction_UnknownErrorCode", game.ConfirmMessage());
+                    PlayerState player = game.Server.World.Find("928988707");
+                    Assert.Equal(0, player.Info.profile.monthly);
+
+                    MobageBilling.SetPaidForTest(true);
+                    game.Do("click BuyMonthlyUserScript OnClickBuy10MonthlyUser");
+                    game.ConfirmMessage();
+                    Assert.Equal("购买成功", game.ConfirmMessage());
+                    Assert.InRange(player.Info.profile.monthly - game.Server.World.Now, 90 * 86400 - 60, 90 * 86400);
+                    Assert.True(PlayerInfoManager.ins.LocalPlayer.profile.IsMonthlyPlayer);
+                    game.WaitFor("LeftTimerLabel \"包月到期");
+                }
+                finally { MobageBilling.ResetForTest(); }
+            }
+        }
     }
 }
