@@ -118,5 +118,27 @@ namespace Game.Tests
                 finally { MobageBilling.ResetForTest(); }
             }
         }
+    
+        [Fact]
+        public void VipTabShowsTheLevelsAndThePlayersProgress()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.profile.vip = 1;
+                alice.Info.profile.goldrealin = 300;
+                game.ToLobby();
+                game.OpenStoreTab("BuyVIPButton");
+                game.WaitFor("Title \"VIP3\"");
+                string screen = game.Screen;
+                Assert.Contains("CurrentVipLevel \"VIP1\"", screen);
+                Assert.Contains("CurrentVipExp \"300/500\"", screen);
+                Assert.Contains("ExtendedDescription \"再充值200金币即可成为VIP2\"", screen);
+                Assert.Null(Host.Player.FindActive("BuyVIPScript/LeftButton"));
+                game.Do("click BuyVIPScript OnClickRight", "click BuyVIPScript OnClickRight", "frames 2");
+                Assert.NotNull(Host.Player.FindActive("BuyVIPScript/LeftButton"));
+                Assert.Null(Host.Player.FindActive("BuyVIPScript/RightButton"));
+            }
+        }
     }
 }
