@@ -140,5 +140,19 @@ namespace Game.Tests
                 Assert.Null(Host.Player.FindActive("BuyVIPScript/RightButton"));
             }
         }
+    
+        [Fact]
+        public void MobageCoinBalanceIsTheStandInsZero()
+        {
+            using (TestGame game = new TestGame(mobage: true))
+            {
+                game.ToLobbyWithMobage();
+                game.Do("click MenuLobby OnOpenStore");
+                game.WaitFor("Value \"0\"");
+                Assert.Contains("Title \"梦宝币\"", game.Screen);
+                game.Do("click MobageCoin OnClickIcon", "frames 2");
+                Assert.Contains("Value \"0\"", game.Screen);
+            }
+        }
     }
 }
