@@ -19,7 +19,9 @@ namespace GameServer
     {
         /// <summary>The error codes of the store (the client shows ERR_code).</summary>
         const int ERR_NO_GOLD = 2101, ERR_NO_SUCH_GOODS = 2102, ERR_BUY_LIMIT = 2103, ERR_CARRY_LIMIT = 2104,
-            ERR_NOT_PAID = 2105, ERR_TRANSACTION_USED = 2106;
+            ERR_NOT_PAID = 2105, ERR_TRANSACTION_USED = 2106, ERR_NO_ITEM = 2107, ERR_NOT_USABLE = 2108;
+        /// <summary>The item types a player can open (E_ItemType GiftBox, GiftBag).</summary>
+        const int ITEM_GIFT_BOX = 10, ITEM_GIFT_BAG = 11;
 
         /// <summary>A player change (onPlayerChange): the profile's money, and the given items as they are now.</summary>
         internal static JsonObject PlayerChange(PlayerState p, IEnumerable<int> itemIds)
@@ -76,6 +78,41 @@ namespace GameServer
         static void RegisterStore(Server server)
         {
             World world = server.World;
+
+            // using items of the bag: a gift box gives what its row names (arg1 an item, else gold; arg2 how many),
+            // a maid's chips, gathered to the number the chip table asks, give the maid
+            server.On("area.playerHandler.useItem", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                int itemId = Int(msg, "itemID"), count = Int(msg, "count", 1);
+                ItemInfo have = p.Info.itemList.Find(x => x.configid == itemId);
+                ItemConfigure conf = System.Array.Find(world.Configure.items, x => x.ItemId == itemId);
+                PVEChipConfigure chip = System.Array.Find(world.Configure.pveChips, x => x.pveChipID == itemId);
+                JsonObject push;
+                if (have == null || count < 1 || have.amount < count || conf == null) push = ChangeError(p, ERR_NO_ITEM);
+                else if (chip != null)
+                {
+                    if (count < chip.requireChips) push = ChangeError(p, ERR_NOT_USABLE);
+                    else
+                    {
+                        have.amount -= chip.requireChips;
+                        MaidInfo maid = world.AddMaid(p, chip.maidID);
+                        push = PlayerChange(p, new[] { itemId });
+                        push["maids_add"] = new JsonArray { new JsonObject { { "id", maid.id }, { "configid", maid.configid }, { "lv", maid.lv } } };
+                    }
+                }
+                else if (conf.ItemType != ITEM_GIFT_BOX && conf.ItemType != ITEM_GIFT_BAG) push = ChangeError(p, ERR_NOT_USABLE);
+                else
+                {
+                    have.amount -= count;
+                    if (conf.arg1 > 0) world.AddItem(p, conf.arg1, conf.arg2 * count);
+                    else p.Info.profile.gold += conf.arg2 * count;
+                    push = PlayerChange(p, conf.arg1 > 0 ? new[] { itemId, conf.arg1 } : new[] { itemId });
+                    Server.Log(p.UserName + " opened " + count + " x item " + itemId);
+                }
+                s.Push("onPlayerChange", push);
+                return null;
+            });
 
             // the bonus offers on gold packs now running, and which of them the player has used ("1")
             server.On("area.playerHandler.requestBillingExtra", (s, msg) =>

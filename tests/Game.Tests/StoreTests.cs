@@ -154,5 +154,30 @@ namespace Game.Tests
                 Assert.Contains("Value \"0\"", game.Screen);
             }
         }
+    
+        [Fact]
+        public void BagOpensAGiftBoxThroughUseItem()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ToLobby("storebag");
+                game.Do("click MenuLobby OnOpenBag", "frames 3");
+                Assert.True(Singleton<MenuBag>.ins.IsShown);
+                game.WaitFor("m_lbDetailName \"药水礼盒\"");
+                Assert.Contains("m_lbDetailCount \"x2\"", game.Screen);
+                game.Do("click MenuBag OnUse");
+                game.WaitFor("lbl_countX \"x3\"");
+                Assert.Contains("lbl_name \"体力药水\"", game.Screen);
+                PlayerState p = game.Server.World.Find("storebag");
+                Assert.Equal(1, Item(p, 6103).amount);
+                Assert.Equal(3, Item(p, 6101).amount);
+                Assert.Contains("m_lbDetailCount \"x1\"", game.Screen);
+
+                // a material cannot be used: the page of materials shows it without the use button
+                game.Do("click MenuBag BtnSureGet", "click MenuBag OnMaterial", "frames 2");
+                Assert.Contains("m_lbDetailName \"女仆之石\"", game.Screen);
+                Assert.Null(Host.Player.FindActive("m_btnUseTrans"));
+            }
+        }
     }
 }
