@@ -11,6 +11,9 @@ namespace GameServer
         public readonly Dictionary<int, int> LastPurchaseTimes = new Dictionary<int, int>();
         /// <summary>The first-time offers (billExtraConfigures ids) already used.</summary>
         public readonly HashSet<int> BillExtrasUsed = new HashSet<int>();
+        /// <summary>The month (yyyymm) of the daily login rewards, how many of its rewards were claimed, and the day
+        /// (yyyymmdd) of the last normal claim.</summary>
+        public int DailyRewardMonth, DailyRewardsClaimed, DailyRewardLastDay;
         /// <summary>The Mobage transactions whose goods were given.</summary>
         public readonly HashSet<string> ConfirmedTransactions = new HashSet<string>();
     }
@@ -19,7 +22,8 @@ namespace GameServer
     {
         /// <summary>The error codes of the store (the client shows ERR_code).</summary>
         const int ERR_NO_GOLD = 2101, ERR_NO_SUCH_GOODS = 2102, ERR_BUY_LIMIT = 2103, ERR_CARRY_LIMIT = 2104,
-            ERR_NOT_PAID = 2105, ERR_TRANSACTION_USED = 2106, ERR_NO_ITEM = 2107, ERR_NOT_USABLE = 2108;
+            ERR_NOT_PAID = 2105, ERR_TRANSACTION_USED = 2106, ERR_NO_ITEM = 2107, ERR_NOT_USABLE = 2108,
+            ERR_REWARD_CLAIMED = 2109;
         /// <summary>The item types a player can open (E_ItemType GiftBox, GiftBag).</summary>
         const int ITEM_GIFT_BOX = 10, ITEM_GIFT_BAG = 11;
 
@@ -75,6 +79,49 @@ namespace GameServer
             return lv;
         }
 
+        /// <summary>Gives a reward (CKReward's types: 1 item, 2 maid, 3 money, 4 gold, 5 friend points, 6 gacha
+        /// tickets); gives back the change to push.</summary>
+        internal static JsonObject GiveReward(World world, PlayerState p, int type, int id, int count)
+        {
+            List<int> items = new List<int>();
+            JsonArray maids = new JsonArray();
+            ProfileInfo pr = p.Info.profile;
+            switch (type)
+            {
+                case 1: world.AddItem(p, id, count); items.Add(id); break;
+                case 2:
+                    for (int i = 0; i < count; i++)
+                    {
+                        MaidInfo maid = world.AddMaid(p, id);
+                        maids.Add(new JsonObject { { "id", maid.id }, { "configid", maid.configid }, { "lv", maid.lv } });
+                    }
+                    break;
+                case 3: pr.money += count; break;
+                case 4: pr.gold += count; break;
+                case 5: pr.FP += count; break;
+                case 6: pr.gachaticket += count; break;
+            }
+            JsonObject change = PlayerChange(p, items);
+            if (maids.Count > 0) change["maids_add"] = maids;
+            return change;
+        }
+
+        /// <summary>The daily login rewards of this month: how many there are (a day each, as far as the table goes),
+        /// the player's claims, whether today's and a missed day's claim are open.</summary>
+        static void DailyRewardState(World world, PlayerState p, out int days, out bool normal, out bool retroactive)
+        {
+            System.DateTime today = System.DateTimeOffset.FromUnixTimeSeconds(world.Now).UtcDateTime;
+            int month = today.Year * 100 + today.Month;
+            if (p.DailyRewardMonth != month)
+            {
+                p.DailyRewardMonth = month;
+                p.DailyRewardsClaimed = 0;
+            }
+            days = System.Math.Min(System.DateTime.DaysInMonth(today.Year, today.Month), world.Configure.dailyLoginRewardConfigure.Length);
+            normal = p.DailyRewardLastDay != month * 100 + today.Day && p.DailyRewardsClaimed < days;
+            retroactive = p.DailyRewardsClaimed + (normal ? 1 : 0) < System.Math.Min(today.Day, days);
+        }
+
         static void RegisterStore(Server server)
         {
             World world = server.World;
@@ -111,6 +158,47 @@ namespace GameServer
                     Server.Log(p.UserName + " opened " + count + " x item " + itemId);
                 }
                 s.Push("onPlayerChange", push);
+                return null;
+            });
+
+            // the month's daily login rewards: the days claimed ('1' a day), today's claim, a missed day's claim
+            server.On("area.achieveHandler.getMonthLoginRewardList", (s, msg) =>
+            {
+                int days; bool normal, retroactive;
+                DailyRewardState(world, s.Player, out days, out normal, out retroactive);
+                string flags = new string('1', s.Player.DailyRewardsClaimed).PadRight(days, '0');
+                s.Push("onGetMonthLoginRewardList", new JsonObject
+                {
+                    { "monthlyLogin", s.Player.DailyRewardsClaimed }, { "monthlyFlag", normal ? 1 : 0 },
+                    { "monthlyFillFlag", retroactive ? 1 : 0 }, { "flags", flags },
+                });
+                return null;
+            });
+
+            // claiming the next day's reward: today's (nType 0), or a missed day's for the gold the day costs (nType 1)
+            server.On("area.achieveHandler.getMonthLoginReward", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                int days; bool normal, retroactive;
+                DailyRewardState(world, p, out days, out normal, out retroactive);
+                bool fill = Int(msg, "nType") == 1;
+                DailyLoginRewardConfigure day = p.DailyRewardsClaimed < days ? world.Configure.dailyLoginRewardConfigure[p.DailyRewardsClaimed] : null;
+                JsonObject answer;
+                if (day == null || (fill ? !retroactive || normal : !normal)) answer = Error(ERR_REWARD_CLAIMED);
+                else if (fill && p.Info.profile.gold < day.CurrencyCost) answer = Error(ERR_NO_GOLD);
+                else
+                {
+                    DailyLoginRewardIndexConfigure reward = System.Array.Find(world.Configure.dailyLoginRewardIndexTable, x => x.ID == day.RewardID);
+                    if (fill) p.Info.profile.gold -= day.CurrencyCost;
+                    else p.DailyRewardLastDay = p.DailyRewardMonth * 100 + System.DateTimeOffset.FromUnixTimeSeconds(world.Now).UtcDateTime.Day;
+                    p.DailyRewardsClaimed++;
+                    int count = reward != null ? reward.Reward0Value : 0;
+                    if (reward != null && day.VIPBonusRequireLv > 0 && p.Info.profile.vip >= day.VIPBonusRequireLv) count = (int)(count * day.VIPBonusMultiplier);
+                    s.Push("onPlayerChange", reward != null ? GiveReward(world, p, reward.Reward0Type, reward.RewardItem0Id, count) : PlayerChange(p, null));
+                    answer = new JsonObject { { "monthlyLogin", p.DailyRewardsClaimed } };
+                    Server.Log(p.UserName + " claimed daily reward " + p.DailyRewardsClaimed + (fill ? " (retroactive)" : string.Empty));
+                }
+                s.Push("onGetMonthLoginReward", answer);
                 return null;
             });
 

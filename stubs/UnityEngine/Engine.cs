@@ -468,19 +468,7 @@ namespace UnityEngine
                 if (f.GetValue(c) == null && IsSerializableClass(ft))
                 {
                     // a serializable class field always holds an instance in Unity; its objects are children of one named after the field
-                    object inst = Activator.CreateInstance(ft, true);
-                    f.SetValue(c, inst);
-                    GameObject holder = PlaceholderChild(c.transform, f.Name, depth + 1);
-                    foreach (FieldInfo g in ft.GetFields(AnyInstance))
-                    {
-                        if (!IsSerialized(g) || g.GetValue(inst) != null) continue;
-                        if (g.FieldType == typeof(GameObject)) g.SetValue(inst, PlaceholderChild(holder.transform, g.Name, depth + 2));
-                        else if (typeof(Component).IsAssignableFrom(g.FieldType) && !g.FieldType.IsAbstract && g.FieldType != typeof(Component))
-                        {
-                            GameObject part = PlaceholderChild(holder.transform, g.Name, depth + 2);
-                            g.SetValue(inst, part.GetComponent(g.FieldType) ?? part.AddComponent(g.FieldType));
-                        }
-                    }
+                    f.SetValue(c, NewSerializable(ft, PlaceholderChild(c.transform, f.Name, depth + 1), depth + 1));
                     continue;
                 }
                 if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft == typeof(Component))) continue;
@@ -504,6 +492,24 @@ namespace UnityEngine
                 else if (ft == typeof(Transform)) f.SetValue(c, child.m_transform);
                 else f.SetValue(c, child.GetComponent(ft) ?? child.AddComponent(ft));
             }
+        }
+
+        static object NewSerializable(Type t, GameObject holder, int depth)
+        {
+            object inst = Activator.CreateInstance(t, true);
+            foreach (FieldInfo g in t.GetFields(AnyInstance))
+            {
+                if (!IsSerialized(g) || g.GetValue(inst) != null) continue;
+                Type gt = g.FieldType;
+                if (gt == typeof(GameObject)) g.SetValue(inst, PlaceholderChild(holder.transform, g.Name, depth + 1));
+                else if (typeof(Component).IsAssignableFrom(gt) && !gt.IsAbstract && gt != typeof(Component))
+                {
+                    GameObject part = PlaceholderChild(holder.transform, g.Name, depth + 1);
+                    g.SetValue(inst, gt == typeof(Transform) ? part.transform : part.GetComponent(gt) ?? part.AddComponent(gt));
+                }
+                else if (IsSerializableClass(gt) && depth < 4) g.SetValue(inst, NewSerializable(gt, PlaceholderChild(holder.transform, g.Name, depth + 1), depth + 1));
+            }
+            return inst;
         }
 
         static bool IsSerializableClass(Type t)

@@ -82,7 +82,8 @@ namespace UnityEngine
         /// it carries the components it lists. A line "Name" adds a component to the root; a line "a/b: X, Y" adds
         /// them to the child at that path, made where missing; a line "a/b.field = value" sets a serialized field of a
         /// component there (".field" on the root) as the prefab's inspector would: text, number, true/false, enum
-        /// name, or for an object field the path of an object of the prefab ("/" the root, "/a/b" a child).</summary>
+        /// name, or for an object field the path of an object of the prefab ("/" the root, "/a/b" a child; for a list
+        /// of objects their paths separated by commas).</summary>
         static GameObject Prefab(string path, string prefabFile)
         {
             GameObject go = new GameObject(Path.GetFileName(path), true);
@@ -123,6 +124,12 @@ namespace UnityEngine
             return go;
         }
 
+        static object PrefabObject(GameObject root, string path, Type type)
+        {
+            GameObject other = ChildAt(root, path.Trim('/'));
+            return type == typeof(GameObject) ? (object)other : type == typeof(Transform) ? other.transform : other.GetComponent(type);
+        }
+
         static void SetValue(GameObject root, string path, string line)
         {
             int eq = line.IndexOf('='), dot = line.LastIndexOf('.', eq);
@@ -134,10 +141,15 @@ namespace UnityEngine
                 if (f == null) continue;
                 Type ft = f.FieldType;
                 object value;
-                if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
+                Type element = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+                if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) value = PrefabObject(root, text, ft);
+                else if (element != null && typeof(Object).IsAssignableFrom(element))
                 {
-                    GameObject other = ChildAt(root, text.Trim('/'));
-                    value = ft == typeof(GameObject) ? (object)other : ft == typeof(Transform) ? other.transform : other.GetComponent(ft);
+                    // a list of objects: their paths, separated by commas
+                    string[] paths = text.Split(',');
+                    Array items = Array.CreateInstance(element, paths.Length);
+                    for (int i = 0; i < paths.Length; i++) items.SetValue(PrefabObject(root, paths[i].Trim(), element), i);
+                    value = ft.IsArray ? (object)items : Activator.CreateInstance(ft, items);
                 }
                 else if (ft.IsEnum) value = Enum.Parse(ft, text);
                 else value = Convert.ChangeType(text, ft, System.Globalization.CultureInfo.InvariantCulture);

@@ -179,5 +179,41 @@ namespace Game.Tests
                 Assert.Null(Host.Player.FindActive("m_btnUseTrans"));
             }
         }
+    
+        static Assets.Scripts.Menu.MenuDailyReward.UIDailyRewardItem Day(string path)
+        {
+            return Host.Player.FindActive(path).GetComponent<Assets.Scripts.Menu.MenuDailyReward.UIDailyRewardItem>();
+        }
+
+        [Fact]
+        public void DailyRewardTodaysClaimThenAPaidRetroactiveOneThenNoMore()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ToLobby();
+                game.Do("click MenuLobby OnSign");
+                game.WaitFor("Name \"银币\"");
+                Assert.Equal(InnerSlotItemData.Available, Day("slot_00/Item0").CurrentInnerSlotItemData);
+                Assert.Equal(InnerSlotItemData.Retroactive, Day("slot_00/Item1").CurrentInnerSlotItemData);
+                game.Do("click slot_00/Item0 OnClickClaimItemAtAvailableState");
+                Assert.Equal("领取成功", game.ConfirmMessage());
+                PlayerState alice = game.Server.World.Find("alice");
+                Assert.Equal(1, Item(alice, 6101).amount);
+                Assert.Equal(InnerSlotItemData.Claimed, Day("slot_00/Item0").CurrentInnerSlotItemData);
+
+                // a missed day: it costs the day's gold
+                game.Do("click slot_00/Item1 OnClickClaimItemAtRetroactiveState");
+                Assert.Equal("补签需要15金币，确定补签吗？", game.ConfirmMessage());
+                Assert.Equal("领取成功", game.ConfirmMessage());
+                Assert.Equal(105, alice.Info.profile.gold);
+                Assert.Equal(5200, alice.Info.profile.money);
+                Assert.Contains("SubTitle \"本月已签到2天", game.Screen);
+
+                // today's reward again: already claimed
+                game.Do("click slot_00/Item0 OnClickClaimItemAtAvailableState");
+                Assert.Equal("ERR_2109", game.ConfirmMessage());
+                Assert.Equal(2, alice.DailyRewardsClaimed);
+            }
+        }
     }
 }
