@@ -14,6 +14,10 @@ namespace GameServer
         /// <summary>The month (yyyymm) of the daily login rewards, how many of its rewards were claimed, and the day
         /// (yyyymmdd) of the last normal claim.</summary>
         public int DailyRewardMonth, DailyRewardsClaimed, DailyRewardLastDay;
+        /// <summary>The progress of the achievements and daily activities by category (what the player did today or so far).</summary>
+        public readonly Dictionary<int, int> AchievementProgress = new Dictionary<int, int>();
+        /// <summary>The achievements whose rewards were taken, with the day (yyyymmdd) they were.</summary>
+        public readonly Dictionary<int, int> AchievementsClaimed = new Dictionary<int, int>();
         /// <summary>The Mobage transactions whose goods were given.</summary>
         public readonly HashSet<string> ConfirmedTransactions = new HashSet<string>();
     }
@@ -122,6 +126,33 @@ namespace GameServer
             retroactive = p.DailyRewardsClaimed + (normal ? 1 : 0) < System.Math.Min(today.Day, days);
         }
 
+        const int ACHIEVEMENT_DAILY = 1, ACHIEVEMENT_MONTHLY_CATEGORY = 103;
+        /// <summary>The daily counters the achievement list carries, by the category they count for.</summary>
+        static readonly Dictionary<int, string> DailyCounters = new Dictionary<int, string>
+        {
+            { 104, "dailyFinishStage" }, { 107, "dailyPVPChipTimes" }, { 108, "dailyPVPLadderTimes" }, { 109, "dailyGachaTimes" },
+            { 110, "dailySocBossTimes" }, { 111, "dailyCarriageTimes" }, { 112, "dailyTowerLevel" }, { 113, "dailyAlchemyTimes" },
+            { 114, "dailyFinishActivityStage" }, { 115, "dailySoulUpgradeTimes" }, { 116, "dailyAnyGachaTimes" },
+        };
+
+        static int Today(World world)
+        {
+            System.DateTime d = System.DateTimeOffset.FromUnixTimeSeconds(world.Now).UtcDateTime;
+            return d.Year * 10000 + d.Month * 100 + d.Day;
+        }
+
+        /// <summary>An achievement's state (the client's AchievementDragSlotData.State): 2 taken (today, for a daily
+        /// one), 1 reached (the monthly pass held, or the progress up to Parameter1), else 0.</summary>
+        static int AchievementState(World world, PlayerState p, AchievementConfigure a)
+        {
+            int day;
+            if (p.AchievementsClaimed.TryGetValue(a.ID, out day) && (a.SubType != ACHIEVEMENT_DAILY || day == Today(world))) return 2;
+            if (a.CategoryType == ACHIEVEMENT_MONTHLY_CATEGORY) return p.Info.profile.monthly > world.Now ? 1 : 0;
+            int progress;
+            p.AchievementProgress.TryGetValue(a.CategoryType, out progress);
+            return progress >= a.Parameter1 ? 1 : 0;
+        }
+
         static void RegisterStore(Server server)
         {
             World world = server.World;
@@ -199,6 +230,50 @@ namespace GameServer
                     Server.Log(p.UserName + " claimed daily reward " + p.DailyRewardsClaimed + (fill ? " (retroactive)" : string.Empty));
                 }
                 s.Push("onGetMonthLoginReward", answer);
+                return null;
+            });
+
+            // the achievements and daily activities: a digit a row (by ID) for its state, and the daily counters
+            server.On("area.achieveHandler.getAchievementList", (s, msg) =>
+            {
+                int max = 0;
+                foreach (AchievementConfigure a in world.Configure.achievementConfigure) max = System.Math.Max(max, a.ID);
+                char[] flags = new string('0', max).ToCharArray();
+                foreach (AchievementConfigure a in world.Configure.achievementConfigure)
+                    if (a.ID > 0) flags[a.ID - 1] = (char)('0' + AchievementState(world, s.Player, a));
+                JsonObject push = new JsonObject { { "flags", new string(flags) } };
+                foreach (KeyValuePair<int, string> counter in DailyCounters)
+                {
+                    int progress;
+                    s.Player.AchievementProgress.TryGetValue(counter.Key, out progress);
+                    push[counter.Value] = progress;
+                }
+                s.Push("onGetAchievementList", push);
+                return null;
+            });
+
+            // taking a reached achievement's rewards (up to three of the reward table's row)
+            server.On("area.achieveHandler.getAchievementReward", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                int id = Int(msg, "nID");
+                AchievementConfigure a = System.Array.Find(world.Configure.achievementConfigure, x => x.ID == id);
+                JsonObject answer;
+                if (a == null || AchievementState(world, p, a) != 1) answer = Error(ERR_REWARD_CLAIMED);
+                else
+                {
+                    p.AchievementsClaimed[id] = Today(world);
+                    AchievementRewardIndexConfigure r = System.Array.Find(world.Configure.achievementRewardIndexConfigure, x => x.ID == a.RewardID);
+                    if (r != null)
+                    {
+                        int[,] rewards = { { r.Reward0Type, r.RewardItem0Id, r.Reward0Value }, { r.Reward1Type, r.RewardItem1Id, r.Reward1Value }, { r.Reward2Type, r.RewardItem2Id, r.Reward2Value } };
+                        for (int i = 0; i < 3; i++)
+                            if (rewards[i, 0] != 0) s.Push("onPlayerChange", GiveReward(world, p, rewards[i, 0], rewards[i, 1], rewards[i, 2]));
+                    }
+                    answer = new JsonObject { { "nID", id } };
+                    Server.Log(p.UserName + " took achievement " + id);
+                }
+                s.Push("onGetAchievementReward", answer);
                 return null;
             });
 

@@ -215,5 +215,30 @@ namespace Game.Tests
                 Assert.Equal(2, alice.DailyRewardsClaimed);
             }
         }
+    
+        [Fact]
+        public void DailyActivityRewardIsTakenOnceAndGoOpensTheMonthlyStore()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.Server.World.Find("alice");
+                alice.AchievementProgress[104] = 3;
+                game.ToLobby();
+                game.Do("click MenuLobby OnLoginReward");
+                game.WaitFor("LabelTitle \"抽卡1次\"");
+                game.WaitFor("Label \"0 / 1\"");
+                game.Do("click slot_01/TiggerElement/PureButton/ButtonTigger");
+                Assert.Equal("领取成功", game.ConfirmMessage());
+                Assert.Equal(2, Item(alice, 6101).amount);
+                Assert.Equal(130, alice.Info.profile.gold);
+                game.WaitFor("LabelTitle \"Achievement_TYPE_TITLE_-104\"");
+                Assert.Single(alice.AchievementsClaimed);
+
+                // the monthly pass's "Go": the store's monthly tab
+                game.Do("click slot_00/TiggerElement/PureButton/ButtonTigger", "frames 3");
+                Assert.True(Singleton<MenuStore>.ins.IsShown);
+                game.WaitFor("Buy1CopyCostLabel \"30梦宝币\"");
+            }
+        }
     }
 }
