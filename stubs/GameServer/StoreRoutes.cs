@@ -18,6 +18,8 @@ namespace GameServer
         public readonly Dictionary<int, int> AchievementProgress = new Dictionary<int, int>();
         /// <summary>The achievements whose rewards were taken, with the day (yyyymmdd) they were.</summary>
         public readonly Dictionary<int, int> AchievementsClaimed = new Dictionary<int, int>();
+        /// <summary>How many times each order (orderListConfigures id) was handed in.</summary>
+        public readonly Dictionary<int, int> OrdersDone = new Dictionary<int, int>();
         /// <summary>The Mobage transactions whose goods were given.</summary>
         public readonly HashSet<string> ConfirmedTransactions = new HashSet<string>();
     }
@@ -124,6 +126,54 @@ namespace GameServer
             days = System.Math.Min(System.DateTime.DaysInMonth(today.Year, today.Month), world.Configure.dailyLoginRewardConfigure.Length);
             normal = p.DailyRewardLastDay != month * 100 + today.Day && p.DailyRewardsClaimed < days;
             retroactive = p.DailyRewardsClaimed + (normal ? 1 : 0) < System.Math.Min(today.Day, days);
+        }
+
+        /// <summary>What the server's orders ask and give (by orderListConfigures id): the limit of times (0 none),
+        /// then the things needed and the rewards as (type, id, number), the types of OrderSourceInfo: 1 item, 3 money,
+        /// 4 gold, 5 friend points, 6 gacha tickets.</summary>
+        sealed class Order
+        {
+            public int Limit;
+            public int[][] Needs, Gives;
+        }
+
+        static readonly Dictionary<int, Order> Orders = new Dictionary<int, Order>
+        {
+            { 6511, new Order { Limit = 2, Needs = new[] { new[] { 1, 6102, 2 }, new[] { 3, 0, 100 } }, Gives = new[] { new[] { 1, 6101, 3 }, new[] { 4, 0, 5 } } } },
+            { 6512, new Order { Limit = 0, Needs = new[] { new[] { 1, 6103, 1 } }, Gives = new[] { new[] { 6, 0, 1 } } } },
+        };
+
+        /// <summary>The orders of an order event, with what the player did of them.</summary>
+        static JsonObject OrderEvent(World world, PlayerState p, int eventId)
+        {
+            JsonArray list = new JsonArray();
+            foreach (OrderListConfigure o in world.Configure.orderListConfigures)
+            {
+                Order order;
+                if (o.EventsGroupID != eventId || !Orders.TryGetValue(o.id, out order)) continue;
+                int done;
+                p.OrdersDone.TryGetValue(o.id, out done);
+                JsonArray needs = new JsonArray(), gives = new JsonArray();
+                foreach (int[] n in order.Needs) needs.Add(new JsonObject { { "sType", n[0] }, { "sID", n[1] }, { "sNum", n[2] } });
+                foreach (int[] g in order.Gives) gives.Add(new JsonObject { { "tType", g[0] }, { "tID", g[1] }, { "tNum", g[2] } });
+                list.Add(new JsonObject { { "id", o.id }, { "convertLimit", order.Limit }, { "lastCount", done }, { "orderSource", needs }, { "orderTarget", gives } });
+            }
+            return new JsonObject { { "orderlist", list } };
+        }
+
+        /// <summary>How much of a thing (an OrderSourceInfo type) the player has.</summary>
+        static int Has(PlayerState p, int type, int id)
+        {
+            ProfileInfo pr = p.Info.profile;
+            switch (type)
+            {
+                case 1: { ItemInfo it = p.Info.itemList.Find(x => x.configid == id); return it != null ? it.amount : 0; }
+                case 3: return pr.money;
+                case 4: return pr.gold;
+                case 5: return pr.FP;
+                case 6: return pr.gachaticket;
+            }
+            return 0;
         }
 
         const int ACHIEVEMENT_DAILY = 1, ACHIEVEMENT_MONTHLY_CATEGORY = 103;
@@ -274,6 +324,56 @@ namespace GameServer
                     Server.Log(p.UserName + " took achievement " + id);
                 }
                 s.Push("onGetAchievementReward", answer);
+                return null;
+            });
+
+            // an order event's orders
+            server.On("area.playerHandler.getOrderEvent", (s, msg) =>
+            {
+                s.Push("onOrderEvent", OrderEvent(world, s.Player, Int(msg, "eventId")));
+                return null;
+            });
+
+            // handing in an order: what it needs goes, what it gives comes, the times done grow
+            server.On("area.playerHandler.exchangeOrder", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                int eventId = Int(msg, "eventId"), orderId = Int(msg, "orderId");
+                OrderListConfigure conf = System.Array.Find(world.Configure.orderListConfigures, x => x.id == orderId && x.EventsGroupID == eventId);
+                Order order;
+                int done;
+                p.OrdersDone.TryGetValue(orderId, out done);
+                if (conf == null || !Orders.TryGetValue(orderId, out order)) { s.Push("onPlayerChange", ChangeError(p, ERR_NO_SUCH_GOODS)); return null; }
+                if (order.Limit > 0 && done >= order.Limit) { s.Push("onPlayerChange", ChangeError(p, ERR_BUY_LIMIT)); return null; }
+                foreach (int[] n in order.Needs)
+                    if (Has(p, n[0], n[1]) < n[2]) { s.Push("onPlayerChange", ChangeError(p, ERR_NO_ITEM)); return null; }
+                List<int> items = new List<int>();
+                foreach (int[] n in order.Needs)
+                {
+                    ProfileInfo pr = p.Info.profile;
+                    switch (n[0])
+                    {
+                        case 1: p.Info.itemList.Find(x => x.configid == n[1]).amount -= n[2]; items.Add(n[1]); break;
+                        case 3: pr.money -= n[2]; break;
+                        case 4: pr.gold -= n[2]; break;
+                        case 5: pr.FP -= n[2]; break;
+                        case 6: pr.gachaticket -= n[2]; break;
+                    }
+                }
+                JsonArray added = new JsonArray();
+                foreach (int[] g in order.Gives)
+                {
+                    bool isNew = g[0] == 1 && p.Info.itemList.Find(x => x.configid == g[1]) == null;
+                    GiveReward(world, p, g[0], g[1], g[2]);
+                    if (isNew) added.Add(new JsonObject { { "configid", g[1] }, { "amount", g[2] } });
+                    else if (g[0] == 1) items.Add(g[1]);
+                }
+                p.OrdersDone[orderId] = done + 1;
+                s.Push("onOrderEvent", OrderEvent(world, p, eventId));
+                JsonObject change = PlayerChange(p, items);
+                change["items_add"] = added;
+                s.Push("onPlayerChange", change);
+                Server.Log(p.UserName + " handed in order " + orderId);
                 return null;
             });
 

@@ -240,5 +240,39 @@ namespace Game.Tests
                 game.WaitFor("Buy1CopyCostLabel \"30梦宝币\"");
             }
         }
+    
+        [Fact]
+        public void OrdersHandInItemsForRewardsUpToTheirLimit()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ToLobby("storebag");
+                game.Do("click MenuLobby OnOrder");
+                game.WaitFor("lbl_frontTimes \"0/2次\"");
+                Assert.Contains("lbl_needNum \"2/4\"", game.Screen);
+                game.Do("click MenuOrder BtnSubmit");
+                game.WaitFor("lbl_frontTimes \"1/2次\"");
+                game.WaitFor("lbl_countX \"x3\"");
+                PlayerState p = game.Server.World.Find("storebag");
+                Assert.Equal(2, Item(p, 6102).amount);
+                Assert.Equal(3, Item(p, 6101).amount);
+                Assert.Equal(900, p.Info.profile.money);
+                Assert.Equal(15, p.Info.profile.gold);
+
+                // the second order: a gift box for a gacha ticket
+                game.Do("click MenuOrder BtnSureGet", "click m_orderList/1", "frames 2");
+                Assert.Contains("lbl_name \"药水礼盒\"", game.Screen);
+                game.Do("click MenuOrder BtnSubmit");
+                Assert.True(game.RunUntil(() => p.Info.profile.gachaticket == 1));
+                Assert.Equal(1, Item(p, 6103).amount);
+
+                // the first order twice more: the second time reaches its limit, the third is refused by the code
+                game.Do("click MenuOrder BtnSureGet", "click m_orderList/0", "frames 2", "click MenuOrder BtnSubmit");
+                game.WaitFor("lbl_frontTimes \"2/2次\"");
+                game.Do("click MenuOrder BtnSureGet", "click MenuOrder BtnSubmit");
+                Assert.Equal("已达兑换次数上限", game.ConfirmMessage());
+                Assert.Equal(2, p.OrdersDone[6511]);
+            }
+        }
     }
 }
