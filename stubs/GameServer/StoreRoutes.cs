@@ -20,6 +20,8 @@ namespace GameServer
         public readonly Dictionary<int, int> AchievementsClaimed = new Dictionary<int, int>();
         /// <summary>How many times each order (orderListConfigures id) was handed in.</summary>
         public readonly Dictionary<int, int> OrdersDone = new Dictionary<int, int>();
+        /// <summary>The gifts (mails) waiting in the bag's gift page, the newest last.</summary>
+        public readonly List<MailInfo> Mails = new List<MailInfo>();
         /// <summary>The Mobage transactions whose goods were given.</summary>
         public readonly HashSet<string> ConfirmedTransactions = new HashSet<string>();
     }
@@ -176,6 +178,21 @@ namespace GameServer
             return 0;
         }
 
+        const int MAILS_A_PAGE = 10, MAIL_MAID = 20;
+        static long s_nextMailId = 1;
+
+        /// <summary>A gift for the player: a maid (nItemType 20) or an item, nItemValue of them.</summary>
+        internal static MailInfo AddMail(PlayerState p, int itemType, int itemId, int value, string from, string title, string text)
+        {
+            MailInfo mail = new MailInfo
+            {
+                nMailID = s_nextMailId++, nFromType = 0, nItemType = itemType, nItemID = itemId, nItemValue = value,
+                sFromName = from, sMailTitle = title, sMailText = text,
+            };
+            p.Mails.Add(mail);
+            return mail;
+        }
+
         const int ACHIEVEMENT_DAILY = 1, ACHIEVEMENT_MONTHLY_CATEGORY = 103;
         /// <summary>The daily counters the achievement list carries, by the category they count for.</summary>
         static readonly Dictionary<int, string> DailyCounters = new Dictionary<int, string>
@@ -206,6 +223,51 @@ namespace GameServer
         static void RegisterStore(Server server)
         {
             World world = server.World;
+
+            // the seed players' gifts ("mails" of their Players.jsonl line: itemType, itemId, value, from, title, text)
+            string seeds = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Players.jsonl");
+            if (System.IO.File.Exists(seeds))
+                foreach (string line in System.IO.File.ReadAllLines(seeds))
+                {
+                    if (line.Trim().Length == 0) continue;
+                    JsonObject seed = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(line);
+                    object mails;
+                    PlayerState p = world.Find(Str(seed, "user"));
+                    if (p == null || !seed.TryGetValue("mails", out mails)) continue;
+                    foreach (object m in (JsonArray)mails)
+                    {
+                        JsonObject mail = (JsonObject)m;
+                        AddMail(p, Int(mail, "itemType"), Int(mail, "itemId"), Int(mail, "value", 1), Str(mail, "from"), Str(mail, "title"), Str(mail, "text"));
+                    }
+                }
+
+            // a page of the player's gifts
+            server.On("area.mailHandler.getMailList", (s, msg) =>
+            {
+                int page = Int(msg, "nPage");
+                JsonArray mails = new JsonArray();
+                for (int i = page * MAILS_A_PAGE; i < s.Player.Mails.Count && i < (page + 1) * MAILS_A_PAGE; i++) mails.Add(World.ToJson(s.Player.Mails[i]));
+                s.Push("onMailList", new JsonObject { { "mails", mails } });
+                return null;
+            });
+
+            // taking a gift: its maid or items come, the gift goes
+            server.On("area.mailHandler.receiveMail", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                long id = Long(msg, "nMailID");
+                MailInfo mail = p.Mails.Find(x => x.nMailID == id);
+                JsonObject push;
+                if (mail == null) push = ChangeError(p, ERR_REWARD_CLAIMED);
+                else
+                {
+                    p.Mails.Remove(mail);
+                    push = GiveReward(world, p, mail.nItemType == MAIL_MAID ? 2 : 1, mail.nItemID, mail.nItemValue);
+                    Server.Log(p.UserName + " took gift " + id);
+                }
+                s.Push("onPlayerChange", push);
+                return null;
+            });
 
             // using items of the bag: a gift box gives what its row names (arg1 an item, else gold; arg2 how many),
             // a maid's chips, gathered to the number the chip table asks, give the maid

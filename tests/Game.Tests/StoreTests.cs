@@ -274,5 +274,23 @@ namespace Game.Tests
                 Assert.Equal(2, p.OrdersDone[6511]);
             }
         }
+    
+        [Fact]
+        public void GiftPageGivesAGiftsItemsAndDropsTheGift()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ToLobby("storegift");
+                game.Do("click MenuLobby OnOpenBag", "frames 2", "click MenuBag OnGift");
+                game.WaitFor("m_lbBagCount \"2/50\"");
+                Assert.Contains("m_lbDetailName \"开服礼物\"", game.Screen);
+                game.Do("click MenuBag OnUse");
+                game.WaitFor("lbl_countX \"x5\"");
+                PlayerState p = game.Server.World.Find("storegift");
+                Assert.Equal(5, Item(p, 6102).amount);
+                Assert.Single(p.Mails);
+                Assert.Contains("m_lbBagCount \"1/50\"", game.Screen);
+            }
+        }
     }
 }
