@@ -83,7 +83,7 @@ namespace UnityEngine
         /// them to the child at that path, made where missing; a line "a/b.field = value" or "a/b: Comp.member = value"
         /// sets a serialized value of a component there (".field" on the root) as the prefab's inspector would: text,
         /// number, true/false, enum name, a vector's numbers separated by spaces, or for an object field the path of
-        /// an object of the prefab ("/" the root, "/a/b" a child).</summary>
+        /// an object of the prefab ("/" the root, "/a/b" a child; for a list of objects their paths separated by commas).</summary>
         static GameObject Prefab(string path, string prefabFile)
         {
             GameObject go = new GameObject(Path.GetFileName(path), true);
@@ -124,6 +124,12 @@ namespace UnityEngine
             return go;
         }
 
+        static object PrefabObject(GameObject root, string path, Type type)
+        {
+            GameObject other = ChildAt(root, path.Trim('/'));
+            return type == typeof(GameObject) ? (object)other : type == typeof(Transform) ? other.transform : other.GetComponent(type);
+        }
+
         static void SetValue(GameObject root, string path, string line)
         {
             int eq = line.IndexOf('='), colon = line.LastIndexOf(':', eq);
@@ -155,10 +161,15 @@ namespace UnityEngine
                 Type vt = f != null ? f.FieldType : p != null && p.CanWrite ? p.PropertyType : null;
                 if (vt == null) continue;
                 object value;
-                if (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt))
+                Type element = vt.IsArray ? vt.GetElementType() : vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>) ? vt.GetGenericArguments()[0] : null;
+                if (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt)) value = PrefabObject(root, text, vt);
+                else if (element != null && typeof(Object).IsAssignableFrom(element))
                 {
-                    GameObject other = ChildAt(root, text.Trim('/'));
-                    value = vt == typeof(GameObject) ? (object)other : vt == typeof(Transform) ? other.transform : other.GetComponent(vt);
+                    // a list of objects: their paths, separated by commas
+                    string[] paths = text.Split(',');
+                    Array items = Array.CreateInstance(element, paths.Length);
+                    for (int i = 0; i < paths.Length; i++) items.SetValue(PrefabObject(root, paths[i].Trim(), element), i);
+                    value = vt.IsArray ? (object)items : Activator.CreateInstance(vt, items);
                 }
                 else if (vt == typeof(Vector2) || vt == typeof(Vector3) || vt == typeof(Vector4))
                 {
