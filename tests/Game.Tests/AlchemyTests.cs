@@ -26,7 +26,6 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 PlayerState tower = game.Server.World.Find("tower");
-                game.Server.World.AddItem(tower, 10002, 3);
                 OpenAlchemy(game);
                 Assert.Equal("配方", Main.mSureButtonName.text);
 
@@ -78,6 +77,47 @@ namespace Game.Tests
                 Assert.Equal(20, tower.Info.profile.Aexp);
                 Assert.True(tower.Info.profile.gold < gold && tower.Info.profile.gold >= gold - 30);
                 Assert.Equal(tower.Info.profile.gold, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.gold);
+            }
+        }
+
+        [Fact]
+        public void MetallurgeFormulaGivesTheTimeAndTheSuccessRate()
+        {
+            // 600000 alchemy points take the whole time; skills add to the success rate in ten-thousandths
+            Assert.Equal(1000, MetallurgeFormula.MaidAlchemyValueToRuduceTimePercent(60000));
+            Assert.Equal(1620, MetallurgeFormula.GetAlchemyDuration(1800, 0, 1000));
+            Assert.Equal(0, MetallurgeFormula.GetAlchemyDuration(300, 600, 0));
+            Assert.Equal(100, MetallurgeFormula.GetSuccessRate(80, 2500));
+        }
+
+        [Fact]
+        public void AutoFormationLeavesOutCarriageMaidsAndThePotsTimeIsTheServers()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState tower = game.Server.World.Find("tower");
+                tower.Info.carriageList.Add(new CarriageInfo { id = 1, unlocked = 1, members = new[] { tower.Info.maidList[0].id } });
+                OpenAlchemy(game);
+                game.Do("click mButtonFormation", "frames 2");
+                Assert.Equal(new[] { tower.Info.maidList[1].id, tower.Info.maidList[2].id }, Main.CurrentPotFormation);
+
+                DataCenter data = SingletonProvider<DataCenter>.Instance;
+                data.LoadFormula(0, 10001);
+                Assert.Equal(80, data.GetAlchemyPotSuccess(0));
+                data.LoadFormula(0, 10002);
+                int duration = data.GetAlchemyPotDuration(0);
+                Assert.True(duration > 0 && duration <= 1800);
+                Main.ExpressData();
+                game.Do("click mButtonSure");
+                Assert.True(game.RunUntil(() => tower.Info.pots[0].potState == 1), "the pot starts");
+                Assert.Equal(duration, tower.Info.pots[0].duration);
+
+                // stopped: the pot is free again, the materials are spent
+                game.Do("frames 3", "click mButtonSure");
+                Assert.Equal("终止炼金不会返还材料,确定吗?", game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK");
+                Assert.True(game.RunUntil(() => tower.Info.pots[0].potState == 0 && Main.mSureButtonName.text == "开始"), "the pot stops");
+                Assert.Equal(1, tower.Info.GetItemCount(10002));
             }
         }
     }
