@@ -118,6 +118,22 @@ namespace Game.Tests
                 game.Do("click MenuMessageBox OnOK");
                 Assert.True(game.RunUntil(() => tower.Info.pots[0].potState == 0 && Main.mSureButtonName.text == "开始"), "the pot stops");
                 Assert.Equal(1, tower.Info.GetItemCount(10002));
+
+                // a quick formula: too few friendship points to finish it at once, then it finishes by itself
+                data.LoadFormula(0, 10003);
+                Main.ExpressData();
+                game.Do("click mButtonSure");
+                Assert.True(game.RunUntil(() => tower.Info.pots[0].potState == 1 && Main.mSureButtonName.text == "终止"), "the quick pot starts");
+                AlchemyPotViewController.Instance().mButtonFinishRightNow.gameObject.SendMessage("OnClick");
+                Assert.True(game.RunUntil(() => Singleton<AlchemyFinishRightNowBox>.ins.IsShown));
+                game.Do("click AlchemyFinishRightNowBox OnButtonPointClick");
+                Assert.Equal("友情点不足", game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK");
+                Assert.True(game.RunUntil(() => Main.mSureButtonName.text == "取出", 3000), "the pot is done");
+                game.Do("click mButtonSure");
+                Assert.True(game.RunUntil(() => AlchemyResultPanelController.Instance() != null && AlchemyResultPanelController.Instance().gameObject.activeSelf), "the product is taken out");
+                Assert.Equal(1, tower.Info.GetItemCount(10001));
+                Assert.Equal(5, tower.Info.profile.Aexp);
             }
         }
     }
