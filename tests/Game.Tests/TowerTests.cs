@@ -1,4 +1,5 @@
 using System.Linq;
+using SimpleJson;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -63,6 +64,13 @@ namespace Game.Tests
                 Assert.Equal(2, local.GetItemCount(10001));
                 game.Do("click MenuTower BtnSureGet", "frames 3");
                 Assert.Contains("m_lblCurrAdvance \"当前进度:2/10层\"", game.Screen);
+
+                // the ranking button hands on to MenuRanking, which asks for the tower's ranking (the rankings' part)
+                JsonObject asked = null;
+                game.Server.On("rank.rankHandler.getTopRank", (s, msg) => { asked = msg; return null; });
+                game.Do("click MenuTower BtnRank");
+                Assert.True(game.RunUntil(() => asked != null), "the ranking is asked for");
+                Assert.Equal((int)ERankingCategory.Tower, System.Convert.ToInt32(asked["nType"]));
             }
         }
 
