@@ -10,7 +10,7 @@ namespace Game.Tests
 
         static void OpenAlchemy(TestGame game)
         {
-            game.ToLobby("tower");
+            game.ToLobby("alchemist");
             game.Do("click MenuLobby OnAlchemy");
             Assert.True(game.RunUntil(() => Singleton<MenuMetallurge>.ins.IsShown && Main != null && Main.mPanelTitle.text == "一号炉"), "the alchemy opens");
             game.Do("frames 2");
@@ -25,7 +25,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                PlayerState tower = game.Server.World.Find("tower");
+                PlayerState tower = game.Server.World.Find("alchemist");
                 OpenAlchemy(game);
                 Assert.Equal("配方", Main.mSureButtonName.text);
 
@@ -95,7 +95,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                PlayerState tower = game.Server.World.Find("tower");
+                PlayerState tower = game.Server.World.Find("alchemist");
                 tower.Info.carriageList.Add(new CarriageInfo { id = 1, unlocked = 1, members = new[] { tower.Info.maidList[0].id } });
                 OpenAlchemy(game);
                 game.Do("click mButtonFormation", "frames 2");
