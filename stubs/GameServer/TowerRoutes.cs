@@ -81,7 +81,17 @@ namespace GameServer
                 p.Info.towerInfo = towers.ToArray();
             }
             int max = TowerRestartMax(world, p.Info);
-            foreach (TowerInfo t in p.Info.towerInfo) t.remain_restart_times = System.Math.Max(0, max - t.restart_times);
+            foreach (TowerInfo t in p.Info.towerInfo)
+            {
+                // a tower not climbed yet starts at its first floor's first node
+                TowerConfigure[] floors = TowerFloors(world, t.towerid);
+                if (t.level < 1 && floors.Length > 0)
+                {
+                    t.level = t.level_record = t.state_record = 1;
+                    t.state = TowerFirstNode(floors[0]);
+                }
+                t.remain_restart_times = System.Math.Max(0, max - t.restart_times);
+            }
             return p.Info.towerInfo;
         }
 
