@@ -100,6 +100,11 @@ namespace Game.Tests
                 OpenAlchemy(game);
                 game.Do("click mButtonFormation", "frames 2");
                 Assert.Equal(new[] { tower.Info.maidList[1].id, tower.Info.maidList[2].id }, Main.CurrentPotFormation);
+                // the pot's skills: one line a maid of the pot
+                game.Do("click mSkillDetailButton", "frames 2");
+                Assert.Equal(2, SkillDetailPanelController.Instance().mSkillsInfoParent.childCount);
+                Assert.Contains("mMaidName \"贝拉\"", game.Screen);
+                SkillDetailPanelController.Instance().Hide();
 
                 DataCenter data = SingletonProvider<DataCenter>.Instance;
                 data.LoadFormula(0, 10001);
