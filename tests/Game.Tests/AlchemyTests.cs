@@ -105,6 +105,9 @@ namespace Game.Tests
                 Assert.Equal(2, SkillDetailPanelController.Instance().mSkillsInfoParent.childCount);
                 Assert.Contains("mMaidName \"贝拉\"", game.Screen);
                 SkillDetailPanelController.Instance().Hide();
+                // a tap on an alchemist, then on her unload button, takes her out of the pot
+                game.Do("click Alchemist(Clone)", "frames 2", "click mUnload", "frames 2");
+                Assert.Equal(new[] { tower.Info.maidList[1].id }, Main.CurrentPotFormation);
 
                 DataCenter data = SingletonProvider<DataCenter>.Instance;
                 data.LoadFormula(0, 10001);
