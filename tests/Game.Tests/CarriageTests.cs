@@ -76,6 +76,11 @@ namespace Game.Tests
                 Assert.Equal("暴击强度:10/100", Singleton<MenuCarriageRepair>.ins.m_menuCtrl.m_lbDamage.text);
                 game.Do("click MenuCarriageRepair OnSmallHammer");
                 Assert.True(game.RunUntil(() => c.damageIntensity == 0 && Singleton<MenuCarriageRepair>.ins.m_menuCtrl.m_lbDamage.text == "暴击强度:0/100"), "the carriage is repaired");
+
+                // leaving keeps the teams on the server (setMembers)
+                game.Do("click MenuCarriageRepair OnBack", "frames 2", "click MenuCarriage OnBack");
+                Assert.True(game.RunUntil(() => !Singleton<MenuCarriage>.ins.IsShown), "the carriage menu closes");
+                Assert.Equal(new[] { first, second }, tower.Info.carriageList[0].members);
             }
         }
 
