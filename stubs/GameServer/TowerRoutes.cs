@@ -32,7 +32,7 @@ namespace GameServer
         /// <summary>A push that carries only an error code (the client's StandardErrorHandler shows ERR_code).</summary>
         public static void PushError(Session s, string route, int code)
         {
-            s.Push(route, new JsonObject { { "_c", code } });
+            s.Push(route, new JsonObject { { "_c", code }, { "uid", s.Player.Info.uid }, { "id", s.Player.Info.id } });
         }
     }
 

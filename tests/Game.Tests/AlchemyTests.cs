@@ -117,7 +117,7 @@ namespace Game.Tests
                 Assert.True(duration > 0 && duration <= 1800);
                 Main.ExpressData();
                 game.Do("click mButtonSure");
-                Assert.True(game.RunUntil(() => tower.Info.pots[0].potState == 1), "the pot starts");
+                Assert.True(game.RunUntil(() => tower.Info.pots[0].potState == 1 && Main.mSureButtonName.text == "终止"), "the pot starts");
                 Assert.Equal(duration, tower.Info.pots[0].duration);
 
                 // stopped: the pot is free again, the materials are spent
@@ -137,7 +137,7 @@ namespace Game.Tests
                 game.Do("click AlchemyFinishRightNowBox OnButtonPointClick");
                 Assert.Equal("友情点不足", game.MessageBoxText);
                 game.Do("click MenuMessageBox OnOK");
-                Assert.True(game.RunUntil(() => Main.mSureButtonName.text == "取出", 3000), "the pot is done");
+                Assert.True(game.RunUntil(() => Main.mSureButtonName.text == "取出" && game.Server.World.Now >= tower.Info.pots[0].endTime, 3000), "the pot is done");
                 game.Do("click mButtonSure");
                 Assert.True(game.RunUntil(() => AlchemyResultPanelController.Instance() != null && AlchemyResultPanelController.Instance().gameObject.activeSelf), "the product is taken out");
                 Assert.Equal(1, tower.Info.GetItemCount(10001));
