@@ -14,6 +14,8 @@ namespace GameServer
         public readonly List<FriendMessage> Messages = new List<FriendMessage>();
         /// <summary>The friends who helped the alchemy now running (cleared when a new one starts).</summary>
         public readonly List<long> AlchemyHelpers = new List<long>();
+        /// <summary>The helper picked for the next stage (area.pveHandler.setAssist), 0 for none.</summary>
+        public long AssistHelper;
     }
 
     /// <summary>One message as area.friendHandler.requestLeaveMessage lists it (FriendMessageInfo).</summary>

@@ -101,5 +101,37 @@ namespace Game.Tests
                 Assert.Empty(game.ServerPlayer("fr_fiona").Messages);
             }
         }
+
+        [Fact]
+        public void HelperIsPickedFromFriendsAndOthersSortedThroughTheWheel()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ServerPlayer("fr_hana").Info.maidList[0].lv = 10;
+                game.EnterLobby("alice");
+                game.Do("click MenuLobby OnMap");
+                // what the world map does for a stage that takes a helper
+                Singleton<MenuAssist>.ins.Show();
+                game.DoAndWait("frames 1");
+                UIMenuAssist menu = Singleton<MenuAssist>.ins.m_menuCtrl;
+                // friends first, by attack (Hana's maid is stronger); then the others near Alice's level
+                Assert.Equal(new[] { "Hana", "Fiona" }, menu.m_friendList.m_friendInfoList.Take(2).Select(f => f.sName));
+                Assert.Equal(new[] { "Gus", "Ivy" }, menu.m_friendList.m_friendInfoList.Skip(2).Select(f => f.sName).OrderBy(n => n));
+
+                game.Do("click MenuAssist OnSort", "frames 2");
+                Singleton<MenuPopupWheel>.ins.Controller.SendMessage("OnSelectionOK", 2);
+                Assert.Equal(new[] { "Fiona", "Hana" }, menu.m_friendList.m_friendInfoList.Take(2).Select(f => f.sName));
+                Assert.Equal(Localization.instance.Get("MAID_SortByElement"), menu.m_lbSort.text);
+
+                game.Do("click MenuAssist OnOK", "frames 2");
+                Assert.Equal(0, game.ServerPlayer("alice").AssistHelper);
+                game.Do("click MenuAssist OnClickFirstFriend");
+                game.Do("click MenuAssist OnOK");
+                // then the world map enters the stage (area.mapHandler.enterStage: the map's part)
+                Assert.True(game.RunUntil(() => !Singleton<MenuAssist>.ins.IsShown));
+                Assert.Equal(game.ServerPlayer("fr_fiona").Info.id, game.ServerPlayer("alice").AssistHelper);
+                Assert.Equal("Fiona", Singleton<PlayerInfoManager>.ins.AssistInfo.sName);
+            }
+        }
     }
 }
