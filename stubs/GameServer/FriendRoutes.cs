@@ -215,7 +215,7 @@ namespace GameServer
         }
 
         /// <summary>The friendships of the seed players (Players.jsonl: "friends" and "requestTo", user names),
-        /// and an alchemy running for "alchemyMinutes".</summary>
+        /// an alchemy running for "alchemyMinutes", and their assist boss ("socBoss").</summary>
         static void SeedFriends(World world)
         {
             string seeds = Path.Combine(AppContext.BaseDirectory, "Players.jsonl");
@@ -241,6 +241,7 @@ namespace GameServer
                         PlayerState other = world.Find(name.ToString());
                         if (other != null && !other.FriendRequests.Contains(p.Info.id)) other.FriendRequests.Add(p.Info.id);
                     }
+                SeedSocBoss(world, p, seed);
                 int minutes = Int(seed, "alchemyMinutes");
                 if (minutes > 0)
                 {

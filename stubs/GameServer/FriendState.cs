@@ -16,6 +16,8 @@ namespace GameServer
         public readonly List<long> AlchemyHelpers = new List<long>();
         /// <summary>The helper picked for the next stage (area.pveHandler.setAssist), 0 for none.</summary>
         public long AssistHelper;
+        /// <summary>The assist bosses that appeared to this player (area.socbossHandler.*).</summary>
+        public readonly List<SocBoss> SocBosses = new List<SocBoss>();
     }
 
     /// <summary>One message as area.friendHandler.requestLeaveMessage lists it (FriendMessageInfo).</summary>
@@ -28,3 +30,19 @@ namespace GameServer
         public int Time;
     }
 }
+
+    /// <summary>An assist boss of a player, as AssistBossInfo shows it.</summary>
+    public class SocBoss
+    {
+        public int Lv;
+        public int BossId;
+        /// <summary>0 open, 1 back again, 2 killed (rewards to take), 3 waiting to come back.</summary>
+        public int State;
+        public int RebirthTime;
+        public int EndTime;
+        public readonly List<int> Clones = new List<int>();
+        public long KillerId;
+        /// <summary>The players who attacked it, and those who took their reward.</summary>
+        public readonly List<long> Attackers = new List<long>();
+        public readonly List<long> Rewarded = new List<long>();
+    }

@@ -16,10 +16,10 @@ namespace GameServer
                 return null;
             });
 
-            // the assist bosses the player's friends called: none yet
+            // the assist bosses: the player's own and the friends' (AssistBossRoutes.cs)
             server.On("area.socbossHandler.getSocBossList", (s, msg) =>
             {
-                s.Push("onGetSocBossList", new JsonObject { { "bossInfo", new JsonArray() } });
+                s.Push("onGetSocBossList", SocBossList(world, s.Player));
                 return null;
             });
 

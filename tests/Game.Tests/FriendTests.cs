@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using GameServer;
 using Xunit;
 
@@ -131,6 +132,72 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => !Singleton<MenuAssist>.ins.IsShown));
                 Assert.Equal(game.ServerPlayer("fr_fiona").Info.id, game.ServerPlayer("alice").AssistHelper);
                 Assert.Equal("Fiona", Singleton<PlayerInfoManager>.ins.AssistInfo.sName);
+            }
+        }
+
+        [Fact]
+        public void AssistBossesOfFriendsAreAttackedAndTheKilledOnesRewarded()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.Server.World.AddMaid(alice, 11002);
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnAssistBoss");
+                UIMenuAssistBoss menu = Singleton<MenuAssistBoss>.ins.m_menuCtrl;
+                string screen = game.Screen;
+                Assert.Contains("lbl_nameLv \"Fiona Lv15\"", screen);
+                Assert.Contains("lbl_nameLv \"Hana Lv18\"", screen);
+
+                // Fiona's boss (the list holds Alice's own first): attack it, then the battle is the battle's
+                Transform list = menu.m_listDragePanel.transform;
+                menu.SendMessage("OnClickItem", list.Find("1").gameObject);
+                Assert.Contains("lbl_name \"Fiona\"", game.Screen);
+                int sp = alice.Info.profile.CurSP;
+                game.DoAndWait("click MenuAssistBoss BtnAttack");
+                Assert.Equal(sp - 1, alice.Info.profile.CurSP);
+                Assert.Contains(alice.Info.id, game.ServerPlayer("fr_fiona").SocBosses[0].Attackers);
+                Assert.Equal(3, game.ServerPlayer("fr_fiona").Messages[0].Type);
+                // BattleProxy.StartBossBattle has it: Alice has no maids in her formation
+                Assert.Equal(Localization.instance.Get("ERR_NoAliveMaids"), game.MessageBoxText);
+                game.CloseMessageBox();
+
+                // Hana's boss was killed by Hana, Alice helped: the killer, then Alice's share
+                game.Do("click MenuAssistBoss BtnDetailBack");
+                menu.SendMessage("OnClickItem", list.Find("2").gameObject);
+                game.DoAndWait("frames 1");
+                Assert.Contains("lbl_killName \"Hana\"", game.Screen);
+                game.DoAndWait("click MenuAssistBoss BtnGetOneReward");
+                Assert.Equal(Localization.instance.Get("ASSISTB_GetRewardSuccess"), game.MessageBoxText);
+                Assert.Equal(5100, alice.Info.profile.money);
+                Assert.Equal(5100, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
+                Assert.Contains(alice.Info.id, game.ServerPlayer("fr_hana").SocBosses[0].Rewarded);
+            }
+        }
+
+        [Fact]
+        public void AssistBossGoneOrNoRecallsLeftAreRefused()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.Server.World.AddMaid(alice, 11002);
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnAssistBoss");
+                UIMenuAssistBoss menu = Singleton<MenuAssistBoss>.ins.m_menuCtrl;
+
+                // Fiona's boss leaves while Alice looks at it
+                menu.SendMessage("OnClickItem", menu.m_listDragePanel.transform.Find("1").gameObject);
+                game.ServerPlayer("fr_fiona").SocBosses[0].EndTime = game.Server.World.Now - 1;
+                game.DoAndWait("click MenuAssistBoss BtnAttack");
+                Assert.Equal(Localization.instance.Get("ERR_11101"), game.MessageBoxText);
+                Assert.Empty(game.ServerPlayer("fr_fiona").SocBosses[0].Attackers);
+                game.CloseMessageBox();
+
+                // calling her own boss back: no recalls a day without VIP (playerAttr.sBossDailyForceReborn 0)
+                game.Do("click MenuAssistBoss BtnDetailBack", "click MenuAssistBoss BtnRecallTimes");
+                Assert.Equal(Localization.instance.Get("ASSISTB_RecallCostOver"), game.MessageBoxText);
+                Assert.Equal(120, alice.Info.profile.gold);
             }
         }
     }
