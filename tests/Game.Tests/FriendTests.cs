@@ -200,5 +200,35 @@ namespace Game.Tests
                 Assert.Equal(120, alice.Info.profile.gold);
             }
         }
+
+        static string[] RankNames(UIMenuRanking menu)
+        {
+            return menu.m_rankingList.m_nodes.Select(n => n.m_id + ":" + n.m_info.sName).ToArray();
+        }
+
+        [Fact]
+        public void RankingsByLevelAndByTheLadderFromThePlayersState()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.Server.World.AddMaid(alice, 11002);
+                game.ServerPlayer("fr_ivy").Info.pvp_score = 300;
+                alice.Info.pvp_score = 200;
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnRanking");
+                UIMenuRanking menu = Singleton<MenuRanking>.ins.m_menuCtrl;
+                Assert.Equal(new[] { "1:Hana", "2:Fiona", "3:Alice", "4:Gus", "5:Ivy" }, RankNames(menu));
+                Assert.Equal("Alice", menu.m_uiFriendInfo.m_friendInfo.sName);
+                Assert.Contains("m_lbScoreA \"等级 12\"", game.Screen);
+
+                // the ladder ranking through the wheel: by PVP score
+                game.Do("click MenuRanking OnRankType", "frames 2");
+                Singleton<MenuPopupWheel>.ins.Controller.SendMessage("OnSelectionOK", 0);
+                game.DoAndWait("frames 1");
+                Assert.Equal(Localization.instance.Get("PINFO_RankType10"), menu.m_lbRankType.text);
+                Assert.Equal(new[] { "1:Ivy", "2:Alice" }, RankNames(menu).Take(2));
+            }
+        }
     }
 }
