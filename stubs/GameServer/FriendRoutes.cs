@@ -215,7 +215,7 @@ namespace GameServer
         }
 
         /// <summary>The friendships of the seed players (Players.jsonl: "friends" and "requestTo", user names),
-        /// an alchemy running for "alchemyMinutes", and their assist boss ("socBoss").</summary>
+        /// an alchemy running for "alchemyMinutes", their assist boss ("socBoss") and PVP chips ("chips").</summary>
         static void SeedFriends(World world)
         {
             string seeds = Path.Combine(AppContext.BaseDirectory, "Players.jsonl");
@@ -242,6 +242,7 @@ namespace GameServer
                         if (other != null && !other.FriendRequests.Contains(p.Info.id)) other.FriendRequests.Add(p.Info.id);
                     }
                 SeedSocBoss(world, p, seed);
+                SeedChips(p, seed);
                 int minutes = Int(seed, "alchemyMinutes");
                 if (minutes > 0)
                 {

@@ -18,6 +18,11 @@ namespace GameServer
         public long AssistHelper;
         /// <summary>The assist bosses that appeared to this player (area.socbossHandler.*).</summary>
         public readonly List<SocBoss> SocBosses = new List<SocBoss>();
+        /// <summary>The opponents the last PVP search found (area.pvpHandler.refreshPVPEntity gives them again).</summary>
+        public readonly List<long> PVPOpponents = new List<long>();
+        public int PVPChip;
+        /// <summary>The temple guard (an NPC of pvpTemples) that fights for this player, and its record.</summary>
+        public int GuardId, GuardSucceed, GuardFailed, GuardTimes;
     }
 
     /// <summary>One message as area.friendHandler.requestLeaveMessage lists it (FriendMessageInfo).</summary>

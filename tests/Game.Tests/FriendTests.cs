@@ -230,5 +230,55 @@ namespace Game.Tests
                 Assert.Equal(new[] { "1:Ivy", "2:Alice" }, RankNames(menu).Take(2));
             }
         }
+
+        [Fact]
+        public void ChipPvpFindsPlayersHoldingTheChipAndChargesTheSearch()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.Server.World.AddMaid(alice, 11002);
+                alice.Info.chipList.Add(new ChipInfo { configid = 11002, amount = 3 });
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnBattle");
+                UIMenuPVP menu = Singleton<MenuPVP>.ins.m_meunCtrl;
+                Assert.Equal(new[] { 0, 3, 0 }, menu.m_chipList.m_chipInfoList.Select(c => c.amount));
+                Assert.Contains("m_lbUnlock \"30级解锁\"", game.Screen);
+
+                // the first chip is picked: Gus and Hana hold it, Gus is nearer Alice's level
+                int cost = PlayerInfo.GetPVPCostByLevel(12);
+                game.Do("click MenuPVP OnSearch");
+                Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Count > 0));
+                Assert.Equal(new[] { "Gus", "Hana" }, Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Select(e => e.sName));
+                Assert.Equal(11001, Singleton<PlayerInfoManager>.ins.PVPInfo.m_chipID);
+                Assert.Equal(5000 - cost, alice.Info.profile.money);
+                Assert.Equal(5000 - cost, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
+                // then BattleProxy.StartPVPBattle fights one of them (the battle's part)
+            }
+        }
+
+        [Fact]
+        public void ChipPvpWithNobodyHoldingTheChipOrTooFewCoins()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.Server.World.AddMaid(alice, 11002);
+                game.ServerPlayer("fr_hana").Info.chipList.RemoveAll(c => c.configid == 11002);
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnBattle");
+                UIMenuPVP menu = Singleton<MenuPVP>.ins.m_meunCtrl;
+
+                menu.SendMessage("ClickChip", 1);
+                game.DoAndWait("click MenuPVP OnSearch");
+                Assert.Equal(Localization.instance.Get("PVPMAID_TryAgainLater"), game.MessageBoxText);
+                Assert.Equal(5000, alice.Info.profile.money);
+                game.CloseMessageBox();
+
+                Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money = 0;
+                game.Do("click MenuPVP OnSearch");
+                Assert.Equal(Localization.instance.Get("PVP_MoneyNotEnough"), game.MessageBoxText);
+            }
+        }
     }
 }

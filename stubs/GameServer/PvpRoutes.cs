@@ -1,0 +1,135 @@
+// Stand-in game server: PVP. Chip PVP (the chips a player holds, opponents who hold the chip one wants, paid in
+// coins by level); the fight itself is the battle's.
+using System;
+using System.Collections.Generic;
+using SimpleJson;
+
+namespace GameServer
+{
+    public static partial class Routes
+    {
+        internal const int ERR_NO_CHIP = 11201, ERR_NO_MONEY = 11202, ERR_CHIP_LOCKED = 11203;
+        /// <summary>How many opponents a PVP search offers.</summary>
+        const int PVP_OPPONENTS = 3;
+
+        /// <summary>The maids a player fights with: the front of the formation, else the maid they show.</summary>
+        internal static List<MaidInfo> FightingMaids(PlayerInfo p)
+        {
+            List<MaidInfo> maids = new List<MaidInfo>();
+            if (p.profile.formation != null)
+                foreach (long id in p.profile.formation)
+                {
+                    MaidInfo m = id == 0 ? null : p.maidList.Find(x => x.id == id);
+                    if (m != null && maids.Count < 4) maids.Add(m);
+                }
+            if (maids.Count == 0 && ShownMaid(p) != null) maids.Add(ShownMaid(p));
+            return maids;
+        }
+
+        /// <summary>A player as an opponent (PVPEntity): their maids and their temple guard.</summary>
+        internal static JsonObject PVPEntityJson(PlayerState p, int chipId)
+        {
+            List<MaidInfo> maids = FightingMaids(p.Info);
+            PVPEntity e = new PVPEntity { nDBID = p.Info.id, nLv = p.Info.profile.lv, nChipID = chipId, sName = p.Info.profile.name };
+            for (int i = 0; i < maids.Count; i++)
+            {
+                MaidInfo m = maids[i];
+                switch (i)
+                {
+                    case 0: e.nMaidID0 = m.configid; e.nMaidLv0 = m.lv; e.nMaidForm0 = m.form; e.nMaidSCCount0 = m.SCCount; break;
+                    case 1: e.nMaidID1 = m.configid; e.nMaidLv1 = m.lv; e.nMaidForm1 = m.form; e.nMaidSCCount1 = m.SCCount; break;
+                    case 2: e.nMaidID2 = m.configid; e.nMaidLv2 = m.lv; e.nMaidForm2 = m.form; e.nMaidSCCount2 = m.SCCount; break;
+                    case 3: e.nMaidID3 = m.configid; e.nMaidLv3 = m.lv; e.nMaidForm3 = m.form; e.nMaidSCCount3 = m.SCCount; break;
+                }
+            }
+            e.nMaidNPC = p.GuardId;
+            e.nMaidNPC_succeed = p.GuardSucceed;
+            e.nMaidNPC_failed = p.GuardFailed;
+            e.nMaidNPC_times = p.GuardTimes;
+            return World.ToJson(e);
+        }
+
+        static JsonArray EntitiesJson(World world, IEnumerable<long> ids, int chipId)
+        {
+            JsonArray list = new JsonArray();
+            foreach (long id in ids)
+            {
+                PlayerState p = world.FindById(id);
+                if (p != null) list.Add(PVPEntityJson(p, chipId));
+            }
+            return list;
+        }
+
+        static int MatchCost(World world, int lv)
+        {
+            foreach (PlayerLevelConfigure c in world.Configure.playerLevels)
+                if (c.level == lv) return c.matchCost;
+            return 0;
+        }
+
+        static void RegisterPvp(Server server)
+        {
+            World world = server.World;
+
+            server.On("area.pvpHandler.getChipsInfo", (s, msg) =>
+            {
+                PlayerState p = world.FindById(Long(msg, "playerid")) ?? s.Player;
+                JsonArray chips = new JsonArray();
+                foreach (ChipInfo c in p.Info.chipList) chips.Add(World.ToJson(c));
+                s.Push("onGetChipsInfo", new JsonObject { { "chips", chips }, { "nScore", p.Info.pvp_score } });
+                return null;
+            });
+
+            // the players nearest in level who hold the chip; the search costs the coins of the player's level
+            server.On("area.pvpHandler.searchPlayerByPVP", (s, msg) =>
+            {
+                PlayerState me = s.Player;
+                int chipId = Int(msg, "nChipID");
+                PVPMaidConfigure chip = Array.Find(world.Configure.pvpMaidConf, c => c.id == chipId);
+                int cost = MatchCost(world, me.Info.profile.lv);
+                JsonObject body;
+                if (chip == null) body = Fail(ERR_NO_CHIP);
+                else if (me.Info.profile.lv < chip.unlockLv) body = Fail(ERR_CHIP_LOCKED);
+                else if (me.Info.profile.money < cost) body = Fail(ERR_NO_MONEY);
+                else
+                {
+                    List<PlayerState> found = new List<PlayerState>();
+                    foreach (PlayerState p in world.Players)
+                        if (p != me && p.Info.GetChipCount(chipId) > 0 && FightingMaids(p.Info).Count > 0) found.Add(p);
+                    found.Sort((a, b) => Math.Abs(a.Info.profile.lv - me.Info.profile.lv).CompareTo(Math.Abs(b.Info.profile.lv - me.Info.profile.lv)));
+                    if (found.Count > PVP_OPPONENTS) found.RemoveRange(PVP_OPPONENTS, found.Count - PVP_OPPONENTS);
+                    me.PVPOpponents.Clear();
+                    foreach (PlayerState p in found) me.PVPOpponents.Add(p.Info.id);
+                    me.PVPChip = chipId;
+                    if (found.Count > 0)
+                    {
+                        me.Info.profile.money -= cost;
+                        PushPlayer(s);
+                    }
+                    body = new JsonObject { { "pvpEntities", EntitiesJson(world, me.PVPOpponents, chipId) } };
+                }
+                s.Push("onSearchPlayerPVP", body);
+                return null;
+            });
+
+            // the opponents of the last search again, as they are now
+            server.On("area.pvpHandler.refreshPVPEntity", (s, msg) =>
+            {
+                s.Push("onRefreshPVPEntity", new JsonObject { { "pvpEntities", EntitiesJson(world, s.Player.PVPOpponents, s.Player.PVPChip) } });
+                return null;
+            });
+        }
+
+        /// <summary>The seed players' chips (Players.jsonl "chips": configid and amount).</summary>
+        static void SeedChips(PlayerState p, JsonObject seed)
+        {
+            object list;
+            if (!seed.TryGetValue("chips", out list)) return;
+            foreach (object o in (JsonArray)list)
+            {
+                JsonObject c = (JsonObject)o;
+                p.Info.chipList.Add(new ChipInfo { configid = Int(c, "configid"), amount = Int(c, "amount", 1) });
+            }
+        }
+    }
+}
