@@ -23,6 +23,9 @@ namespace GameServer
         public int PVPChip;
         /// <summary>The temple guard (an NPC of pvpTemples) that fights for this player, and its record.</summary>
         public int GuardId, GuardSucceed, GuardFailed, GuardTimes;
+        /// <summary>The ladder matches played this season, and the day (days since 1970) of the last worship.</summary>
+        public int LadderTimes;
+        public int WorshipDay = -1;
     }
 
     /// <summary>One message as area.friendHandler.requestLeaveMessage lists it (FriendMessageInfo).</summary>

@@ -1,5 +1,6 @@
 // Stand-in game server: PVP. Chip PVP (the chips a player holds, opponents who hold the chip one wants, paid in
-// coins by level); the fight itself is the battle's.
+// coins by level) and the ladder (weekly seasons, opponents near one's ladder score, worshipping the first);
+// the fights themselves are the battle's.
 using System;
 using System.Collections.Generic;
 using SimpleJson;
@@ -8,7 +9,18 @@ namespace GameServer
 {
     public static partial class Routes
     {
-        internal const int ERR_NO_CHIP = 11201, ERR_NO_MONEY = 11202, ERR_CHIP_LOCKED = 11203;
+        internal const int ERR_NO_CHIP = 11201, ERR_NO_MONEY = 11202, ERR_CHIP_LOCKED = 11203, ERR_NO_SEASON = 11204,
+            ERR_WORSHIPPED = 11205, ERR_NOT_FIRST = 11206;
+        /// <summary>The activity id of the ladder (area.playerHandler.getActivityState nID), and its search types.</summary>
+        const int LADDER_ACTIVITY = 10, LADDER_NORMAL = 0, LADDER_ELITE = 1;
+
+        /// <summary>The ladder's season: a week, from Monday 00:00 (UTC) to the next.</summary>
+        static int LadderSeasonEnd(World world)
+        {
+            DateTime now = DateTimeOffset.FromUnixTimeSeconds(world.Now).UtcDateTime;
+            DateTime monday = now.Date.AddDays(-(((int)now.DayOfWeek + 6) % 7));
+            return (int)new DateTimeOffset(monday.AddDays(7), TimeSpan.Zero).ToUnixTimeSeconds();
+        }
         /// <summary>How many opponents a PVP search offers.</summary>
         const int PVP_OPPONENTS = 3;
 
@@ -116,6 +128,89 @@ namespace GameServer
             server.On("area.pvpHandler.refreshPVPEntity", (s, msg) =>
             {
                 s.Push("onRefreshPVPEntity", new JsonObject { { "pvpEntities", EntitiesJson(world, s.Player.PVPOpponents, s.Player.PVPChip) } });
+                return null;
+            });
+        }
+
+        static void RegisterLadder(Server server)
+        {
+            World world = server.World;
+
+            server.On("area.playerHandler.getActivityState", (s, msg) =>
+            {
+                int id = Int(msg, "nID");
+                bool ladder = id == LADDER_ACTIVITY;
+                s.Push("onGetActivityState", new JsonObject
+                {
+                    { "nID", id }, { "nState", ladder ? 1 : 0 }, { "nEndTime", ladder ? LadderSeasonEnd(world) : 0 },
+                });
+                return null;
+            });
+
+            // the player's ladder record: score, wins and losses, matches this season, whether the first may be worshipped
+            server.On("area.pvpHandler.getLadderInfo", (s, msg) =>
+            {
+                PlayerInfo p = s.Player.Info;
+                bool worshipped = s.Player.WorshipDay == world.Now / 86400;
+                s.Push("onGetLadderInfo", new JsonObject
+                {
+                    { "win", p.profile.pkWin }, { "lose", p.profile.pkLose }, { "score", p.pvp_score },
+                    { "times", s.Player.LadderTimes }, { "worship", worshipped ? 1 : 0 }, { "wsflag", worshipped ? 0 : 1 },
+                });
+                return null;
+            });
+
+            // opponents nearest the player's ladder score (elite: only those above it), for coins or (elite) gold
+            server.On("area.pvpHandler.searchPlayerByPVPLadder", (s, msg) =>
+            {
+                PlayerState me = s.Player;
+                int type = Int(msg, "nType");
+                ProfileInfo pr = me.Info.profile;
+                int coins = type == LADDER_NORMAL ? MatchCost(world, pr.lv) : 0, gold = type == LADDER_ELITE ? world.Configure.playerAttr.ladderEliteSearchGold : 0;
+                JsonObject body;
+                if (pr.money < coins) body = Fail(ERR_NO_MONEY);
+                else if (pr.gold < gold) body = Fail(ERR_NO_GOLD);
+                else
+                {
+                    List<PlayerState> found = new List<PlayerState>();
+                    foreach (PlayerState p in world.Players)
+                        if (p != me && p.GuideCompleted && FightingMaids(p.Info).Count > 0 && (type != LADDER_ELITE || p.Info.pvp_score > me.Info.pvp_score)) found.Add(p);
+                    found.Sort((a, b) => Math.Abs(a.Info.pvp_score - me.Info.pvp_score).CompareTo(Math.Abs(b.Info.pvp_score - me.Info.pvp_score)));
+                    if (found.Count > PVP_OPPONENTS) found.RemoveRange(PVP_OPPONENTS, found.Count - PVP_OPPONENTS);
+                    me.PVPOpponents.Clear();
+                    foreach (PlayerState p in found) me.PVPOpponents.Add(p.Info.id);
+                    me.PVPChip = 0;
+                    if (found.Count > 0 && coins + gold > 0)
+                    {
+                        pr.money -= coins;
+                        pr.gold -= gold;
+                        PushPlayer(s);
+                    }
+                    body = new JsonObject { { "pvpEntities", EntitiesJson(world, me.PVPOpponents, 0) } };
+                }
+                s.Push("onSearchPlayerPVP", body);
+                return null;
+            });
+
+            // once a day, the first of the ladder may be worshipped for the coins of playerAttr.worshipMoney
+            server.On("area.pvpHandler.worship", (s, msg) =>
+            {
+                PlayerState me = s.Player, target = world.FindById(Long(msg, "nID"));
+                List<PlayerState> ranked = Ranked(world, RANK_LADDER);
+                JsonObject body;
+                if (target == null) body = Fail(ERR_NO_PLAYER);
+                else if (ranked.Count == 0 || ranked[0] != target || target == me) body = Fail(ERR_NOT_FIRST);
+                else if (me.WorshipDay == world.Now / 86400) body = Fail(ERR_WORSHIPPED);
+                else
+                {
+                    me.WorshipDay = world.Now / 86400;
+                    me.Info.profile.money += world.Configure.playerAttr.worshipMoney;
+                    body = new JsonObject { { "profile", new JsonObject { { "money", me.Info.profile.money } } } };
+                }
+                // a change of the player (RespPlayerChange) names the player even when it refuses
+                body["uid"] = me.Info.uid;
+                body["id"] = me.Info.id;
+                s.Push("onPlayerChange", body);
                 return null;
             });
         }

@@ -280,5 +280,60 @@ namespace Game.Tests
                 Assert.Equal(Localization.instance.Get("PVP_MoneyNotEnough"), game.MessageBoxText);
             }
         }
+
+        /// <summary>Alice with a maid, Ivy first of the ladder, Alice second, Gus third; into the ladder menu.</summary>
+        static UIMenuPVPRank OpenLadder(TestGame game)
+        {
+            PlayerState alice = game.ServerPlayer("alice");
+            game.Server.World.AddMaid(alice, 11002);
+            game.ServerPlayer("fr_ivy").Info.pvp_score = 300;
+            alice.Info.pvp_score = 200;
+            game.ServerPlayer("fr_gus").Info.pvp_score = 100;
+            game.EnterLobby("alice");
+            game.DoAndWait("click MenuLobby OnBattle");
+            game.DoAndWait("click MenuPVP OnRanking");
+            return Singleton<MenuPVPRank>.ins.m_menuCtrl;
+        }
+
+        [Fact]
+        public void PvpLadderRanksAndSearchesNearTheScore()
+        {
+            using (TestGame game = new TestGame())
+            {
+                UIMenuPVPRank menu = OpenLadder(game);
+                Assert.Equal(new[] { "Ivy", "Alice", "Gus" }, menu.m_friendList.m_friendInfoList.Take(3).Select(f => f.sName));
+                Assert.Equal("Alice", menu.m_myself.sName);
+                Assert.Equal(1, menu.m_state);
+                Assert.Contains("m_labPVPScore \"天梯积分 200\"", game.Screen);
+
+                game.Do("click MenuPVPRank OnButtonClickMatch");
+                Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Count > 0));
+                Assert.Equal(new[] { "Gus", "Ivy" }, Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Take(2).Select(e => e.sName).OrderBy(n => n));
+                Assert.Equal(5000 - PlayerInfo.GetPVPCostByLevel(12), game.ServerPlayer("alice").Info.profile.money);
+                // then BattleProxy.StartLadderBattle fights one of them (the battle's part)
+            }
+        }
+
+        [Fact]
+        public void LadderRecordsAndWorshipOncePerDay()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ServerPlayer("alice").Messages.Add(new FriendMessage { FromId = game.ServerPlayer("fr_ivy").Info.id, Type = 2, Words = "Ivy won", Time = game.Server.World.Now });
+                UIMenuPVPRank menu = OpenLadder(game);
+                game.DoAndWait("click MenuPVPRank OnBattleRecord");
+                Assert.Contains("m_lbMessage \"Ivy won\"", game.Screen);
+                game.Do("click MenuPVPLadderRecord OnBack");
+
+                UIFriendInfoUsedPVPRank first = menu.m_friendList.m_uiFriendInfoList[0];
+                first.SendMessage("OnButtonClickWorship", first.gameObject);
+                game.DoAndWait("frames 1");
+                Assert.Equal(game.Server.World.Now / 86400, game.ServerPlayer("alice").WorshipDay);
+                Assert.False(first.m_btnWorship.gameObject.activeSelf);
+                first.SendMessage("OnButtonClickWorship", first.gameObject);
+                game.DoAndWait("frames 1");
+                Assert.Equal(Localization.instance.Get("ERR_11205"), game.MessageBoxText);
+            }
+        }
     }
 }
