@@ -1,6 +1,7 @@
 // Stand-in game server: PVP. Chip PVP (the chips a player holds, opponents who hold the chip one wants, paid in
-// coins by level) and the ladder (weekly seasons, opponents near one's ladder score, worshipping the first);
-// the fights themselves are the battle's.
+// coins by level), the ladder (weekly seasons, opponents near one's ladder score, worshipping the first) and the
+// temple guards (an NPC of pvpTemples bought to fight for the player when others attack); the fights themselves are
+// the battle's.
 using System;
 using System.Collections.Generic;
 using SimpleJson;
@@ -10,7 +11,8 @@ namespace GameServer
     public static partial class Routes
     {
         internal const int ERR_NO_CHIP = 11201, ERR_NO_MONEY = 11202, ERR_CHIP_LOCKED = 11203, ERR_NO_SEASON = 11204,
-            ERR_WORSHIPPED = 11205, ERR_NOT_FIRST = 11206;
+            ERR_WORSHIPPED = 11205, ERR_NOT_FIRST = 11206, ERR_NO_GUARD = 11207, ERR_GUARD_LOCKED = 11208,
+            ERR_OTHER_GUARD = 11209, ERR_GUARD_MAX = 11210;
         /// <summary>The activity id of the ladder (area.playerHandler.getActivityState nID), and its search types.</summary>
         const int LADDER_ACTIVITY = 10, LADDER_NORMAL = 0, LADDER_ELITE = 1;
 
@@ -211,6 +213,63 @@ namespace GameServer
                 body["uid"] = me.Info.uid;
                 body["id"] = me.Info.id;
                 s.Push("onPlayerChange", body);
+                return null;
+            });
+        }
+
+        static JsonObject GuardJson(PlayerState p)
+        {
+            return new JsonObject { { "nMaidID", p.GuardId }, { "nSucceed", p.GuardSucceed }, { "nFailed", p.GuardFailed }, { "nTimes", p.GuardTimes } };
+        }
+
+        static void RegisterTemple(Server server)
+        {
+            World world = server.World;
+
+            server.On("area.pvpHandler.getMaidNPC", (s, msg) =>
+            {
+                s.Push("onGetMaidNPC", GuardJson(s.Player));
+                return null;
+            });
+
+            // a guard for guideTimes fights (bMax: up to maxGuideTimes), paid per fight in gold (costType 0) or coins
+            server.On("area.pvpHandler.buyMaidNPC", (s, msg) =>
+            {
+                PlayerState me = s.Player;
+                ProfileInfo pr = me.Info.profile;
+                int id = Int(msg, "nID");
+                PVPTempleConfigure conf = Array.Find(world.Configure.pvpTemples, c => c.id == id);
+                int current = me.GuardId == id ? me.GuardTimes : 0;
+                int times = conf == null ? 0 : Math.Min(Int(msg, "bMax") == 1 ? conf.maxGuideTimes : conf.guideTimes, conf.maxGuideTimes - current);
+                int cost = conf == null ? 0 : conf.cost * times;
+                JsonObject body;
+                if (conf == null) body = Fail(ERR_NO_GUARD);
+                else if (pr.lv < conf.unlockLv) body = Fail(ERR_GUARD_LOCKED);
+                else if (me.GuardTimes > 0 && me.GuardId != id) body = Fail(ERR_OTHER_GUARD);
+                else if (times <= 0) body = Fail(ERR_GUARD_MAX);
+                else if (conf.costType == 0 ? pr.gold < cost : pr.money < cost) body = Fail(conf.costType == 0 ? ERR_NO_GOLD : ERR_NO_MONEY);
+                else
+                {
+                    if (conf.costType == 0) pr.gold -= cost;
+                    else pr.money -= cost;
+                    if (me.GuardId != id)
+                    {
+                        me.GuardId = id;
+                        me.GuardSucceed = me.GuardFailed = 0;
+                    }
+                    me.GuardTimes = current + times;
+                    PushPlayer(s);
+                    body = GuardJson(me);
+                }
+                s.Push("onBuyMaidNPC", body);
+                return null;
+            });
+
+            // the guard leaves (its fights left are lost)
+            server.On("area.pvpHandler.clearMaidNPC", (s, msg) =>
+            {
+                s.Player.GuardTimes = 0;
+                s.Push("onClearMaidNPC", GuardJson(s.Player));
                 return null;
             });
         }

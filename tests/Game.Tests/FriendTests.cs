@@ -335,5 +335,68 @@ namespace Game.Tests
                 Assert.Equal(Localization.instance.Get("ERR_11205"), game.MessageBoxText);
             }
         }
+
+        /// <summary>A guard of the temple's list bought through its row's buttons, the price confirmed.</summary>
+        static void BuyGuard(TestGame game, UIMenuPVPTemple menu, int row, string button)
+        {
+            menu.SendMessage("OnNPCGuardClicked", menu.m_npcList.m_uiNPCInfoList[row].gameObject);
+            menu.SendMessage(button, menu.m_guardListButtons.Find("m_btnBuyNTimes").gameObject);
+            game.DoAndWait("click MenuMessageBox OnOK");
+        }
+
+        [Fact]
+        public void TempleGuardIsBoughtForGoldUpToItsMaximum()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnBattle");
+                game.DoAndWait("click MenuPVP OnTemple");
+                UIMenuPVPTemple menu = Singleton<MenuPVPTemple>.ins.m_menuCtrl;
+                Assert.Equal(3, menu.m_npcList.m_uiNPCInfoList.Count);
+                Assert.Contains("m_lbReason \"30级解锁\"", game.Screen);
+
+                BuyGuard(game, menu, 0, "OnBuyNTimes");
+                Assert.Equal(new[] { 11001, 3 }, new[] { alice.GuardId, alice.GuardTimes });
+                Assert.Equal(120 - 15, alice.Info.profile.gold);
+                Assert.Contains("m_lbGold \"105G\"", game.Screen);
+                BuyGuard(game, menu, 0, "OnBuyMax");
+                Assert.Equal(9, alice.GuardTimes);
+                Assert.Equal(105 - 30, alice.Info.profile.gold);
+                Assert.Equal(9, Singleton<PlayerInfoManager>.ins.GuardInfo.m_times);
+
+                // at the maximum the code refuses before asking the server
+                menu.SendMessage("OnBuyMax", menu.m_guardListButtons.Find("m_btnBuyNTimes").gameObject);
+                Assert.Equal(Localization.instance.Get("PVPMaid_AlreadyGuardMax"), game.MessageBoxText);
+            }
+        }
+
+        [Fact]
+        public void AnotherTempleGuardOnlyAfterTheFirstIsDismissed()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                alice.GuardId = 11001;
+                alice.GuardTimes = 2;
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnBattle");
+                game.DoAndWait("click MenuPVP OnTemple");
+                UIMenuPVPTemple menu = Singleton<MenuPVPTemple>.ins.m_menuCtrl;
+
+                menu.SendMessage("OnNPCGuardClicked", menu.m_npcList.m_uiNPCInfoList[1].gameObject);
+                menu.SendMessage("OnBuyNTimes", menu.m_guardListButtons.Find("m_btnBuyNTimes").gameObject);
+                Assert.Equal(Localization.instance.Get("PVPMaid_ExistingGuard"), game.MessageBoxText);
+                game.CloseMessageBox();
+
+                game.Do("click MenuPVPTemple OnCancelGuard");
+                game.DoAndWait("click MenuMessageBox OnOK");
+                Assert.Equal(0, alice.GuardTimes);
+                BuyGuard(game, menu, 1, "OnBuyNTimes");
+                Assert.Equal(new[] { 11002, 5 }, new[] { alice.GuardId, alice.GuardTimes });
+                Assert.Equal(5000 - 1000, alice.Info.profile.money);
+            }
+        }
     }
 }
