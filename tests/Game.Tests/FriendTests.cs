@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using GameServer;
@@ -21,7 +22,7 @@ namespace Game.Tests
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnFriend");
                 UIMenuFriendList menu = Singleton<MenuFriendList>.ins.m_menuCtrl;
-                Assert.Equal("Fiona,Hana", Names(menu.m_tabFriendList.m_friendList));
+                Assert.Equal("Fiona,Hana,Lea", Names(menu.m_tabFriendList.m_friendList));
                 Assert.Contains("m_lbName \"Fiona\"", game.Screen);
 
                 // Gus asked: accept him
@@ -65,7 +66,7 @@ namespace Game.Tests
                 game.Do("click MenuFriendDetail OnDelete");
                 game.DoAndWait("click MenuMessageBox OnOK");
                 Assert.DoesNotContain(game.ServerPlayer("fr_hana").Info.id, game.ServerPlayer("alice").Friends);
-                Assert.Equal("Fiona,Gus", Names(friends));
+                Assert.Equal("Fiona,Lea,Gus", Names(friends));
             }
         }
 
@@ -115,13 +116,16 @@ namespace Game.Tests
                 Singleton<MenuAssist>.ins.Show();
                 game.DoAndWait("frames 1");
                 UIMenuAssist menu = Singleton<MenuAssist>.ins.m_menuCtrl;
-                // friends first, by attack (Hana's maid is stronger); then the others near Alice's level
-                Assert.Equal(new[] { "Hana", "Fiona" }, menu.m_friendList.m_friendInfoList.Take(2).Select(f => f.sName));
-                Assert.Equal(new[] { "Gus", "Ivy" }, menu.m_friendList.m_friendInfoList.Skip(2).Select(f => f.sName).OrderBy(n => n));
+                // friends first, by attack (Hana's maid is stronger); then the others nearest Alice's level
+                List<FriendInfo> helpers = menu.m_friendList.m_friendInfoList;
+                Assert.Equal("Hana", helpers[0].sName);
+                Assert.Equal(new[] { "Fiona", "Hana", "Lea" }, helpers.Take(3).Select(f => f.sName).OrderBy(n => n));
+                Assert.Equal(new[] { "Gus", "Kai" }, helpers.Skip(3).Take(2).Select(f => f.sName).OrderBy(n => n));
 
                 game.Do("click MenuAssist OnSort", "frames 2");
                 Singleton<MenuPopupWheel>.ins.Controller.SendMessage("OnSelectionOK", 2);
-                Assert.Equal(new[] { "Fiona", "Hana" }, menu.m_friendList.m_friendInfoList.Take(2).Select(f => f.sName));
+                // by element: Fiona's and Lea's maids (11001) before Hana's (11003)
+                Assert.Equal(new[] { "Fiona", "Lea" }, helpers.Take(2).Select(f => f.sName).OrderBy(n => n));
                 Assert.Equal(Localization.instance.Get("MAID_SortByElement"), menu.m_lbSort.text);
 
                 game.Do("click MenuAssist OnOK", "frames 2");
@@ -130,8 +134,8 @@ namespace Game.Tests
                 game.Do("click MenuAssist OnOK");
                 // then the world map enters the stage (area.mapHandler.enterStage: the map's part)
                 Assert.True(game.RunUntil(() => !Singleton<MenuAssist>.ins.IsShown));
-                Assert.Equal(game.ServerPlayer("fr_fiona").Info.id, game.ServerPlayer("alice").AssistHelper);
-                Assert.Equal("Fiona", Singleton<PlayerInfoManager>.ins.AssistInfo.sName);
+                Assert.Equal(helpers[0].nDBID, game.ServerPlayer("alice").AssistHelper);
+                Assert.Equal(helpers[0].sName, Singleton<PlayerInfoManager>.ins.AssistInfo.sName);
             }
         }
 
@@ -147,7 +151,7 @@ namespace Game.Tests
                 UIMenuAssistBoss menu = Singleton<MenuAssistBoss>.ins.m_menuCtrl;
                 string screen = game.Screen;
                 Assert.Contains("lbl_nameLv \"Fiona Lv15\"", screen);
-                Assert.Contains("lbl_nameLv \"Hana Lv18\"", screen);
+                Assert.Contains("lbl_nameLv \"Lea Lv11\"", screen);
 
                 // Fiona's boss (the list holds Alice's own first): attack it, then the battle is the battle's
                 Transform list = menu.m_listDragePanel.transform;
@@ -162,16 +166,16 @@ namespace Game.Tests
                 Assert.Equal(Localization.instance.Get("ERR_NoAliveMaids"), game.MessageBoxText);
                 game.CloseMessageBox();
 
-                // Hana's boss was killed by Hana, Alice helped: the killer, then Alice's share
+                // Lea's boss was killed by Lea, Alice helped: the killer, then Alice's share
                 game.Do("click MenuAssistBoss BtnDetailBack");
-                menu.SendMessage("OnClickItem", list.Find("2").gameObject);
+                menu.SendMessage("OnClickItem", list.Find("3").gameObject);
                 game.DoAndWait("frames 1");
-                Assert.Contains("lbl_killName \"Hana\"", game.Screen);
+                Assert.Contains("lbl_killName \"Lea\"", game.Screen);
                 game.DoAndWait("click MenuAssistBoss BtnGetOneReward");
                 Assert.Equal(Localization.instance.Get("ASSISTB_GetRewardSuccess"), game.MessageBoxText);
                 Assert.Equal(5100, alice.Info.profile.money);
                 Assert.Equal(5100, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
-                Assert.Contains(alice.Info.id, game.ServerPlayer("fr_hana").SocBosses[0].Rewarded);
+                Assert.Contains(alice.Info.id, game.ServerPlayer("fr_lea").SocBosses[0].Rewarded);
             }
         }
 
@@ -206,6 +210,11 @@ namespace Game.Tests
             return menu.m_rankingList.m_nodes.Select(n => n.m_id + ":" + n.m_info.sName).ToArray();
         }
 
+        static int Ranked(UIMenuRanking menu, string name)
+        {
+            return menu.m_rankingList.m_nodes.First(n => n.m_info.sName == name).m_id;
+        }
+
         [Fact]
         public void RankingsByLevelAndByTheLadderFromThePlayersState()
         {
@@ -218,7 +227,9 @@ namespace Game.Tests
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnRanking");
                 UIMenuRanking menu = Singleton<MenuRanking>.ins.m_menuCtrl;
-                Assert.Equal(new[] { "1:Hana", "2:Fiona", "3:Alice", "4:Gus", "5:Ivy" }, RankNames(menu));
+                // by level (other players of the server rank among them)
+                Assert.Equal(new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus", "Ivy" }, RankNames(menu).Select(n => n.Split(':')[1]).Where(n => new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus", "Ivy" }.Contains(n)));
+                Assert.Equal(Ranked(menu, "Hana") + 1, Ranked(menu, "Fiona"));
                 Assert.Equal("Alice", menu.m_uiFriendInfo.m_friendInfo.sName);
                 Assert.Contains("m_lbScoreA \"等级 12\"", game.Screen);
 
@@ -245,11 +256,11 @@ namespace Game.Tests
                 Assert.Equal(new[] { 0, 3, 0 }, menu.m_chipList.m_chipInfoList.Select(c => c.amount));
                 Assert.Contains("m_lbUnlock \"30级解锁\"", game.Screen);
 
-                // the first chip is picked: Gus and Hana hold it, Gus is nearer Alice's level
+                // the first chip is picked: Lea and Kai hold it, Lea is nearer Alice's level
                 int cost = PlayerInfo.GetPVPCostByLevel(12);
                 game.Do("click MenuPVP OnSearch");
                 Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Count > 0));
-                Assert.Equal(new[] { "Gus", "Hana" }, Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Select(e => e.sName));
+                Assert.Equal(new[] { "Lea", "Kai" }, Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Select(e => e.sName));
                 Assert.Equal(11001, Singleton<PlayerInfoManager>.ins.PVPInfo.m_chipID);
                 Assert.Equal(5000 - cost, alice.Info.profile.money);
                 Assert.Equal(5000 - cost, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
@@ -264,7 +275,7 @@ namespace Game.Tests
             {
                 PlayerState alice = game.ServerPlayer("alice");
                 game.Server.World.AddMaid(alice, 11002);
-                game.ServerPlayer("fr_hana").Info.chipList.RemoveAll(c => c.configid == 11002);
+                game.ServerPlayer("fr_lea").Info.chipList.RemoveAll(c => c.configid == 11002);
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnBattle");
                 UIMenuPVP menu = Singleton<MenuPVP>.ins.m_meunCtrl;
