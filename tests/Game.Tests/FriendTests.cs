@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using GameServer;
 using Xunit;
 
@@ -20,7 +22,7 @@ namespace Game.Tests
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnFriend");
                 UIMenuFriendList menu = Singleton<MenuFriendList>.ins.m_menuCtrl;
-                Assert.Equal("Fiona,Hana", Names(menu.m_tabFriendList.m_friendList));
+                Assert.Equal("Fiona,Hana,Lea", Names(menu.m_tabFriendList.m_friendList));
                 Assert.Contains("m_lbName \"Fiona\"", game.Screen);
 
                 // Gus asked: accept him
@@ -64,7 +66,7 @@ namespace Game.Tests
                 game.Do("click MenuFriendDetail OnDelete");
                 game.DoAndWait("click MenuMessageBox OnOK");
                 Assert.DoesNotContain(game.ServerPlayer("fr_hana").Info.id, game.ServerPlayer("alice").Friends);
-                Assert.Equal("Fiona,Gus", Names(friends));
+                Assert.Equal("Fiona,Lea,Gus", Names(friends));
             }
         }
 
@@ -99,6 +101,312 @@ namespace Game.Tests
                 game.Do("click MenuFriendDetail OnGreet", "type MenuInputBox/m_input  ", "click MenuInputBox OnSubmit", "frames 2");
                 Assert.Equal(Localization.instance.Get("FRND_InputIsEmpty"), game.MessageBoxText);
                 Assert.Empty(game.ServerPlayer("fr_fiona").Messages);
+            }
+        }
+
+        [Fact]
+        public void HelperIsPickedFromFriendsAndOthersSortedThroughTheWheel()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ServerPlayer("fr_hana").Info.maidList[0].lv = 10;
+                game.EnterLobby("alice");
+                game.Do("click MenuLobby OnMap");
+                // what the world map does for a stage that takes a helper
+                Singleton<MenuAssist>.ins.Show();
+                game.DoAndWait("frames 1");
+                UIMenuAssist menu = Singleton<MenuAssist>.ins.m_menuCtrl;
+                // friends first, by attack (Hana's maid is stronger); then the others nearest Alice's level
+                List<FriendInfo> helpers = menu.m_friendList.m_friendInfoList;
+                Assert.Equal("Hana", helpers[0].sName);
+                Assert.Equal(new[] { "Fiona", "Hana", "Lea" }, helpers.Take(3).Select(f => f.sName).OrderBy(n => n));
+                Assert.Equal(new[] { "Gus", "Kai" }, helpers.Skip(3).Take(2).Select(f => f.sName).OrderBy(n => n));
+
+                game.Do("click MenuAssist OnSort", "frames 2");
+                Singleton<MenuPopupWheel>.ins.Controller.SendMessage("OnSelectionOK", 2);
+                // by element: Fiona's and Lea's maids (11001) before Hana's (11003)
+                Assert.Equal(new[] { "Fiona", "Lea" }, helpers.Take(2).Select(f => f.sName).OrderBy(n => n));
+                Assert.Equal(Localization.instance.Get("MAID_SortByElement"), menu.m_lbSort.text);
+
+                game.Do("click MenuAssist OnOK", "frames 2");
+                Assert.Equal(0, game.ServerPlayer("alice").AssistHelper);
+                game.Do("click MenuAssist OnClickFirstFriend");
+                game.Do("click MenuAssist OnOK");
+                // then the world map enters the stage (area.mapHandler.enterStage: the map's part)
+                Assert.True(game.RunUntil(() => !Singleton<MenuAssist>.ins.IsShown));
+                Assert.Equal(helpers[0].nDBID, game.ServerPlayer("alice").AssistHelper);
+                Assert.Equal(helpers[0].sName, Singleton<PlayerInfoManager>.ins.AssistInfo.sName);
+            }
+        }
+
+        [Fact]
+        public void AssistBossesOfFriendsAreAttackedAndTheKilledOnesRewarded()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.Server.World.AddMaid(alice, 11002);
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnAssistBoss");
+                UIMenuAssistBoss menu = Singleton<MenuAssistBoss>.ins.m_menuCtrl;
+                string screen = game.Screen;
+                Assert.Contains("lbl_nameLv \"Fiona Lv15\"", screen);
+                Assert.Contains("lbl_nameLv \"Lea Lv11\"", screen);
+
+                // Fiona's boss (the list holds Alice's own first): attack it, then the battle is the battle's
+                Transform list = menu.m_listDragePanel.transform;
+                menu.SendMessage("OnClickItem", list.Find("1").gameObject);
+                Assert.Contains("lbl_name \"Fiona\"", game.Screen);
+                int sp = alice.Info.profile.CurSP;
+                game.DoAndWait("click MenuAssistBoss BtnAttack");
+                Assert.Equal(sp - 1, alice.Info.profile.CurSP);
+                Assert.Contains(alice.Info.id, game.ServerPlayer("fr_fiona").SocBosses[0].Attackers);
+                Assert.Equal(3, game.ServerPlayer("fr_fiona").Messages[0].Type);
+                // BattleProxy.StartBossBattle has it: Alice has no maids in her formation
+                Assert.Equal(Localization.instance.Get("ERR_NoAliveMaids"), game.MessageBoxText);
+                game.CloseMessageBox();
+
+                // Lea's boss was killed by Lea, Alice helped: the killer, then Alice's share
+                game.Do("click MenuAssistBoss BtnDetailBack");
+                menu.SendMessage("OnClickItem", list.Find("3").gameObject);
+                game.DoAndWait("frames 1");
+                Assert.Contains("lbl_killName \"Lea\"", game.Screen);
+                game.DoAndWait("click MenuAssistBoss BtnGetOneReward");
+                Assert.Equal(Localization.instance.Get("ASSISTB_GetRewardSuccess"), game.MessageBoxText);
+                Assert.Equal(5100, alice.Info.profile.money);
+                Assert.Equal(5100, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
+                Assert.Contains(alice.Info.id, game.ServerPlayer("fr_lea").SocBosses[0].Rewarded);
+            }
+        }
+
+        [Fact]
+        public void AssistBossGoneOrNoRecallsLeftAreRefused()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.Server.World.AddMaid(alice, 11002);
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnAssistBoss");
+                UIMenuAssistBoss menu = Singleton<MenuAssistBoss>.ins.m_menuCtrl;
+
+                // Fiona's boss leaves while Alice looks at it
+                menu.SendMessage("OnClickItem", menu.m_listDragePanel.transform.Find("1").gameObject);
+                game.ServerPlayer("fr_fiona").SocBosses[0].EndTime = game.Server.World.Now - 1;
+                game.DoAndWait("click MenuAssistBoss BtnAttack");
+                Assert.Equal(Localization.instance.Get("ERR_11101"), game.MessageBoxText);
+                Assert.Empty(game.ServerPlayer("fr_fiona").SocBosses[0].Attackers);
+                game.CloseMessageBox();
+
+                // calling her own boss back: no recalls a day without VIP (playerAttr.sBossDailyForceReborn 0)
+                game.Do("click MenuAssistBoss BtnDetailBack", "click MenuAssistBoss BtnRecallTimes");
+                Assert.Equal(Localization.instance.Get("ASSISTB_RecallCostOver"), game.MessageBoxText);
+                Assert.Equal(120, alice.Info.profile.gold);
+            }
+        }
+
+        static string[] RankNames(UIMenuRanking menu)
+        {
+            return menu.m_rankingList.m_nodes.Select(n => n.m_id + ":" + n.m_info.sName).ToArray();
+        }
+
+        static int Ranked(UIMenuRanking menu, string name)
+        {
+            return menu.m_rankingList.m_nodes.First(n => n.m_info.sName == name).m_id;
+        }
+
+        [Fact]
+        public void RankingsByLevelAndByTheLadderFromThePlayersState()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.Server.World.AddMaid(alice, 11002);
+                game.ServerPlayer("fr_ivy").Info.pvp_score = 300;
+                alice.Info.pvp_score = 200;
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnRanking");
+                UIMenuRanking menu = Singleton<MenuRanking>.ins.m_menuCtrl;
+                // by level (other players of the server rank among them)
+                Assert.Equal(new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus", "Ivy" }, RankNames(menu).Select(n => n.Split(':')[1]).Where(n => new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus", "Ivy" }.Contains(n)));
+                Assert.Equal(Ranked(menu, "Hana") + 1, Ranked(menu, "Fiona"));
+                Assert.Equal("Alice", menu.m_uiFriendInfo.m_friendInfo.sName);
+                Assert.Contains("m_lbScoreA \"等级 12\"", game.Screen);
+
+                // the ladder ranking through the wheel: by PVP score
+                game.Do("click MenuRanking OnRankType", "frames 2");
+                Singleton<MenuPopupWheel>.ins.Controller.SendMessage("OnSelectionOK", 0);
+                game.DoAndWait("frames 1");
+                Assert.Equal(Localization.instance.Get("PINFO_RankType10"), menu.m_lbRankType.text);
+                Assert.Equal(new[] { "1:Ivy", "2:Alice" }, RankNames(menu).Take(2));
+            }
+        }
+
+        [Fact]
+        public void ChipPvpFindsPlayersHoldingTheChipAndChargesTheSearch()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.Server.World.AddMaid(alice, 11002);
+                alice.Info.chipList.Add(new ChipInfo { configid = 11002, amount = 3 });
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnBattle");
+                UIMenuPVP menu = Singleton<MenuPVP>.ins.m_meunCtrl;
+                Assert.Equal(new[] { 0, 3, 0 }, menu.m_chipList.m_chipInfoList.Select(c => c.amount));
+                Assert.Contains("m_lbUnlock \"30级解锁\"", game.Screen);
+
+                // the first chip is picked: Lea and Kai hold it, Lea is nearer Alice's level
+                int cost = PlayerInfo.GetPVPCostByLevel(12);
+                game.Do("click MenuPVP OnSearch");
+                Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Count > 0));
+                Assert.Equal(new[] { "Lea", "Kai" }, Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Select(e => e.sName));
+                Assert.Equal(11001, Singleton<PlayerInfoManager>.ins.PVPInfo.m_chipID);
+                Assert.Equal(5000 - cost, alice.Info.profile.money);
+                Assert.Equal(5000 - cost, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
+                // then BattleProxy.StartPVPBattle fights one of them (the battle's part)
+            }
+        }
+
+        [Fact]
+        public void ChipPvpWithNobodyHoldingTheChipOrTooFewCoins()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.Server.World.AddMaid(alice, 11002);
+                game.ServerPlayer("fr_lea").Info.chipList.RemoveAll(c => c.configid == 11002);
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnBattle");
+                UIMenuPVP menu = Singleton<MenuPVP>.ins.m_meunCtrl;
+
+                menu.SendMessage("ClickChip", 1);
+                game.DoAndWait("click MenuPVP OnSearch");
+                Assert.Equal(Localization.instance.Get("PVPMAID_TryAgainLater"), game.MessageBoxText);
+                Assert.Equal(5000, alice.Info.profile.money);
+                game.CloseMessageBox();
+
+                Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money = 0;
+                game.Do("click MenuPVP OnSearch");
+                Assert.Equal(Localization.instance.Get("PVP_MoneyNotEnough"), game.MessageBoxText);
+            }
+        }
+
+        /// <summary>Alice with a maid, Ivy first of the ladder, Alice second, Gus third; into the ladder menu.</summary>
+        static UIMenuPVPRank OpenLadder(TestGame game)
+        {
+            PlayerState alice = game.ServerPlayer("alice");
+            game.Server.World.AddMaid(alice, 11002);
+            game.ServerPlayer("fr_ivy").Info.pvp_score = 300;
+            alice.Info.pvp_score = 200;
+            game.ServerPlayer("fr_gus").Info.pvp_score = 100;
+            game.EnterLobby("alice");
+            game.DoAndWait("click MenuLobby OnBattle");
+            game.DoAndWait("click MenuPVP OnRanking");
+            return Singleton<MenuPVPRank>.ins.m_menuCtrl;
+        }
+
+        [Fact]
+        public void PvpLadderRanksAndSearchesNearTheScore()
+        {
+            using (TestGame game = new TestGame())
+            {
+                UIMenuPVPRank menu = OpenLadder(game);
+                Assert.Equal(new[] { "Ivy", "Alice", "Gus" }, menu.m_friendList.m_friendInfoList.Take(3).Select(f => f.sName));
+                Assert.Equal("Alice", menu.m_myself.sName);
+                Assert.Equal(1, menu.m_state);
+                Assert.Contains("m_labPVPScore \"天梯积分 200\"", game.Screen);
+
+                game.Do("click MenuPVPRank OnButtonClickMatch");
+                Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Count > 0));
+                Assert.Equal(new[] { "Gus", "Ivy" }, Singleton<PlayerInfoManager>.ins.PVPInfo.m_pvpEntityList.Take(2).Select(e => e.sName).OrderBy(n => n));
+                Assert.Equal(5000 - PlayerInfo.GetPVPCostByLevel(12), game.ServerPlayer("alice").Info.profile.money);
+                // then BattleProxy.StartLadderBattle fights one of them (the battle's part)
+            }
+        }
+
+        [Fact]
+        public void LadderRecordsAndWorshipOncePerDay()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ServerPlayer("alice").Messages.Add(new FriendMessage { FromId = game.ServerPlayer("fr_ivy").Info.id, Type = 2, Words = "Ivy won", Time = game.Server.World.Now });
+                UIMenuPVPRank menu = OpenLadder(game);
+                game.DoAndWait("click MenuPVPRank OnBattleRecord");
+                Assert.Contains("m_lbMessage \"Ivy won\"", game.Screen);
+                game.Do("click MenuPVPLadderRecord OnBack");
+
+                UIFriendInfoUsedPVPRank first = menu.m_friendList.m_uiFriendInfoList[0];
+                first.SendMessage("OnButtonClickWorship", first.gameObject);
+                game.DoAndWait("frames 1");
+                Assert.Equal(game.Server.World.Now / 86400, game.ServerPlayer("alice").WorshipDay);
+                Assert.False(first.m_btnWorship.gameObject.activeSelf);
+                first.SendMessage("OnButtonClickWorship", first.gameObject);
+                game.DoAndWait("frames 1");
+                Assert.Equal(Localization.instance.Get("ERR_11205"), game.MessageBoxText);
+            }
+        }
+
+        /// <summary>A guard of the temple's list bought through its row's buttons, the price confirmed.</summary>
+        static void BuyGuard(TestGame game, UIMenuPVPTemple menu, int row, string button)
+        {
+            menu.SendMessage("OnNPCGuardClicked", menu.m_npcList.m_uiNPCInfoList[row].gameObject);
+            menu.SendMessage(button, menu.m_guardListButtons.Find("m_btnBuyNTimes").gameObject);
+            game.DoAndWait("click MenuMessageBox OnOK");
+        }
+
+        [Fact]
+        public void TempleGuardIsBoughtForGoldUpToItsMaximum()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnBattle");
+                game.DoAndWait("click MenuPVP OnTemple");
+                UIMenuPVPTemple menu = Singleton<MenuPVPTemple>.ins.m_menuCtrl;
+                Assert.Equal(3, menu.m_npcList.m_uiNPCInfoList.Count);
+                Assert.Contains("m_lbReason \"30级解锁\"", game.Screen);
+
+                BuyGuard(game, menu, 0, "OnBuyNTimes");
+                Assert.Equal(new[] { 11001, 3 }, new[] { alice.GuardId, alice.GuardTimes });
+                Assert.Equal(120 - 15, alice.Info.profile.gold);
+                Assert.Contains("m_lbGold \"105G\"", game.Screen);
+                BuyGuard(game, menu, 0, "OnBuyMax");
+                Assert.Equal(9, alice.GuardTimes);
+                Assert.Equal(105 - 30, alice.Info.profile.gold);
+                Assert.Equal(9, Singleton<PlayerInfoManager>.ins.GuardInfo.m_times);
+
+                // at the maximum the code refuses before asking the server
+                menu.SendMessage("OnBuyMax", menu.m_guardListButtons.Find("m_btnBuyNTimes").gameObject);
+                Assert.Equal(Localization.instance.Get("PVPMaid_AlreadyGuardMax"), game.MessageBoxText);
+            }
+        }
+
+        [Fact]
+        public void AnotherTempleGuardOnlyAfterTheFirstIsDismissed()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState alice = game.ServerPlayer("alice");
+                alice.GuardId = 11001;
+                alice.GuardTimes = 2;
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnBattle");
+                game.DoAndWait("click MenuPVP OnTemple");
+                UIMenuPVPTemple menu = Singleton<MenuPVPTemple>.ins.m_menuCtrl;
+
+                menu.SendMessage("OnNPCGuardClicked", menu.m_npcList.m_uiNPCInfoList[1].gameObject);
+                menu.SendMessage("OnBuyNTimes", menu.m_guardListButtons.Find("m_btnBuyNTimes").gameObject);
+                Assert.Equal(Localization.instance.Get("PVPMaid_ExistingGuard"), game.MessageBoxText);
+                game.CloseMessageBox();
+
+                game.Do("click MenuPVPTemple OnCancelGuard");
+                game.DoAndWait("click MenuMessageBox OnOK");
+                Assert.Equal(0, alice.GuardTimes);
+                BuyGuard(game, menu, 1, "OnBuyNTimes");
+                Assert.Equal(new[] { 11002, 5 }, new[] { alice.GuardId, alice.GuardTimes });
+                Assert.Equal(5000 - 1000, alice.Info.profile.money);
             }
         }
     }
