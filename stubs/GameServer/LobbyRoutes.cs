@@ -162,6 +162,31 @@ namespace GameServer
                 LobbyPushChange(s, change, itemId);
                 return null;
             });
+
+            // a player's profile texts (the spells and the signature), the asker's own or another's
+            server.On("area.playerHandler.getPlayerDetails", (s, msg) =>
+            {
+                PlayerState p = world.FindById(Long(msg, "playerid")) ?? s.Player;
+                s.Push("onPlayerDetails", new JsonObject { { "tsukkomi", p.DetailsTsukkomi }, { "signature", p.DetailsSignature } });
+                return null;
+            });
+
+            // the profile closed with changes: the texts kept
+            server.On("area.playerHandler.setPlayerDetails", (s, msg) =>
+            {
+                s.Player.DetailsTsukkomi = Str(msg, "tsukkomi") ?? s.Player.DetailsTsukkomi;
+                s.Player.DetailsSignature = Str(msg, "signature") ?? s.Player.DetailsSignature;
+                s.Push("onPlayerDetails", new JsonObject { { "tsukkomi", s.Player.DetailsTsukkomi }, { "signature", s.Player.DetailsSignature } });
+                return null;
+            });
+
+            // the friend count the profile shows: where no part keeps friends, the player has none
+            if (!server.Handles("area.friendHandler.requestFriendList"))
+                server.On("area.friendHandler.requestFriendList", (s, msg) =>
+                {
+                    s.Push("onFriendList", new JsonObject { { "friends", new JsonArray() } });
+                    return null;
+                });
         }
     }
 }

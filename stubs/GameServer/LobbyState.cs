@@ -7,5 +7,7 @@ namespace GameServer
     {
         /// <summary>The lobby's hint flags (E_HintType bits: new mail, friend request...) not yet cleared.</summary>
         public uint NotifyFlag;
+        /// <summary>The player's three battle spells, tab-separated (PlayerDetails.tsukkomi), and signature.</summary>
+        public string DetailsTsukkomi = string.Empty, DetailsSignature = string.Empty;
     }
 }

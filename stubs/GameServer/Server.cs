@@ -63,6 +63,8 @@ namespace GameServer
         public string Version = "1.7.0";
 
         public void On(string route, RouteHandler handler) { m_routes[route] = handler; }
+        /// <summary>Whether a part answers that route already.</summary>
+        public bool Handles(string route) { return m_routes.ContainsKey(route); }
 
         public void Start()
         {

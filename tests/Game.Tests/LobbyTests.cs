@@ -143,5 +143,32 @@ namespace Game.Tests
                 Assert.Equal(20, alice.Info.profile.AP);
             }
         }
+
+        [Fact]
+        public void ProfileEditsSpellsAndSignatureFilteredAndKeepsThemOnTheServerOnClose()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.DetailsTsukkomi = "Tea time\t\t";
+                alice.DetailsSignature = "Hello";
+                game.EnterLobby();
+                game.Do("click MenuLobby OnPlayerInfo");
+                Assert.True(game.RunUntil(() => Singleton<MenuPlayerInfo>.ins.IsShown));
+                Assert.Equal("Hello", TestGame.Label("MenuPlayerInfo/m_lbSignature"));
+                Assert.StartsWith("0/", TestGame.Label("MenuPlayerInfo/m_lbFriendCount"));
+                game.Do("click MenuPlayerInfo OnSpell", "frames 2");
+                Assert.Equal("Tea time", TestGame.Label("MenuSpell/m_lbSpells[0]"));
+                // a banned word is starred; an empty spell falls back to the default one
+                game.Do("click MenuSpell OnSpell1", "frames 2", "type m_input Go maids, shit", "click MenuInputBox OnSubmit", "frames 2");
+                Assert.Equal("Go maids, ***", TestGame.Label("MenuSpell/m_lbSpells[1]"));
+                game.Do("click MenuSpell OnSpell0", "frames 2", "type m_input  ", "click MenuInputBox OnSubmit", "frames 2");
+                Assert.Equal(L("PINFO_DefaultSpell0"), TestGame.Label("MenuSpell/m_lbSpells[0]"));
+                game.Do("click MenuSpell OnBack", "frames 2", "click MenuPlayerInfo OnSignature", "frames 2",
+                        "type m_input Tea at five", "click MenuInputBox OnSubmit", "frames 2", "click MenuPlayerInfo OnBack");
+                Assert.True(game.RunUntil(() => alice.DetailsSignature == "Tea at five"));
+                Assert.Equal("\tGo maids, ***\t", alice.DetailsTsukkomi);
+            }
+        }
     }
 }
