@@ -170,5 +170,30 @@ namespace Game.Tests
                 Assert.Equal("\tGo maids, ***\t", alice.DetailsTsukkomi);
             }
         }
+
+        [Fact]
+        public void SettingsSetTheVolumesAndKeepThemAndTheJoystickHandInPlayerPrefs()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobby();
+                game.Do("click MenuLobby OnPlayerInfo");
+                Assert.True(game.RunUntil(() => Singleton<MenuPlayerInfo>.ins.IsShown));
+                game.Do("click MenuPlayerInfo OnSetting", "frames 2", "click MusicCheck PickCheck", "click VoiceCheck PickCheck",
+                        "click LeftHandCheck PickCheck", "click MenuSetting OnExit", "frames 2");
+                Assert.False(Singleton<MenuSetting>.ins.IsShown);
+                Assert.Equal(0f, MonoSingleton<AudioManager>.ins.GetComponent<UnityEngine.AudioSource>().volume);
+                Assert.Equal("False", UnityEngine.PlayerPrefs.GetString("MusicCheck"));
+                Assert.Equal("True", UnityEngine.PlayerPrefs.GetString("SoundCheck"));
+                Assert.Equal("False", UnityEngine.PlayerPrefs.GetString("VoiceCheck"));
+                Assert.Equal("False", UnityEngine.PlayerPrefs.GetString("LeftHand"));
+                // the joystick hand, as the world map asks for it before the learning stage
+                bool chosen = false;
+                Singleton<MenuVrJoyBox>.ins.Show(() => chosen = true);
+                game.Do("frames 2", "click MenuVrJoyBox OnLeft");
+                Assert.True(game.RunUntil(() => chosen && !Singleton<MenuVrJoyBox>.ins.IsShown));
+                Assert.Equal("true", UnityEngine.PlayerPrefs.GetString("LeftHand"));
+            }
+        }
     }
 }
