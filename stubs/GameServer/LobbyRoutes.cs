@@ -10,7 +10,7 @@ namespace GameServer
     public static partial class Routes
     {
         /// <summary>Error codes of the lobby's routes (the client shows ERR_code).</summary>
-        const int ERR_ITEM_NOT_ENOUGH = 5001;
+        const int ERR_ITEM_NOT_ENOUGH = 5001, ERR_GIFT_CODE_UNKNOWN = 5002, ERR_GIFT_CODE_USED = 5003;
 
         /// <summary>The item each restore type uses when the request names none (MenuAPBP: AP, BP, sweep points).</summary>
         static readonly Dictionary<int, int> RestoreItems = new Dictionary<int, int> { { 1, 108 }, { 2, 109 }, { 3, 110 } };
@@ -75,6 +75,16 @@ namespace GameServer
                     if (seed.ContainsKey("sweepPoint")) { prof.sweepPoint = Int(seed, "sweepPoint"); prof.lastSweepTime = world.Now; }
                     p.NotifyFlag = (uint)Long(seed, "notify", p.NotifyFlag);
                 }
+            // the gift codes the server knows (code, money, gold, items), each good once a player
+            Dictionary<string, JsonObject> giftCodes = new Dictionary<string, JsonObject>();
+            string codes = Path.Combine(AppContext.BaseDirectory, "GiftCodes.jsonl");
+            if (File.Exists(codes))
+                foreach (string line in File.ReadAllLines(codes))
+                    if (line.Trim().Length > 0)
+                    {
+                        JsonObject code = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(line);
+                        giftCodes[Str(code, "code")] = code;
+                    }
             // the broadcasts the server starts with
             string seeds = Path.Combine(AppContext.BaseDirectory, "Broadcasts.jsonl");
             if (File.Exists(seeds))
@@ -187,6 +197,36 @@ namespace GameServer
                     s.Push("onFriendList", new JsonObject { { "friends", new JsonArray() } });
                     return null;
                 });
+
+            // a gift code: its money, gold and items go to the player (onPlayerChange), then the answer
+            server.On("area.missionHandler.getGiftByCode", (s, msg) =>
+            {
+                string text = (Str(msg, "giftCode") ?? string.Empty).Trim();
+                JsonObject gift;
+                if (!giftCodes.TryGetValue(text, out gift))
+                    s.Push("onGetGiftByCode", Error(ERR_GIFT_CODE_UNKNOWN));
+                else if (s.Player.UsedGiftCodes.Contains(text))
+                    s.Push("onGetGiftByCode", Error(ERR_GIFT_CODE_USED));
+                else
+                {
+                    s.Player.UsedGiftCodes.Add(text);
+                    ProfileInfo prof = s.Player.Info.profile;
+                    prof.money += Int(gift, "money");
+                    prof.gold += Int(gift, "gold");
+                    List<int> itemIds = new List<int>();
+                    object items;
+                    if (gift.TryGetValue("items", out items))
+                        foreach (object o in (JsonArray)items)
+                        {
+                            int id = Int((JsonObject)o, "configid");
+                            world.AddItem(s.Player, id, Int((JsonObject)o, "amount", 1));
+                            itemIds.Add(id);
+                        }
+                    LobbyPushChange(s, new JsonObject { { "money", prof.money }, { "gold", prof.gold } }, itemIds.ToArray());
+                    s.Push("onGetGiftByCode", new JsonObject());
+                }
+                return null;
+            });
         }
     }
 }

@@ -9,5 +9,7 @@ namespace GameServer
         public uint NotifyFlag;
         /// <summary>The player's three battle spells, tab-separated (PlayerDetails.tsukkomi), and signature.</summary>
         public string DetailsTsukkomi = string.Empty, DetailsSignature = string.Empty;
+        /// <summary>The gift codes the player has redeemed.</summary>
+        public readonly HashSet<string> UsedGiftCodes = new HashSet<string>();
     }
 }

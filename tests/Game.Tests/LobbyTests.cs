@@ -195,5 +195,28 @@ namespace Game.Tests
                 Assert.Equal("true", UnityEngine.PlayerPrefs.GetString("LeftHand"));
             }
         }
+
+        [Fact]
+        public void GiftCodeGivesItsRewardsOnceAndTheCodesMistakesGetTheirMessages()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                game.EnterLobby();
+                game.Do("click MenuLobby OnOpenCDKey", "frames 2", "click MenuCDKey BtnSure", "frames 2");
+                Assert.Equal(L("FRND_InputIsEmpty"), game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK", "type m_iptCDKey NOSUCHCODE", "click MenuCDKey BtnSure");
+                Assert.True(game.RunUntil(() => game.MessageBoxText == L("ERR_5002")));
+                game.Do("click MenuMessageBox OnOK", "type m_iptCDKey MAIDS2026", "click MenuCDKey BtnSure");
+                Assert.True(game.RunUntil(() => game.MessageBoxText == L("FRND_GiftCodeSuccess")));
+                Assert.Equal(6000, alice.Info.profile.money);
+                Assert.Equal(2, alice.Info.GetItemCount(110));
+                Assert.Equal(2, Singleton<PlayerInfoManager>.ins.LocalPlayer.GetItemCount(110));
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbGold \"130")));
+                game.Do("click MenuMessageBox OnOK", "click MenuCDKey BtnSure");
+                Assert.True(game.RunUntil(() => game.MessageBoxText == L("ERR_5003")));
+                Assert.Equal(130, alice.Info.profile.gold);
+            }
+        }
     }
 }
