@@ -10,7 +10,8 @@ namespace GameServer
     public static partial class Routes
     {
         /// <summary>Error codes of the lobby's routes (the client shows ERR_code).</summary>
-        const int ERR_ITEM_NOT_ENOUGH = 5001, ERR_GIFT_CODE_UNKNOWN = 5002, ERR_GIFT_CODE_USED = 5003;
+        const int ERR_ITEM_NOT_ENOUGH = 5001, ERR_GIFT_CODE_UNKNOWN = 5002, ERR_GIFT_CODE_USED = 5003, ERR_BULLETIN_REWARD_TAKEN = 5004,
+            ERR_NO_BULLETIN_REWARD = 5005;
 
         /// <summary>The item each restore type uses when the request names none (MenuAPBP: AP, BP, sweep points).</summary>
         static readonly Dictionary<int, int> RestoreItems = new Dictionary<int, int> { { 1, 108 }, { 2, 109 }, { 3, 110 } };
@@ -225,6 +226,56 @@ namespace GameServer
                     LobbyPushChange(s, new JsonObject { { "money", prof.money }, { "gold", prof.gold } }, itemIds.ToArray());
                     s.Push("onGetGiftByCode", new JsonObject());
                 }
+                return null;
+            });
+
+            // a bulletin's reward (its rewardID in the bulletin reward table), once a player: items, maids, money,
+            // gold, friend points and tickets, pushed as the player's change with what was given to view
+            server.On("area.billboardHandler.requestGetBillboardReward", (s, msg) =>
+            {
+                int id = Int(msg, "billboard_id");
+                string file = Path.Combine(world.BundleFolder, "WWWLoad", "BulletinRes", "bulletins.json");
+                List<CKBulletin> bulletins = File.Exists(file) ? File.ReadAllText(file).FromJSonString<List<CKBulletin>>() : new List<CKBulletin>();
+                CKBulletin bulletin = bulletins.Find(b => b.id == id && b.beginDate <= world.Now && world.Now <= b.endDate);
+                CKRewardConfigure reward = bulletin == null ? null : System.Array.Find(world.Configure.bulletinRewards, r => r.id == bulletin.rewardID);
+                if (reward == null) return LobbyRefuseChange(s, ERR_NO_BULLETIN_REWARD);
+                if (s.Player.BulletinRewardsTaken.Contains(id)) return LobbyRefuseChange(s, ERR_BULLETIN_REWARD_TAKEN);
+                s.Player.BulletinRewardsTaken.Add(id);
+                ProfileInfo prof = s.Player.Info.profile;
+                List<int> itemIds = new List<int>();
+                JsonArray itemView = new JsonArray(), maidView = new JsonArray(), maidsAdd = new JsonArray();
+                foreach (CKReward r in reward.RewardList)
+                {
+                    switch ((CKReward.E_Type)r.type)
+                    {
+                        case CKReward.E_Type.Item:
+                            world.AddItem(s.Player, r.id, r.count);
+                            itemIds.Add(r.id);
+                            itemView.Add(new JsonObject { { "id", r.id }, { "amount", r.count } });
+                            break;
+                        case CKReward.E_Type.Maid:
+                            for (int i = 0; i < r.count; i++) maidsAdd.Add(World.ToJson(world.AddMaid(s.Player, r.id)));
+                            maidView.Add(new JsonObject { { "id", r.id }, { "amount", r.count } });
+                            break;
+                        case CKReward.E_Type.Money: prof.money += r.count; break;
+                        case CKReward.E_Type.Gold: prof.gold += r.count; break;
+                        case CKReward.E_Type.FriendPoint: prof.FP += r.count; break;
+                        case CKReward.E_Type.Ticket: prof.gachaticket += r.count; break;
+                    }
+                }
+                PlayerInfo info = s.Player.Info;
+                JsonObject change = new JsonObject
+                {
+                    { "uid", info.uid }, { "id", info.id },
+                    { "profile", new JsonObject { { "money", prof.money }, { "gold", prof.gold }, { "FP", prof.FP }, { "gachaticket", prof.gachaticket } } },
+                };
+                JsonArray items = new JsonArray();
+                foreach (int itemId in itemIds) items.Add(new JsonObject { { "configid", itemId }, { "amount", info.GetItemCount(itemId) } });
+                if (items.Count > 0) change["items_mod"] = items;
+                if (maidsAdd.Count > 0) change["maids_add"] = maidsAdd;
+                if (itemView.Count > 0) change["itemView"] = itemView;
+                if (maidView.Count > 0) change["maidView"] = maidView;
+                s.Push("onPlayerChange", change);
                 return null;
             });
         }

@@ -218,5 +218,32 @@ namespace Game.Tests
                 Assert.Equal(130, alice.Info.profile.gold);
             }
         }
+
+        [Fact]
+        public void BulletinRewardIsGivenOnceAndShownByTheRewardMenu()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                game.EnterLobby();
+                // the login's announcement: the bulletins of bulletins.bytes, the gift one first
+                Assert.True(game.RunUntil(() => Singleton<MenuBulletin>.ins.IsShown));
+                Assert.Equal("A gift for every maid master", TestGame.Label("MenuBulletin/m_content/m_lbTitle"));
+                Assert.NotNull(Host.Player.FindActive("MenuBulletin/m_btnRewardObj"));
+                game.Do("click MenuBulletin OnReward");
+                Assert.True(game.RunUntil(() => Singleton<MenuReward>.ins.IsShown && game.Screen.Contains("m_lbCount \"x50\"")));
+                Assert.Contains("m_lbCount \"x2\"", game.Screen);
+                Assert.Equal(170, alice.Info.profile.gold);
+                Assert.Equal(2, alice.Info.GetItemCount(108));
+                Assert.Null(Host.Player.FindActive("MenuBulletin/m_btnRewardObj"));
+                // opened again from the lobby: the server says it was taken, so no reward button
+                Singleton<MenuReward>.ins.Hide();
+                game.Do("click MenuBulletin OnClose", "frames 2", "click MenuLobby OnPublicInfo");
+                Assert.True(game.RunUntil(() => Singleton<MenuBulletin>.ins.IsShown));
+                game.Do("frames 2");
+                Assert.Contains(5001, Singleton<MenuBulletin>.ins.m_readBulletinList);
+                Assert.Null(Host.Player.FindActive("MenuBulletin/m_btnRewardObj"));
+            }
+        }
     }
 }
