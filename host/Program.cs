@@ -68,6 +68,9 @@ namespace Host
                 case "dump":
                     Console.Out.Write(Dump());
                     break;
+                case "load":
+                    if (parts.Length > 1) Load(parts[1]);
+                    break;
                 case "quit":
                     return false;
                 default:
@@ -89,6 +92,23 @@ namespace Host
                 return;
             }
             go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>A prefab of Resources put into the scene, as a tool's scene file holds it: the empty fields of the
+        /// scene's scripts that take one of its components point at them, as the scene's references would.</summary>
+        public static void Load(string path)
+        {
+            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path));
+            go.name = System.IO.Path.GetFileName(path);
+            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+            {
+                GameObject root = (GameObject)o;
+                if (root.transform.parent != null || root == go) continue;
+                foreach (MonoBehaviour script in root.GetComponents<MonoBehaviour>())
+                    foreach (System.Reflection.FieldInfo f in script.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+                        if (typeof(Component).IsAssignableFrom(f.FieldType) && f.GetValue(script) == null && go.GetComponent(f.FieldType) != null)
+                            f.SetValue(script, go.GetComponent(f.FieldType));
+            }
         }
 
         /// <summary>Text typed into the UIInput of that object (NAME gui: into the GUI text field).</summary>

@@ -245,5 +245,41 @@ namespace Game.Tests
                 Assert.Null(Host.Player.FindActive("MenuBulletin/m_btnRewardObj"));
             }
         }
+
+        [Fact]
+        public void BulletinEditorLoadsOrdersAddsEditsDeletesAndSavesTheBulletins()
+        {
+            // the tool's folder beside its data folder, holding the bundle server's bulletins (and the configure its
+            // reward list reads, as the editor has it)
+            string folder = GameServer.BundleData.FindFolder(System.AppContext.BaseDirectory);
+            GameServer.BundleData.Make(folder);
+            string res = System.IO.Path.Combine(UnityEngine.Application.dataPath, "..", "WWWLoad", "BulletinRes");
+            System.IO.Directory.CreateDirectory(res);
+            System.IO.File.Copy(System.IO.Path.Combine(folder, "WWWLoad", "BulletinRes", "bulletins.bytes"), System.IO.Path.Combine(res, "bulletins.bytes"), true);
+            UnityEngine.Engine.Reset();
+            UnityEngine.Engine.Paced = false;
+            try
+            {
+                Host.Player tool = new Host.Player("CKBulletinEditor");
+                tool.Start();
+                System.Action<string[]> run = cmds => { foreach (string c in cmds) tool.Execute(c); };
+                run(new[] { "frames 3", "load MenuPrefabs/MenuBulletin", "click load", "frames 2" });
+                CKBulletinEditor editor = (CKBulletinEditor)UnityEngine.Object.FindObjectOfType(typeof(CKBulletinEditor));
+                Assert.Equal(new[] { 5001, 1 }, editor.m_bulletinList.ConvertAll(b => b.id));
+                run(new[] { "click downward", "click add", "click edit", "frames 1", "type gui ", "type gui Spring festival", "frames 2", "click Save", "click save" });
+                Assert.Equal(new[] { "Spring festival", "Welcome", "Gift" }, editor.m_bulletinList.ConvertAll(b => b.title));
+                List<CKBulletin> saved = SerializerExtension.LoadProtoBuff<List<CKBulletin>>(System.IO.Path.Combine(res, "bulletins.bytes"));
+                Assert.Equal(new[] { "Spring festival", "Welcome", "Gift" }, saved.ConvertAll(b => b.title));
+                Assert.Contains("5001,5001", System.IO.File.ReadAllText(System.IO.Path.Combine(res, "billboard.csv")));
+                run(new[] { "click delete", "click upward", "click save" });
+                saved = SerializerExtension.LoadProtoBuff<List<CKBulletin>>(System.IO.Path.Combine(res, "bulletins.bytes"));
+                Assert.Equal(new[] { 1, 5001 }, saved.ConvertAll(b => b.id));
+            }
+            finally
+            {
+                UnityEngine.Engine.Reset();
+                typeof(CKBulletinEditor).GetProperty("InEditor").SetValue(null, false);
+            }
+        }
     }
 }
