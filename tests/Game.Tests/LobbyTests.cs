@@ -281,5 +281,46 @@ namespace Game.Tests
                 typeof(CKBulletinEditor).GetProperty("InEditor").SetValue(null, false);
             }
         }
+
+        [Fact]
+        public void SharedDialogsOpenAsTheirCallersOpenThem()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobby();
+                // the message box (the lobby's help), the connecting veil over a request (the profile's)
+                game.Do("click MenuLobby OnHelp", "frames 2");
+                Assert.Equal(L("ERR_NotImplemented"), game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK", "click MenuLobby OnPlayerInfo");
+                Assert.True(Singleton<MenuConnecting>.ins.IsShown);
+                Assert.True(game.RunUntil(() => Singleton<MenuPlayerInfo>.ins.IsShown && !Singleton<MenuConnecting>.ins.IsShown));
+                // the input box (the profile's signature)
+                game.Do("click MenuPlayerInfo OnSignature", "frames 2");
+                Assert.True(Singleton<MenuInputBox>.ins.IsShown);
+                game.Do("click MenuInputBox OnBG", "frames 2");
+                Assert.False(Singleton<MenuInputBox>.ins.IsShown);
+                // the rule page (the dedication menu's), the black screen and the LOMO fade (a story's), the progress
+                // animation (the splash's), the popup wheel (a list's sort), the level up (a battle result's)
+                Singleton<MenuDynamicMessage>.ins.Show("DynUI_DedicationRule");
+                Assert.True(Singleton<MenuDynamicMessage>.ins.IsShown);
+                bool black = false, lomo = false, progress = false, levelUp = false;
+                Singleton<MenuBlackScreen>.ins.FadeIn(UnityEngine.Color.black, () => black = true);
+                Singleton<MenuLOMO>.ins.FadeIn(UnityEngine.Color.black, 0.4f, () => lomo = true);
+                Singleton<MenuProgressAnim>.ins.Play(99, () => progress = true);
+                Assert.True(game.RunUntil(() => black && lomo && progress));
+                Singleton<MenuBlackScreen>.ins.Hide();
+                string sort = null;
+                Singleton<MenuPopupWheel>.ins.Show(new[] { "MAID_SortByLv", "MAID_SortByCP", "MAID_SortByRarity" }, "MAID_SortByCP", x => sort = x);
+                game.Do("frames 2");
+                Assert.Equal(3, Host.Player.FindActive("MenuPopupWheel/m_grid").transform.childCount);
+                Host.Player.FindActive("MenuPopupWheel").SendMessage("OnSelectionOK", 2);
+                Assert.Equal("MAID_SortByRarity", sort);
+                Singleton<MenuPlayerLevelUpAnim>.ins.Show(12, 13, () => levelUp = true);
+                game.Do("frames 2");
+                Assert.Contains("Lv 12 -> Lv 13", TestGame.Label("MenuPlayerLevelUpAnim/m_label1"));
+                game.Do("frames 200", "click MenuPlayerLevelUpAnim OnClicked");
+                Assert.True(game.RunUntil(() => levelUp && !Singleton<MenuPlayerLevelUpAnim>.ins.IsShown));
+            }
+        }
     }
 }
