@@ -71,6 +71,20 @@ namespace Host
                 case "load":
                     if (parts.Length > 1) Load(parts[1]);
                     break;
+                case "gui":
+                    // the GUI button of that label, also where an object has that name (the debug console's "Cheat")
+                    if (parts.Length > 1) { GUI.PressButton(line.Trim().Substring(4)); Engine.RunFrames(1); }
+                    break;
+                case "tap":
+                    // tap NAME X Y: a tap on that object at X,Y, as the UI camera reports the hit (the hidden sequence)
+                    string[] xy = parts.Length > 2 ? parts[2].Split(' ') : new string[0];
+                    float x, y;
+                    if (xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y))
+                    {
+                        UICamera.lastHit = new RaycastHit { point = new Vector3(x, y, 0f) };
+                        Click(parts[1], "OnClick");
+                    }
+                    break;
                 case "quit":
                     return false;
                 default:

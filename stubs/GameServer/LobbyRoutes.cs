@@ -11,7 +11,7 @@ namespace GameServer
     {
         /// <summary>Error codes of the lobby's routes (the client shows ERR_code).</summary>
         const int ERR_ITEM_NOT_ENOUGH = 5001, ERR_GIFT_CODE_UNKNOWN = 5002, ERR_GIFT_CODE_USED = 5003, ERR_BULLETIN_REWARD_TAKEN = 5004,
-            ERR_NO_BULLETIN_REWARD = 5005;
+            ERR_NO_BULLETIN_REWARD = 5005, ERR_UNKNOWN_CHEAT = 5006;
 
         /// <summary>The item each restore type uses when the request names none (MenuAPBP: AP, BP, sweep points).</summary>
         static readonly Dictionary<int, int> RestoreItems = new Dictionary<int, int> { { 1, 108 }, { 2, 109 }, { 3, 110 } };
@@ -276,6 +276,67 @@ namespace GameServer
                 if (itemView.Count > 0) change["itemView"] = itemView;
                 if (maidView.Count > 0) change["maidView"] = maidView;
                 s.Push("onPlayerChange", change);
+                return null;
+            });
+
+            // the debug console's commands ("opcommand": NAME ARGS), as its local-mode branches change the player;
+            // the change is pushed, then onGM
+            server.On("gm.gmHandler.cheatcode", (s, msg) =>
+            {
+                string[] args = (Str(msg, "opcommand") ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                int n = 0;
+                if (args.Length > 1) int.TryParse(args[1], out n);
+                PlayerState p = s.Player;
+                ProfileInfo prof = p.Info.profile;
+                JsonObject change = new JsonObject();
+                List<int> itemIds = new List<int>();
+                switch (args.Length > 0 ? args[0].ToLower() : string.Empty)
+                {
+                    case "addmoney": prof.money += n; change["money"] = prof.money; break;
+                    case "addgold": prof.gold += n; change["gold"] = prof.gold; break;
+                    case "addrealgold":
+                        prof.gold += n;
+                        prof.goldrealin += n;
+                        change["gold"] = prof.gold;
+                        change["goldrealin"] = prof.goldrealin;
+                        break;
+                    case "addfp": prof.FP += n; change["FP"] = prof.FP; break;
+                    case "addticket": prof.gachaticket += n; change["gachaticket"] = prof.gachaticket; break;
+                    case "clearmoney": prof.money = 0; change["money"] = 0; break;
+                    case "setlevel":
+                        prof.lv = n;
+                        prof.exp = PlayerInfo.GetExpByLevel(n);
+                        change["lv"] = prof.lv;
+                        change["exp"] = prof.exp;
+                        break;
+                    case "restore":
+                        prof.AP = prof.MaxAP;
+                        prof.BP = prof.MaxBP;
+                        prof.sweepPoint = prof.MaxSweepPoint;
+                        prof.useAPTime = prof.useBPTime = prof.lastSweepTime = world.Now;
+                        change["AP"] = prof.AP;
+                        change["BP"] = prof.BP;
+                        change["sweepPoint"] = prof.sweepPoint;
+                        change["useAPTime"] = change["useBPTime"] = change["lastSweepTime"] = world.Now;
+                        break;
+                    case "additem":
+                        int count = 1;
+                        if (args.Length > 2) int.TryParse(args[2], out count);
+                        world.AddItem(p, n, count);
+                        itemIds.Add(n);
+                        break;
+                    case "addmaid":
+                        JsonObject maids = new JsonObject { { "uid", p.Info.uid }, { "id", p.Info.id }, { "maids_add", new JsonArray { World.ToJson(world.AddMaid(p, n)) } } };
+                        s.Push("onPlayerChange", maids);
+                        s.Push("onGM", new JsonObject());
+                        return null;
+                    default:
+                        Server.Log("cheat: unknown command " + Str(msg, "opcommand"));
+                        s.Push("onGM", Error(ERR_UNKNOWN_CHEAT));
+                        return null;
+                }
+                LobbyPushChange(s, change, itemIds.ToArray());
+                s.Push("onGM", new JsonObject());
                 return null;
             });
         }

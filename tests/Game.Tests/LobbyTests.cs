@@ -322,5 +322,35 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => levelUp && !Singleton<MenuPlayerLevelUpAnim>.ins.IsShown));
             }
         }
+
+        [Fact]
+        public void DebugConsoleOpensOnTheHiddenTapsAndItsCommandsChangeThePlayerOnTheServer()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                game.EnterLobby();
+                Assert.DoesNotContain("[gui] button: Cheat", game.Screen);
+                // the hidden sequence: right, left, ... on the upper row, then on the lower one; a stray tap starts over
+                UnityEngine.Vector2 r0 = new UnityEngine.Vector2(430, 270), r1 = new UnityEngine.Vector2(330, 270);
+                UnityEngine.Vector2 r2 = new UnityEngine.Vector2(430, 138), r3 = new UnityEngine.Vector2(330, 138);
+                game.TapMenuRoot(r0, r1, r0, new UnityEngine.Vector2(0, 0));
+                Assert.Equal(0, MonoSingleton<MenuManager>.ins.m_rectIdx);
+                game.TapMenuRoot(r0, r1, r0, r1, r1, r0, r1, r1, r1, r2, r3, r2, r3, r3, r2, r3, r3, r3);
+                Assert.True(Singleton<GameDefine>.ins.SHOW_CHEAT);
+                game.Do("frames 1");
+                Assert.Contains("[gui] button: Cheat", game.Screen);
+                game.Do("gui Cheat", "type gui addgold 50", "click Enter");
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbGold \"170")));
+                Assert.Equal(170, alice.Info.profile.gold);
+                game.Do("gui Cheat", "type gui additem 109 3", "click Enter", "frames 1", "gui Cheat", "type gui setlevel 14", "click Enter");
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbPlayerLevel \"14\"")));
+                Assert.Equal(3, Singleton<PlayerInfoManager>.ins.LocalPlayer.GetItemCount(109));
+                // the frame rate shows when asked for
+                game.Do("gui Cheat", "type gui fps", "click Enter", "frames 2");
+                Assert.True(Singleton<GameDefine>.ins.SHOW_FPS);
+                Assert.Contains("[gui] label: FPS", game.Screen);
+            }
+        }
     }
 }

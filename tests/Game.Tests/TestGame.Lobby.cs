@@ -12,6 +12,12 @@ namespace Game.Tests
             Do("frames 30");
         }
 
+        /// <summary>Taps the menu root at these points (as the UI camera reports the hit), in order.</summary>
+        public void TapMenuRoot(params UnityEngine.Vector2[] points)
+        {
+            foreach (UnityEngine.Vector2 p in points) Do("tap MenuManager " + p.x + " " + p.y);
+        }
+
         /// <summary>The text of the label on the active object of that name (or path), else null.</summary>
         public static string Label(string name)
         {
