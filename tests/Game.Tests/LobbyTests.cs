@@ -22,12 +22,12 @@ namespace Game.Tests
                 Assert.Contains("m_lbGold \"120", screen);
                 // the stage records the lobby preloaded (getAllLevelInfo), the activity level (getActivityLevels)
                 GameStageData stages = MonoSingleton<GameStageData>.ins;
+                Assert.True(game.RunUntil(() => stages.levelsInfo != null && stages.levelsInfo[System.Array.IndexOf(stages.levelsID, 5001)] != null));
                 int i = System.Array.IndexOf(stages.levelsID, 5001);
-                Assert.True(game.RunUntil(() => stages.levelsInfo[i] != null));
                 Assert.Equal(1, stages.levelsInfo[i].stages[0].firstCompeleted);
                 Assert.NotNull(stages.ActivitylevelsInfo);
                 // the hint flag the server holds shows in the lobby tip once the stone maid wakes up
-                Assert.True(MonoSingleton<GameHintManager>.ins.IsNew(E_HintType.NewFriendRequest));
+                Assert.True(game.RunUntil(() => MonoSingleton<GameHintManager>.ins.IsNew(E_HintType.NewFriendRequest)));
                 game.Do("click m_stone Activate");
                 Assert.True(game.RunUntil(() => TestGame.Label("LobbyTip/m_label") == L("HINT_NewFriendRequest")));
                 MonoSingleton<GameHintManager>.ins.ResetFlag(E_HintType.NewFriendRequest);
