@@ -352,5 +352,24 @@ namespace Game.Tests
                 Assert.Contains("[gui] label: FPS", game.Screen);
             }
         }
+
+        [Fact]
+        public void LoginMessagesQueuedAfterTheAnnouncementShowWhenItCloses()
+        {
+            using (TestGame game = new TestGame())
+            {
+                // friendship points gained while away: the login queues their message after the announcement
+                game.Server.On("area.friendHandler.getFPEX", (s, msg) =>
+                {
+                    s.Push("onGetFPEX", new SimpleJson.JsonObject { { "fpEX", 30 } });
+                    return null;
+                });
+                game.EnterLobby();
+                Assert.True(game.RunUntil(() => Singleton<MenuBulletin>.ins.IsShown));
+                Assert.Null(game.MessageBoxText);
+                game.Do("click MenuBulletin OnClose", "frames 2");
+                Assert.Equal(string.Format(L("MSG_FP"), 30), game.MessageBoxText);
+            }
+        }
     }
 }

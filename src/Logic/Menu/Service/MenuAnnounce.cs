@@ -7,6 +7,7 @@ public class MenuAnnounce : MenuBase<MenuAnnounce>
 	
 	public void Show(Action onClose = null)
 	{
+		m_onClose = onClose;
 		Singleton<MenuBulletin>.ins.Show();
 	}
 

@@ -132,6 +132,7 @@ public class UIMenuBulletin : MenuRootController
         if (!CKBulletinEditor.InEditor)
         {
             Unload();
+            Singleton<MenuAnnounce>.ins.Hide();
         }
     }
 
