@@ -131,7 +131,10 @@ namespace Game.Tests
                 // BP: no potion, the store is offered
                 game.Do("click MenuLobby OnBP", "frames 3", "click MenuAPBP OnUse", "frames 3");
                 Assert.Equal(string.Format(L("LOBBY_ItemNotEnoughAndBuy"), L("ITEM_109")), game.MessageBoxText);
-                game.Do("click MenuMessageBox OnCancel", "click MenuAPBP OnClose", "frames 3");
+                game.Do("click MenuMessageBox OnOK");
+                Assert.True(game.RunUntil(() => Singleton<MenuStore>.ins.IsShown));
+                Singleton<MenuStore>.ins.Hide();
+                game.Do("click MenuAPBP OnClose", "frames 3");
                 // AP: the small potion is not sold, so only its lack is told
                 game.Do("click MenuLobby OnAP", "frames 3", "click MenuAPItems OnLeft", "frames 3");
                 Assert.Equal(string.Format(L("LOBBY_ItemNotEnough"), L("ITEM_116")), game.MessageBoxText);
