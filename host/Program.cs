@@ -75,6 +75,23 @@ namespace Host
                 case "dump":
                     Console.Out.Write(Dump());
                     break;
+                case "load":
+                    if (parts.Length > 1) Load(parts[1]);
+                    break;
+                case "gui":
+                    // the GUI button of that label, also where an object has that name (the debug console's "Cheat")
+                    if (parts.Length > 1) { GUI.PressButton(line.Trim().Substring(4)); Engine.RunFrames(1); }
+                    break;
+                case "tap":
+                    // tap NAME X Y: a tap on that object at X,Y, as the UI camera reports the hit (the hidden sequence)
+                    string[] xy = parts.Length > 2 ? parts[2].Split(' ') : new string[0];
+                    float x, y;
+                    if (xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y))
+                    {
+                        UICamera.lastHit = new RaycastHit { point = new Vector3(x, y, 0f) };
+                        Click(parts[1], "OnClick");
+                    }
+                    break;
                 case "quit":
                     return false;
                 default:
@@ -130,6 +147,23 @@ namespace Host
             if (!t.gameObject.activeInHierarchy) return;
             if (t.name == name || Path(t).EndsWith("/" + name)) found.Add(t.gameObject);
             foreach (Transform child in t) Collect(child, name, found);
+        }
+
+        /// <summary>A prefab of Resources put into the scene, as a tool's scene file holds it: the empty fields of the
+        /// scene's scripts that take one of its components point at them, as the scene's references would.</summary>
+        public static void Load(string path)
+        {
+            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path));
+            go.name = System.IO.Path.GetFileName(path);
+            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+            {
+                GameObject root = (GameObject)o;
+                if (root.transform.parent != null || root == go) continue;
+                foreach (MonoBehaviour script in root.GetComponents<MonoBehaviour>())
+                    foreach (System.Reflection.FieldInfo f in script.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+                        if (typeof(Component).IsAssignableFrom(f.FieldType) && f.GetValue(script) == null && go.GetComponent(f.FieldType) != null)
+                            f.SetValue(script, go.GetComponent(f.FieldType));
+            }
         }
 
         /// <summary>Text typed into the UIInput of that object (NAME gui: into the GUI text field).</summary>

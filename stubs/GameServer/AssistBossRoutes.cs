@@ -9,7 +9,7 @@ namespace GameServer
 {
     public static partial class Routes
     {
-        internal const int ERR_BOSS_GONE = 11101, ERR_NO_SP = 11102, ERR_NO_ITEM = 11103, ERR_NO_GOLD = 11104,
+        internal const int ERR_BOSS_GONE = 11101, ERR_NO_SP = 11102, FR_ERR_NO_ITEM = 11103, FR_ERR_NO_GOLD = 11104,
             ERR_NO_RECALL = 11105, ERR_NO_REWARD = 11106;
 
         /// <summary>How long a killed boss takes to come back (seconds).</summary>
@@ -107,7 +107,7 @@ namespace GameServer
         }
 
         /// <summary>A reward of the assist boss table: 1 item, 2 maid, 3 coins, 4 gold, 5 friend points, 6 gacha tickets.</summary>
-        static void GiveReward(World world, PlayerState p, int type, int id, int num)
+        static void GiveBossReward(World world, PlayerState p, int type, int id, int num)
         {
             ProfileInfo pr = p.Info.profile;
             switch (type)
@@ -150,10 +150,10 @@ namespace GameServer
                             }
                             break;
                         case LootType.InstanceItem:
-                            if (!UseItemOfType(world, me, E_ItemType.Attack)) body = Fail(ERR_NO_ITEM);
+                            if (!UseItemOfType(world, me, E_ItemType.Attack)) body = Fail(FR_ERR_NO_ITEM);
                             break;
                         case LootType.CharityItem:
-                            if (!UseItemOfType(world, me, E_ItemType.Charge)) body = Fail(ERR_NO_ITEM);
+                            if (!UseItemOfType(world, me, E_ItemType.Charge)) body = Fail(FR_ERR_NO_ITEM);
                             break;
                     }
                     if (body == null)
@@ -193,8 +193,8 @@ namespace GameServer
                     AssistBossReward row = Array.Find(rows, r => r.id == boss.Lv) ?? (rows.Length > 0 ? rows[rows.Length - 1] : null);
                     if (row != null)
                     {
-                        GiveReward(world, me, row.pRewardType, row.pRewardId, row.pRewardNum);
-                        if (boss.KillerId == me.Info.id) GiveReward(world, me, row.kRewardType, row.kRewardId, row.kRewardNum);
+                        GiveBossReward(world, me, row.pRewardType, row.pRewardId, row.pRewardNum);
+                        if (boss.KillerId == me.Info.id) GiveBossReward(world, me, row.kRewardType, row.kRewardId, row.kRewardNum);
                     }
                     boss.Rewarded.Add(me.Info.id);
                     int lv = boss.Lv;
@@ -222,7 +222,7 @@ namespace GameServer
                 JsonObject body;
                 if (boss == null || owner != me || (boss.State != 2 && boss.State != 3)) body = Fail(ERR_BOSS_GONE);
                 else if (pr.socBossFRTimes >= max) body = Fail(ERR_NO_RECALL);
-                else if (pr.gold < cost) body = Fail(ERR_NO_GOLD);
+                else if (pr.gold < cost) body = Fail(FR_ERR_NO_GOLD);
                 else
                 {
                     pr.gold -= cost;

@@ -7,5 +7,9 @@ namespace GameServer
     {
         /// <summary>The lobby's hint flags (E_HintType bits: new mail, friend request...) not yet cleared.</summary>
         public uint NotifyFlag;
+        /// <summary>The player's three battle spells, tab-separated (PlayerDetails.tsukkomi), and signature.</summary>
+        public string DetailsTsukkomi = string.Empty, DetailsSignature = string.Empty;
+        /// <summary>The gift codes the player has redeemed.</summary>
+        public readonly HashSet<string> UsedGiftCodes = new HashSet<string>();
     }
 }

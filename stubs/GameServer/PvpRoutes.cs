@@ -171,7 +171,7 @@ namespace GameServer
                 int coins = type == LADDER_NORMAL ? MatchCost(world, pr.lv) : 0, gold = type == LADDER_ELITE ? world.Configure.playerAttr.ladderEliteSearchGold : 0;
                 JsonObject body;
                 if (pr.money < coins) body = Fail(ERR_NO_MONEY);
-                else if (pr.gold < gold) body = Fail(ERR_NO_GOLD);
+                else if (pr.gold < gold) body = Fail(FR_ERR_NO_GOLD);
                 else
                 {
                     List<PlayerState> found = new List<PlayerState>();
@@ -247,7 +247,7 @@ namespace GameServer
                 else if (pr.lv < conf.unlockLv) body = Fail(ERR_GUARD_LOCKED);
                 else if (me.GuardTimes > 0 && me.GuardId != id) body = Fail(ERR_OTHER_GUARD);
                 else if (times <= 0) body = Fail(ERR_GUARD_MAX);
-                else if (conf.costType == 0 ? pr.gold < cost : pr.money < cost) body = Fail(conf.costType == 0 ? ERR_NO_GOLD : ERR_NO_MONEY);
+                else if (conf.costType == 0 ? pr.gold < cost : pr.money < cost) body = Fail(conf.costType == 0 ? FR_ERR_NO_GOLD : ERR_NO_MONEY);
                 else
                 {
                     if (conf.costType == 0) pr.gold -= cost;

@@ -63,6 +63,7 @@ namespace GameServer
         public string Version = "1.7.0";
 
         public void On(string route, RouteHandler handler) { m_routes[route] = handler; }
+        /// <summary>Whether a part answers that route already.</summary>
 
         public void Start()
         {
