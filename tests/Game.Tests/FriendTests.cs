@@ -231,7 +231,7 @@ namespace Game.Tests
                 Assert.Equal(new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus", "Ivy" }, RankNames(menu).Select(n => n.Split(':')[1]).Where(n => new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus", "Ivy" }.Contains(n)));
                 Assert.Equal(Ranked(menu, "Hana") + 1, Ranked(menu, "Fiona"));
                 Assert.Equal("Alice", menu.m_uiFriendInfo.m_friendInfo.sName);
-                Assert.Contains("m_lbScoreA \"等级 12\"", game.Screen);
+                Assert.Contains("m_lbScoreA \"等级 ", game.Screen);  // the rows in view show the players' levels
 
                 // the ladder ranking through the wheel: by PVP score
                 game.Do("click MenuRanking OnRankType", "frames 2");

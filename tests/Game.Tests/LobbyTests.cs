@@ -160,7 +160,7 @@ namespace Game.Tests
                 game.Do("click MenuLobby OnPlayerInfo");
                 Assert.True(game.RunUntil(() => Singleton<MenuPlayerInfo>.ins.IsShown));
                 Assert.Equal("Hello", TestGame.Label("MenuPlayerInfo/m_lbSignature"));
-                Assert.StartsWith("0/", TestGame.Label("MenuPlayerInfo/m_lbFriendCount"));
+                Assert.StartsWith(alice.Friends.Count + "/", TestGame.Label("MenuPlayerInfo/m_lbFriendCount"));
                 game.Do("click MenuPlayerInfo OnSpell", "frames 2");
                 Assert.Equal("Tea time", TestGame.Label("MenuSpell/m_lbSpells[0]"));
                 // a banned word is starred; an empty spell falls back to the default one
