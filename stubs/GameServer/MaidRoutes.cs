@@ -167,6 +167,36 @@ namespace GameServer
                 PushChange(s, change);
                 return null;
             });
+
+            // soul give: maids of the target's kind (or soul dolls of her rarity and nature) each raise her level cap
+            // once, for the money the client's table asks for each give
+            server.On("area.playerHandler.soulGiven", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                MaidInfo target = FindMaid(p, Long(msg, "target"));
+                List<MaidInfo> materials = target == null ? null : Materials(p, Ids(msg, "sacrificer"), target.id, MaidInfo.MAX_SOUL_GIVE_MATERIAL_COUNT);
+                if (materials == null) return Refuse(s, "onPlayerChange", ERR_MAID_NOT_FOUND);
+                if (materials.Count == 0) return Refuse(s, "onPlayerChange", ERR_NO_MATERIAL);
+                MaidConfigure conf = target.CachedConf;
+                bool fits = materials.TrueForAll(m => m.configid == target.configid || (m.CachedConf.Type == E_MaidType.SoulGive &&
+                    m.CachedConf.rarity == conf.rarity && (m.CachedConf.Nature == E_MaidNature.All || m.CachedConf.Nature == conf.Nature)));
+                if (conf.rarity < 2 || !target.CanSoulGiven || materials.Count > target.SoulGiveCountLeft || !fits)
+                    return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                int[][] costs = (int[][])typeof(UIMenuMaidGive).GetField("sgMoneyCostTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+                int money = 0;
+                for (int i = 0; i < materials.Count; i++) money += costs[conf.rarity][target.SGCount + i];
+                if (p.Info.profile.money < money) return Refuse(s, "onPlayerChange", ERR_MONEY);
+                RespPlayerChange change = NewChange(p);
+                p.Info.profile.money -= money;
+                Profile(change).money = p.Info.profile.money;
+                target.SGCount += materials.Count;
+                target.UpdateForm();
+                Collect(p, change, target);
+                AddMaidChange(change, target, false);
+                RemoveMaids(p, change, materials.ConvertAll(x => x.id));
+                PushChange(s, change);
+                return null;
+            });
         }
     }
 }

@@ -75,5 +75,32 @@ namespace Game.Tests
                 Assert.Equal(2, game.Alice.Info.maidList.Count);
             }
         }
+    
+
+        [Fact]
+        public void SoulGiveWithTwoMaidsRaisesTheLevelCapForTheTablesMoney()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.Alice.Info.profile.money = 20000;
+                MaidInfo clara = game.Server.World.AddMaid(game.Alice, 7003);
+                clara.lv = 10;
+                var maids = game.EnterLobbyWithMaids(7003, 7006);
+                game.Do("click MenuLobby OnSoulGive", "frames 5", "click MenuMaidGive OnOK");
+                Assert.Equal("MAID_GiveSelectTarget", game.TakeMessage());
+                game.Do("send MenuMaidGive OnTargetClicked m_targetMaid");
+                game.Select(clara.id);
+                game.Do("click MenuMaidGive OnOK");
+                Assert.Equal("MAID_GiveSelectMaterial", game.TakeMessage());
+                game.Do("send MenuMaidGive OnMaterialClicked MenuMaidGive/m_maidList/m_maidGrid/m_prototype#1");
+                game.Select(maids[0].id, maids[1].id);
+                Assert.Contains("m_lbMoneyCost \"9000cc\"", game.Screen);
+                game.Do("click MenuMaidGive OnOK");
+                Assert.True(game.RunUntil(() => Singleton<MenuSoulGiveAnim>.ins.IsShown), "the soul give animation plays");
+                Assert.Equal(2, clara.SGCount);
+                Assert.Equal(20, game.LocalPlayer.maids.Single().CurMaxLevel);
+                Assert.Equal(20000 - 9000, game.Alice.Info.profile.money);
+            }
+        }
     }
 }
