@@ -121,6 +121,15 @@ namespace GameServer
             Profile(change).collection = p.Info.profile.collection;
         }
 
+        /// <summary>The days between two soul combines without an item (UIMenuMaidCombine.COMBINE_CD_DAYS).</summary>
+        static int CombineItemsNeeded(PlayerState p, World world, int itemId)
+        {
+            double days = (world.Now - p.Info.profile.lastSCTime) / 86400.0;
+            if (days > UIMenuMaidCombine.COMBINE_CD_DAYS) return 0;
+            if (itemId == UIMenuMaidCombine.BIG_ITEM_ID) return 1;
+            return days < 1 ? UIMenuMaidCombine.COMBINE_CD_DAYS : (int)Math.Ceiling(UIMenuMaidCombine.COMBINE_CD_DAYS - days);
+        }
+
         static void RegisterMaids(Server server)
         {
             World world = server.World;
@@ -194,6 +203,44 @@ namespace GameServer
                 Collect(p, change, target);
                 AddMaidChange(change, target, false);
                 RemoveMaids(p, change, materials.ConvertAll(x => x.id));
+                PushChange(s, change);
+                return null;
+            });
+
+            // soul combine: a maid of full level ascends (to the combined maid of the table, at level 1, else one more
+            // critical step); her rising item is spent, and within the cool-down the item the client chose for it
+            server.On("area.playerHandler.soulCombine", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                MaidInfo target = FindMaid(p, Long(msg, "target"));
+                if (target == null) return Refuse(s, "onPlayerChange", ERR_MAID_NOT_FOUND);
+                MaidConfigure conf = target.CachedConf;
+                if (conf.rarity < 3 || !target.CanSoulCombined) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                int item = Int(msg, "item"), amount = Int(msg, "amount");
+                int needed = CombineItemsNeeded(p, world, item);
+                if (needed > 0 && (item != UIMenuMaidCombine.BIG_ITEM_ID && item != UIMenuMaidCombine.SMALL_ITEM_ID || amount < needed))
+                    return Refuse(s, "onPlayerChange", ERR_ITEM);
+                RespPlayerChange change = NewChange(p);
+                ItemInfo rise = p.Info.itemList.Find(x => x.configid == conf.riseitemID);
+                ItemInfo cooldown = p.Info.itemList.Find(x => x.configid == item);
+                if ((conf.riseitemNum > 0 && (rise == null || rise.amount < conf.riseitemNum)) || (needed > 0 && (cooldown == null || cooldown.amount < needed)))
+                    return Refuse(s, "onPlayerChange", ERR_ITEM);
+                TakeItem(p, change, conf.riseitemID, conf.riseitemNum);
+                if (needed > 0) TakeItem(p, change, item, needed);
+                if (conf.combinedMaidID > 0)
+                {
+                    target.configid = conf.combinedMaidID;
+                    target.ClearCacheInfo();
+                    target.lv = 1;
+                    target.exp = 0;
+                    target.SGCount = 0;
+                }
+                target.SCCount++;
+                target.UpdateForm();
+                Collect(p, change, target);
+                AddMaidChange(change, target, false);
+                p.Info.profile.lastSCTime = world.Now;
+                Profile(change).lastSCTime = world.Now;
                 PushChange(s, change);
                 return null;
             });

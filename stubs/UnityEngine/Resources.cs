@@ -115,7 +115,7 @@ namespace UnityEngine
                 }
                 if (line.IndexOf('=') >= 0)
                 {
-                    SetValue(path, target, line);
+                    SetValue(path, go, target, line);
                     continue;
                 }
                 foreach (string part in line.Split(','))
@@ -130,9 +130,9 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>"Comp.member = value": a number, a word, true/false, an enum name, or a vector's numbers
-        /// separated by spaces.</summary>
-        static void SetValue(string path, GameObject target, string assignment)
+        /// <summary>"Comp.member = value": a number, a word, true/false, an enum name, a vector's numbers
+        /// separated by spaces, or "/a/b" for the object (or its component) at that path of the prefab.</summary>
+        static void SetValue(string path, GameObject root, GameObject target, string assignment)
         {
             int eq = assignment.IndexOf('='), dot = assignment.IndexOf('.');
             string value = assignment.Substring(eq + 1).Trim();
@@ -149,6 +149,11 @@ namespace UnityEngine
                 float[] n = Array.ConvertAll(value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture));
                 Array.Resize(ref n, 4);
                 v = vt == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : vt == typeof(Vector3) ? (object)new Vector3(n[0], n[1], n[2]) : new Vector4(n[0], n[1], n[2], n[3]);
+            }
+            else if (value.StartsWith("/") && (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt)))
+            {
+                GameObject at = ChildAt(root, value);
+                v = vt == typeof(GameObject) ? (object)at : vt == typeof(Transform) ? at.transform : at.GetComponent(vt);
             }
             else if (vt.IsEnum) v = Enum.Parse(vt, value);
             else v = Convert.ChangeType(value, vt, System.Globalization.CultureInfo.InvariantCulture);

@@ -102,5 +102,33 @@ namespace Game.Tests
                 Assert.Equal(20000 - 9000, game.Alice.Info.profile.money);
             }
         }
-    }
+    
+        [Fact]
+        public void CombineAFullLevelMaidSpendsHerRisingItemAndTheCoolDownItems()
+        {
+            using (TestGame game = new TestGame())
+            {
+                MaidInfo clara = game.Server.World.AddMaid(game.Alice, 7003);
+                clara.lv = 20;
+                clara.SGCount = 2;
+                game.Alice.Info.profile.lastSCTime = game.Server.World.Now - 2 * 86400;
+                game.Server.World.AddItem(game.Alice, UIMenuMaidCombine.SMALL_ITEM_ID, 7);
+                game.Server.World.AddItem(game.Alice, clara.CachedConf.riseitemID, 1);
+                game.EnterLobbyWithMaids();
+                game.Do("click MenuLobby OnSoulCombine", "frames 5", "click MenuMaidCombine OnOK");
+                Assert.Equal("MAID_CombineSelectTarget", game.TakeMessage());
+                game.Do("send MenuMaidCombine OnMaidClicked");
+                game.Select(clara.id);
+                game.Do("frames 3", "click MenuMaidCombine OnOK");
+                Assert.Equal("MAID_CombineItemConfirm", game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK");
+                Assert.True(game.RunUntil(() => Singleton<MenuCombineAnim>.ins.IsShown), "the combine animation plays");
+                Assert.Equal(7004, clara.configid);
+                Assert.Equal(1, clara.lv);
+                Assert.Equal(2, game.LocalPlayer.GetItemCount(UIMenuMaidCombine.SMALL_ITEM_ID));
+                Assert.Equal(0, game.LocalPlayer.GetItemCount(7101));
+                Assert.Equal(7004, game.LocalPlayer.maids.Single().configid);
+            }
+        }
+}
 }
