@@ -130,6 +130,16 @@ namespace GameServer
             return days < 1 ? UIMenuMaidCombine.COMBINE_CD_DAYS : (int)Math.Ceiling(UIMenuMaidCombine.COMBINE_CD_DAYS - days);
         }
 
+        /// <summary>Whether the maid stands in a formation (battle, tower or alchemy), where the client keeps her.</summary>
+        static bool InFormation(PlayerState p, long id)
+        {
+            ProfileInfo pr = p.Info.profile;
+            return (pr.formation != null && Array.IndexOf(pr.formation, id) >= 0) || (pr.tower_formation != null && Array.IndexOf(pr.tower_formation, id) >= 0)
+                || (pr.alchemyformation != null && Array.IndexOf(pr.alchemyformation, id) >= 0);
+        }
+
+        static readonly Random s_random = new Random();
+
         static void RegisterMaids(Server server)
         {
             World world = server.World;
@@ -203,6 +213,46 @@ namespace GameServer
                 Collect(p, change, target);
                 AddMaidChange(change, target, false);
                 RemoveMaids(p, change, materials.ConvertAll(x => x.id));
+                PushChange(s, change);
+                return null;
+            });
+
+            // sell: the maids leave for the money of the table
+            server.On("area.playerHandler.soulSold", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                List<MaidInfo> maids = Materials(p, Ids(msg, "target"), 0, MenuMaidSelection.MAX_MAID_SELECTION_COUNT);
+                if (maids == null) return Refuse(s, "onPlayerChange", ERR_MAID_NOT_FOUND);
+                if (maids.Count == 0) return Refuse(s, "onPlayerChange", ERR_NO_MATERIAL);
+                if (maids.Exists(m => m.CachedConf.canSoulDismiss == 0 || InFormation(p, m.id))) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                RespPlayerChange change = NewChange(p);
+                foreach (MaidInfo m in maids) p.Info.profile.money += m.CachedConf.sdGain;
+                Profile(change).money = p.Info.profile.money;
+                RemoveMaids(p, change, maids.ConvertAll(x => x.id));
+                PushChange(s, change);
+                return null;
+            });
+
+            // dedicate: the maids leave for soul crystals (item 401), each between the least and the most her rarity's
+            // row of the dedication table gives
+            server.On("area.playerHandler.maidDedicate", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                List<MaidInfo> maids = Materials(p, Ids(msg, "target"), 0, MenuMaidSelection.MAX_MAID_SELECTION_COUNT);
+                if (maids == null) return Refuse(s, "onPlayerChange", ERR_MAID_NOT_FOUND);
+                if (maids.Count == 0) return Refuse(s, "onPlayerChange", ERR_NO_MATERIAL);
+                if (maids.Exists(m => m.CachedConf.canSoulSacrifice == 0 || InFormation(p, m.id))) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                int crystals = 0;
+                foreach (MaidInfo m in maids)
+                {
+                    string rowId = m.CachedConf.rarity + (m.CachedConf.isBornHuman == 1 ? "s" : string.Empty);
+                    MaidDedication row = Array.Find(world.Configure.maidDedication, x => x.id == rowId);
+                    if (row == null) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                    crystals += s_random.Next(row.minSoulCrystal, row.maxSoulCrystal + 1);
+                }
+                RespPlayerChange change = NewChange(p);
+                AddItemChange(change, world.AddItem(p, 401, crystals));
+                RemoveMaids(p, change, maids.ConvertAll(x => x.id));
                 PushChange(s, change);
                 return null;
             });

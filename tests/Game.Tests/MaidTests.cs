@@ -130,5 +130,32 @@ namespace Game.Tests
                 Assert.Equal(7004, game.LocalPlayer.maids.Single().configid);
             }
         }
+
+        [Fact]
+        public void SellTwoMaidsForMoneyAndDedicateOneForSoulCrystals()
+        {
+            using (TestGame game = new TestGame())
+            {
+                var maids = game.EnterLobbyWithMaids(7001, 7007, 7002);
+                game.Do("click MenuLobby OnSoulSell", "frames 5", "click MenuMaidSell OnOK");
+                Assert.Equal("MAID_DismissSelectTarget", game.TakeMessage());
+                game.Do("send MenuMaidSell OnMaidClicked MenuMaidSell/m_maidList/m_transItemRoot/m_prototype#1");
+                game.Select(maids[0].id, maids[1].id);
+                Assert.Contains("m_lbMoneyTotal \"5200cc\"", game.Screen);
+                game.Do("click MenuMaidSell OnOK");
+                Assert.Contains("QUEST_GetCoin", game.TakeMessage());
+                Assert.Equal(5000 + 5200, game.Alice.Info.profile.money);
+                Assert.Equal(5000 + 5200, game.LocalPlayer.profile.money);
+                Assert.Equal(new[] { maids[2].id }, game.Alice.Info.maidList.Select(x => x.id));
+
+                game.Do("click MenuMaidSell OnEnterMaidDedicationPanel", "frames 5",
+                        "send MenuMaidDedication OnMaidClicked MenuMaidDedication/m_maidList/m_transItemRoot/m_prototype#1");
+                game.Select(maids[2].id);
+                game.Do("click MenuMaidDedication OnOK");
+                Assert.StartsWith("BTL_YouGot\n获得灵魂水晶", game.TakeMessage());
+                Assert.InRange(game.LocalPlayer.GetItemCount(401), 10, 20);
+                Assert.Empty(game.Alice.Info.maidList);
+            }
+        }
 }
 }
