@@ -257,6 +257,37 @@ namespace GameServer
                 return null;
             });
 
+            // training: items of the attribute (the count the formula table gives for the next level) raise one
+            // attribute's training level; now and then a critical training raises it twice
+            server.On("area.playerHandler.maidEnhance", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                MaidInfo target = FindMaid(p, Long(msg, "target"));
+                int attrIndex = Int(msg, "attr", -1);
+                if (target == null) return Refuse(s, "onPlayerChange", ERR_MAID_NOT_FOUND);
+                if (target.CachedConf.Type != E_MaidType.Normal || attrIndex < 0 || attrIndex >= (int)MaidInfo.E_Attr.SIZE)
+                    return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                MaidInfo.E_Attr attr = (MaidInfo.E_Attr)attrIndex;
+                MaidEnhanceConfigure conf = world.Configure.maidEnhances[target.CachedConf.rarity - 1];
+                ItemConfigure itemConf = conf.GetItemConf(attr);
+                int level = target.GetEnhanceLevel(attr);
+                if (itemConf == null || level >= conf.EnhanceLvMax) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                RespPlayerChange change = NewChange(p);
+                int need = world.Configure.maidEnhanceItemFormula.GetItemCount(conf.id, level + 1);
+                if (!TakeItem(p, change, (int)itemConf.ItemId, need)) return Refuse(s, "onPlayerChange", ERR_ITEM);
+                level = Math.Min(conf.EnhanceLvMax, level + (s_random.Next(10) == 0 ? 2 : 1));
+                switch (attr)
+                {
+                    case MaidInfo.E_Attr.atk: target.ATKEnhanced = level; break;
+                    case MaidInfo.E_Attr.def: target.DEFEnhanced = level; break;
+                    case MaidInfo.E_Attr.hp: target.HPEnhanced = level; break;
+                    default: target.ALCEnhanced = level; break;
+                }
+                AddMaidChange(change, target, false);
+                PushChange(s, change);
+                return null;
+            });
+
             // soul combine: a maid of full level ascends (to the combined maid of the table, at level 1, else one more
             // critical step); her rising item is spent, and within the cool-down the item the client chose for it
             server.On("area.playerHandler.soulCombine", (s, msg) =>

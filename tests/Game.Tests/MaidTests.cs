@@ -157,5 +157,29 @@ namespace Game.Tests
                 Assert.Empty(game.Alice.Info.maidList);
             }
         }
+
+        [Fact]
+        public void TrainingSpendsTheFormulasItemsOnOneAttributeUntilTheyRunOut()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.Server.World.AddItem(game.Alice, 7111, 1);
+                var maids = game.EnterLobbyWithMaids(7001);
+                // this test's formula: the target level's count of items (the bundle's table holds zeros)
+                foreach (MaidEnhanceItemFormulaConfigure f in new[] { StaticConfigure.ins.maidEnhanceItemFormula, game.Server.World.Configure.maidEnhanceItemFormula })
+                {
+                    f.rareConst = 1;
+                    f.lvLinrFactor = 1;
+                }
+                game.Do("click MenuLobby OnTraining", "frames 5", "send MenuMaidEnhance OnMaidClicked");
+                game.Select(maids[0].id);
+                Assert.Contains("lbItem \"x1 [f8cf3c](1)[-]\"", game.Screen);
+                game.Do("send MenuMaidEnhance OnAttrClicked MenuMaidEnhance/m_maidDetails/m_grid/attr#1");
+                Assert.True(game.RunUntil(() => maids[0].ATKEnhanced > 0 && game.LocalPlayer.GetItemCount(7111) == 0), "the attack is trained");
+                Assert.InRange(game.LocalPlayer.maids.Single().ATKEnhanced, 1, 2);
+                game.Do("frames 3", "send MenuMaidEnhance OnAttrClicked MenuMaidEnhance/m_maidDetails/m_grid/attr#1");
+                Assert.Equal("MAID_EnhanceItemNotEnough", game.TakeMessage());
+            }
+        }
 }
 }
