@@ -288,6 +288,32 @@ namespace GameServer
                 return null;
             });
 
+            // outfits: each maid wears a form she may change to and has reached (her collection holds it)
+            server.On("area.playerHandler.setMaidForm", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                List<long> ids = Ids(msg, "target"), forms = Ids(msg, "form");
+                if (ids.Count != forms.Count) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                RespPlayerChange change = NewChange(p);
+                for (int i = 0; i < ids.Count; i++)
+                {
+                    MaidInfo m = FindMaid(p, ids[i]);
+                    int form = (int)forms[i];
+                    if (m == null) return Refuse(s, "onPlayerChange", ERR_MAID_NOT_FOUND);
+                    if (m.CachedConf.Type != E_MaidType.Normal || !m.CanChangeForm || form < 0 || form > (int)E_MaidForm.Completed
+                        || !p.Info.profile.IsCollected(m.CachedConf, form))
+                        return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                }
+                for (int i = 0; i < ids.Count; i++)
+                {
+                    MaidInfo m = FindMaid(p, ids[i]);
+                    m.form = (int)forms[i];
+                    AddMaidChange(change, m, false);
+                }
+                PushChange(s, change);
+                return null;
+            });
+
             // soul combine: a maid of full level ascends (to the combined maid of the table, at level 1, else one more
             // critical step); her rising item is spent, and within the cool-down the item the client chose for it
             server.On("area.playerHandler.soulCombine", (s, msg) =>

@@ -131,7 +131,8 @@ namespace UnityEngine
         }
 
         /// <summary>"Comp.member = value": a number, a word, true/false, an enum name, a vector's numbers
-        /// separated by spaces, or "/a/b" for the object (or its component) at that path of the prefab.</summary>
+        /// separated by spaces, or "/a/b" for the object (or its component) at that path of the prefab ("/a /b" for an
+        /// array of them).</summary>
         static void SetValue(string path, GameObject root, GameObject target, string assignment)
         {
             int eq = assignment.IndexOf('='), dot = assignment.IndexOf('.');
@@ -150,10 +151,18 @@ namespace UnityEngine
                 Array.Resize(ref n, 4);
                 v = vt == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : vt == typeof(Vector3) ? (object)new Vector3(n[0], n[1], n[2]) : new Vector4(n[0], n[1], n[2], n[3]);
             }
-            else if (value.StartsWith("/") && (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt)))
+            else if (value.StartsWith("/"))
             {
-                GameObject at = ChildAt(root, value);
-                v = vt == typeof(GameObject) ? (object)at : vt == typeof(Transform) ? at.transform : at.GetComponent(vt);
+                // one object, or an array of them: their paths separated by spaces
+                string[] paths = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Type et = vt.IsArray ? vt.GetElementType() : vt;
+                Array objects = Array.CreateInstance(et, paths.Length);
+                for (int i = 0; i < paths.Length; i++)
+                {
+                    GameObject at = ChildAt(root, paths[i]);
+                    objects.SetValue(et == typeof(GameObject) ? (object)at : et == typeof(Transform) ? at.transform : at.GetComponent(et) ?? at.AddComponent(et), i);
+                }
+                v = vt.IsArray ? objects : objects.GetValue(0);
             }
             else if (vt.IsEnum) v = Enum.Parse(vt, value);
             else v = Convert.ChangeType(value, vt, System.Globalization.CultureInfo.InvariantCulture);

@@ -181,5 +181,40 @@ namespace Game.Tests
                 Assert.Equal("MAID_EnhanceItemNotEnough", game.TakeMessage());
             }
         }
+
+        [Fact]
+        public void PickingMaidsKeepsTheCpAndSameMaidLimitsSortsAndChangesAnOutfit()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.Alice.Info.profile.lv = 2; // CP 24
+                MaidInfo anna = game.Server.World.AddMaid(game.Alice, 7001);
+                anna.lv = 10;
+                anna.form = (int)E_MaidForm.Completed;
+                game.Alice.Info.profile.SetCollection(anna.CachedConf, anna.form);
+                var maids = game.EnterLobbyWithMaids(7004, 7001, 7003, 7005);
+                game.Do("click MenuLobby OnFormation", "frames 5", "send MenuMaidFormation OnMaidClicked");
+                Assert.True(game.RunUntil(() => Singleton<MenuMaidSelection>.ins.IsShown), "the maid selection opens");
+                Func<long, MaidSelNode> node = id => Singleton<MenuMaidSelection>.ins.m_menuCtrl.m_list.m_nodes.Single(x => x.m_info.id == id);
+                Assert.Equal("MAID_ReasonCP", node(maids[3].id).m_reason);
+                Assert.False(node(maids[3].id).CanSelect);
+
+                game.Tap("MenuMaidSelection", "OnMaidClicked", game.Node<UIMaidSelNode>(x => x.m_node.m_info.id == maids[0].id));
+                game.Tap("MenuMaidSelection", "OnMaidClicked", game.Node<UIMaidSelNode>(x => x.m_node.m_info.id == anna.id));
+                Assert.Contains("m_lbCP \"CP: 22/24\"", game.Screen);
+                Assert.Equal("MAID_ReasonSameMaids", node(maids[1].id).m_reason);
+                Assert.Equal("MAID_ReasonCP", node(maids[2].id).m_reason);
+
+                game.Do("send MenuMaidSelection OnSort", "frames 20", "send MenuPopupWheel OnSelectionOK 4", "frames 20");
+                Assert.Equal("MAID_SortByRarityAsc", UnityEngine.PlayerPrefs.GetString("MAID_SORT"));
+                Assert.Equal(anna.id, Singleton<MenuMaidSelection>.ins.m_menuCtrl.m_list.m_nodes[0].m_info.id);
+
+                game.Do("send MenuMaidSelection OnChangeForm");
+                Assert.True(game.RunUntil(() => Singleton<MenuMaidForm>.ins.IsShown), "the outfits open");
+                game.Do("send MenuMaidForm OnForm1", "send MenuMaidForm OnOK", "frames 10", "click MenuMaidSelection OnOK");
+                Assert.True(game.RunUntil(() => anna.form == (int)E_MaidForm.Normal), "the server dresses her in the first outfit");
+                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Single(x => x.id == anna.id).form == 0));
+            }
+        }
 }
 }
