@@ -140,6 +140,36 @@ namespace GameServer
 
         static readonly Random s_random = new Random();
 
+        /// <summary>A formation request (battleformation: 4 front and 8 combo maid ids, 0 where empty; itemformation;
+        /// captain) checked against the player: her own maids, each once, within her CP, a captain of the front team,
+        /// battle items she holds. Null where it does not hold.</summary>
+        static long[] CheckFormation(PlayerState p, JsonObject msg, out int[] items, out long captain)
+        {
+            items = null;
+            captain = Long(msg, "captain");
+            object v;
+            if (!msg.TryGetValue("battleformation", out v) || !(v is JsonArray) || ((JsonArray)v).Count != 12) return null;
+            long[] formation = new long[12];
+            int cp = 0;
+            for (int i = 0; i < 12; i++)
+            {
+                formation[i] = Convert.ToInt64(((JsonArray)v)[i]);
+                if (formation[i] == 0) continue;
+                MaidInfo m = FindMaid(p, formation[i]);
+                if (m == null || Array.IndexOf(formation, formation[i]) < i) return null;
+                cp += m.CachedConf.carriagePoint;
+            }
+            int captainAt = Array.IndexOf(formation, captain);
+            if (cp > p.Info.CP || (captain != 0 && (captainAt < 0 || captainAt >= 4))) return null;
+            List<int> itemList = new List<int>();
+            if (msg.TryGetValue("itemformation", out v) && v is JsonArray)
+                foreach (object o in (JsonArray)v) itemList.Add(Convert.ToInt32(o));
+            foreach (int id in itemList)
+                if (id != 0 && p.Info.GetItemCount(id) < 1) return null;
+            items = itemList.ToArray();
+            return formation;
+        }
+
         static void RegisterMaids(Server server)
         {
             World world = server.World;
@@ -310,6 +340,42 @@ namespace GameServer
                     m.form = (int)forms[i];
                     AddMaidChange(change, m, false);
                 }
+                PushChange(s, change);
+                return null;
+            });
+
+            // the explore team: front, combo, battle items and captain
+            server.On("area.playerHandler.adjustBattleInfo", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                int[] items;
+                long captain;
+                long[] formation = CheckFormation(p, msg, out items, out captain);
+                if (formation == null) return Refuse(s, "onUpdateFormation", ERR_MAID_RULE);
+                p.Info.profile.formation = formation;
+                p.Info.profile.itemformation = items;
+                p.Info.profile.captain = captain;
+                JsonArray ids = new JsonArray();
+                foreach (long id in formation) ids.Add(id);
+                s.Push("onUpdateFormation", new JsonObject { { "battleformation", ids } });
+                return null;
+            });
+
+            // the tower team, the same way
+            server.On("area.towerHandler.adjustTowerBattleInfo", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                int[] items;
+                long captain;
+                long[] formation = CheckFormation(p, msg, out items, out captain);
+                if (formation == null) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
+                p.Info.profile.tower_formation = formation;
+                p.Info.profile.itemformation = items;
+                p.Info.profile.tower_captain = captain;
+                RespPlayerChange change = NewChange(p);
+                Profile(change).tower_formation = formation;
+                Profile(change).itemformation = items;
+                Profile(change).tower_captain = captain;
                 PushChange(s, change);
                 return null;
             });

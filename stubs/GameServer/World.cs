@@ -99,7 +99,7 @@ namespace GameServer
             info.profile.money = 1000;
             info.profile.gold = 10;
             info.profile.formation = new long[12];
-            info.profile.itemformation = new int[0];
+            info.profile.itemformation = new int[4];
             info.profile.alchemyformation = new long[12];
             info.profile.lastSCTime = Now;
             info.pots = new AlchemyPotInfo[3];

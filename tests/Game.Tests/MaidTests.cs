@@ -216,5 +216,38 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Single(x => x.id == anna.id).form == 0));
             }
         }
+
+        [Fact]
+        public void FormationAutoFillsTheFrontPicksAComboAndAnItemAndTheServerKeepsIt()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.Server.World.AddItem(game.Alice, 7301, 2);
+                var maids = game.EnterLobbyWithMaids(7003, 7001, 7002, 7001, 7002);
+                game.Do("click MenuLobby OnFormation", "frames 5", "click MenuMaidFormation OnOK");
+                Assert.Equal("MAID_frontOneMaid", game.TakeMessage());
+
+                game.Do("send MenuMaidFormation OnAutoFormation", "click MenuMaidFormation OnCombo", "send MenuMaidFormation OnMaidClicked");
+                Assert.True(game.RunUntil(() => Singleton<MenuComboSelection>.ins.IsShown), "the combos open");
+                game.Tap("MenuComboSelection", "OnComboClicked", game.Node<UIComboSelNode>(x => x.m_node.m_conf.id == 7201));
+                Assert.Contains("m_lbCP \"CP: 20/44\"", game.Screen);
+                game.Do("click MenuComboSelection OnOK", "frames 20", "click MenuMaidFormation OnItem",
+                        "send MenuMaidFormation OnItemClicked MenuMaidFormation/m_itemList/m_itemGrid/m_prototype#1");
+                Assert.True(game.RunUntil(() => Singleton<MenuItemSelection>.ins.IsShown), "the battle items open");
+                game.Do("send MenuItemSelection OnItemClicked MenuItemSelection/m_itemList/m_itemGrid/m_prototype#1",
+                        "click MenuItemSelection OnOK", "frames 20", "click MenuMaidFormation OnOK");
+                Assert.True(game.RunUntil(() => !Singleton<MenuMaidFormation>.ins.IsShown), "the formation is saved");
+
+                ProfileInfo saved = game.Alice.Info.profile;
+                Assert.Equal(new long[] { maids[0].id, maids[2].id, maids[1].id, 0, maids[3].id, maids[4].id, 0, 0, 0, 0, 0, 0 }, saved.formation);
+                Assert.Equal(maids[0].id, saved.captain);
+                Assert.Equal(new[] { 7301, 0, 0, 0 }, saved.itemformation);
+                Assert.Equal(saved.formation, game.LocalPlayer.profile.formation);
+
+                Singleton<MenuMaidFormation>.ins.Show(E_FormationCategory.Tower);
+                game.Do("send MenuMaidFormation OnAutoFormation", "click MenuMaidFormation OnOK");
+                Assert.True(game.RunUntil(() => saved.tower_formation != null && saved.tower_formation[0] == maids[0].id), "the tower team is saved");
+            }
+        }
 }
 }
