@@ -177,7 +177,8 @@ namespace Game.Tests
                 game.Do("send MenuMaidEnhance OnAttrClicked MenuMaidEnhance/m_maidDetails/m_grid/attr#1");
                 Assert.True(game.RunUntil(() => maids[0].ATKEnhanced > 0 && game.LocalPlayer.GetItemCount(7111) == 0), "the attack is trained");
                 Assert.InRange(game.LocalPlayer.maids.Single().ATKEnhanced, 1, 2);
-                game.Do("frames 3", "send MenuMaidEnhance OnAttrClicked MenuMaidEnhance/m_maidDetails/m_grid/attr#1");
+                Assert.True(game.RunUntil(() => game.Screen.Contains("lbItem \"x2 [ff0000](0)[-]\"") || game.Screen.Contains("lbItem \"x3 [ff0000](0)[-]\"")), "the next level's items show");
+                game.Do("send MenuMaidEnhance OnAttrClicked MenuMaidEnhance/m_maidDetails/m_grid/attr#1");
                 Assert.Equal("MAID_EnhanceItemNotEnough", game.TakeMessage());
             }
         }
