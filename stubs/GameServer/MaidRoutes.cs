@@ -380,6 +380,47 @@ namespace GameServer
                 return null;
             });
 
+            // capture: each maid defeated in the last battle may be bound by a contract (big: item 41, small: item
+            // 40), which succeeds at the item's rate (arg1, in percent); a captured maid joins the player
+            server.On("area.fightHandler.battleCaptureMaid", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                object v;
+                JsonArray infos = msg.TryGetValue("capture_info", out v) ? v as JsonArray : null;
+                if (infos == null || infos.Count == 0) return Refuse(s, "onBattleCaptureMaid", ERR_NO_MATERIAL);
+                List<int> catchable = new List<int>(p.CatchableMaids);
+                Dictionary<int, int> contracts = new Dictionary<int, int>();
+                foreach (object o in infos)
+                {
+                    int maid = Int((JsonObject)o, "maidid"), contract = Int((JsonObject)o, "contract");
+                    int item = contract == (int)E_MaidContract.BigContract ? MenuMaidCatch.BIG_CONTACT_ID : contract == (int)E_MaidContract.SmallContract ? MenuMaidCatch.SMALL_CONTACT_ID : 0;
+                    if (item == 0 || !catchable.Remove(maid)) return Refuse(s, "onBattleCaptureMaid", ERR_MAID_RULE);
+                    contracts[item] = (contracts.ContainsKey(item) ? contracts[item] : 0) + 1;
+                }
+                foreach (KeyValuePair<int, int> c in contracts)
+                    if (p.Info.GetItemCount(c.Key) < c.Value) return Refuse(s, "onBattleCaptureMaid", ERR_ITEM);
+                RespPlayerChange change = NewChange(p);
+                JsonArray results = new JsonArray();
+                foreach (object o in infos)
+                {
+                    int maid = Int((JsonObject)o, "maidid");
+                    int item = Int((JsonObject)o, "contract") == (int)E_MaidContract.BigContract ? MenuMaidCatch.BIG_CONTACT_ID : MenuMaidCatch.SMALL_CONTACT_ID;
+                    TakeItem(p, change, item, 1);
+                    p.CatchableMaids.Remove(maid);
+                    ItemConfigure conf = Array.Find(world.Configure.items, x => x.ItemId == item);
+                    bool success = s_random.Next(100) < conf.arg1;
+                    if (success)
+                    {
+                        AddMaidChange(change, world.AddMaid(p, maid), true);
+                        Profile(change).collection = p.Info.profile.collection;
+                    }
+                    results.Add(new JsonObject { { "maidid", maid }, { "success", success ? 1 : 0 } });
+                }
+                PushChange(s, change);
+                s.Push("onBattleCaptureMaid", new JsonObject { { "capture_result", results } });
+                return null;
+            });
+
             // soul combine: a maid of full level ascends (to the combined maid of the table, at level 1, else one more
             // critical step); her rising item is spent, and within the cool-down the item the client chose for it
             server.On("area.playerHandler.soulCombine", (s, msg) =>

@@ -250,5 +250,34 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => saved.tower_formation != null && saved.tower_formation[0] == maids[0].id), "the tower team is saved");
             }
         }
+
+        [Fact]
+        public void CaptureDefeatedMaidsWithContractsAndWelcomeTheCaptured()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.Server.World.AddItem(game.Alice, MenuMaidCatch.BIG_CONTACT_ID, 1);
+                game.Server.World.AddItem(game.Alice, MenuMaidCatch.SMALL_CONTACT_ID, 1);
+                game.Alice.CatchableMaids.AddRange(new[] { 7001, 7002 });
+                game.EnterLobbyWithMaids();
+                // as the PVE battle result opens it, with the contracts the player holds
+                Singleton<MenuMaidCatch>.ins.Show(new[] { 7001, 7002 }, game.LocalPlayer.GetItemCount(MenuMaidCatch.BIG_CONTACT_ID),
+                                                  game.LocalPlayer.GetItemCount(MenuMaidCatch.SMALL_CONTACT_ID));
+                game.Do("frames 3", "send MenuMaidCatch OnOK");
+                Assert.Equal("MAID_CatchSelectMaid", game.TakeMessage());
+                var nodes = Singleton<MenuMaidCatch>.ins.m_menuCtrl.m_maidList.m_maidInfoList;
+                game.Tap("MenuMaidCatch", "OnMaidClicked", nodes[0].gameObject);
+                game.Do("send MenuMaidCatch OnBigContract");
+                game.Tap("MenuMaidCatch", "OnMaidClicked", nodes[1].gameObject);
+                game.Do("send MenuMaidCatch OnSmallContract");
+                Assert.Contains("m_lbBigCount \"0\"", game.Screen);
+                game.Do("send MenuMaidCatch OnOK");
+                Assert.True(game.RunUntil(() => Singleton<MenuGetMaidAnim>.ins.IsShown), "the captured maid is welcomed");
+                Assert.Contains(game.Alice.Info.maidList, x => x.configid == 7001);
+                Assert.Contains(game.LocalPlayer.maids, x => x.configid == 7001);
+                Assert.Equal(0, game.LocalPlayer.GetItemCount(MenuMaidCatch.SMALL_CONTACT_ID));
+                Assert.Empty(game.Alice.CatchableMaids);
+            }
+        }
 }
 }
