@@ -11,7 +11,7 @@ namespace GameServer
     {
         /// <summary>Error codes of the maid routes (ERR_ texts in the client's localization).</summary>
         internal const int ERR_MAID_NOT_FOUND = 7001, ERR_MONEY = 7002, ERR_GOLD = 7003, ERR_ITEM = 7004, ERR_MAID_RULE = 7005,
-            ERR_NO_MATERIAL = 7006;
+            ERR_NO_MATERIAL = 7006, ERR_GACHA = 7007;
 
         static RespPlayerChange NewChange(PlayerState p)
         {
@@ -168,6 +168,46 @@ namespace GameServer
                 if (id != 0 && p.Info.GetItemCount(id) < 1) return null;
             items = itemList.ToArray();
             return formation;
+        }
+
+        /// <summary>The hunters' coin types (HunterConfigure.CoinType) as the tables give them.</summary>
+        const int COIN_FREE = 0, COIN_TICKET = 1, COIN_GOLD = 2, COIN_FRIEND_POINT = 3;
+        /// <summary>Hunters with their own rhythm: the mystery hunter (once a day, on the client's days), the free
+        /// delegation (once; the low bit of lastMysteryGachaTime).</summary>
+        const int HUNTER_MYSTERY = 4, HUNTER_FREE = 5;
+
+        /// <summary>One draw of a hunter: a star by the hunter's rates, then a maid of that star's bag by the bag's
+        /// rates.</summary>
+        static int Draw(World world, HunterConfigure hunter)
+        {
+            float[] starPct = { hunter.Star1Pct, hunter.Star2Pct, hunter.Star3Pct, hunter.Star4Pct, hunter.Star5Pct };
+            int[] bags = { hunter.Stag1BagId, hunter.Stag2BagId, hunter.Stag3BagId, hunter.Stag4BagId, hunter.Stag5BagId };
+            int star = Pick(starPct);
+            MaidsHuntedCollectionConfigure bag = Array.Find(world.Configure.maidsHuntedCollection, x => x.id == bags[star]);
+            if (bag == null) return 0;
+            int count = Math.Min(bag.MaidCount, 20);
+            int[] ids = new int[count];
+            float[] pct = new float[count];
+            for (int i = 0; i < count; i++)
+            {
+                ids[i] = Convert.ToInt32(typeof(MaidsHuntedCollectionConfigure).GetField("MaidId" + (i + 1)).GetValue(bag));
+                pct[i] = Convert.ToSingle(typeof(MaidsHuntedCollectionConfigure).GetField("MaidPct" + (i + 1)).GetValue(bag));
+            }
+            return ids[Pick(pct)];
+        }
+
+        /// <summary>An index drawn by the weights.</summary>
+        static int Pick(float[] weights)
+        {
+            float total = 0f;
+            foreach (float w in weights) total += w;
+            double roll = s_random.NextDouble() * total;
+            for (int i = 0; i < weights.Length; i++)
+            {
+                if (roll < weights[i]) return i;
+                roll -= weights[i];
+            }
+            return Array.FindLastIndex(weights, w => w > 0);
         }
 
         static void RegisterMaids(Server server)
@@ -418,6 +458,57 @@ namespace GameServer
                 }
                 PushChange(s, change);
                 s.Push("onBattleCaptureMaid", new JsonObject { { "capture_result", results } });
+                return null;
+            });
+
+            // gacha: the hunter draws count maids for her price (ticket, gold or friend points per draw)
+            server.On("area.playerHandler.gacha", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                ProfileInfo pr = p.Info.profile;
+                HunterConfigure hunter = Array.Find(world.Configure.hunters, x => x.id == Int(msg, "hunterid"));
+                int count = Int(msg, "type");
+                if (hunter == null || count < 1 || count > 10) return Refuse(s, "onPlayerChange", ERR_GACHA);
+                if (p.Info.maidList.Count + count > pr.MaxMaidCount) return Refuse(s, "onPlayerChange", ERR_GACHA);
+                int price = hunter.Price * count;
+                RespPlayerChange change = NewChange(p);
+                if (hunter.id == HUNTER_FREE)
+                {
+                    if ((pr.lastMysteryGachaTime & 1) == 1 || count != 1) return Refuse(s, "onPlayerChange", ERR_GACHA);
+                    pr.lastMysteryGachaTime |= 1;
+                    Profile(change).lastMysteryGachaTime = pr.lastMysteryGachaTime;
+                }
+                else if (hunter.id == HUNTER_MYSTERY)
+                {
+                    if (world.Now - (pr.lastMysteryGachaTime & ~1) <= 86400) return Refuse(s, "onPlayerChange", ERR_GACHA);
+                    pr.lastMysteryGachaTime = (world.Now & ~1) | (pr.lastMysteryGachaTime & 1);
+                    Profile(change).lastMysteryGachaTime = pr.lastMysteryGachaTime;
+                }
+                switch (hunter.CoinType)
+                {
+                    case COIN_TICKET:
+                        if (pr.gachaticket < price) return Refuse(s, "onPlayerChange", ERR_ITEM);
+                        pr.gachaticket -= price;
+                        Profile(change).gachaticket = pr.gachaticket;
+                        break;
+                    case COIN_GOLD:
+                        if (pr.gold < price) return Refuse(s, "onPlayerChange", ERR_GOLD);
+                        pr.gold -= price;
+                        Profile(change).gold = pr.gold;
+                        break;
+                    case COIN_FRIEND_POINT:
+                        if (pr.FP < price) return Refuse(s, "onPlayerChange", ERR_MONEY);
+                        pr.FP -= price;
+                        Profile(change).FP = pr.FP;
+                        break;
+                }
+                for (int i = 0; i < count; i++)
+                {
+                    int configid = Draw(world, hunter);
+                    if (configid > 0) AddMaidChange(change, world.AddMaid(p, configid), true);
+                }
+                Profile(change).collection = pr.collection;
+                PushChange(s, change);
                 return null;
             });
 

@@ -279,5 +279,29 @@ namespace Game.Tests
                 Assert.Empty(game.Alice.CatchableMaids);
             }
         }
+
+        [Fact]
+        public void GachaDrawsForATicketThenFreeOnceAndAsksToPayWithoutGold()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.Alice.Info.profile.gachaticket = 1;
+                game.EnterLobbyWithMaids();
+                game.Do("click MenuLobby OnGacha", "frames 10", "send MenuGacha PickButtonRight");
+                Assert.Equal("GACHA_PayTips", game.MessageBoxText);
+                game.Do("click MenuMessageBox OnCancel", "frames 5", "send MenuGacha PickButtonLeft");
+                Assert.True(game.RunUntil(() => Singleton<MenuGachaAnim>.ins.IsShown && Singleton<MenuGetMaid>.ins.IsShown), "the drawn maid is shown");
+                Assert.Equal(0, game.Alice.Info.profile.gachaticket);
+                Assert.Single(game.Alice.Info.maidList);
+                Assert.Equal(120, game.LocalPlayer.profile.gold);
+
+                game.Do("send MenuGacha SelectPage1", "frames 5", "send MenuGacha PickButton");
+                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 2), "the free delegation brings a maid");
+                Assert.InRange(game.Alice.Info.maidList[1].CachedConf.rarity, 1, 2); // the free hunter's rates: stars 1 and 2
+                game.Do("frames 5", "send MenuGacha PickButton");
+                Assert.Equal("现在不能委托", game.TakeMessage());
+                Assert.Equal(2, game.Alice.Info.maidList.Count);
+            }
+        }
 }
 }
