@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using Xunit;
@@ -301,6 +302,95 @@ namespace Game.Tests
                 game.Do("frames 5", "send MenuGacha PickButton");
                 Assert.Equal("现在不能委托", game.TakeMessage());
                 Assert.Equal(2, game.Alice.Info.maidList.Count);
+            }
+        }
+
+        [Fact]
+        public void NewMaidsAndLevelUpsAreShownAndTappedThrough()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobbyWithMaids(7001, 7002);
+                // as a won battle's result shows them: the level-ups, then a maid won
+                MaidInfo before = game.LocalPlayer.maids[0];
+                MaidInfo after = before.ToJSonString().FromJSonString<MaidInfo>();
+                after.AddExp(MaidInfo.GetExpByLevel(1, 5));
+                bool levelUpsEnded = false, summonEnded = false;
+                Singleton<MenuMaidLevelUpAnim>.ins.Show(new List<MaidInfo> { before }, new List<MaidInfo> { after }, () => levelUpsEnded = true);
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbLV \"5/10\"")), "the level-up shows the new level");
+                Assert.True(game.TapUntil("send MenuMaidLevelUpAnim OnClicked", () => levelUpsEnded), "the level-ups end");
+
+                Singleton<MenuGetMaid>.ins.Show(new[] { 7002, 7001 });
+                Singleton<MenuGetMaidAnim>.ins.Show(new[] { 7002 });
+                Assert.Contains("m_lbName \"贝拉\"", game.Screen);
+                Assert.True(game.TapUntil("send MenuGetMaidAnim OnClicked", () => !Singleton<MenuGetMaidAnim>.ins.IsShown), "the welcome ends");
+                Assert.Equal(2, Singleton<MenuGetMaid>.ins.m_menuCtrl.m_maidList.m_maidNodeList.Count);
+
+                Singleton<MenuSummonAnim>.ins.Show(new[] { 7003 }, string.Empty, () => summonEnded = true);
+                Assert.True(game.TapUntil("send MenuSummonAnim OnClicked", () => summonEnded), "the summon ends");
+            }
+        }
+
+        [Fact]
+        public void GrowthCurvesMeetAtTheEndsEarlyAboveAverageAboveLate()
+        {
+            new GameServer.World(GameServer.BundleData.FindFolder(AppContext.BaseDirectory)); // the configure tables
+            Func<int, MaidConfigure> conf = growType => new MaidConfigure { startHP = 100, maxHP = 1000, maxLV = 10, growType = growType };
+            int average = 0, early = 4, late = 11; // HP grows Average, Early, Late
+            Assert.Equal(new[] { 100, 100, 100 }, new[] { conf(average).GetCardHealth(1, 0), conf(early).GetCardHealth(1, 0), conf(late).GetCardHealth(1, 0) });
+            Assert.Equal(new[] { 1000, 1000, 1000 }, new[] { conf(average).GetCardHealth(10, 0), conf(early).GetCardHealth(10, 0), conf(late).GetCardHealth(10, 0) });
+            Assert.Equal(new[] { 500, 656, 263 }, new[] { conf(average).GetCardHealth(5, 0), conf(early).GetCardHealth(5, 0), conf(late).GetCardHealth(5, 0) });
+            Assert.Equal(510, conf(average).GetCardHealth(5, 1)); // each critical combine +2%
+        }
+
+        [Fact]
+        public void ExperienceRaisesTheLevelUpToTheCapSoulGivingLifts()
+        {
+            new GameServer.World(GameServer.BundleData.FindFolder(AppContext.BaseDirectory));
+            MaidInfo bella = new MaidInfo { id = 1, configid = 7002, lv = 1 };  // rarity 2, max level 15, one soul give
+            Assert.Equal(10, bella.CurMaxLevel);
+            bella.AddExp(MaidInfo.GetExpByLevel(2, 2));
+            Assert.Equal(2, bella.lv);
+            bella.AddExp(0);
+            Assert.Equal(2, bella.lv);
+            bella.AddExp(1000000);
+            Assert.Equal(new[] { 10, MaidInfo.GetExpByLevel(2, 10), (int)E_MaidForm.Evolved }, new[] { bella.lv, bella.exp, bella.form });
+            Assert.False(bella.CanStrengthen);
+            bella.SGCount = 1;
+            Assert.Equal(15, bella.CurMaxLevel);
+            bella.AddExp(1000000);
+            Assert.Equal(15, bella.lv);
+            Assert.Equal(2, MaidInfo.GetLevelByExp(2, MaidInfo.GetExpByLevel(2, 3) - 1));
+        }
+
+        [Fact]
+        public void TrainingItemCountFollowsTheRarityAndLevelPolynomials()
+        {
+            MaidEnhanceItemFormulaConfigure f = new MaidEnhanceItemFormulaConfigure
+            {
+                rareSqrtFactor = 0.5f, rareLinrFactor = 1f, rareConst = 0f, lvSqrtFactor = 1f, lvLinrFactor = 0f, lvConst = 1f,
+            };
+            Assert.Equal(20, f.GetItemCount(2, 2));    // (0.5*4 + 2) * (4 + 1)
+            Assert.Equal(75, f.GetItemCount(3, 3));    // (0.5*9 + 3) * (9 + 1)
+            Assert.Equal(0, new MaidEnhanceItemFormulaConfigure().GetItemCount(5, 10));
+        }
+
+        [Fact]
+        public void StrengthenPreviewShowsTheCostAndTheShareOfLevelsTheServerThenGives()
+        {
+            using (TestGame game = new TestGame())
+            {
+                var maids = game.EnterLobbyWithMaids(7003, 7001);
+                game.Do("click MenuLobby OnSoulUpgrade", "frames 5", "send MenuMaidStrengthen OnTargetClicked m_targetMaid");
+                game.Select(maids[0].id);
+                game.Do("send MenuMaidStrengthen OnMaterialClicked MenuMaidStrengthen/m_maidList/m_maidGrid/m_prototype#1");
+                game.Select(maids[1].id);
+                // Anna gives her start experience 100: Clara's level 2 takes 60, then 40 of the 120 to level 3
+                Assert.Contains("m_lbExpectedEXP \"133%\"", game.Screen);
+                Assert.Contains("m_lbMoneyCost \"100cc\"", game.Screen);
+                game.Do("click MenuMaidStrengthen OnOK");
+                Assert.True(game.RunUntil(() => maids[0].exp == 100), "the server gives what the preview showed");
+                Assert.Equal(2, maids[0].lv);
             }
         }
 }
