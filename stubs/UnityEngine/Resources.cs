@@ -80,8 +80,10 @@ namespace UnityEngine
 
         /// <summary>A prefab asset: a placeholder GameObject named after the path; where a .prefab.txt file is there,
         /// it carries the components it lists. A line "Name" adds a component to the root; a line "a/b: X, Y" adds
-        /// them to the child at that path, made where missing; a line "a/b: X.member = value" sets a value the
-        /// prefab holds (a panel's clip range, a collider's size).</summary>
+        /// them to the child at that path, made where missing; a line "a/b.field = value" or "a/b: Comp.member = value"
+        /// sets a serialized value of a component there (".field" on the root) as the prefab's inspector would: text,
+        /// number, true/false, enum name, a vector's numbers separated by spaces, or for an object field the path of
+        /// an object of the prefab ("/" the root, "/a/b" a child; for a list of objects their paths separated by commas).</summary>
         static GameObject Prefab(string path, string prefabFile)
         {
             GameObject go = new GameObject(Path.GetFileName(path), true);
@@ -89,20 +91,16 @@ namespace UnityEngine
             if (!File.Exists(prefabFile)) return go;
             // the children first
             // (the deepest first), so that scripts find the children under their fields' names
-            List<string> children = new List<string>(), roots = new List<string>();
+            List<string> children = new List<string>(), roots = new List<string>(), values = new List<string>();
             foreach (string raw in File.ReadAllLines(prefabFile))
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
-                (line.IndexOf(':') >= 0 ? children : roots).Add(line);
+                (line.IndexOf('=') >= 0 ? values : line.IndexOf(':') >= 0 ? children : roots).Add(line);
             }
             List<string> lines = new List<string>(children);
             lines.Sort((a, b) => Depth(b).CompareTo(Depth(a)));
             lines.AddRange(roots);
-            // "path: Comp.member = value" lines set a serialized value, once the components are there
-            List<string> values = lines.FindAll(x => x.IndexOf('=') >= 0);
-            lines.RemoveAll(x => x.IndexOf('=') >= 0);
-            lines.AddRange(values);
             foreach (string entry in lines)
             {
                 string line = entry;
@@ -113,11 +111,6 @@ namespace UnityEngine
                     target = ChildAt(go, line.Substring(0, colon).Trim());
                     line = line.Substring(colon + 1);
                 }
-                if (line.IndexOf('=') >= 0)
-                {
-                    SetValue(path, go, target, line);
-                    continue;
-                }
                 foreach (string part in line.Split(','))
                 {
                     string typeName = part.Trim();
@@ -127,47 +120,70 @@ namespace UnityEngine
                     if (target.GetComponent(t) == null) target.AddComponent(t);
                 }
             }
+            foreach (string line in values) SetValue(go, path, line);
             return go;
         }
 
-        /// <summary>"Comp.member = value": a number, a word, true/false, an enum name, a vector's numbers
-        /// separated by spaces, or "/a/b" for the object (or its component) at that path of the prefab ("/a /b" for an
-        /// array of them).</summary>
-        static void SetValue(string path, GameObject root, GameObject target, string assignment)
+        static object PrefabObject(GameObject root, string path, Type type)
         {
-            int eq = assignment.IndexOf('='), dot = assignment.IndexOf('.');
-            string value = assignment.Substring(eq + 1).Trim();
-            Type t = dot > 0 && dot < eq ? Engine.FindType(assignment.Substring(0, dot).Trim()) : null;
-            Component c = t == null ? null : target.GetComponent(t);
-            string name = dot > 0 ? assignment.Substring(dot + 1, eq - dot - 1).Trim() : string.Empty;
-            System.Reflection.FieldInfo f = c == null ? null : c.GetType().GetField(name);
-            System.Reflection.PropertyInfo p = c == null || f != null ? null : c.GetType().GetProperty(name);
-            Type vt = f != null ? f.FieldType : p != null ? p.PropertyType : null;
-            if (vt == null) { Debug.LogError("Prefab " + path + ": cannot set " + assignment); return; }
-            object v;
-            if (vt == typeof(Vector2) || vt == typeof(Vector3) || vt == typeof(Vector4))
+            GameObject other = ChildAt(root, path.Trim('/'));
+            return type == typeof(GameObject) ? (object)other : type == typeof(Transform) ? other.transform : other.GetComponent(type);
+        }
+
+        static void SetValue(GameObject root, string path, string line)
+        {
+            int eq = line.IndexOf('='), colon = line.LastIndexOf(':', eq);
+            string text = line.Substring(eq + 1).Trim(), member;
+            GameObject target;
+            Type only = null;
+            if (colon >= 0)
             {
-                float[] n = Array.ConvertAll(value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture));
-                Array.Resize(ref n, 4);
-                v = vt == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : vt == typeof(Vector3) ? (object)new Vector3(n[0], n[1], n[2]) : new Vector4(n[0], n[1], n[2], n[3]);
+                // "a/b: Comp.member = value"
+                target = ChildAt(root, line.Substring(0, colon).Trim());
+                string lhs = line.Substring(colon + 1, eq - colon - 1).Trim();
+                int d = lhs.IndexOf('.');
+                only = d > 0 ? Engine.FindType(lhs.Substring(0, d)) : null;
+                member = lhs.Substring(d + 1);
             }
-            else if (value.StartsWith("/"))
+            else
             {
-                // one object, or an array of them: their paths separated by spaces
-                string[] paths = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                Type et = vt.IsArray ? vt.GetElementType() : vt;
-                Array objects = Array.CreateInstance(et, paths.Length);
-                for (int i = 0; i < paths.Length; i++)
+                // "a/b.field = value"
+                int dot = line.LastIndexOf('.', eq);
+                target = ChildAt(root, line.Substring(0, Math.Max(dot, 0)).Trim());
+                member = line.Substring(dot + 1, eq - dot - 1).Trim();
+            }
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            foreach (Component c in target.GetComponents<Component>())
+            {
+                if (only != null && !only.IsInstanceOfType(c)) continue;
+                System.Reflection.FieldInfo f = c.GetType().GetField(member, flags);
+                System.Reflection.PropertyInfo p = f != null ? null : c.GetType().GetProperty(member, flags);
+                Type vt = f != null ? f.FieldType : p != null && p.CanWrite ? p.PropertyType : null;
+                if (vt == null) continue;
+                object value;
+                Type element = vt.IsArray ? vt.GetElementType() : vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>) ? vt.GetGenericArguments()[0] : null;
+                if (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt)) value = PrefabObject(root, text, vt);
+                else if (element != null && typeof(Object).IsAssignableFrom(element))
                 {
-                    GameObject at = ChildAt(root, paths[i]);
-                    objects.SetValue(et == typeof(GameObject) ? (object)at : et == typeof(Transform) ? at.transform : at.GetComponent(et) ?? at.AddComponent(et), i);
+                    // a list of objects: their paths, separated by commas
+                    string[] paths = text.Split(',');
+                    Array items = Array.CreateInstance(element, paths.Length);
+                    for (int i = 0; i < paths.Length; i++) items.SetValue(PrefabObject(root, paths[i].Trim(), element), i);
+                    value = vt.IsArray ? (object)items : Activator.CreateInstance(vt, items);
                 }
-                v = vt.IsArray ? objects : objects.GetValue(0);
+                else if (vt == typeof(Vector2) || vt == typeof(Vector3) || vt == typeof(Vector4))
+                {
+                    float[] n = Array.ConvertAll(text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture));
+                    Array.Resize(ref n, 4);
+                    value = vt == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : vt == typeof(Vector3) ? (object)new Vector3(n[0], n[1], n[2]) : new Vector4(n[0], n[1], n[2], n[3]);
+                }
+                else if (vt.IsEnum) value = Enum.Parse(vt, text);
+                else value = Convert.ChangeType(text, vt, System.Globalization.CultureInfo.InvariantCulture);
+                if (f != null) f.SetValue(c, value);
+                else p.SetValue(c, value);
+                return;
             }
-            else if (vt.IsEnum) v = Enum.Parse(vt, value);
-            else v = Convert.ChangeType(value, vt, System.Globalization.CultureInfo.InvariantCulture);
-            if (f != null) f.SetValue(c, v);
-            else p.SetValue(c, v);
+            Debug.LogError("Prefab " + path + ": cannot set " + line);
         }
 
         static int Depth(string line) { return line.Substring(0, line.IndexOf(':')).Split('/').Length; }
