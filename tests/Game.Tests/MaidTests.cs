@@ -57,6 +57,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AdvancedStrengthenSpendsGoldForTheVipBonus()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.Alice.Info.profile.vip = 4; // a VIP of the level that strengthens further
+                var maids = game.EnterLobbyWithMaids(7003, 7001);
+                game.Do("click MenuLobby OnSoulUpgrade", "frames 5", "send MenuMaidStrengthen OnTargetClicked m_targetMaid");
+                game.Select(maids[0].id);
+                game.Do("send MenuMaidStrengthen OnMaterialClicked MenuMaidStrengthen/m_maidList/m_maidGrid/m_prototype#1");
+                game.Select(maids[1].id);
+                game.Do("send MenuMaidStrengthen OnMaidAdvancedStrengthen");
+                Assert.Equal("MAID_PromptAdvancedStrengthen", game.MessageBoxText);
+                game.Do("click MenuMessageBox OnOK");
+                Assert.True(game.RunUntil(() => Singleton<MenuStrengthenAnim>.ins.IsShown), "the strengthen animation plays");
+                Assert.Equal(120 - 1, game.Alice.Info.profile.gold);         // the gold cost of a rarity 1 material
+                Assert.Equal(150, maids[0].exp);                               // Anna's 100 and the VIP's half again
+                Assert.Equal(5000, game.Alice.Info.profile.money);
+            }
+        }
+
+        [Fact]
         public void StrengthenRefusesWithoutTargetOrMaterialAndWithTooLittleMoney()
         {
             using (TestGame game = new TestGame())
@@ -73,6 +94,8 @@ namespace Game.Tests
                 game.Select(maids[1].id);
                 game.Do("click MenuMaidStrengthen OnOK");
                 Assert.Equal("MAID_StrengthenMoneyNotEnough", game.TakeMessage());
+                game.Do("send MenuMaidStrengthen OnMaidAdvancedStrengthen");
+                Assert.Equal("MAID_StrengthenVIP", game.MessageBoxText);
                 Assert.Equal(2, game.Alice.Info.maidList.Count);
             }
         }
