@@ -305,11 +305,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GachaDrawsForATicketThenFreeOnceAndAsksToPayWithoutGold()
+        public void GachaDrawsForATicketFreeOnceAndForFriendPointsAndAsksToPayWithoutGold()
         {
             using (TestGame game = new TestGame())
             {
                 game.Alice.Info.profile.gachaticket = 1;
+                game.Alice.Info.profile.FP = 2000;
                 game.EnterLobbyWithMaids();
                 game.Do("click MenuLobby OnGacha", "frames 10", "send MenuGacha PickButtonRight");
                 Assert.Equal("GACHA_PayTips", game.MessageBoxText);
@@ -325,6 +326,12 @@ namespace Game.Tests
                 game.Do("frames 5", "send MenuGacha PickButton");
                 Assert.Equal("现在不能委托", game.TakeMessage());
                 Assert.Equal(2, game.Alice.Info.maidList.Count);
+
+                // ten draws for friend points: the friend hunter's rates give stars 1 and 2 only
+                game.Do("frames 5", "send MenuGacha PickButtonRight");
+                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 12), "ten maids for friend points");
+                Assert.Equal(0, game.Alice.Info.profile.FP);
+                Assert.All(game.Alice.Info.maidList.Skip(2), m => Assert.InRange(m.CachedConf.rarity, 1, 2));
             }
         }
 
