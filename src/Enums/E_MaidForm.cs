@@ -1,9 +1,10 @@
 /// <summary>
-/// A maid's form, the index of her picture (MaidConfigure.GetSpriteName): the first set is the completed form.
+/// A maid's form, the index of her picture (MaidConfigure.GetSpriteName): a new maid is in the normal form (0, no
+/// voice), evolving raises it (the result screens show an evolution when the form grows).
 /// </summary>
 public enum E_MaidForm
 {
-    Completed = 0,
+    Normal = 0,
     Evolved = 1,
-    Normal = 2,
+    Completed = 2,
 }

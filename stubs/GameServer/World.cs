@@ -51,6 +51,12 @@ namespace GameServer
                 object list;
                 if (seed.TryGetValue("maids", out list))
                     foreach (object configid in (JsonArray)list) AddMaid(p, Convert.ToInt32(configid));
+                if (seed.TryGetValue("formation", out list)) // the seeded maids in the formation (1-based, 0 empty); the first is captain
+                {
+                    long[] f = p.Info.profile.formation;
+                    for (int i = 0; i < ((JsonArray)list).Count && i < f.Length; i++) { int k = Convert.ToInt32(((JsonArray)list)[i]); f[i] = k > 0 ? p.Info.maidList[k - 1].id : 0; }
+                    p.Info.profile.captain = f[0];
+                }
                 if (seed.TryGetValue("items", out list))
                     foreach (object item in (JsonArray)list)
                         AddItem(p, Routes.Int((JsonObject)item, "configid"), Routes.Int((JsonObject)item, "amount", 1));

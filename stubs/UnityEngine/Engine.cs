@@ -464,6 +464,7 @@ namespace UnityEngine
             {
                 if (!IsSerialized(f)) continue;
                 Type ft = f.FieldType;
+                if (ft.IsArray && WireArray(c, f)) continue;
                 bool isGo = ft == typeof(GameObject);
                 if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft == typeof(Component))) continue;
                 if (f.GetValue(c) != null) continue;
@@ -486,6 +487,39 @@ namespace UnityEngine
                 else if (ft == typeof(Transform)) f.SetValue(c, child.m_transform);
                 else f.SetValue(c, child.GetComponent(ft) ?? child.AddComponent(ft));
             }
+        }
+
+        /// <summary>An empty array field of components or GameObjects is filled, in order, from the objects below named
+        /// FIELD[0], FIELD[1], ... (as the prefab's child lines name them); false where there are none.</summary>
+        static bool WireArray(Component c, FieldInfo f)
+        {
+            Type et = f.FieldType.GetElementType();
+            if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return false;
+            Array old = f.GetValue(c) as Array;
+            if (old != null && old.Length > 0) return true;
+            List<object> found = new List<object>();
+            for (int i = 0; ; i++)
+            {
+                Transform t = FindBelow(c.transform, f.Name + "[" + i + "]");
+                if (t == null) break;
+                found.Add(et == typeof(GameObject) ? (object)t.gameObject : et == typeof(Transform) ? t : (object)(t.gameObject.GetComponent(et) ?? (et.IsAbstract ? null : t.gameObject.AddComponent(et))));
+            }
+            if (found.Count == 0) return false;
+            Array arr = Array.CreateInstance(et, found.Count);
+            for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
+            f.SetValue(c, arr);
+            return true;
+        }
+
+        static Transform FindBelow(Transform t, string name)
+        {
+            foreach (Transform child in t.m_children)
+            {
+                if (child.gameObject.name == name) return child;
+                Transform deeper = FindBelow(child, name);
+                if (deeper != null) return deeper;
+            }
+            return null;
         }
 
         /// <summary>Instantiate: the serialized fields of a script go to its copy, references into the copied

@@ -98,6 +98,8 @@ namespace UnityEngine
             List<string> lines = new List<string>(children);
             lines.Sort((a, b) => Depth(b).CompareTo(Depth(a)));
             lines.AddRange(roots);
+            // "path: Component.field = value" lines set a serialized field of a component the prefab carries
+            List<KeyValuePair<GameObject, string>> values = new List<KeyValuePair<GameObject, string>>();
             foreach (string entry in lines)
             {
                 string line = entry;
@@ -108,6 +110,7 @@ namespace UnityEngine
                     target = ChildAt(go, line.Substring(0, colon).Trim());
                     line = line.Substring(colon + 1);
                 }
+                if (line.IndexOf('=') >= 0) { values.Add(new KeyValuePair<GameObject, string>(target, line)); continue; }
                 foreach (string part in line.Split(','))
                 {
                     string typeName = part.Trim();
@@ -116,6 +119,20 @@ namespace UnityEngine
                     if (t == null) { Debug.LogError("Prefab " + path + ": no component named " + typeName); continue; }
                     if (target.GetComponent(t) == null) target.AddComponent(t);
                 }
+            }
+            foreach (KeyValuePair<GameObject, string> v in values)
+            {
+                int eq = v.Value.IndexOf('=');
+                string member = v.Value.Substring(0, eq).Trim(), text = v.Value.Substring(eq + 1).Trim();
+                int dot = member.LastIndexOf('.');
+                Type t = Engine.FindType(member.Substring(0, dot).Trim());
+                Component c = t == null ? null : v.Key.GetComponent(t);
+                System.Reflection.FieldInfo f = c == null ? null : t.GetField(member.Substring(dot + 1).Trim());
+                if (f == null) { Debug.LogError("Prefab " + path + ": no field " + member); continue; }
+                // serialized data (lists, arrays, [Serializable] classes) is written as JSON, plain values as they are
+                f.SetValue(c, text.StartsWith("[") || text.StartsWith("{")
+                    ? System.Text.Json.JsonSerializer.Deserialize(text, f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true })
+                    : Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
             return go;
         }

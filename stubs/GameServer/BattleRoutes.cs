@@ -1,0 +1,199 @@
+// Stand-in game server: the battles. A battle request brings the player's formation and names the enemy; the
+// server builds both teams (the player's maids from its state, the enemy from the configure tables or another
+// player), computes the battle with the game's own engine (JFBattle), applies the result to the player, pushes the
+// change (onPlayerChange) and then the battle log (onResultOneBattle) the client replays.
+using System;
+using System.Collections.Generic;
+using SimpleJson;
+
+namespace GameServer
+{
+    public static partial class Routes
+    {
+        /// <summary>Error codes of the battle routes (the client shows the text ERR_code).</summary>
+        public const int ERR_EMPTY_FORMATION = 8001, ERR_NO_SUCH_BATTLE = 8002, ERR_NO_SUCH_MAID = 8003;
+
+        static readonly Random s_battleSeeds = new Random();
+
+        /// <summary>The player's side from the request's formation ([{maidid, pos}]): their own maids at those
+        /// places, the captain as leader; null (and the error code) when it names nobody or a maid they lack.</summary>
+        static List<BattleUnit> FormationUnits(PlayerState p, JsonObject msg, out int error)
+        {
+            error = 0;
+            List<BattleUnit> units = new List<BattleUnit>();
+            object f;
+            JsonArray formation = msg.TryGetValue("formation", out f) ? f as JsonArray : null;
+            if (formation != null)
+                foreach (object o in formation)
+                {
+                    JsonObject node = o as JsonObject;
+                    if (node == null) continue;
+                    long maidId = Long(node, "maidid");
+                    MaidInfo maid = p.Info.maidList.Find(x => x.id == maidId);
+                    if (maid == null) { error = ERR_NO_SUCH_MAID; return null; }
+                    E_BattleUnitType attr = maid.id == p.Info.profile.captain ? E_BattleUnitType.Leader : E_BattleUnitType.None;
+                    units.Add(maid.GetBattleUnit((int)maid.id, 0, Int(node, "pos"), attr));
+                }
+            if (units.Count == 0) { error = ERR_EMPTY_FORMATION; return null; }
+            if (!units.Exists(x => x.HasAttribute(E_BattleUnitType.Leader))) units[0].m_attribute |= (int)E_BattleUnitType.Leader;
+            return units;
+        }
+
+        /// <summary>The enemy NPCs of a battle, at places 1..5 of team 2, as BattleProxy shows them.</summary>
+        static List<BattleUnit> NpcUnits(StaticConfigure conf, int[] npcIds)
+        {
+            List<BattleUnit> npcs = new List<BattleUnit>();
+            for (int i = 0; i < npcIds.Length; i++)
+            {
+                int id = npcIds[i];
+                NPCConfigure npc = Array.Find(conf.battlenpcs, x => x.id == id);
+                if (npc != null) npcs.Add(npc.GetBattleUnit(i + 5, 1, i + 1, E_BattleUnitType.NPC));
+            }
+            return npcs;
+        }
+
+        /// <summary>Computes the battle with the game's engine, as the client does in local mode.</summary>
+        public static BattleLog Fight(PlayerState p, List<BattleUnit> team1, List<BattleUnit> team2)
+        {
+            BattleLog log = new BattleLog
+            {
+                m_init = new BattleInitInfo
+                {
+                    m_randomSeed = s_battleSeeds.Next(0, int.MaxValue),
+                    m_team1Init = new BattleInitTeam(),
+                    m_team2Init = new BattleInitTeam(),
+                    m_playerLv = p.Info.profile.lv,
+                    m_playerExp = p.Info.profile.exp,
+                },
+            };
+            log.m_init.m_team1Init.SetFighters(team1);
+            log.m_init.m_team2Init.SetFighters(team2);
+            JFBattle battle = new JFBattle();
+            battle.Init(log.m_init);
+            battle.DoBattle(log);
+            log.m_init.Init();
+            return log;
+        }
+
+        /// <summary>A won battle's rewards: experience to the player and each maid that fought, money and items.
+        /// Fills the result and the change the client gets.</summary>
+        static RespPlayerChange Reward(World world, PlayerState p, BattleLog log, List<BattleUnit> team1, int exp, int money, List<int> items)
+        {
+            BattleResult r = log.m_battleResult;
+            ProfileInfo profile = p.Info.profile;
+            RespPlayerChange change = new RespPlayerChange { profile = new RespProfileChange() };
+            r.m_experience = exp;
+            r.m_money = money;
+            r.m_getItems = items.ToArray();
+            profile.exp += exp;
+            profile.lv = Math.Max(profile.lv, PlayerInfo.GetLevelByExp(profile.exp));
+            profile.money += money;
+            change.profile.exp = profile.exp;
+            change.profile.lv = profile.lv;
+            change.profile.money = profile.money;
+            List<RespMaidChange> maids = new List<RespMaidChange>();
+            foreach (BattleUnit u in team1)
+            {
+                if (u.HasAttribute(E_BattleUnitType.NPC | E_BattleUnitType.Assist)) continue;
+                MaidInfo maid = p.Info.maidList.Find(x => x.id == u.m_guid);
+                if (maid == null) continue;
+                maid.AddExp(exp);
+                maids.Add(new RespMaidChange { id = maid.id, configid = maid.configid, lv = maid.lv, exp = maid.exp, form = maid.form });
+            }
+            change.maids_mod = maids.ToArray();
+            List<RespItemChange> changed = new List<RespItemChange>();
+            foreach (int id in items)
+            {
+                ItemInfo item = world.AddItem(p, id, 1);
+                changed.RemoveAll(x => x.configid == id);
+                changed.Add(new RespItemChange { configid = id, amount = item.amount });
+            }
+            change.items_mod = changed.ToArray();
+            return change;
+        }
+
+        /// <summary>Sends the change and then the battle log.</summary>
+        static void PushBattle(Session s, BattleLog log, RespPlayerChange change)
+        {
+            if (change != null) s.Push("onPlayerChange", World.ToJson(change));
+            s.Push("onResultOneBattle", World.ToJson(log));
+        }
+
+        static JsonObject PushError(Session s, string route, int code)
+        {
+            s.Push(route, new JsonObject { { "_c", code } });
+            return null;
+        }
+
+        /// <summary>A stage battle against the NPCs of pveBattles[enemy_id], with an NPC helper or none.</summary>
+        static JsonObject PveBattle(World world, Session s, JsonObject msg)
+        {
+            PlayerState p = s.Player;
+            int error;
+            List<BattleUnit> team1 = FormationUnits(p, msg, out error);
+            if (team1 == null) return PushError(s, "onResultOneBattle", error);
+            int battleId = Int(msg, "enemy_id");
+            PVEBattleConfigure conf = Array.Find(world.Configure.pveBattles, x => x.id == battleId);
+            if (conf == null) return PushError(s, "onResultOneBattle", ERR_NO_SUCH_BATTLE);
+            List<BattleUnit> team2 = NpcUnits(world.Configure, new[] { conf.battleNPC1, conf.battleNPC2, conf.battleNPC3, conf.battleNPC4, conf.battleNPC5 });
+            int helper = Int(msg, "friend_npcid");
+            NPCConfigure helperConf = Array.Find(world.Configure.battlenpcs, x => x.id == helper);
+            if (helperConf != null)
+            {
+                BattleUnit assist = helperConf.GetBattleUnit(-1, 0, Int(msg, "friend_npcpos"), E_BattleUnitType.NPC | E_BattleUnitType.Assist);
+                team1.RemoveAll(x => x.m_position == assist.m_position);
+                team1.Add(assist);
+            }
+            BattleLog log = Fight(p, team1, team2);
+            RespPlayerChange change = null;
+            if (log.IsVictory())
+            {
+                int exp = 0, money = 0;
+                List<int> items = new List<int>();
+                List<int> caught = new List<int>();
+                foreach (BattleUnit u in team2)
+                {
+                    NPCConfigure npc = Array.Find(world.Configure.battlenpcs, x => x.id == u.m_cardID);
+                    exp += npc.exp;
+                    money += npc.money;
+                    if (npc.drop1 > 0) items.Add(npc.drop1);
+                    if (npc.dropNPCid1 > 0) caught.Add(npc.dropNPCid1);
+                }
+                change = Reward(world, p, log, team1, exp, money, items);
+                log.m_battleResult.m_getMaids = caught.ToArray();
+                p.LastCatchable = caught;
+            }
+            PushBattle(s, log, change);
+            return null;
+        }
+
+        static void RegisterBattle(Server server)
+        {
+            World world = server.World;
+
+            server.On("area.fightHandler.requestOneBattleNPCHelp", (s, msg) => PveBattle(world, s, msg));
+            server.On("area.fightHandler.requestOneBattleMaidHelp", (s, msg) => PveBattle(world, s, msg));
+
+            // the player's details shown beside the battle (name, level, signature)
+            server.On("area.playerHandler.getPlayerDetails", (s, msg) =>
+            {
+                PlayerState target = world.FindById(Long(msg, "playerid")) ?? s.Player;
+                s.Push("onPlayerDetails", PlayerDetailsOf(target));
+                return null;
+            });
+        }
+
+        static JsonObject PlayerDetailsOf(PlayerState p)
+        {
+            return new JsonObject { { "tsukkomi", p.Tsukkomi ?? string.Empty }, { "signature", p.Tsukkomi ?? string.Empty } };
+        }
+    }
+
+    public partial class PlayerState
+    {
+        /// <summary>The maids the last won stage battle let the player catch.</summary>
+        public List<int> LastCatchable = new List<int>();
+        /// <summary>The player's battle line that others see (area.playerHandler.getTsukkomi).</summary>
+        public string Tsukkomi;
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BattleTests
+    {
+        [Fact]
+        public void StageBattleIsFoughtOnTheServerReplayedAndRewarded()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobby("battler");
+                BattleLog finished = null;
+                BattleProxy.StartPVEBattle(8201, log => finished = log, E_BattleAssistType.NPC, 0);
+                Assert.True(game.RunUntil(() => Singleton<MenuBattlePrepare>.ins.IsShown), "the prepare screen opens");
+                game.DragMaid(1, 4);
+                game.FightFromPrepare();
+                Assert.True(game.RunUntil(() => Singleton<MenuBattle>.ins.IsShown), "the replay starts");
+                BattleUnit leader = Singleton<MenuBattlePrepare>.ins.m_battleLog.m_init.Team1Units.Find(x => x.m_cardID == 8001);
+                Assert.Equal(4, leader.m_position);
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the result shows");
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbCount \"x120\"")), "the money won is shown");
+                Assert.Contains("m_lbName \"item_8601\"", game.Screen);
+                PlayerState p = game.Server.World.Find("battler");
+                Assert.Equal(3120, p.Info.profile.money);
+                Assert.Equal(3120, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
+                Assert.Equal(2, Singleton<PlayerInfoManager>.ins.LocalPlayer.maidList[0].lv);
+                game.Do("click MenuBattleResultPVE OnOK");
+                Assert.True(game.TapThroughLevelUps(() => finished != null), "the battle ends back where it began");
+                Assert.True(finished.IsVictory());
+            }
+        }
+    }
+}
