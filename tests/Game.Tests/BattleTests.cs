@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using GameServer;
 using Xunit;
 
@@ -30,6 +31,27 @@ namespace Game.Tests
                 game.Do("click MenuBattleResultPVE OnOK");
                 Assert.True(game.TapThroughLevelUps(() => finished != null), "the battle ends back where it began");
                 Assert.True(finished.IsVictory());
+            }
+        }
+    
+        [Fact]
+        public void ReplayPlaysEveryKindOfAttackToTheEnd()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobby("battler");
+                // gunner (bullet, fire-ball skill), sorcerer (team particle), vampire (absorb), swordswoman (attacks in a row)
+                BattleLog log = TestGame.LocalBattle(7, new[] { 8104, 8105, 8106, 8107 }, new[] { 8101, 8102, 8103 });
+                List<E_BattleAction> kinds = log.m_roundList.ConvertAll(r => r.m_actionList).SelectMany(x => x).Select(a => a.Action).Distinct().ToList();
+                Assert.Contains(E_BattleAction.Skill, kinds);
+                Assert.Contains(E_BattleAction.Effect, kinds);
+                BattleView.Play(log);
+                Assert.True(game.RunUntil(() => Singleton<MenuBattle>.ins.IsShown), "the replay starts");
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 12000), "the replay reaches the result");
+                BattleRound last = log.m_roundList[log.m_roundList.Count - 1];
+                List<BattleUnit> foes = log.m_init.Team2Units;
+                for (int i = 0; i < foes.Count; i++) Assert.Equal(last.m_curTeam2HPs[i], System.Math.Max(0, foes[i].GetState<BUS_Replay>().CurHealth));
+                Assert.Contains("m_lbRound \"" + log.m_roundList.Count + "/10\"", game.Screen);
             }
         }
     }

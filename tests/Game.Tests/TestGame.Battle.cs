@@ -32,6 +32,27 @@ namespace Game.Tests
             Do("frames 30");
         }
 
+        /// <summary>A battle of table NPCs computed here with the game's engine, as the client does in local mode.</summary>
+        public static BattleLog LocalBattle(int seed, int[] team1, int[] team2)
+        {
+            BattleLog log = new BattleLog { m_init = new BattleInitInfo { m_randomSeed = seed, m_team1Init = new BattleInitTeam(), m_team2Init = new BattleInitTeam() } };
+            log.m_init.m_team1Init.SetFighters(Npcs(team1, 0));
+            log.m_init.m_team2Init.SetFighters(Npcs(team2, 1));
+            JFBattle battle = new JFBattle();
+            battle.Init(log.m_init);
+            battle.DoBattle(log);
+            log.m_init.Init();
+            return log;
+        }
+
+        static System.Collections.Generic.List<BattleUnit> Npcs(int[] ids, int team)
+        {
+            System.Collections.Generic.List<BattleUnit> units = new System.Collections.Generic.List<BattleUnit>();
+            for (int i = 0; i < ids.Length; i++)
+                units.Add(StaticConfigure.ins.battlenpcs.Find(x => x.id == ids[i]).GetBattleUnit(team * 5 + i, team, i + 1, E_BattleUnitType.NPC));
+            return units;
+        }
+
         /// <summary>Taps through the level-up screens after a battle until the condition holds.</summary>
         public bool TapThroughLevelUps(System.Func<bool> until)
         {
