@@ -11,7 +11,9 @@ namespace GameServer
     public static partial class Routes
     {
         /// <summary>Error codes of the battle routes (the client shows the text ERR_code).</summary>
-        public const int ERR_EMPTY_FORMATION = 8001, ERR_NO_SUCH_BATTLE = 8002, ERR_NO_SUCH_MAID = 8003;
+        public const int ERR_EMPTY_FORMATION = 8001, ERR_NO_SUCH_BATTLE = 8002, ERR_NO_SUCH_MAID = 8003, ERR_NOT_ENOUGH_MONEY = 8004;
+        /// <summary>The PVP score a won fight adds.</summary>
+        const int PVP_SCORE_WIN = 10;
 
         static readonly Random s_battleSeeds = new Random();
 
@@ -167,9 +169,110 @@ namespace GameServer
             return null;
         }
 
+        /// <summary>The player's front maids (the formation's first four) as the PVP entity others fight.</summary>
+        static JsonObject PvpEntityOf(PlayerState p, int chipId)
+        {
+            JsonObject e = new JsonObject { { "nDBID", p.Info.id }, { "nLv", p.Info.profile.lv }, { "sName", p.Info.profile.name }, { "nChipID", chipId },
+                { "nMaidNPC", 0 }, { "nMaidNPC_succeed", 0 }, { "nMaidNPC_failed", 0 }, { "nMaidNPC_times", 0 } };
+            List<MaidInfo> maids = p.Info.GetFrontMaids(E_FormationCategory.Explore);
+            for (int i = 0; i < 4; i++)
+            {
+                MaidInfo m = i < maids.Count ? maids[i] : null;
+                e["nMaidID" + i] = m == null ? 0 : m.configid;
+                e["nMaidLv" + i] = m == null ? 0 : m.lv;
+                e["nMaidForm" + i] = m == null ? 0 : m.form;
+                e["nMaidSCCount" + i] = m == null ? 0 : m.SCCount;
+            }
+            return e;
+        }
+
+        /// <summary>The opponents for a chip: the other players with maids in their formation.</summary>
+        static JsonArray PvpEntities(World world, PlayerState self, int chipId)
+        {
+            JsonArray list = new JsonArray();
+            foreach (PlayerState other in world.Players)
+                if (other != self && other.Info.GetFrontMaids(E_FormationCategory.Explore).Count > 0 && list.Count < 5)
+                    list.Add(PvpEntityOf(other, chipId));
+            return list;
+        }
+
+        /// <summary>A fight against another player's front maids: it costs the match money of the player's level; a
+        /// win takes one piece of the chip fought for and raises the PVP score.</summary>
+        static JsonObject PvpBattle(World world, Session s, JsonObject msg)
+        {
+            PlayerState p = s.Player;
+            int error;
+            List<BattleUnit> team1 = FormationUnits(p, msg, out error);
+            if (team1 == null) return PushError(s, "onResultOneBattle", error);
+            PlayerState enemy = world.FindById(Long(msg, "enemy_player_id"));
+            if (enemy == null) return PushError(s, "onResultOneBattle", ERR_NO_SUCH_BATTLE);
+            List<BattleUnit> team2 = new List<BattleUnit>();
+            List<MaidInfo> foes = enemy.Info.GetFrontMaids(E_FormationCategory.Explore);
+            for (int i = 0; i < foes.Count; i++)
+                team2.Add(foes[i].GetBattleUnit((int)foes[i].id, 1, i + 1, i == 0 ? E_BattleUnitType.Leader : E_BattleUnitType.None));
+            if (team2.Count == 0) return PushError(s, "onResultOneBattle", ERR_NO_SUCH_BATTLE);
+            ProfileInfo profile = p.Info.profile;
+            int cost = PlayerInfo.GetPVPCostByLevel(profile.lv);
+            if (profile.money < cost) return PushError(s, "onResultOneBattle", ERR_NOT_ENOUGH_MONEY);
+            BattleLog log = Fight(p, team1, team2);
+            profile.money -= cost;
+            RespPlayerChange change = new RespPlayerChange { profile = new RespProfileChange { money = profile.money } };
+            if (log.IsVictory())
+            {
+                int chipId = p.PvpChip;
+                profile.pkWin++;
+                p.Info.pvp_score += PVP_SCORE_WIN;
+                ChipInfo chip = p.Info.chipList.Find(x => x.configid == chipId);
+                if (chip == null) p.Info.chipList.Add(chip = new ChipInfo { configid = chipId });
+                chip.amount++;
+                log.m_battleResult.m_soulFragment = new[] { chipId };
+                log.m_battleResult.m_pvpScore = p.Info.pvp_score;
+                change.chips_mod = new[] { new RespChipChange { configid = chipId, amount = chip.amount } };
+                change.pvp_score = p.Info.pvp_score;
+            }
+            else profile.pkLose++;
+            change.profile.pkWin = profile.pkWin;
+            change.profile.pkLose = profile.pkLose;
+            PushBattle(s, log, change);
+            return null;
+        }
+
         static void RegisterBattle(Server server)
         {
             World world = server.World;
+
+            server.On("area.fightHandler.requestOneBattlePvP", (s, msg) => PvpBattle(world, s, msg));
+
+            // the PVP menu: the player's chips and score
+            server.On("area.pvpHandler.getChipsInfo", (s, msg) =>
+            {
+                JsonArray chips = new JsonArray();
+                foreach (ChipInfo c in s.Player.Info.chipList) chips.Add(World.ToJson(c));
+                s.Push("onGetChipsInfo", new JsonObject { { "chips", chips }, { "nScore", s.Player.Info.pvp_score } });
+                return null;
+            });
+
+            // opponents for the chip the player chose
+            server.On("area.pvpHandler.searchPlayerByPVP", (s, msg) =>
+            {
+                s.Player.PvpChip = Int(msg, "nChipID");
+                s.Push("onSearchPlayerPVP", new JsonObject { { "pvpEntities", PvpEntities(world, s.Player, s.Player.PvpChip) } });
+                return null;
+            });
+            server.On("area.pvpHandler.refreshPVPEntity", (s, msg) =>
+            {
+                s.Push("onRefreshPVPEntity", new JsonObject { { "pvpEntities", PvpEntities(world, s.Player, s.Player.PvpChip) } });
+                return null;
+            });
+
+            // the opponent's battle line
+            server.On("area.playerHandler.getTsukkomi", (s, msg) =>
+            {
+                PlayerState target = world.FindById(Long(msg, "nID"));
+                if (target == null) return PushError(s, "onGetTsukkomi", ERR_NO_SUCH_BATTLE);
+                s.Push("onGetTsukkomi", new JsonObject { { "id", target.Info.id }, { "tsukkomi", target.Tsukkomi ?? string.Empty } });
+                return null;
+            });
 
             server.On("area.fightHandler.requestOneBattleNPCHelp", (s, msg) => PveBattle(world, s, msg));
             server.On("area.fightHandler.requestOneBattleMaidHelp", (s, msg) => PveBattle(world, s, msg));
@@ -195,5 +298,7 @@ namespace GameServer
         public List<int> LastCatchable = new List<int>();
         /// <summary>The player's battle line that others see (area.playerHandler.getTsukkomi).</summary>
         public string Tsukkomi;
+        /// <summary>The chip the player searched opponents for (area.pvpHandler.searchPlayerByPVP).</summary>
+        public int PvpChip;
     }
 }

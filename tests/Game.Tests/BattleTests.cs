@@ -54,5 +54,31 @@ namespace Game.Tests
                 Assert.Contains("m_lbRound \"" + log.m_roundList.Count + "/10\"", game.Screen);
             }
         }
+    
+        [Fact]
+        public void PvpFightFromTheLobbyAgainstAnotherPlayersMaids()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobby("battler");
+                game.Do("click MenuLobby OnBattle");
+                Assert.True(game.RunUntil(() => Singleton<MenuPVP>.ins.IsShown), "the PVP menu opens");
+                game.Do("frames 5", "click MenuPVP OnSearch");
+                game.FightFromPrepare();
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVP>.ins.IsShown, 12000), "the PVP result shows");
+                BattleLog log = Singleton<MenuBattlePrepare>.ins.m_battleLog;
+                Assert.Equal(new[] { 8002, 8003 }, log.m_init.Team2Units.ConvertAll(u => u.m_cardID).ToArray());
+                PlayerState p = game.Server.World.Find("battler");
+                Assert.Equal(3000 - 1, p.Info.profile.money);
+                if (log.IsVictory())
+                {
+                    Assert.Equal(1, p.Info.chipList.Find(c => c.configid == 8701).amount);
+                    Assert.Contains("战胜了Rival", game.Screen);
+                }
+                else Assert.Contains("败给了Rival", game.Screen);
+                game.Do("frames 60", "click MenuBattleResultPVP OnOK");
+                Assert.True(game.RunUntil(() => !Singleton<MenuBattle>.ins.IsShown && Singleton<MenuPVP>.ins.IsShown), "back on the PVP menu");
+            }
+        }
     }
 }
