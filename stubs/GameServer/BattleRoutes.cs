@@ -237,9 +237,56 @@ namespace GameServer
             return null;
         }
 
+        /// <summary>A tower node's battle against the NPCs of towerBattles[enemy_id], with the tower formation. Maids
+        /// that fall stay dead in the tower; a win moves the tower on to its next node and adds the NPCs' experience
+        /// to the day's tower score. A quick battle is fought the same way and only shown as its result.</summary>
+        static JsonObject TowerBattle(World world, Session s, JsonObject msg)
+        {
+            PlayerState p = s.Player;
+            int error;
+            List<BattleUnit> team1 = FormationUnits(p, msg, out error);
+            if (team1 == null) return PushError(s, "onResultOneBattle", error);
+            int battleId = Int(msg, "enemy_id"), towerId = Int(msg, "towerid");
+            PVEBattleTowerConfigure conf = Array.Find(world.Configure.towerBattles, x => x.id == battleId);
+            TowerInfo tower = Array.Find(p.Info.towerInfo, x => x.towerid == towerId);
+            if (conf == null || tower == null) return PushError(s, "onResultOneBattle", ERR_NO_SUCH_BATTLE);
+            List<BattleUnit> team2 = NpcUnits(world.Configure, new[] { conf.battleNPC1, conf.battleNPC2, conf.battleNPC3, conf.battleNPC4, conf.battleNPC5 });
+            BattleLog log = Fight(p, team1, team2);
+            log.m_battleResult.m_quickBattle = Int(msg, "quick_battle");
+            BattleRound last = log.m_roundList[log.m_roundList.Count - 1];
+            List<int> dead = new List<int>();
+            List<RespMaidChange> maids = new List<RespMaidChange>();
+            List<BattleUnit> fighters = log.m_init.Team1Units;
+            for (int i = 0; i < fighters.Count; i++)
+            {
+                if (last.m_curTeam1HPs[i] > 0) continue;
+                dead.Add(fighters[i].m_position - 1);
+                BattleUnit u = team1.Find(x => x.m_position == fighters[i].m_position);
+                MaidInfo maid = p.Info.maidList.Find(x => x.id == u.m_guid);
+                maid.towerDead = 1;
+                maids.Add(new RespMaidChange { id = maid.id, towerDead = 1 });
+            }
+            log.m_battleResult.m_deadMaids = dead.ToArray();
+            if (log.IsVictory())
+            {
+                int score = 0;
+                foreach (BattleUnit u in team2) score += Array.Find(world.Configure.battlenpcs, x => x.id == u.m_cardID).exp;
+                tower.state_record = tower.state;
+                tower.state++;
+                tower.once_score += score;
+                log.m_battleResult.m_towerScore = score;
+            }
+            s.Push("onPlayerChange", World.ToJson(new RespPlayerChange { maids_mod = maids.ToArray() }));
+            s.Push("onTowerChange", World.ToJson(new TowerInfoArray { towerInfoArray = p.Info.towerInfo }));
+            PushBattle(s, log, null);
+            return null;
+        }
+
         static void RegisterBattle(Server server)
         {
             World world = server.World;
+
+            server.On("area.towerHandler.requestOneBattleTower", (s, msg) => TowerBattle(world, s, msg));
 
             server.On("area.fightHandler.requestOneBattlePvP", (s, msg) => PvpBattle(world, s, msg));
 

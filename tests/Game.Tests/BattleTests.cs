@@ -80,5 +80,25 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => !Singleton<MenuBattle>.ins.IsShown && Singleton<MenuPVP>.ins.IsShown), "back on the PVP menu");
             }
         }
+    
+        [Fact]
+        public void TowerQuickBattleGoesStraightToTheResultAndMovesTheTowerOn()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState p = game.PrepareTower("battler");
+                game.EnterLobby("battler");
+                BattleLog finished = null;
+                TowerInfo tower = Singleton<PlayerInfoManager>.ins.LocalPlayer.towerInfo[0];
+                BattleProxy.StartTowerBattle(8801, 1, tower, log => finished = log);
+                game.FightFromPrepare();
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 3000), "the result shows");
+                Assert.False(Singleton<MenuBattle>.ins.IsShown);
+                Assert.Equal(2, p.Info.towerInfo[0].state);
+                Assert.Equal(80, p.Info.towerInfo[0].once_score);
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbCount \"x80\"")), "the tower score is shown");
+                Assert.Equal(2, Singleton<PlayerInfoManager>.ins.TowerEngine.GetTowerInfo(1).state);
+            }
+        }
     }
 }

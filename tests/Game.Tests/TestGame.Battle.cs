@@ -53,6 +53,17 @@ namespace Game.Tests
             return units;
         }
 
+        /// <summary>Gives the seeded player a tower (id 1, first node) and puts the maids of the explore formation
+        /// into the tower formation, on the server before logging in.</summary>
+        public GameServer.PlayerState PrepareTower(string user)
+        {
+            GameServer.PlayerState p = Server.World.Find(user);
+            p.Info.profile.tower_formation = (long[])p.Info.profile.formation.Clone();
+            p.Info.profile.tower_captain = p.Info.profile.captain;
+            p.Info.towerInfo = new[] { new TowerInfo { towerid = 1, level = 1, state = 1 } };
+            return p;
+        }
+
         /// <summary>Taps through the level-up screens after a battle until the condition holds.</summary>
         public bool TapThroughLevelUps(System.Func<bool> until)
         {
