@@ -11,7 +11,7 @@ namespace GameServer
     public static partial class Routes
     {
         /// <summary>Error codes of the battle routes (the client shows the text ERR_code).</summary>
-        public const int ERR_EMPTY_FORMATION = 8001, ERR_NO_SUCH_BATTLE = 8002, ERR_NO_SUCH_MAID = 8003, ERR_NOT_ENOUGH_MONEY = 8004;
+        public const int ERR_EMPTY_FORMATION = 8001, ERR_NO_SUCH_BATTLE = 8002, ERR_NO_SUCH_MAID = 8003, ERR_NOT_ENOUGH_MONEY = 8004, ERR_NO_SUCH_ITEM = 8005;
         /// <summary>The PVP score a won fight adds.</summary>
         const int PVP_SCORE_WIN = 10;
 
@@ -282,9 +282,73 @@ namespace GameServer
             return null;
         }
 
+        /// <summary>A fight against the social boss another player found (enemy_player_id) at its level: the boss and
+        /// its clones from assistBossConfigure. A win defeats the boss and gives its gift boxes (the items whose arg1 names
+        /// the boss), which the player opens on the result screen (area.playerHandler.useItem).</summary>
+        static JsonObject BossBattle(World world, Session s, JsonObject msg)
+        {
+            PlayerState p = s.Player;
+            int error;
+            List<BattleUnit> team1 = FormationUnits(p, msg, out error);
+            if (team1 == null) return PushError(s, "onResultOneBattle", error);
+            PlayerState owner = world.FindById(Long(msg, "enemy_player_id"));
+            AssistBossInfo boss = owner == null ? null : owner.SocialBoss;
+            if (boss == null || boss.nState != 0) return PushError(s, "onResultOneBattle", ERR_NO_SUCH_BATTLE);
+            int lv = Int(msg, "enemy_boss_lv", boss.nLv);
+            List<BattleUnit> team2 = new List<BattleUnit>();
+            int[] ids = { boss.nBossID, boss.nCloneID0, boss.nCloneID1, boss.nCloneID2, boss.nCloneID3 };
+            for (int i = 0; i < ids.Length; i++)
+            {
+                AssistBossConfigure conf = Array.Find(world.Configure.assistBossConfigure, x => x.id == ids[i]);
+                if (conf != null) team2.Add(conf.GetBattleUnit(i + 5, 1, i + 1, E_BattleUnitType.NPC, lv));
+            }
+            BattleLog log = Fight(p, team1, team2);
+            log.m_battleType = E_BattleType.Boss;
+            RespPlayerChange change = null;
+            if (log.IsVictory())
+            {
+                boss.nState = 1;
+                List<int> gifts = new List<int>();
+                foreach (BattleUnit u in team2)
+                    foreach (ItemConfigure item in world.Configure.items)
+                        if (item.arg1 == u.m_cardID) gifts.Add((int)item.ItemId);
+                change = Reward(world, p, log, team1, 0, 0, gifts);
+            }
+            PushBattle(s, log, change);
+            return null;
+        }
+
+        /// <summary>Opens items that are boxes (a boxConfig row of that id): each item of the box is added in its
+        /// quantity, the box is used up.</summary>
+        static JsonObject UseItem(World world, Session s, JsonObject msg)
+        {
+            PlayerState p = s.Player;
+            int id = Int(msg, "itemID"), count = Int(msg, "count", 1);
+            ItemInfo box = p.Info.itemList.Find(x => x.configid == id);
+            BoxConfigure conf = Array.Find(world.Configure.boxConfig, x => x.BoxId == id);
+            if (box == null || box.amount < count || count < 1 || conf == null) return PushError(s, "onPlayerChange", ERR_NO_SUCH_ITEM);
+            box.amount -= count;
+            List<RespItemChange> added = new List<RespItemChange>(), changed = new List<RespItemChange>();
+            int[,] contents = { { conf.item1, conf.item1Quantity }, { conf.item2, conf.item2Quantity }, { conf.item3, conf.item3Quantity },
+                                { conf.item4, conf.item4Quantity }, { conf.item5, conf.item5Quantity }, { conf.item6, conf.item6Quantity } };
+            for (int i = 0; i < contents.GetLength(0); i++)
+            {
+                if (contents[i, 0] <= 0 || contents[i, 1] <= 0) continue;
+                bool had = p.Info.itemList.Exists(x => x.configid == contents[i, 0]);
+                ItemInfo item = world.AddItem(p, contents[i, 0], contents[i, 1] * count);
+                (had ? changed : added).Add(new RespItemChange { configid = item.configid, amount = item.amount });
+            }
+            changed.Add(new RespItemChange { configid = id, amount = box.amount });
+            s.Push("onPlayerChange", World.ToJson(new RespPlayerChange { items_add = added.ToArray(), items_mod = changed.ToArray() }));
+            return null;
+        }
+
         static void RegisterBattle(Server server)
         {
             World world = server.World;
+
+            server.On("area.fightHandler.requestOneBattleSocialBoss", (s, msg) => BossBattle(world, s, msg));
+            server.On("area.playerHandler.useItem", (s, msg) => UseItem(world, s, msg));
 
             server.On("area.towerHandler.requestOneBattleTower", (s, msg) => TowerBattle(world, s, msg));
 
@@ -347,5 +411,7 @@ namespace GameServer
         public string Tsukkomi;
         /// <summary>The chip the player searched opponents for (area.pvpHandler.searchPlayerByPVP).</summary>
         public int PvpChip;
+        /// <summary>The social boss this player found (nState 0 while it lives), which others fight.</summary>
+        public AssistBossInfo SocialBoss;
     }
 }

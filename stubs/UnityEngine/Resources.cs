@@ -129,7 +129,14 @@ namespace UnityEngine
                 Component c = t == null ? null : v.Key.GetComponent(t);
                 System.Reflection.FieldInfo f = c == null ? null : t.GetField(member.Substring(dot + 1).Trim());
                 if (f == null) { Debug.LogError("Prefab " + path + ": no field " + member); continue; }
-                // serialized data (lists, arrays, [Serializable] classes) is written as JSON, plain values as they are
+                // a reference to an object of the prefab is its path from the root; serialized data (lists, arrays,
+                // [Serializable] classes) is written as JSON, plain values as they are
+                if (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))
+                {
+                    GameObject obj = ChildAt(go, text);
+                    f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)obj : (obj.GetComponent(f.FieldType) ?? obj.AddComponent(f.FieldType)));
+                    continue;
+                }
                 f.SetValue(c, text.StartsWith("[") || text.StartsWith("{")
                     ? System.Text.Json.JsonSerializer.Deserialize(text, f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true })
                     : Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));

@@ -100,5 +100,30 @@ namespace Game.Tests
                 Assert.Equal(2, Singleton<PlayerInfoManager>.ins.TowerEngine.GetTowerInfo(1).state);
             }
         }
+    
+        [Fact]
+        public void SocialBossIsBeatenAndItsGiftBoxOpened()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState rival = game.Server.World.Find("rival");
+                rival.SocialBoss = new AssistBossInfo { nPlayerID = (int)rival.Info.id, nLv = 3, nBossID = 8901, nCloneID0 = 8902, sPlayerName = "Rival" };
+                game.EnterLobby("battler");
+                BattleLog finished = null;
+                BattleProxy.StartBossBattle((int)rival.Info.id, 3, rival.SocialBoss, log => finished = log);
+                Assert.True(game.RunUntil(() => Singleton<MenuBattlePrepare>.ins.IsShown), "the prepare screen opens");
+                Assert.Equal(2, Singleton<MenuBattlePrepare>.ins.m_menuCtrl.m_units.FindAll(u => u.m_playerID == 1).Count);
+                game.FightFromPrepare();
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVBoss>.ins.IsShown, 12000), "the boss result shows");
+                Assert.True(Singleton<MenuBattlePrepare>.ins.m_battleLog.IsVictory());
+                Assert.Equal(1, rival.SocialBoss.nState);
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_giftTxt1 \"魔像的礼盒\"")), "the gift box is offered");
+                game.Do("click 8602");
+                Assert.True(game.RunUntil(() => game.Screen.Contains("lbl_countX \"x2\"")), "the box's contents are shown");
+                PlayerState p = game.Server.World.Find("battler");
+                Assert.Equal(2, p.Info.itemList.Find(x => x.configid == 8601).amount);
+                Assert.Equal(0, p.Info.itemList.Find(x => x.configid == 8602).amount);
+            }
+        }
     }
 }

@@ -28,6 +28,8 @@ public class BattleInitFighter
 	public int m_type;
 	[ProtoMember(10), JSonMember(SuppressThrowWhenMissing=true)]
 	public int m_SGCount;
+	[ProtoMember(11), JSonMember(SuppressThrowWhenMissing=true)]
+	public int m_npcType;
 	
 	public BattleUnit GetBattleUnit(long playerID, long ownerID)
 	{
@@ -46,6 +48,7 @@ public class BattleInitFighter
 		unit.m_position = m_pos % 5 + 1;
 		unit.m_form = m_form;
 		unit.m_SGCount = m_SGCount;
+		unit.m_npcType = m_npcType;
 		
 		if(!unit.HasAttribute(E_BattleUnitType.NPC))
 		{
@@ -87,6 +90,7 @@ public class BattleInitFighter
 			m_pos = (int)unit.m_playerID * 5 + unit.m_position - 1,
 			m_form = unit.m_form,
 			m_type = unit.m_attribute,
+			m_npcType = unit.m_npcType,
 		};
 		return fighter;
 	}
