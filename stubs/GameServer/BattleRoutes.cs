@@ -13,7 +13,7 @@ namespace GameServer
         /// <summary>Error codes of the battle routes (the client shows the text ERR_code).</summary>
         public const int ERR_EMPTY_FORMATION = 8001, ERR_NO_SUCH_BATTLE = 8002, ERR_NO_SUCH_MAID = 8003, ERR_NOT_ENOUGH_MONEY = 8004, ERR_NO_SUCH_ITEM = 8005;
         /// <summary>The PVP score a won fight adds.</summary>
-        const int PVP_SCORE_WIN = 10;
+        const int PVP_SCORE_WIN = 10, LADDER_SCORE_WIN = 20, LADDER_SCORE_LOSS = 10;
 
         static readonly Random s_battleSeeds = new Random();
 
@@ -217,7 +217,16 @@ namespace GameServer
             BattleLog log = Fight(p, team1, team2);
             profile.money -= cost;
             RespPlayerChange change = new RespPlayerChange { profile = new RespProfileChange { money = profile.money } };
-            if (log.IsVictory())
+            if (p.PvpLadder)
+            {
+                // a ladder fight: the ladder score goes up by a win, down by a loss (never below 0); the result shows
+                // the change
+                int before = p.LadderScore;
+                p.LadderScore = Math.Max(0, p.LadderScore + (log.IsVictory() ? LADDER_SCORE_WIN : -LADDER_SCORE_LOSS));
+                log.m_battleResult.m_pvpScore = p.LadderScore - before;
+                if (log.IsVictory()) profile.pkWin++; else profile.pkLose++;
+            }
+            else if (log.IsVictory())
             {
                 int chipId = p.PvpChip;
                 profile.pkWin++;
@@ -226,7 +235,7 @@ namespace GameServer
                 if (chip == null) p.Info.chipList.Add(chip = new ChipInfo { configid = chipId });
                 chip.amount++;
                 log.m_battleResult.m_soulFragment = new[] { chipId };
-                log.m_battleResult.m_pvpScore = p.Info.pvp_score;
+                log.m_battleResult.m_pvpScore = PVP_SCORE_WIN;
                 change.chips_mod = new[] { new RespChipChange { configid = chipId, amount = chip.amount } };
                 change.pvp_score = p.Info.pvp_score;
             }
@@ -364,8 +373,21 @@ namespace GameServer
             });
 
             // opponents for the chip the player chose
+            // ladder opponents (nType 1, the elite search, costs the gold of playerAttr.ladderEliteSearchGold)
+            server.On("area.pvpHandler.searchPlayerByPVPLadder", (s, msg) =>
+            {
+                ProfileInfo profile = s.Player.Info.profile;
+                int gold = Int(msg, "nType") == 1 ? world.Configure.playerAttr.ladderEliteSearchGold : 0;
+                if (profile.gold < gold) return PushError(s, "onSearchPlayerPVP", ERR_NOT_ENOUGH_MONEY);
+                profile.gold -= gold;
+                s.Player.PvpLadder = true;
+                s.Push("onSearchPlayerPVP", new JsonObject { { "pvpEntities", PvpEntities(world, s.Player, 0) } });
+                return null;
+            });
+
             server.On("area.pvpHandler.searchPlayerByPVP", (s, msg) =>
             {
+                s.Player.PvpLadder = false;
                 s.Player.PvpChip = Int(msg, "nChipID");
                 s.Push("onSearchPlayerPVP", new JsonObject { { "pvpEntities", PvpEntities(world, s.Player, s.Player.PvpChip) } });
                 return null;
@@ -411,6 +433,9 @@ namespace GameServer
         public string Tsukkomi;
         /// <summary>The chip the player searched opponents for (area.pvpHandler.searchPlayerByPVP).</summary>
         public int PvpChip;
+        /// <summary>The last opponents searched were for the ladder; the player's ladder score.</summary>
+        public bool PvpLadder;
+        public int LadderScore;
         /// <summary>The social boss this player found (nState 0 while it lives), which others fight.</summary>
         public AssistBossInfo SocialBoss;
     }

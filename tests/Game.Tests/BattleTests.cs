@@ -125,5 +125,25 @@ namespace Game.Tests
                 Assert.Equal(0, p.Info.itemList.Find(x => x.configid == 8602).amount);
             }
         }
+    
+        [Fact]
+        public void LadderFightChangesTheLadderScore()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobby("battler");
+                BattleLog finished = null;
+                UIMenuPVPRank.SendPVPLadderSearchRequest(0, () => BattleProxy.StartLadderBattle(l => finished = l, true));
+                Assert.True(game.RunUntil(() => Singleton<MenuBattlePrepareLadder>.ins.IsShown), "the ladder prepare screen opens");
+                game.Do("frames 5", "click MenuBattlePrepareLadder OnBattle");
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultLadder>.ins.IsShown, 12000), "the ladder result shows");
+                BattleLog log = Singleton<MenuBattlePrepareLadder>.ins.m_battleLog;
+                PlayerState p = game.Server.World.Find("battler");
+                Assert.Equal(log.IsVictory() ? 20 : 0, p.LadderScore);
+                Assert.Contains(log.IsVictory() ? "天梯积分+20" : "天梯积分-0", game.Screen);
+                game.Do("frames 60", "click MenuBattleResultLadder OnOK");
+                Assert.True(game.RunUntil(() => finished != null), "the ladder battle ends");
+            }
+        }
     }
 }
