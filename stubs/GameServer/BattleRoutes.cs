@@ -11,7 +11,8 @@ namespace GameServer
     public static partial class Routes
     {
         /// <summary>Error codes of the battle routes (the client shows the text ERR_code).</summary>
-        public const int ERR_EMPTY_FORMATION = 8001, ERR_NO_SUCH_BATTLE = 8002, ERR_NO_SUCH_MAID = 8003, ERR_NOT_ENOUGH_MONEY = 8004, ERR_NO_SUCH_ITEM = 8005;
+        public const int ERR_EMPTY_FORMATION = 8001, ERR_NO_SUCH_BATTLE = 8002, ERR_NO_SUCH_MAID = 8003, ERR_NOT_ENOUGH_MONEY = 8004, ERR_NO_SUCH_ITEM = 8005,
+            ERR_STAGE_NOT_CLEARED = 8006, ERR_NOT_ENOUGH_AP = 8007, ERR_NO_SWEEP_POINT = 8008;
         /// <summary>The PVP score a won fight adds.</summary>
         const int PVP_SCORE_WIN = 10, LADDER_SCORE_WIN = 20, LADDER_SCORE_LOSS = 10;
 
@@ -352,9 +353,61 @@ namespace GameServer
             return null;
         }
 
+        /// <summary>Sweeps a stage the player has cleared (its record's firstCompeleted) and that allows sweeping: it
+        /// costs the stage's AP and one sweep point and gives the stage's experience (to the player and the front
+        /// maids), its coins and the collection items not collected yet.</summary>
+        static JsonObject SweepStage(World world, Session s, JsonObject msg)
+        {
+            PlayerState p = s.Player;
+            ProfileInfo profile = p.Info.profile;
+            int levelId = Int(msg, "levelId"), stageId = Int(msg, "stageId");
+            SceneConfigure scene = Array.Find(world.Configure.sceneConfig, x => x.LevelID == levelId && x.StageId == stageId);
+            List<StageInfoData> records;
+            StageInfoData record = p.Stages.TryGetValue(levelId, out records) ? records.Find(x => x.configid == stageId) : null;
+            if (scene == null || scene.Sweep == 0) return PushError(s, "onPlayerChange", ERR_NO_SUCH_BATTLE);
+            if (record == null || record.firstCompeleted != 1) return PushError(s, "onPlayerChange", ERR_STAGE_NOT_CLEARED);
+            if (profile.AP < scene.requireAP) return PushError(s, "onPlayerChange", ERR_NOT_ENOUGH_AP);
+            if (profile.sweepPoint < 1) return PushError(s, "onPlayerChange", ERR_NO_SWEEP_POINT);
+            profile.AP -= scene.requireAP;
+            profile.sweepPoint--;
+            List<int> items = new List<int>();
+            int[] collect = { scene.LevelItem1ID, scene.LevelItem2ID, scene.LevelItem3ID, scene.LevelItem4ID, scene.LevelItem5ID };
+            for (int i = 0; i < collect.Length; i++)
+                if (collect[i] > 0 && record.achievementCompeleted[i] == 0) items.Add(collect[i]);
+            List<BattleUnit> front = p.Info.GetFrontBattleUnits(E_FormationCategory.Explore);
+            BattleLog log = new BattleLog { m_battleResult = new BattleResult() };
+            RespPlayerChange change = Reward(world, p, log, front, scene.LevelExp, scene.LevelCoin, items);
+            change.profile.AP = profile.AP;
+            change.profile.sweepPoint = profile.sweepPoint;
+            // the items the player did not have yet are new ones
+            List<RespItemChange> added = new List<RespItemChange>(), changed = new List<RespItemChange>();
+            foreach (RespItemChange c in change.items_mod) (c.amount == items.FindAll(x => x == c.configid).Count ? added : changed).Add(c);
+            change.items_add = added.ToArray();
+            change.items_mod = changed.ToArray();
+            s.Push("onPlayerChange", World.ToJson(change));
+            return null;
+        }
+
         static void RegisterBattle(Server server)
         {
             World world = server.World;
+
+            server.On("area.mapHandler.sweepStage", (s, msg) => SweepStage(world, s, msg));
+
+            // after a sweep: the collection items the player now has are recorded on the stage
+            server.On("area.mapHandler.finishSweep", (s, msg) =>
+            {
+                int levelId = Int(msg, "levelId"), stageId = Int(msg, "stageId");
+                List<StageInfoData> records;
+                StageInfoData record = s.Player.Stages.TryGetValue(levelId, out records) ? records.Find(x => x.configid == stageId) : null;
+                if (record == null) return PushError(s, "onPlayerChange", ERR_STAGE_NOT_CLEARED);
+                object a;
+                if (msg.TryGetValue("achievement", out a) && a is JsonArray)
+                    for (int i = 0; i < ((JsonArray)a).Count && i < record.achievementCompeleted.Length; i++)
+                        record.achievementCompeleted[i] = Math.Max(record.achievementCompeleted[i], Convert.ToInt32(((JsonArray)a)[i]));
+                s.Push("onPlayerChange", new JsonObject());
+                return null;
+            });
 
             server.On("area.fightHandler.requestOneBattleSocialBoss", (s, msg) => BossBattle(world, s, msg));
             server.On("area.playerHandler.useItem", (s, msg) => UseItem(world, s, msg));

@@ -145,5 +145,30 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => finished != null), "the ladder battle ends");
             }
         }
+    
+        [Fact]
+        public void SweepingAClearedStageRewardsWithoutABattle()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState p = game.Server.World.Find("battler");
+                StageInfoData record = new StageInfoData { configid = 1, firstCompeleted = 1 };
+                p.Stages[8301] = new List<StageInfoData> { record };
+                p.Info.profile.sweepPoint = 3;
+                int ap = p.Info.profile.AP;
+                game.EnterLobby("battler");
+                bool closed = false;
+                Singleton<MenuQuickBattleResultPVE>.ins.Show(() => closed = true, 8301, 1);
+                Assert.True(game.RunUntil(() => Singleton<MenuQuickBattleResultPVE>.ins.IsShown), "the sweep result shows");
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbCount \"x50\"")), "the coins are shown");
+                Assert.Contains("m_lbName \"魔石\"", game.Screen);
+                Assert.Equal(ap - 5, p.Info.profile.AP);
+                Assert.Equal(2, p.Info.profile.sweepPoint);
+                Assert.Equal(3050, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
+                game.Do("click MenuQuickBattleResultPVE OnOK");
+                Assert.True(game.TapThroughLevelUps(() => closed), "the sweep result closes");
+                Assert.True(game.RunUntil(() => record.achievementCompeleted[0] == 1), "the collected item is recorded on the stage");
+            }
+        }
     }
 }
