@@ -170,5 +170,36 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => record.achievementCompeleted[0] == 1), "the collected item is recorded on the stage");
             }
         }
+    
+        [Fact]
+        public void BattleTestScenesFightATestTeamAndReplayALogFile()
+        {
+            using (TestGame game = new TestGame())
+            {
+                // the scene of the BattleTest2 tool, as the host starts it: a test team against a stage's NPCs
+                UnityEngine.Engine.Reset();
+                Host.Player tool = new Host.Player("BattleTest2");
+                tool.Start();
+                tool.Execute("click BattleTest2 StartBattle");
+                Assert.True(game.RunUntil(() => game.MessageBoxText != null), "an empty team is refused");
+                Assert.Contains("[ERR_MY_TEAM]Maid count is zero.", game.MessageBoxText);
+                BattleTest2 test2 = UnityEngine.Object.FindObjectOfType<BattleTest2>();
+                test2.m_battleType = E_BattleType.PVE;
+                test2.m_battleID = 8201;
+                test2.m_testMaids.Add(new BattleTestMaid { m_maidID = 8001, m_position = 0, m_level = 5 });
+                test2.m_testMaids.Add(new BattleTestMaid { m_maidID = 8003, m_position = 2, m_level = 5 });
+                tool.Execute("click BattleTest2 StartBattle");
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the test team's battle is replayed");
+                game.Do("frames 60", "click MenuBattleResultPVE OnOK");
+                Assert.True(game.RunUntil(() => !Singleton<MenuBattleResultPVE>.ins.IsShown && !Singleton<MenuBattle>.ins.IsShown), "the battle is over");
+
+                // the BattleTest scene replays the log file it finds
+                TestGame.LocalBattle(3, new[] { 8104, 8105 }, new[] { 8101, 8102 }).Save("BattleLog.xml");
+                UnityEngine.Engine.Reset();
+                new Host.Player("BattleTest").Start();
+                Assert.True(game.RunUntil(() => Singleton<MenuBattle>.ins.IsShown), "the log file is replayed");
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "to its result");
+            }
+        }
     }
 }

@@ -331,13 +331,23 @@ public class BattleLog
 		return (m_battleResult != null) ? m_battleResult.m_catchedMaids : new int[0];
 	}
 
+	// A battle log file as the battle test scene replays it: JSON, as the server sends it.
 	public void Save(string path)
 	{
+		System.IO.File.WriteAllText(path, SerializerExtension.ToJSonString(this));
 	}
 
 	public static BattleLog Load(string path)
 	{
 		BattleLog log = null;
+		if (System.IO.File.Exists(path))
+		{
+			log = SerializerExtension.FromJSonString<BattleLog>(System.IO.File.ReadAllText(path));
+		}
+		else
+		{
+			Debug.LogError("Battle log not found: " + path);
+		}
 		return log;
 	}
 	
