@@ -124,7 +124,10 @@ namespace GameServer
 
         static JsonObject PushError(Session s, string route, int code)
         {
-            s.Push(route, new JsonObject { { "_c", code } });
+            // the client reads onPlayerChange as a RespPlayerChange before it looks at the error
+            JsonObject body = route == "onPlayerChange" ? World.ToJson(new RespPlayerChange()) : new JsonObject();
+            body["_c"] = code;
+            s.Push(route, body);
             return null;
         }
 
@@ -405,7 +408,7 @@ namespace GameServer
                 if (msg.TryGetValue("achievement", out a) && a is JsonArray)
                     for (int i = 0; i < ((JsonArray)a).Count && i < record.achievementCompeleted.Length; i++)
                         record.achievementCompeleted[i] = Math.Max(record.achievementCompeleted[i], Convert.ToInt32(((JsonArray)a)[i]));
-                s.Push("onPlayerChange", new JsonObject());
+                s.Push("onPlayerChange", World.ToJson(new RespPlayerChange()));
                 return null;
             });
 

@@ -23,7 +23,7 @@ namespace Game.Tests
                 Assert.Equal(4, leader.m_position);
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the result shows");
                 Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbCount \"x120\"")), "the money won is shown");
-                Assert.Contains("m_lbName \"item_8601\"", game.Screen);
+                Assert.Contains("m_lbName \"魔石\"", game.Screen);
                 PlayerState p = game.Server.World.Find("battler");
                 Assert.Equal(3120, p.Info.profile.money);
                 Assert.Equal(3120, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
@@ -199,6 +199,56 @@ namespace Game.Tests
                 new Host.Player("BattleTest").Start();
                 Assert.True(game.RunUntil(() => Singleton<MenuBattle>.ins.IsShown), "the log file is replayed");
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "to its result");
+            }
+        }
+    
+        [Fact]
+        public void AnEmptyFormationIsRefused()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState p = game.PrepareTower("battler");
+                p.Info.profile.formation = new long[12];
+                p.Info.profile.tower_formation = new long[12];
+                game.EnterLobby("battler");
+                // the tower checks its formation before the battle
+                BattleProxy.StartTowerBattle(8801, 0, Singleton<PlayerInfoManager>.ins.LocalPlayer.towerInfo[0], null);
+                Assert.True(game.RunUntil(() => game.MessageBoxText != null));
+                Assert.Contains("ERR_NoAliveMaids", game.MessageBoxText);
+                Assert.False(Singleton<MenuBattlePrepare>.ins.IsShown);
+                game.Do("click MenuMessageBox OnOK", "frames 10");
+                // a stage battle goes to the server, which refuses it; the prepare screen stays
+                BattleProxy.StartPVEBattle(8201, null, E_BattleAssistType.NPC, 0);
+                game.FightFromPrepare();
+                Assert.True(game.RunUntil(() => game.MessageBoxText != null && game.MessageBoxText.Contains("阵容中没有女仆")), "the server's refusal is shown");
+                Assert.True(Singleton<MenuBattlePrepare>.ins.IsShown);
+                Assert.Null(Singleton<MenuBattlePrepare>.ins.m_battleLog);
+            }
+        }
+
+        [Fact]
+        public void SweepAndPvpAreRefusedWithoutWhatTheyNeed()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState p = game.Server.World.Find("battler");
+                p.Info.profile.sweepPoint = 3;
+                p.Info.profile.money = 0;
+                game.EnterLobby("battler");
+                // a stage never cleared cannot be swept
+                Singleton<MenuQuickBattleResultPVE>.ins.Show(null, 8301, 1);
+                Assert.True(game.RunUntil(() => game.MessageBoxText != null), "the sweep is refused");
+                Assert.Contains("这一关还没有通关", game.MessageBoxText);
+                Assert.Equal(3, p.Info.profile.sweepPoint);
+                Assert.False(Singleton<MenuQuickBattleResultPVE>.ins.IsShown);
+                game.Do("click MenuMessageBox OnOK", "frames 10");
+                // PVP costs the match money of the player's level
+                game.Do("click MenuLobby OnBattle");
+                Assert.True(game.RunUntil(() => Singleton<MenuPVP>.ins.IsShown), "the PVP menu opens");
+                game.Do("frames 5", "click MenuPVP OnSearch");
+                Assert.True(game.RunUntil(() => game.MessageBoxText != null), "the search is refused");
+                Assert.Contains("PVP_MoneyNotEnough", game.MessageBoxText);
+                Assert.False(Singleton<MenuBattlePrepare>.ins.IsShown);
             }
         }
     }
