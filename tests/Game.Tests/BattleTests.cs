@@ -40,11 +40,13 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 game.EnterLobby("battler");
-                // gunner (bullet, fire-ball skill), sorcerer (team particle), vampire (absorb), swordswoman (attacks in a row)
-                BattleLog log = TestGame.LocalBattle(7, new[] { 8104, 8105, 8106, 8107 }, new[] { 8101, 8102, 8103 });
+                // gunner (bullet, fire-ball skill), sorcerer (team particle), vampire (absorb), swordswoman (attacks in a
+                // row), a bomb to throw once they are hurt
+                BattleLog log = TestGame.LocalBattle(7, new[] { 8104, 8105, 8106, 8107 }, new[] { 8101, 8102, 8103 }, 8603);
                 List<E_BattleAction> kinds = log.m_roundList.ConvertAll(r => r.m_actionList).SelectMany(x => x).Select(a => a.Action).Distinct().ToList();
                 Assert.Contains(E_BattleAction.Skill, kinds);
                 Assert.Contains(E_BattleAction.Effect, kinds);
+                Assert.Contains(E_BattleAction.BattleItem, kinds);
                 BattleView.Play(log);
                 Assert.True(game.RunUntil(() => Singleton<MenuBattle>.ins.IsShown), "the replay starts");
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 12000), "the replay reaches the result");

@@ -33,10 +33,15 @@ namespace Game.Tests
         }
 
         /// <summary>A battle of table NPCs computed here with the game's engine, as the client does in local mode.</summary>
-        public static BattleLog LocalBattle(int seed, int[] team1, int[] team2)
+        public static BattleLog LocalBattle(int seed, int[] team1, int[] team2, int item = 0)
         {
             BattleLog log = new BattleLog { m_init = new BattleInitInfo { m_randomSeed = seed, m_team1Init = new BattleInitTeam(), m_team2Init = new BattleInitTeam() } };
             log.m_init.m_team1Init.SetFighters(Npcs(team1, 0));
+            if (item != 0)
+            {
+                log.m_init.m_team1Init.m_battleItem = new[] { item, 0, 0, 0 };
+                log.m_init.m_team1Init.m_itemAmount = new[] { 1, 0, 0, 0 };
+            }
             log.m_init.m_team2Init.SetFighters(Npcs(team2, 1));
             JFBattle battle = new JFBattle();
             battle.Init(log.m_init);
