@@ -391,9 +391,46 @@ namespace GameServer
             return null;
         }
 
+        /// <summary>The contract items of a capture (MenuMaidCatch): big (0) and small (1).</summary>
+        const int BIG_CONTRACT_ITEM = 41, SMALL_CONTRACT_ITEM = 40;
+
+        /// <summary>Catches maids the last won stage battle offered: each one asked for with a contract the player
+        /// holds uses that contract and joins the player's maids.</summary>
+        static JsonObject CaptureMaids(World world, Session s, JsonObject msg)
+        {
+            PlayerState p = s.Player;
+            JsonArray results = new JsonArray();
+            List<RespMaidChange> added = new List<RespMaidChange>();
+            List<RespItemChange> items = new List<RespItemChange>();
+            object info;
+            if (msg.TryGetValue("capture_info", out info) && info is JsonArray)
+                foreach (object o in (JsonArray)info)
+                {
+                    JsonObject pair = (JsonObject)o;
+                    int maidId = Int(pair, "maidid");
+                    int itemId = Int(pair, "contract") == 0 ? BIG_CONTRACT_ITEM : SMALL_CONTRACT_ITEM;
+                    ItemInfo contract = p.Info.itemList.Find(x => x.configid == itemId);
+                    bool success = p.LastCatchable.Remove(maidId) && contract != null && contract.amount > 0;
+                    if (success)
+                    {
+                        contract.amount--;
+                        MaidInfo maid = world.AddMaid(p, maidId);
+                        added.Add(new RespMaidChange { id = maid.id, configid = maid.configid, lv = maid.lv, exp = maid.exp, form = maid.form });
+                        items.RemoveAll(x => x.configid == itemId);
+                        items.Add(new RespItemChange { configid = itemId, amount = contract.amount });
+                    }
+                    results.Add(new JsonObject { { "maidid", maidId }, { "success", success ? 1 : 0 } });
+                }
+            s.Push("onPlayerChange", World.ToJson(new RespPlayerChange { maids_add = added.ToArray(), items_mod = items.ToArray() }));
+            s.Push("onBattleCaptureMaid", new JsonObject { { "capture_result", results } });
+            return null;
+        }
+
         static void RegisterBattle(Server server)
         {
             World world = server.World;
+
+            server.On("area.fightHandler.battleCaptureMaid", (s, msg) => CaptureMaids(world, s, msg));
 
             server.On("area.mapHandler.sweepStage", (s, msg) => SweepStage(world, s, msg));
 

@@ -253,5 +253,32 @@ namespace Game.Tests
                 Assert.False(Singleton<MenuBattlePrepare>.ins.IsShown);
             }
         }
+    
+        [Fact]
+        public void AMaidMetInAStageBattleIsCaughtWithAContract()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState p = game.Server.World.Find("battler");
+                game.Server.World.AddItem(p, MenuMaidCatch.SMALL_CONTACT_ID, 2);
+                game.EnterLobby("battler");
+                BattleLog finished = null;
+                BattleProxy.StartPVEBattle(8203, log => finished = log, E_BattleAssistType.NPC, 0);
+                game.FightFromPrepare();
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the result shows");
+                Assert.Equal(new[] { 8002 }, Singleton<MenuBattlePrepare>.ins.m_battleLog.m_battleResult.m_getMaids);
+                game.Do("frames 60", "click MenuBattleResultPVE OnOK");
+                Assert.True(game.TapThroughLevelUps(() => Singleton<MenuMaidCatch>.ins.IsShown), "the maid can be caught");
+                Assert.Contains("m_lbSmallCount \"2\"", game.Screen);
+                UIMaidInfo met = Singleton<MenuMaidCatch>.ins.m_menuCtrl.m_maidList.m_maidInfoList[0];
+                game.Do("click " + met.name, "click MenuMaidCatch OnSmallContract", "frames 5");
+                Assert.Contains("m_lbSmallCount \"1\"", game.Screen);
+                game.Do("click MenuMaidCatch OnOK");
+                Assert.True(game.RunUntil(() => p.Info.maidList.Count == 4), "the maid joins");
+                Assert.Equal(8002, p.Info.maidList[3].configid);
+                Assert.Equal(1, p.Info.itemList.Find(x => x.configid == MenuMaidCatch.SMALL_CONTACT_ID).amount);
+                Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.LocalPlayer.maidList.Count == 4), "the client has her too");
+            }
+        }
     }
 }
