@@ -14,13 +14,14 @@ namespace Game.Tests
             {
                 game.EnterLobby("battler");
                 BattleLog finished = null;
-                BattleProxy.StartPVEBattle(8201, log => finished = log, E_BattleAssistType.NPC, 0);
+                BattleProxy.StartPVEBattle(8201, log => finished = log, E_BattleAssistType.NPC, 8110);
                 Assert.True(game.RunUntil(() => Singleton<MenuBattlePrepare>.ins.IsShown), "the prepare screen opens");
                 game.DragMaid(1, 4);
                 game.FightFromPrepare();
                 Assert.True(game.RunUntil(() => Singleton<MenuBattle>.ins.IsShown), "the replay starts");
-                BattleUnit leader = Singleton<MenuBattlePrepare>.ins.m_battleLog.m_init.Team1Units.Find(x => x.m_cardID == 8001);
-                Assert.Equal(4, leader.m_position);
+                List<BattleUnit> mine = Singleton<MenuBattlePrepare>.ins.m_battleLog.m_init.Team1Units;
+                Assert.Equal(4, mine.Find(x => x.m_cardID == 8001).m_position);
+                Assert.Equal(5, mine.Find(x => x.m_cardID == 8110 && x.HasAttribute(E_BattleUnitType.Assist)).m_position);
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the result shows");
                 Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbCount \"x120\"")), "the money won is shown");
                 Assert.Contains("m_lbName \"魔石\"", game.Screen);
