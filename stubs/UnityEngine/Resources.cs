@@ -81,7 +81,8 @@ namespace UnityEngine
         /// <summary>A prefab asset: a placeholder GameObject named after the path; where a .prefab.txt file is there,
         /// it carries the components it lists. A line "Name" adds a component to the root; a line "a/b: X, Y" adds
         /// them to the child at that path, made where missing; a line "a/b.field = value" or "a/b: Comp.member = value"
-        /// sets a serialized value of a component there (".field" on the root) as the prefab's inspector would: text,
+        /// sets a serialized value of a component there (".field" or "Comp.field" on the root) as the prefab's inspector
+        /// would: JSON for serialized data (lists, arrays, [Serializable] classes), text,
         /// number, true/false, enum name, a vector's numbers separated by spaces, or for an object field the path of
         /// an object of the prefab ("/" the root, "/a/b" a child; for a list of objects their paths separated by commas).</summary>
         static GameObject Prefab(string path, string prefabFile)
@@ -127,7 +128,7 @@ namespace UnityEngine
         static object PrefabObject(GameObject root, string path, Type type)
         {
             GameObject other = ChildAt(root, path.Trim('/'));
-            return type == typeof(GameObject) ? (object)other : type == typeof(Transform) ? other.transform : other.GetComponent(type);
+            return type == typeof(GameObject) ? (object)other : type == typeof(Transform) ? other.transform : other.GetComponent(type) ?? (type.IsAbstract ? null : other.AddComponent(type));
         }
 
         static void SetValue(GameObject root, string path, string line)
@@ -147,9 +148,12 @@ namespace UnityEngine
             }
             else
             {
-                // "a/b.field = value"
+                // "a/b.field = value", or "Comp.field = value" for a component of the root
                 int dot = line.LastIndexOf('.', eq);
-                target = ChildAt(root, line.Substring(0, Math.Max(dot, 0)).Trim());
+                string prefix = line.Substring(0, Math.Max(dot, 0)).Trim();
+                only = prefix.Length > 0 && prefix.IndexOf('/') < 0 ? Engine.FindType(prefix) : null;
+                if (only != null && root.GetComponent(only) == null) only = null;
+                target = only != null ? root : ChildAt(root, prefix);
                 member = line.Substring(dot + 1, eq - dot - 1).Trim();
             }
             const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
@@ -177,6 +181,9 @@ namespace UnityEngine
                     Array.Resize(ref n, 4);
                     value = vt == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : vt == typeof(Vector3) ? (object)new Vector3(n[0], n[1], n[2]) : new Vector4(n[0], n[1], n[2], n[3]);
                 }
+                // serialized data (lists, arrays, [Serializable] classes) is written as JSON
+                else if (text.StartsWith("[") || text.StartsWith("{"))
+                    value = System.Text.Json.JsonSerializer.Deserialize(text, vt, new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
                 else if (vt.IsEnum) value = Enum.Parse(vt, text);
                 else value = Convert.ChangeType(text, vt, System.Globalization.CultureInfo.InvariantCulture);
                 if (f != null) f.SetValue(c, value);

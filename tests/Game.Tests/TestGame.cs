@@ -29,6 +29,8 @@ namespace Game.Tests
                         b.GetMethod("ResetInstance").Invoke(null, null);
             }
             Engine.Paced = false;
+            // the game's lists kept in statics start empty, as in a new run of the program
+            UITabFriendList.s_lastUpdateTime = ServerTime.CPP_TIME_0;
             string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Application.SetPersistentDataPath(data);
             CKResMgr.ChangeBundleLocalPath(data + "/CKBundles/Android/");

@@ -28,6 +28,8 @@ public class BattleInitFighter
 	public int m_type;
 	[ProtoMember(10), JSonMember(SuppressThrowWhenMissing=true)]
 	public int m_SGCount;
+	[ProtoMember(11), JSonMember(SuppressThrowWhenMissing=true)]
+	public int m_npcType;
 	
 	public BattleUnit GetBattleUnit(long playerID, long ownerID)
 	{
@@ -46,6 +48,7 @@ public class BattleInitFighter
 		unit.m_position = m_pos % 5 + 1;
 		unit.m_form = m_form;
 		unit.m_SGCount = m_SGCount;
+		unit.m_npcType = m_npcType;
 		
 		if(!unit.HasAttribute(E_BattleUnitType.NPC))
 		{
@@ -87,6 +90,7 @@ public class BattleInitFighter
 			m_pos = (int)unit.m_playerID * 5 + unit.m_position - 1,
 			m_form = unit.m_form,
 			m_type = unit.m_attribute,
+			m_npcType = unit.m_npcType,
 		};
 		return fighter;
 	}
@@ -327,13 +331,23 @@ public class BattleLog
 		return (m_battleResult != null) ? m_battleResult.m_catchedMaids : new int[0];
 	}
 
+	// A battle log file as the battle test scene replays it: JSON, as the server sends it.
 	public void Save(string path)
 	{
+		System.IO.File.WriteAllText(path, SerializerExtension.ToJSonString(this));
 	}
 
 	public static BattleLog Load(string path)
 	{
 		BattleLog log = null;
+		if (System.IO.File.Exists(path))
+		{
+			log = SerializerExtension.FromJSonString<BattleLog>(System.IO.File.ReadAllText(path));
+		}
+		else
+		{
+			Debug.LogError("Battle log not found: " + path);
+		}
 		return log;
 	}
 	
