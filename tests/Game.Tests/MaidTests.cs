@@ -213,11 +213,11 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 game.Alice.Info.profile.lv = 2; // CP 24
-                MaidInfo anna = game.Server.World.AddMaid(game.Alice, 7001);
-                anna.lv = 10;
-                anna.form = (int)E_MaidForm.Completed;
-                game.Alice.Info.profile.SetCollection(anna.CachedConf, anna.form);
-                var maids = game.EnterLobbyWithMaids(7004, 7001, 7003, 7005);
+                MaidInfo dora = game.Server.World.AddMaid(game.Alice, 7008); // CP 2
+                dora.lv = 10;
+                dora.form = (int)E_MaidForm.Completed;
+                game.Alice.Info.profile.SetCollection(dora.CachedConf, dora.form);
+                var maids = game.EnterLobbyWithMaids(7010, 7008, 7009, 7005); // CP 20, 2, 4; an experience doll
                 game.Do("click MenuLobby OnFormation", "frames 5", "send MenuMaidFormation OnMaidClicked");
                 Assert.True(game.RunUntil(() => Singleton<MenuMaidSelection>.ins.IsShown), "the maid selection opens");
                 Func<long, MaidSelNode> node = id => Singleton<MenuMaidSelection>.ins.m_menuCtrl.m_list.m_nodes.Single(x => x.m_info.id == id);
@@ -225,20 +225,20 @@ namespace Game.Tests
                 Assert.False(node(maids[3].id).CanSelect);
 
                 game.Tap("MenuMaidSelection", "OnMaidClicked", game.Node<UIMaidSelNode>(x => x.m_node.m_info.id == maids[0].id));
-                game.Tap("MenuMaidSelection", "OnMaidClicked", game.Node<UIMaidSelNode>(x => x.m_node.m_info.id == anna.id));
+                game.Tap("MenuMaidSelection", "OnMaidClicked", game.Node<UIMaidSelNode>(x => x.m_node.m_info.id == dora.id));
                 Assert.Contains("m_lbCP \"CP: 22/24\"", game.Screen);
                 Assert.Equal("MAID_ReasonSameMaids", node(maids[1].id).m_reason);
                 Assert.Equal("MAID_ReasonCP", node(maids[2].id).m_reason);
 
                 game.Do("send MenuMaidSelection OnSort", "frames 20", "send MenuPopupWheel OnSelectionOK 4", "frames 20");
                 Assert.Equal("MAID_SortByRarityAsc", UnityEngine.PlayerPrefs.GetString("MAID_SORT"));
-                Assert.Equal(anna.id, Singleton<MenuMaidSelection>.ins.m_menuCtrl.m_list.m_nodes[0].m_info.id);
+                Assert.Equal(dora.id, Singleton<MenuMaidSelection>.ins.m_menuCtrl.m_list.m_nodes[0].m_info.id);
 
                 game.Do("send MenuMaidSelection OnChangeForm");
                 Assert.True(game.RunUntil(() => Singleton<MenuMaidForm>.ins.IsShown), "the outfits open");
                 game.Do("send MenuMaidForm OnForm1", "send MenuMaidForm OnOK", "frames 10", "click MenuMaidSelection OnOK");
-                Assert.True(game.RunUntil(() => anna.form == (int)E_MaidForm.Normal), "the server dresses her in the first outfit");
-                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Single(x => x.id == anna.id).form == 0));
+                Assert.True(game.RunUntil(() => dora.form == (int)E_MaidForm.Normal), "the server dresses her in the first outfit");
+                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Single(x => x.id == dora.id).form == 0));
             }
         }
 
@@ -248,14 +248,14 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 game.Server.World.AddItem(game.Alice, 7301, 2);
-                var maids = game.EnterLobbyWithMaids(7003, 7001, 7002, 7001, 7002);
+                var maids = game.EnterLobbyWithMaids(7003, 7008, 7009, 7008, 7009); // CP 1, 2, 4; Dora and Elsa combine
                 game.Do("click MenuLobby OnFormation", "frames 5", "click MenuMaidFormation OnOK");
                 Assert.Equal("MAID_frontOneMaid", game.TakeMessage());
 
                 game.Do("send MenuMaidFormation OnAutoFormation", "click MenuMaidFormation OnCombo", "send MenuMaidFormation OnMaidClicked");
                 Assert.True(game.RunUntil(() => Singleton<MenuComboSelection>.ins.IsShown), "the combos open");
                 game.Tap("MenuComboSelection", "OnComboClicked", game.Node<UIComboSelNode>(x => x.m_node.m_conf.id == 7201));
-                Assert.Contains("m_lbCP \"CP: 20/44\"", game.Screen);
+                Assert.Contains("m_lbCP \"CP: 13/44\"", game.Screen);
                 game.Do("click MenuComboSelection OnOK", "frames 20", "click MenuMaidFormation OnItem",
                         "send MenuMaidFormation OnItemClicked MenuMaidFormation/m_itemList/m_itemGrid/m_prototype#1");
                 Assert.True(game.RunUntil(() => Singleton<MenuItemSelection>.ins.IsShown), "the battle items open");
