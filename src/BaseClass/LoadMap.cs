@@ -870,7 +870,7 @@ public class LoadMap : MonoSingleton<LoadMap>
             SavePathName = Application.persistentDataPath + "/Raw/";
         }
         else if (Application.platform == RuntimePlatform.WindowsPlayer
-					|| Application.platform == RuntimePlatform.WindowsEditor)
+					|| Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.LinuxPlayer)
         {
             SavePathName = Application.persistentDataPath + "/StreamingAssets/";
         }

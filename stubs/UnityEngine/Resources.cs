@@ -50,6 +50,9 @@ namespace UnityEngine
             if (wantsAny || systemTypeInstance == typeof(TextAsset))
                 foreach (string ext in TextExtensions)
                     if (File.Exists(basePath + ext)) return new TextAsset(File.ReadAllBytes(basePath + ext)) { name = Path.GetFileName(path) };
+            // art there as an image file is a texture also where the caller asks for no type
+            if (wantsAny && (File.Exists(basePath + ".png") || File.Exists(basePath + ".jpg")))
+                return new Texture2D(2, 2) { name = Path.GetFileName(path) };
             if (wantsAny || systemTypeInstance == typeof(GameObject))
                 return Prefab(path, basePath + ".prefab.txt");
             if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(AssetBundle)) return null;

@@ -57,5 +57,46 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => templeAsked), "the PVP temple opens");
             }
         }
+    
+
+        [Fact]
+        public void ExploringAStageOpensTheChestAndLeavesByTheDoorWithTheRewards()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.OpenWorldMap("bob");
+                GameServer.PlayerState bob = game.Server.World.Find("bob");
+                int money = bob.Info.profile.money;
+                game.EnterStage("第一章 森林", "森林入口");
+                Assert.True(game.RunUntilExploring(), "the stage's map is explored");
+                Assert.Equal(95, bob.Info.profile.AP);   // the stage's 5 AP
+
+                LoadMap map = MonoSingleton<LoadMap>.ins;
+                System.Func<bool> notComplete = () =>
+                {
+                    GameObject root = GameObject.Find("NoCompleteRoot");   // its panel slides in from above
+                    return root != null && root.GetComponent<NoComplete>().Panel.transform.localPosition.y < 400;
+                };
+
+                // the door before the herb is found: the goal is not met, the stage goes on
+                Assert.True(game.WalkTo(8, 8, notComplete), "the door says the goal is not met");
+                Assert.False(map.PopSceneOverUI.activeSelf);
+
+                // the chest (box 9001) gives the herb, which meets the goal; then the door ends the stage
+                Assert.True(game.WalkTo(1, 4, () => map.FindObjectFromHash(MapObjectType.ItemObject, 9001) == 1), "the chest gives the herb");
+                Assert.Contains("收集 森林草药  1 / 1", game.Screen);
+                Assert.True(game.WalkTo(8, 8, () => map.PopSceneOverUI.activeSelf), "the door ends the stage");
+                map.PopSceneOverUIObj.SendMessage("OnPanelPress");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuWorldMap>.ins.IsShown), "back on the world map");
+
+                // the server gave the stage's coins and gold, the herb and the first clear's reward items
+                Assert.Equal(money + 100, bob.Info.profile.money);
+                Assert.Equal(1, bob.Info.itemList.Find(x => x.configid == 9001).amount);
+                Assert.Equal(2, bob.Info.itemList.Find(x => x.configid == 9002).amount);
+                Assert.Equal(1, bob.Stages[9004][0].firstCompeleted);
+                Assert.Equal(2, Singleton<PlayerInfoManager>.ins.LocalPlayer.GetItemCount(9002));
+                Assert.True(game.RunUntil(() => game.WorldMapList().Count == 3 && game.WorldMapList()[0].transform.FindChild("Clean").gameObject.activeSelf), "the stage shows cleared");
+            }
+        }
     }
 }

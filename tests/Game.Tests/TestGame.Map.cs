@@ -36,5 +36,59 @@ namespace Game.Tests
             RunUntil(() => !Singleton<MenuWorldMap>.ins.m_menuWorldMap.Move, 400);
             Do("frames 5");
         }
+    
+
+        /// <summary>From the world map: the chapter, the stage, and the confirm button.</summary>
+        public void EnterStage(string chapter, string stage)
+        {
+            TapWorldMapEntry(chapter);
+            Assert.True(RunUntil(() => WorldMapList().Exists(e => e.transform.FindChild("Label").GetComponent<UILabel>().text == stage)), "the chapter's stages are listed");
+            TapWorldMapEntry(stage);
+            Singleton<MenuWorldMap>.ins.m_menuWorldMap.SendMessage("OnConfirm");
+        }
+
+        /// <summary>Runs until the stage's map is loaded and shown.</summary>
+        public bool RunUntilExploring()
+        {
+            return RunUntil(() => State is GS_Explore && MonoSingleton<LoadMap>.ins.MapEditorStruct.Pather != null
+                && LoadMap.SceneShow && MonoSingleton<LoadMap>.ins.CurrentMode == SelectMode.MapMode && MapPlayer() != null);
+        }
+
+        /// <summary>The main player's sprite on the map.</summary>
+        public AniSprite MapPlayer()
+        {
+            return System.Array.Find(Singleton<CharactorList>.ins.SpriteList, x => x.live && x.Type == ObjType.MainPlayer);
+        }
+
+        /// <summary>Walks the player to that tile with the joystick, along the tiles the game's path search gives
+        /// (VrJoy.Dir held towards the next tile, as a thumb on the stick would); false when it did not get there.</summary>
+        public bool WalkTo(int x, int y, System.Func<bool> stopWhen = null)
+        {
+            MapStruct map = MonoSingleton<LoadMap>.ins.MapEditorStruct;
+            int goal = y * map.MapBlockSize + x;
+            List<int> path = map.Pather.FindPath(map.GetBlockID(MapPlayer().SpriteObject.transform.position), goal);
+            path.Add(goal);
+            foreach (int id in path)
+            {
+                Vector2 target = map.GetBlockPos(id);
+                bool reached = RunUntil(() =>
+                {
+                    if (stopWhen != null && stopWhen()) return true;
+                    Vector3 pos = MapPlayer().SpriteObject.transform.position;
+                    Vector3 d = new Vector3(target.x - pos.x, 0, target.y - pos.z);
+                    if (d.magnitude < 0.3f) return true;
+                    Transform cam = Camera.main.transform;
+                    Vector3 right = cam.right, forward = cam.forward;
+                    right.y = 0; forward.y = 0;
+                    d.Normalize();
+                    VrJoystick.VrJoy.Dir = new Vector2(Vector3.Dot(d, right.normalized), Vector3.Dot(d, forward.normalized)).normalized * Mathf.Min(1f, d.magnitude);
+                    return false;
+                }, 600);
+                VrJoystick.VrJoy.Reset();
+                if (!reached) return false;
+                if (stopWhen != null && stopWhen()) return true;
+            }
+            return true;
+        }
     }
 }
