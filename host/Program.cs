@@ -60,6 +60,14 @@ namespace Host
                 case "type":
                     if (parts.Length > 1) Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
                     break;
+                case "touch":
+                    // the finger on the screen: "touch X Y" puts it down (or moves it) there, "touch up" lifts it
+                    float tx, ty;
+                    string[] xy = parts.Length > 2 ? (parts[1] + " " + parts[2]).Split(' ') : new string[0];
+                    if (parts.Length > 1 && parts[1] == "up") Input.Release();
+                    else if (xy.Length == 2 && float.TryParse(xy[0], out tx) && float.TryParse(xy[1], out ty)) Input.Touch(tx, ty);
+                    else Console.Out.WriteLine("[host] touch X Y, or touch up");
+                    break;
                 case "key":
                     KeyCode key;
                     if (parts.Length > 1 && Enum.TryParse(parts[1], true, out key)) Input.PressKey(key);
@@ -71,7 +79,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], type NAME TEXT, key NAME, dump, quit");
+                    Console.Out.WriteLine("[host] commands: frames N, click NAME[#N] [METHOD], type NAME TEXT, touch X Y, touch up, key NAME, dump, quit");
                     break;
             }
             return !Engine.QuitRequested;
@@ -81,7 +89,9 @@ namespace Host
         /// no object has that name, the GUI button of that label is pressed at the next OnGUI.</summary>
         public void Click(string name, string method)
         {
-            GameObject go = FindActive(name);
+            // NAME#N: the N-th (from 0, as the screen lists them) of the active objects of that name
+            int hash = name.LastIndexOf('#'), nth;
+            GameObject go = hash > 0 && int.TryParse(name.Substring(hash + 1), out nth) ? FindActive(name.Substring(0, hash), nth) : FindActive(name);
             if (go == null)
             {
                 GUI.PressButton(name);
@@ -117,6 +127,19 @@ namespace Host
             {
                 GameObject go = (GameObject)all[i];
                 if (go.name == name || Path(go.transform).EndsWith("/" + name)) return go;
+            }
+            return null;
+        }
+
+        /// <summary>The N-th active object of that name (or path), in the order the screen lists them.</summary>
+        static GameObject FindActive(string name, int nth)
+        {
+            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+            {
+                GameObject go = (GameObject)o;
+                if (go.transform.parent != null) continue;
+                foreach (Transform t in go.GetComponentsInChildren<Transform>())
+                    if (t.gameObject.activeInHierarchy && (t.name == name || Path(t).EndsWith("/" + name)) && nth-- == 0) return t.gameObject;
             }
             return null;
         }

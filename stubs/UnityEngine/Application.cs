@@ -105,7 +105,7 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319 }
 
-    /// <summary>Keys and GUI text come from what the host delivers; there is no mouse or touch screen here.</summary>
+    /// <summary>Keys, GUI text and the one finger on the screen (as mouse button 0) come from what the host delivers.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> s_queued = new HashSet<KeyCode>();
@@ -114,20 +114,32 @@ namespace UnityEngine
         /// <summary>The host presses a key: it is down during the next frame.</summary>
         public static void PressKey(KeyCode key) { lock (s_queued) s_queued.Add(key); }
 
+        static Vector3 s_mouse;
+        static bool s_held, s_pressQueued, s_releaseQueued, s_pressed, s_released;
+
+        /// <summary>The host's finger: put down on (or moved to) that screen point, in pixels from the bottom left.</summary>
+        public static void Touch(float x, float y) { lock (s_queued) { s_mouse = new Vector3(x, y, 0); if (!s_held) s_pressQueued = true; s_held = true; } }
+        /// <summary>The finger lifted.</summary>
+        public static void Release() { lock (s_queued) { if (s_held) s_releaseQueued = true; s_held = false; } }
+
         internal static void BeginFrame()
         {
-            lock (s_queued) { s_down.Clear(); s_down.UnionWith(s_queued); s_queued.Clear(); }
+            lock (s_queued)
+            {
+                s_down.Clear(); s_down.UnionWith(s_queued); s_queued.Clear();
+                s_pressed = s_pressQueued; s_released = s_releaseQueued; s_pressQueued = s_releaseQueued = false;
+            }
         }
-        internal static void EndFrame() { s_down.Clear(); }
+        internal static void EndFrame() { s_down.Clear(); s_pressed = s_released = false; }
 
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_down.Contains(key); }
         public static bool GetKey(KeyCode key) { return s_down.Contains(key); }
         public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static bool GetMouseButton(int button) { return button == 0 && s_held; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && s_pressed; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && s_released; }
+        public static Vector3 mousePosition { get { return s_mouse; } }
         public static int touchCount { get { return 0; } }
         public static bool multiTouchEnabled { get; set; }
     }

@@ -50,8 +50,11 @@ namespace Game.Tests
         /// <summary>Runs until the stage's map is loaded and shown.</summary>
         public bool RunUntilExploring()
         {
-            return RunUntil(() => State is GS_Explore && MonoSingleton<LoadMap>.ins.MapEditorStruct.Pather != null
-                && LoadMap.SceneShow && MonoSingleton<LoadMap>.ins.CurrentMode == SelectMode.MapMode && MapPlayer() != null);
+            bool shown = RunUntil(() => State is GS_Explore && MonoSingleton<LoadMap>.ins.MapEditorStruct.Pather != null
+                && LoadMap.SceneShow && MonoSingleton<LoadMap>.ins.CurrentMode == SelectMode.MapMode && MapPlayer() != null
+                && GameObject.Find("JoyUI") != null);
+            Do("frames 2");   // the joystick starts
+            return shown;
         }
 
         /// <summary>The main player's sprite on the map.</summary>
@@ -60,8 +63,8 @@ namespace Game.Tests
             return System.Array.Find(Singleton<CharactorList>.ins.SpriteList, x => x.live && x.Type == ObjType.MainPlayer);
         }
 
-        /// <summary>Walks the player to that tile with the joystick, along the tiles the game's path search gives
-        /// (VrJoy.Dir held towards the next tile, as a thumb on the stick would); false when it did not get there.</summary>
+        /// <summary>Walks the player to that tile with a finger on the joystick (the stick's centre is 130, 130 on the
+        /// screen, its reach 80), along the tiles the game's path search gives; false when it did not get there.</summary>
         public bool WalkTo(int x, int y, System.Func<bool> stopWhen = null)
         {
             MapStruct map = MonoSingleton<LoadMap>.ins.MapEditorStruct;
@@ -80,11 +83,12 @@ namespace Game.Tests
                     Transform cam = Camera.main.transform;
                     Vector3 right = cam.right, forward = cam.forward;
                     right.y = 0; forward.y = 0;
-                    d.Normalize();
-                    VrJoystick.VrJoy.Dir = new Vector2(Vector3.Dot(d, right.normalized), Vector3.Dot(d, forward.normalized)).normalized * Mathf.Min(1f, d.magnitude);
+                    Vector2 stick = new Vector2(Vector3.Dot(d, right.normalized), Vector3.Dot(d, forward.normalized)).normalized * Mathf.Min(1f, d.magnitude);
+                    Input.Touch(130 + stick.x * 80, 130 + stick.y * 80);
                     return false;
                 }, 600);
-                VrJoystick.VrJoy.Reset();
+                Input.Release();
+                Do("frames 1");
                 if (!reached) return false;
                 if (stopWhen != null && stopWhen()) return true;
             }
