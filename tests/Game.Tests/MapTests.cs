@@ -98,5 +98,37 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => game.WorldMapList().Count == 3 && game.WorldMapList()[0].transform.FindChild("Clean").gameObject.activeSelf), "the stage shows cleared");
             }
         }
+    
+
+        [Fact]
+        public void TooLittleApOpensTheApMenuAndQuittingAStageGivesNothing()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState bob = game.Server.World.Find("bob");
+                bob.Info.profile.AP = 3;   // the forest's entrance costs 5
+                bob.Info.profile.useAPTime = game.Server.World.Now;
+                game.OpenWorldMap("bob");
+                game.EnterStage("第一章 森林", "森林入口");
+                Assert.True(game.RunUntil(() => Singleton<MenuAPItems>.ins.IsShown), "the AP menu opens (the AP items, in the CN region)");
+                Assert.IsType<GS_Lobby>(game.State);
+                Assert.Equal(0, bob.Stages[9004][0].enterCount);
+
+                // with the AP back: in, and out again by the quit button's warning
+                Singleton<MenuAPItems>.ins.Unload();
+                bob.Info.profile.AP = 20;
+                Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.AP = 20;
+                Singleton<MenuWorldMap>.ins.m_menuWorldMap.SendMessage("OnConfirm");
+                Assert.True(game.RunUntilExploring(), "the stage's map is explored");
+                Assert.Equal(15, bob.Info.profile.AP);
+                GameObject.Find("QuitButtonEx").SendMessage("OnPress", true);
+                Assert.True(game.RunUntil(() => GameObject.Find("WarningUI") != null));
+                GameObject.Find("WarningUI").SendMessage("OnQuit");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuWorldMap>.ins.IsShown), "back on the world map");
+                Assert.Equal(0, bob.InStage);
+                Assert.Equal(0, bob.Stages[9004][0].firstCompeleted);
+                Assert.Equal(15, bob.Info.profile.AP);
+            }
+        }
     }
 }
