@@ -163,16 +163,23 @@ public class PathFinder
 
     private void ResetSearch()
     {
+        // MapStruct.CreateSceneBlock lets go of the old tiles before it cleans the finder: those are left alone
         if (m_blocks != null)
         {
             for (int i = 0; i < m_touched.Count; i++)
             {
-                m_blocks[m_touched[i]].DistanceSteps = UNREACHED;
+                if (m_blocks[m_touched[i]] != null)
+                {
+                    m_blocks[m_touched[i]].DistanceSteps = UNREACHED;
+                }
                 m_closed[m_touched[i]] = false;
             }
             for (int i = 0; i < m_lastPath.Count; i++)
             {
-                m_blocks[m_lastPath[i]].IsPath = false;
+                if (m_blocks[m_lastPath[i]] != null)
+                {
+                    m_blocks[m_lastPath[i]].IsPath = false;
+                }
             }
         }
         m_touched.Clear();

@@ -83,7 +83,10 @@ namespace UnityEngine
 
         /// <summary>A prefab asset: a placeholder GameObject named after the path; where a .prefab.txt file is there,
         /// it carries the components it lists. A line "Name" adds a component to the root; a line "a/b: X, Y" adds
-        /// them to the child at that path, made where missing.</summary>
+        /// them to the child at that path, made where missing; a line "a/b.field = value" or "a/b: Comp.member = value"
+        /// sets a serialized value of a component there (".field" on the root) as the prefab's inspector would: text,
+        /// number, true/false, enum name, a vector's numbers separated by spaces, or for an object field the path of
+        /// an object of the prefab ("/" the root, "/a/b" a child).</summary>
         static GameObject Prefab(string path, string prefabFile)
         {
             GameObject go = new GameObject(Path.GetFileName(path), true);
@@ -91,12 +94,12 @@ namespace UnityEngine
             if (!File.Exists(prefabFile)) return go;
             // the children first
             // (the deepest first), so that scripts find the children under their fields' names
-            List<string> children = new List<string>(), roots = new List<string>();
+            List<string> children = new List<string>(), roots = new List<string>(), values = new List<string>();
             foreach (string raw in File.ReadAllLines(prefabFile))
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
-                (line.IndexOf(':') >= 0 ? children : roots).Add(line);
+                (line.IndexOf('=') >= 0 ? values : line.IndexOf(':') >= 0 ? children : roots).Add(line);
             }
             List<string> lines = new List<string>(children);
             lines.Sort((a, b) => Depth(b).CompareTo(Depth(a)));
@@ -120,7 +123,59 @@ namespace UnityEngine
                     if (target.GetComponent(t) == null) target.AddComponent(t);
                 }
             }
+            foreach (string line in values) SetValue(go, path, line);
             return go;
+        }
+
+        static void SetValue(GameObject root, string path, string line)
+        {
+            int eq = line.IndexOf('='), colon = line.LastIndexOf(':', eq);
+            string text = line.Substring(eq + 1).Trim(), member;
+            GameObject target;
+            Type only = null;
+            if (colon >= 0)
+            {
+                // "a/b: Comp.member = value"
+                target = ChildAt(root, line.Substring(0, colon).Trim());
+                string lhs = line.Substring(colon + 1, eq - colon - 1).Trim();
+                int d = lhs.IndexOf('.');
+                only = d > 0 ? Engine.FindType(lhs.Substring(0, d)) : null;
+                member = lhs.Substring(d + 1);
+            }
+            else
+            {
+                // "a/b.field = value"
+                int dot = line.LastIndexOf('.', eq);
+                target = ChildAt(root, line.Substring(0, Math.Max(dot, 0)).Trim());
+                member = line.Substring(dot + 1, eq - dot - 1).Trim();
+            }
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            foreach (Component c in target.GetComponents<Component>())
+            {
+                if (only != null && !only.IsInstanceOfType(c)) continue;
+                System.Reflection.FieldInfo f = c.GetType().GetField(member, flags);
+                System.Reflection.PropertyInfo p = f != null ? null : c.GetType().GetProperty(member, flags);
+                Type vt = f != null ? f.FieldType : p != null && p.CanWrite ? p.PropertyType : null;
+                if (vt == null) continue;
+                object value;
+                if (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt))
+                {
+                    GameObject other = ChildAt(root, text.Trim('/'));
+                    value = vt == typeof(GameObject) ? (object)other : vt == typeof(Transform) ? other.transform : other.GetComponent(vt);
+                }
+                else if (vt == typeof(Vector2) || vt == typeof(Vector3) || vt == typeof(Vector4))
+                {
+                    float[] n = Array.ConvertAll(text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture));
+                    Array.Resize(ref n, 4);
+                    value = vt == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : vt == typeof(Vector3) ? (object)new Vector3(n[0], n[1], n[2]) : new Vector4(n[0], n[1], n[2], n[3]);
+                }
+                else if (vt.IsEnum) value = Enum.Parse(vt, text);
+                else value = Convert.ChangeType(text, vt, System.Globalization.CultureInfo.InvariantCulture);
+                if (f != null) f.SetValue(c, value);
+                else p.SetValue(c, value);
+                return;
+            }
+            Debug.LogError("Prefab " + path + ": cannot set " + line);
         }
 
         static int Depth(string line) { return line.Substring(0, line.IndexOf(':')).Split('/').Length; }

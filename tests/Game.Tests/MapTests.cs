@@ -130,5 +130,57 @@ namespace Game.Tests
                 Assert.Equal(15, bob.Info.profile.AP);
             }
         }
+    
+
+        [Fact]
+        public void LearnStageAsksForTheJoysticksHandAndActivityStageIsChosenByDifficulty()
+        {
+            using (TestGame game = new TestGame())
+            {
+                UIMenuWorldMap map = game.OpenWorldMap("alice", activityGuideSeen: true);   // level 12
+                LoadMap loadMap = MonoSingleton<LoadMap>.ins;
+
+                // the learn stage (as the beginner guide enters it): the joystick's hand first, then the map
+                game.EnterStageAs(learn: true, chapter: "第一章 森林", stage: "森林深处");
+                Assert.True(game.RunUntil(() => Singleton<MenuVrJoyBox>.ins.IsShown), "the joystick's hand is asked");
+                Singleton<MenuVrJoyBox>.ins.Controller.SendMessage("OnRight");
+                Assert.True(game.RunUntilExploring(), "the learn stage's map is explored");
+                Assert.Equal(SceneType.LenrnType, loadMap.StypeMode);
+                Assert.Equal("false", PlayerPrefs.GetString("LeftHand", "true"));
+                Assert.Null(GameObject.Find("QuitButtonEx"));   // no way out of the lesson but the door
+                Assert.True(game.WalkTo(8, 8, () => loadMap.PopSceneOverUI.activeSelf, stickX: 830), "the door ends the lesson");
+                loadMap.PopSceneOverUIObj.SendMessage("OnPanelPress");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown), "back in the lobby (the guide goes on from there)");
+                game.Do("click MenuLobby OnMap");
+                Assert.True(game.RunUntil(() => Singleton<MenuWorldMap>.ins.IsShown));
+
+                // an activity stage: its banner, its difficulties (the elite one needs level 15), its own end screen
+                map = Singleton<MenuWorldMap>.ins.m_menuWorldMap;
+                map.SendMessage("OnBack");   // the activity panel, shown by the stand-in's prefab, closes
+                map.SendMessage("BtnActivity");
+                Transform banner = null;
+                Assert.True(game.RunUntil(() => (banner = map.m_activitySelectPanel.transform.Find("9021")) != null && banner.gameObject.activeSelf), "the activity's banner is listed");
+                Assert.Equal("8", banner.Find("costAP/lbl_costAP").GetComponent<UILabel>().text);
+                banner.gameObject.SendMessage("OnClick");
+                Assert.Equal("8", map.m_lblCostAPDetails.text);
+                Assert.True(map.m_btnEliteBg.transform.parent.gameObject.activeSelf);
+                map.SendMessage("BtnElite");
+                map.SendMessage("BtnEnter");
+                Assert.Equal("需要等级: 15", game.MessageBoxText);
+                Singleton<MenuMessageBox>.ins.Unload();
+
+                map.SendMessage("BtnGeneral");
+                map.SendMessage("BtnEnter");
+                Assert.True(game.RunUntilExploring(), "the activity's map is explored");
+                Assert.Equal(SceneType.ActivityType, loadMap.StypeMode);
+                Assert.True(game.WalkTo(8, 8, () => loadMap.PopActSceneOverUI.activeSelf, stickX: 830), "the door ends the activity");
+                loadMap.PopActSceneOverUIObj.SendMessage("OnPanelPress");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuWorldMap>.ins.IsShown), "back on the world map");
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                Assert.Equal(1, alice.Stages[9003][0].firstCompeleted);
+                Assert.Equal(1, alice.Stages[9004][1].firstCompeleted);
+                Assert.Equal(82, alice.Info.profile.AP);   // 10 for the lesson, 8 for the activity
+            }
+        }
     }
 }

@@ -8,10 +8,12 @@ namespace Game.Tests
     public sealed partial class TestGame
     {
         /// <summary>Logs in and opens the world map as the lobby's map button does.</summary>
-        public UIMenuWorldMap OpenWorldMap(string user = "alice")
+        public UIMenuWorldMap OpenWorldMap(string user = "alice", bool activityGuideSeen = false)
         {
             LogIn(user, "secret");
             Assert.True(RunUntil(() => State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown), "the lobby opens");
+            if (activityGuideSeen)   // the client's own record of the guides it showed (the activity's: Tutorial.Activity)
+                PlayerPrefs.SetString("CLIENT_TUTORIAL", "{\"playerID\":" + Singleton<PlayerInfoManager>.ins.LocalPlayer.id + ",\"tutorials\":[" + (int)Tutorial.Activity + "]}");
             Do("frames 3", "click MenuLobby OnMap");
             Assert.True(RunUntil(() => Singleton<MenuWorldMap>.ins.IsShown), "the world map opens");
             return Singleton<MenuWorldMap>.ins.m_menuWorldMap;
@@ -26,13 +28,14 @@ namespace Game.Tests
             return shown;
         }
 
-        /// <summary>A tap on the shown list entry of that text: the entry takes the press, the map its OnStagePress.</summary>
+        /// <summary>A tap on the shown list entry of that text: the entry takes the press, then the click (which its
+        /// button message hands to the map as OnStagePress).</summary>
         public void TapWorldMapEntry(string label)
         {
             GameObject entry = WorldMapList().Find(e => e.transform.FindChild("Label").GetComponent<UILabel>().text == label);
             Assert.NotNull(entry);
             entry.SendMessage("OnPress", false);
-            Singleton<MenuWorldMap>.ins.m_menuWorldMap.SendMessage("OnStagePress");
+            entry.SendMessage("OnClick");
             RunUntil(() => !Singleton<MenuWorldMap>.ins.m_menuWorldMap.Move, 400);
             Do("frames 5");
         }
@@ -45,6 +48,13 @@ namespace Game.Tests
             Assert.True(RunUntil(() => WorldMapList().Exists(e => e.transform.FindChild("Label").GetComponent<UILabel>().text == stage)), "the chapter's stages are listed");
             TapWorldMapEntry(stage);
             Singleton<MenuWorldMap>.ins.m_menuWorldMap.SendMessage("OnConfirm");
+        }
+
+        /// <summary>As EnterStage, with the world map's learn mode set first (as the beginner guide sets it).</summary>
+        public void EnterStageAs(bool learn, string chapter, string stage)
+        {
+            Singleton<MenuWorldMap>.ins.m_menuWorldMap.LenrnMode = learn;
+            EnterStage(chapter, stage);
         }
 
         /// <summary>Runs until the stage's map is loaded and shown.</summary>
@@ -63,9 +73,10 @@ namespace Game.Tests
             return System.Array.Find(Singleton<CharactorList>.ins.SpriteList, x => x.live && x.Type == ObjType.MainPlayer);
         }
 
-        /// <summary>Walks the player to that tile with a finger on the joystick (the stick's centre is 130, 130 on the
-        /// screen, its reach 80), along the tiles the game's path search gives; false when it did not get there.</summary>
-        public bool WalkTo(int x, int y, System.Func<bool> stopWhen = null)
+        /// <summary>Walks the player to that tile with a finger on the joystick (the stick's centre is stickX, 130 on the
+        /// screen: 130 for the left hand, 830 for the right; its reach 80), along the tiles the game's path search
+        /// gives; false when it did not get there.</summary>
+        public bool WalkTo(int x, int y, System.Func<bool> stopWhen = null, float stickX = 130)
         {
             MapStruct map = MonoSingleton<LoadMap>.ins.MapEditorStruct;
             int goal = y * map.MapBlockSize + x;
@@ -83,8 +94,8 @@ namespace Game.Tests
                     Transform cam = Camera.main.transform;
                     Vector3 right = cam.right, forward = cam.forward;
                     right.y = 0; forward.y = 0;
-                    Vector2 stick = new Vector2(Vector3.Dot(d, right.normalized), Vector3.Dot(d, forward.normalized)).normalized * Mathf.Min(1f, d.magnitude);
-                    Input.Touch(130 + stick.x * 80, 130 + stick.y * 80);
+                    Vector2 dir = new Vector2(Vector3.Dot(d, right.normalized), Vector3.Dot(d, forward.normalized)).normalized * Mathf.Min(1f, d.magnitude);
+                    Input.Touch(stickX + dir.x * 80, 130 + dir.y * 80);
                     return false;
                 }, 600);
                 Input.Release();
