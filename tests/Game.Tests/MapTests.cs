@@ -182,5 +182,95 @@ namespace Game.Tests
                 Assert.Equal(82, alice.Info.profile.AP);   // 10 for the lesson, 8 for the activity
             }
         }
+    
+
+        [Fact]
+        public void MapFileTileGridAndPathSearch()
+        {
+            using (TestGame game = new TestGame())
+            {
+                // the shipped map file: CLZF2 over the protobuf StaticFileData, as LoadMap reads it
+                string bdf = System.IO.Path.Combine(game.Server.World.BundleFolder, "MapData", "Map9001.Bdf");
+                StaticFileData data = SerializerExtension.FromProtoBuff<StaticFileData>(CLZF2.Decompress(System.IO.File.ReadAllBytes(bdf)));
+                Assert.Equal("Forest", data.SceneName);
+                Assert.Equal(new[] { ObjType.MainPlayer, ObjType.ItemObject, ObjType.EnemyObject, ObjType.DoorObject },
+                    System.Array.ConvertAll(data.MapObject, o => (ObjType)o.Type));
+                Assert.Equal(8, data.MapBlockBytes.Length);
+
+                // the tile grid: 50 * zoom tiles a side, 2 units a tile, centred on 0
+                MapStruct map = new MapStruct(true);
+                map.CreateSceneBlock(50f * data.MapModelSizeSlider * 2f);
+                foreach (MapBlockByte b in data.MapBlockBytes) map.SetSceneBlock(b.XId, b.YId, (TileAttrib)b.TileAb);
+                Assert.Equal(10, map.MapBlockSize);
+                Assert.Equal(TileAttrib.Block, map.GetBlockAttrib(new Vector3(1f, 0, -9f)));   // tile (5, 0)
+                Assert.Equal(TileAttrib.Stand, map.GetBlockAttrib(new Vector3(1f, 0, 7f)));    // tile (5, 8): the way round
+                Assert.Equal(TileAttrib.Block, map.GetBlockAttrib(new Vector3(12f, 0, 0)));    // off the map
+                Assert.Equal(-1, map.GetBlockID(new Vector3(-12f, 0, 0)));
+                Assert.Equal(new Vector2(-7f, 7f), map.GetBlockPos(map.GetBlockID(new Vector3(-7.5f, 0, 6.5f))));
+
+                // the path search goes round the wall's end, never through it nor across its corner
+                map.Pather = new PathFinder(map.MapBlockSize, map.MapBlockSize, map.MapBlockObject);
+                List<int> path = map.Pather.FindPath(1 * 10 + 1, 8 * 10 + 8);
+                Assert.Contains(8 * 10 + 5, path);
+                Assert.DoesNotContain(path, id => map.MapBlockObject[id].Attrib == TileAttrib.Block);
+                for (int i = 1; i < path.Count; i++)
+                {
+                    int a = path[i - 1], b = path[i];
+                    Assert.True(System.Math.Abs(a % 10 - b % 10) <= 1 && System.Math.Abs(a / 10 - b / 10) <= 1, "steps to a neighbour");
+                    Assert.False(map.MapBlockObject[(a / 10) * 10 + b % 10].Attrib == TileAttrib.Block || map.MapBlockObject[(b / 10) * 10 + a % 10].Attrib == TileAttrib.Block, "no corner cut");
+                }
+                Assert.True(map.MapBlockObject[path[path.Count - 1]].IsPath);
+                map.SetSceneBlock(5, 8, TileAttrib.Block);
+                map.SetSceneBlock(5, 9, TileAttrib.Block);
+                Assert.Empty(map.Pather.FindPath(11, 88));   // walled off
+                Assert.False(map.MapBlockObject[88].IsPath);
+                map.CreateSceneBlock(10f);   // a new map lets go of the old tiles, then cleans the finder
+                Assert.Null(map.Pather);
+            }
+        }
+
+        [Fact]
+        public void StageGoalsMissionEntitiesAndBranchConditions()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.LogIn("alice", "secret");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby));
+
+                // stage goals: two of enemy 9001 (goal type 2); the herb (type 3) also marks the stage's collection
+                LoadMap map = MonoSingleton<LoadMap>.ins;
+                map.CurrentInfoData = new StageInfoData();
+                map.CurrentSceneConfig = new SceneConfigure { GoalType = 2, GoalID1 = 9001, GoalAmount1 = 2, GoalID2 = -1, GoalID3 = -1, LevelItem1ID = 9001 };
+                map.AddObjectIntoHash(MapObjectType.EnemyObject, 9001, 1);
+                map.AddObjectIntoHash(MapObjectType.EnemyObject, 9002, 5);
+                Assert.False(map.CheckGoalEnd());
+                map.AddObjectIntoHash(MapObjectType.EnemyObject, 9001, 1);
+                Assert.True(map.CheckGoalEnd());
+                map.CurrentSceneConfig = new SceneConfigure { GoalType = 3, GoalID1 = 9001, GoalAmount1 = 1, LevelItem1ID = 9001, LevelItem2ID = -1, LevelItem3ID = -1, LevelItem4ID = -1, LevelItem5ID = -1 };
+                Assert.False(map.CheckGoalEnd());
+                map.AddObjectIntoHash(MapObjectType.ItemObject, 9001, 1);
+                Assert.True(map.CheckGoalEnd());
+                Assert.Equal(new[] { 1, 0, 0, 0, 0 }, map.CurrentInfoData.achievementCompeleted);
+                map.CurrentSceneConfig = new SceneConfigure { GoalType = -1 };
+                Assert.True(map.CheckGoalEnd());
+
+                // a battle mission's entities from a state on: its dialogues and, from state 2, its battles
+                CMissionEngine missions = Singleton<PlayerInfoManager>.ins.MissionEngine;
+                MissionConfigure mission = new MissionConfigure { type = (int)E_EntityType.Type_Battle, dialog_start = 11, dialog1 = 12, target1 = 900, target3 = 901, dialog_finish = 13 };
+                EntityData[] all = missions.CreateMissionEntityList(mission, 1);
+                Assert.Equal(new[] { "1:1:11", "2:1:12", "2:2:900", "4:2:901", "6:1:13" },
+                    System.Array.ConvertAll(all, e => e.state + ":" + e.type + ":" + (e.type == (int)E_EntityType.Type_Battle ? e.boss : e.value)));
+                Assert.Equal(2, missions.CreateMissionEntityList(mission, 4).Length);
+                mission.type = (int)E_EntityType.Type_Explore;   // explorations list their dialogues only
+                Assert.Equal(3, missions.CreateMissionEntityList(mission, 1).Length);
+
+                // a side quest that needs the herb
+                CBranchEngine branches = Singleton<PlayerInfoManager>.ins.BranchEngine;
+                Assert.False(branches.CanOneBranchRun(9001));
+                Singleton<PlayerInfoManager>.ins.LocalPlayer.Update(new RespPlayerChange { items_mod = new[] { new RespItemChange { configid = 9001, amount = 1 } } });
+                Assert.True(branches.CanOneBranchRun(9001));
+                Assert.False(branches.CanOneBranchRun(9999));   // no such side quest
+            }
+        }
     }
 }
