@@ -79,7 +79,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.Out.WriteLine("[host] commands: frames N, click NAME[#N] [METHOD], type NAME TEXT, touch X Y, touch up, key NAME, dump, quit");
+                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], type NAME TEXT, key NAME, dump, quit");
                     break;
             }
             return !Engine.QuitRequested;

@@ -291,7 +291,14 @@ namespace UnityEngine
 
         public AnimationState this[string name]
         {
-            get { AnimationState s; return m_states.TryGetValue(name, out s) ? s : null; }
+            get
+            {
+                AnimationState s;
+                if (m_states.TryGetValue(name, out s)) return s;
+                // on a placeholder prefab the missing prefab's clips are taken to be there: blank, of no length
+                if (name == null || gameObject == null || !gameObject.m_isPlaceholder) return null;
+                return m_states[name] = new AnimationState(name, null);
+            }
         }
 
         public void AddClip(AnimationClip c, string newName)

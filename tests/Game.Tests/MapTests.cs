@@ -272,5 +272,42 @@ namespace Game.Tests
                 Assert.False(branches.CanOneBranchRun(9999));   // no such side quest
             }
         }
+    
+
+        [Fact]
+        public void StoryDialogueStepsThroughItsSectionAndTheStoryBookPagesThrough()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.LogIn("alice", "secret");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown));
+
+                // section 9001 of the main story, as a mission's dialogue entity opens it: two speakers, then its end
+                bool ended = false;
+                SingletonProvider<PlotDialogue>.Instance.Show(9001, () => ended = true, true, false, false);
+                Assert.True(game.RunUntil(() => game.Screen.Contains("Lab \"森林里出现了哥布林。\"")), "the first line is said");
+                Assert.Contains("mLabelName \"菲拉\"", game.Screen);
+                List<string> said = new List<string>();
+                for (int i = 0; i < 8 && !ended; i++)   // a tap shows a line whole, the next goes on
+                {
+                    PlotInput.Instance().SendMessage("OnClick");
+                    game.RunUntil(() => ended, 60);
+                    foreach (UILabel l in Singleton<MenuPlot>.ins.IsShown ? PlotController.Instance().GetComponentsInChildren<UILabel>() : new UILabel[0])
+                        if (l.name == "Lab" && !said.Contains(l.text)) said.Add(l.text);
+                }
+                Assert.True(game.RunUntil(() => ended), "the dialogue ends");
+                Assert.Equal(new[] { "森林里出现了哥布林。", "我们去看看吧！", "小心一点。" }, said.ToArray());
+                Assert.True(game.RunUntil(() => !Singleton<MenuPlot>.ins.IsShown));
+
+                // the story book: its pages two at a time
+                Singleton<MenuStoryBook>.ins.Show(9001, 9003);
+                UIMenuStoryBook book = Singleton<MenuStoryBook>.ins.m_menuCtrl;
+                Assert.True(game.RunUntil(() => book.m_lbLeft.text == "很久以前，森林里住着女仆们。"), "the first pages");
+                Assert.Equal("她们守护着这片森林。", book.m_lbRight.text);
+                game.RunUntil(() => false, 100);
+                book.SendMessage("OnOK", book.gameObject);
+                Assert.True(game.RunUntil(() => book.m_lbLeft.text == "直到哥布林出现。" && book.m_lbRight.text == ""), "the next page");
+            }
+        }
     }
 }
