@@ -309,5 +309,42 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => book.m_lbLeft.text == "直到哥布林出现。" && book.m_lbRight.text == ""), "the next page");
             }
         }
+    
+
+        [Fact]
+        public void MainStoryMissionPlaysItsDialogueAndOpensTheNextMission()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.profile.tutorialIndex = Singleton<TutorialManager>.ins.TutorialsBeforeMission.Length;   // the guides before the missions done
+                alice.Info.profile.captain = game.Server.World.AddMaid(alice, 9001).id;
+                game.LogIn("alice", "secret");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown));
+                game.Do("frames 3", "click MenuLobby OnMission");
+                Assert.True(game.RunUntil(() => Singleton<MenuMission>.ins.IsShown && Singleton<MenuMission>.ins.m_menuCtrl.m_lbHintText.text != ""), "the missions open");
+                UIMenuMission menu = Singleton<MenuMission>.ins.m_menuCtrl;
+                Assert.Equal("第一章", menu.m_lbChapterCount.text);
+                Assert.Equal("EP1. 哥布林的传闻", menu.m_lbSectionName.text);
+                Assert.Equal("新的任务来了！", menu.m_lbHintText.text);
+
+                // the mission's one entity is a dialogue; its end ends the mission
+                menu.SendMessage("OnEnter");
+                Assert.True(game.RunUntil(() => Singleton<MenuPlot>.ins.IsShown && TalkContentViewController.Instance() != null), "the mission's dialogue opens");
+                for (int i = 0; i < 8 && Singleton<MenuPlot>.ins.IsShown; i++)
+                {
+                    PlotInput.Instance().SendMessage("OnClick");
+                    game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown, 60);
+                }
+                Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown), "the mission's result shows");
+                Assert.Equal(9002, alice.Info.profile.missionId);
+
+                // on to the next mission, which needs level 30
+                Assert.True(game.RunUntil(() => !Singleton<MenuBlackScreen>.ins.IsShown), "the screen fades back");
+                Singleton<MenuMissionResult>.ins.Controller.SendMessage("OnHide");
+                Assert.True(game.RunUntil(() => Singleton<MenuMission>.ins.IsShown && Singleton<MenuMission>.ins.m_menuCtrl.m_lbLock.text == "需要等级30"), "the next mission is locked");
+                Assert.Equal("EP2. 森林之王", Singleton<MenuMission>.ins.m_menuCtrl.m_lbSectionName.text);
+            }
+        }
     }
 }

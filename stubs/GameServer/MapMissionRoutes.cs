@@ -1,0 +1,120 @@
+// Stand-in game server: the main-story missions (area.missionHandler.getMissionInfo, startMission, finishEntity), as
+// CMissionEngine asks for them: the player's mission and its state, the entities of a mission from its table row,
+// and the mission's end moving the player on to the next mission of the table.
+using System;
+using System.Collections.Generic;
+using SimpleJson;
+
+namespace GameServer
+{
+    public partial class PlayerState
+    {
+        /// <summary>The entities of the mission started (area.missionHandler.startMission).</summary>
+        public List<EntityData> MissionEntities;
+    }
+
+    public static partial class Routes
+    {
+        const int ERR_MISSION_LOCKED = 9004, ERR_NO_MISSION = 9005;
+        const int ENTITY_DIALOG = 1, ENTITY_BATTLE = 2, ENTITY_NEWBIE = 5;
+        const int ACTION_NEXT_ENTITY = 1, ACTION_MISSION_FINISHED = 2, ACTION_AUTO_NEXT_ENTITY = 4;
+
+        /// <summary>The player's mission: the first of the table for a player who has none; a mission whose level
+        /// and items the player has is open (state 1 on), else locked (state 0).</summary>
+        static MissionConfigure CurrentMission(World world, PlayerState p)
+        {
+            ProfileInfo pr = p.Info.profile;
+            MissionConfigure[] missions = world.Configure.missions;
+            MissionConfigure mc = Array.Find(missions, x => x.id == pr.missionId);
+            if (mc == null && missions.Length > 0)
+            {
+                mc = missions[0];
+                pr.missionId = mc.id;
+                pr.missionState = 0;
+            }
+            if (mc == null) return null;
+            pr.missionChapter = mc.chapter;
+            if (pr.missionState == 0 && pr.lv >= mc.condition_level && HasItem(p, mc.condition_item1) && HasItem(p, mc.condition_item2))
+                pr.missionState = 1;
+            return mc;
+        }
+
+        static bool HasItem(PlayerState p, int configid)
+        {
+            return configid <= 0 || p.Info.itemList.Exists(x => x.configid == configid && x.amount > 0);
+        }
+
+        /// <summary>A mission's entities from a state on: its dialogues (a newbie mission's guides), and for a battle
+        /// mission its battles.</summary>
+        static List<EntityData> MissionEntities(MissionConfigure mc, int fromState)
+        {
+            List<EntityData> list = new List<EntityData>();
+            for (int state = Math.Max(1, fromState); state <= 6; state++)
+            {
+                int dialog = mc.GetDialogIdByIndex(state);
+                if (dialog != 0) list.Add(new EntityData { state = state, type = mc.type == ENTITY_NEWBIE ? ENTITY_NEWBIE : ENTITY_DIALOG, value = dialog });
+                int battle = mc.type == ENTITY_BATTLE ? mc.GetBattleIdByIndex(state) : 0;
+                if (battle != 0) list.Add(new EntityData { state = state, type = ENTITY_BATTLE, boss = battle });
+            }
+            return list;
+        }
+
+        static void RegisterMapMissions(Server server)
+        {
+            World world = server.World;
+
+            server.On("area.missionHandler.getMissionInfo", (s, msg) =>
+            {
+                MissionConfigure mc = CurrentMission(world, s.Player);
+                ProfileInfo pr = s.Player.Info.profile;
+                s.Push("onMissionInfo", new JsonObject { { "chapter", mc == null ? -1 : mc.chapter }, { "missionId", pr.missionId }, { "state", pr.missionState } });
+                return null;
+            });
+
+            server.On("area.missionHandler.startMission", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                MissionConfigure mc = CurrentMission(world, p);
+                if (mc == null || mc.id != Int(msg, "missionId")) return Error(ERR_NO_MISSION);
+                if (p.Info.profile.missionState == 0) return Error(ERR_MISSION_LOCKED);
+                p.MissionEntities = MissionEntities(mc, p.Info.profile.missionState);
+                if (p.MissionEntities.Count == 0) return Error(ERR_NO_MISSION);
+                JsonArray entities = new JsonArray();
+                foreach (EntityData e in p.MissionEntities) entities.Add(World.ToJson(e));
+                s.Push("onStartMission", new JsonObject { { "entityDataArray", entities }, { "dialogFail", mc.dialog_fail }, { "buddy", mc.buddy } });
+                return null;
+            });
+
+            // an entity done: the mission goes on from the next state; the last one ends it and opens the next mission
+            server.On("area.missionHandler.finishEntity", (s, msg) =>
+            {
+                PlayerState p = s.Player;
+                ProfileInfo pr = p.Info.profile;
+                int index = Int(msg, "arrayIndex", -1);
+                if (p.MissionEntities == null || Int(msg, "missionId") != pr.missionId || index < 0 || index >= p.MissionEntities.Count) return Error(ERR_NO_MISSION);
+                EntityData done = p.MissionEntities[index];
+                int action;
+                if (done.state == 6 || index == p.MissionEntities.Count - 1)
+                {
+                    MissionConfigure[] missions = world.Configure.missions;
+                    int at = Array.FindIndex(missions, x => x.id == pr.missionId);
+                    if (at + 1 < missions.Length)
+                    {
+                        pr.missionId = missions[at + 1].id;
+                        pr.missionChapter = missions[at + 1].chapter;
+                    }
+                    pr.missionState = 0;
+                    p.MissionEntities = null;
+                    action = ACTION_MISSION_FINISHED;
+                }
+                else
+                {
+                    pr.missionState = p.MissionEntities[index + 1].state;
+                    action = done.type == ENTITY_BATTLE ? ACTION_NEXT_ENTITY : ACTION_AUTO_NEXT_ENTITY;
+                }
+                s.Push("onFinishEntity", new JsonObject { { "action", action } });
+                return null;
+            });
+        }
+    }
+}
