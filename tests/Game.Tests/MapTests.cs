@@ -346,5 +346,43 @@ namespace Game.Tests
                 Assert.Equal("EP2. 森林之王", Singleton<MenuMission>.ins.m_menuCtrl.m_lbSectionName.text);
             }
         }
+    
+
+        [Fact]
+        public void FinishedMissionIsReplayedFromItsChapter()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.profile.tutorialIndex = Singleton<TutorialManager>.ins.TutorialsBeforeMission.Length;
+                alice.Info.profile.captain = game.Server.World.AddMaid(alice, 9001).id;
+                alice.Info.profile.missionId = 9002;   // the first mission done
+                game.LogIn("alice", "secret");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown));
+                game.Do("frames 3", "click MenuLobby OnMission");
+                Assert.True(game.RunUntil(() => Singleton<MenuMission>.ins.IsShown && Singleton<MenuMission>.ins.m_menuCtrl.m_lbLock.text != ""), "the missions open");
+                UIMenuMission menu = Singleton<MenuMission>.ins.m_menuCtrl;
+                Assert.Equal("需要等级30", menu.m_lbLock.text);
+
+                // the replay: the guide's chapter and chapter 1 (the finished mission's), then its sections
+                menu.SendMessage("OnRecall");
+                Transform chapters = menu.m_recall.m_gridChapter.transform;
+                Assert.Equal(2, chapters.childCount);
+                Assert.Equal("第一章 森林的异变", chapters.GetChild(1).GetComponent<UIMissionInfo>().m_lbChapterName.text);
+                menu.m_recall.SendMessage("OnMissionChapter", chapters.GetChild(1).gameObject);
+                Transform sections = menu.m_recall.m_gridSection.transform;
+                Assert.Equal(1, sections.childCount);
+                Assert.Equal("EP1. 哥布林的传闻", sections.GetChild(0).GetComponent<UIMissionInfo>().m_lbSectionName.text);
+                menu.m_recall.SendMessage("OnMissionSection", sections.GetChild(0).gameObject);
+                Assert.True(game.RunUntil(() => Singleton<MenuPlot>.ins.IsShown && TalkContentViewController.Instance() != null), "the mission's dialogue plays again");
+                for (int i = 0; i < 8 && Singleton<MenuPlot>.ins.IsShown; i++)
+                {
+                    PlotInput.Instance().SendMessage("OnClick");
+                    game.RunUntil(() => !Singleton<MenuPlot>.ins.IsShown, 60);
+                }
+                Assert.True(game.RunUntil(() => !Singleton<MenuPlot>.ins.IsShown), "the replay ends");
+                Assert.Equal(9002, alice.Info.profile.missionId);   // a replay moves nothing on
+            }
+        }
     }
 }
