@@ -384,5 +384,49 @@ namespace Game.Tests
                 Assert.Equal(9002, alice.Info.profile.missionId);   // a replay moves nothing on
             }
         }
+    
+
+        [Fact]
+        public void SideQuestOpensWithItsItemAndGivesItsReward()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.profile.tutorialIndex = Singleton<TutorialManager>.ins.TutorialsBeforeMission.Length;
+                alice.Info.profile.captain = game.Server.World.AddMaid(alice, 9001).id;
+                game.LogIn("alice", "secret");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown));
+                game.Do("frames 3", "click MenuLobby OnMission");
+                Assert.True(game.RunUntil(() => Singleton<MenuMission>.ins.IsShown && Singleton<MenuMission>.ins.m_menuCtrl.m_lbHintText.text != ""), "the missions open");
+                UIMenuMission menu = Singleton<MenuMission>.ins.m_menuCtrl;
+
+                // the side quests: 9001 needs the forest herb, which alice has not
+                menu.SendMessage("OnBranch");
+                System.Func<UIMissionSelNode> node = () => menu.m_missionList.m_transItemRoot.childCount > 0 ? menu.m_missionList.m_transItemRoot.GetChild(0).GetComponent<UIMissionSelNode>() : null;
+                Assert.True(game.RunUntil(() => menu.m_tabBranch.isChecked && node() != null), "the side quests are listed");
+                Assert.Equal("草药的秘密", node().m_lbName.text);
+                Assert.True(node().m_transLock.gameObject.activeSelf);
+                menu.SendMessage("OnMission", node().gameObject);
+                Assert.Equal("支线任务尚未开放", game.MessageBoxText);
+                Singleton<MenuMessageBox>.ins.Unload();
+
+                // with the herb the quest is open: its dialogue, then its reward (a potion)
+                game.Server.World.AddItem(alice, 9001, 1);
+                menu.SendMessage("OnBack");
+                menu.SendMessage("OnBranch");
+                Assert.True(game.RunUntil(() => node() != null && node().m_node.m_info.state == 1), "the side quest opens");
+                menu.SendMessage("OnMission", node().gameObject);
+                Assert.True(game.RunUntil(() => Singleton<MenuPlot>.ins.IsShown && TalkContentViewController.Instance() != null), "the side quest's dialogue opens");
+                for (int i = 0; i < 8 && Singleton<MenuPlot>.ins.IsShown; i++)
+                {
+                    PlotInput.Instance().SendMessage("OnClick");
+                    game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown, 60);
+                }
+                Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown), "the side quest's result shows");
+                Assert.Contains("回复药 x 1", game.Screen);
+                Assert.Equal(7, System.Array.Find(alice.Info.branchInfo, b => b.branchid == 9001).state);
+                Assert.Equal(1, alice.Info.itemList.Find(x => x.configid == 9002).amount);
+            }
+        }
     }
 }
