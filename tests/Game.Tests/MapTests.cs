@@ -72,6 +72,15 @@ namespace Game.Tests
                 Assert.Equal(95, bob.Info.profile.AP);   // the stage's 5 AP
 
                 LoadMap map = MonoSingleton<LoadMap>.ins;
+
+                // the stage's info button: its goal and how far it is met
+                GameObject.Find("LvObject").SendMessage("OnPress", true);
+                Assert.True(game.RunUntil(() => game.MessageBoxText != null), "the goal is shown");
+                Assert.Equal("找到森林里的草药\n收集  森林草药  0 / 1", game.MessageBoxText);
+                Assert.Equal(SelectMode.INFOMode, map.CurrentMode);
+                Singleton<MenuMessageBox>.ins.Controller.SendMessage("OnOK");
+                Assert.True(game.RunUntil(() => map.CurrentMode == SelectMode.MapMode), "the info closes");
+
                 System.Func<bool> notComplete = () =>
                 {
                     GameObject root = GameObject.Find("NoCompleteRoot");   // its panel slides in from above
