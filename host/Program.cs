@@ -67,6 +67,14 @@ namespace Host
                 case "type":
                     if (parts.Length > 1) Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
                     break;
+                case "touch":
+                    // the finger on the screen: "touch X Y" puts it down (or moves it) there, "touch up" lifts it
+                    float tx, ty;
+                    string[] txy = parts.Length > 2 ? (parts[1] + " " + parts[2]).Split(' ') : new string[0];
+                    if (parts.Length > 1 && parts[1] == "up") Input.Release();
+                    else if (txy.Length == 2 && float.TryParse(txy[0], out tx) && float.TryParse(txy[1], out ty)) Input.Touch(tx, ty);
+                    else Console.Out.WriteLine("[host] touch X Y, or touch up");
+                    break;
                 case "key":
                     KeyCode key;
                     if (parts.Length > 1 && Enum.TryParse(parts[1], true, out key)) Input.PressKey(key);
@@ -95,7 +103,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], send NAME METHOD ARG, type NAME TEXT, key NAME, dump, quit");
+                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], send NAME METHOD ARG, type NAME TEXT, touch X Y, touch up, key NAME, dump, load PATH, gui LABEL, tap NAME X Y, quit");
                     break;
             }
             return !Engine.QuitRequested;
