@@ -110,7 +110,7 @@ namespace Game.Tests
                 Singleton<MenuSetting>.ins.Show(null);
                 game.Do("frames 3", "click MenuSetting OnBatchDownload", "frames 3", "click MenuBatchDownload OnBeginDownload");
                 Assert.True(game.RunUntil(() => game.MessageBoxText != null));
-                Assert.Contains("BD_UpToDate", game.MessageBoxText);
+                Assert.Equal(Localization.instance.Get("BD_UpToDate"), game.MessageBoxText);
                 UIMenuBatchDownload menu = (UIMenuBatchDownload)Singleton<MenuBatchDownload>.ins.Controller;
                 Assert.Equal("npc_fira_1", menu.m_texMaid.mainTexture.name);
                 Assert.Equal("100.0%", menu.m_lbProgress.text);
