@@ -57,6 +57,9 @@ namespace Host
                 case "click":
                     if (parts.Length > 1) Click(parts[1], parts.Length > 2 ? parts[2] : "OnClick");
                     break;
+                case "drag":
+                    if (parts.Length > 2) Drag(parts[1], parts[2]);
+                    break;
                 case "type":
                     if (parts.Length > 1) Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
                     break;
@@ -71,7 +74,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], type NAME TEXT, key NAME, dump, quit");
+                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], drag NAME NAME, type NAME TEXT, key NAME, dump, quit");
                     break;
             }
             return !Engine.QuitRequested;
@@ -89,6 +92,24 @@ namespace Host
                 return;
             }
             go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>A drag of the first object dropped on the second, as the UI camera sends it: press, drag,
+        /// release over the second (its collider the last hit), drop.</summary>
+        public void Drag(string from, string to)
+        {
+            GameObject a = FindActive(from), b = FindActive(to);
+            if (a == null || b == null)
+            {
+                Console.Out.WriteLine("[host] no object named " + (a == null ? from : to));
+                return;
+            }
+            UICamera.current = UICamera.FindCameraForLayer(a.layer);
+            a.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            a.SendMessage("OnDrag", Vector2.zero, SendMessageOptions.DontRequireReceiver);
+            UICamera.lastHit = new RaycastHit { collider = b.GetComponent<Collider>() };
+            a.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            b.SendMessage("OnDrop", a, SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>Text typed into the UIInput of that object (NAME gui: into the GUI text field).</summary>

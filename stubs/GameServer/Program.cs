@@ -9,8 +9,13 @@ namespace GameServer
     {
         public static int Main(string[] args)
         {
-            int port = args.Length > 0 ? int.Parse(args[0]) : Singleton<GameDefine>.ins.GATE_PORT;
             World world = new World(BundleData.FindFolder(AppContext.BaseDirectory));
+            if (args.Length > 0 && args[0] == "battles")
+            {
+                TutorialBattles.Make(world);
+                return 0;
+            }
+            int port = args.Length > 0 ? int.Parse(args[0]) : Singleton<GameDefine>.ins.GATE_PORT;
             Server server = new Server(port, world);
             server.Start();
             Thread.Sleep(Timeout.Infinite);

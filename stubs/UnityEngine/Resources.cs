@@ -88,12 +88,12 @@ namespace UnityEngine
             if (!File.Exists(prefabFile)) return go;
             // the children first
             // (the deepest first), so that scripts find the children under their fields' names
-            List<string> children = new List<string>(), roots = new List<string>();
+            List<string> children = new List<string>(), roots = new List<string>(), values = new List<string>();
             foreach (string raw in File.ReadAllLines(prefabFile))
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
-                (line.IndexOf(':') >= 0 ? children : roots).Add(line);
+                (PrefabValues.IsValueLine(line) ? values : line.IndexOf(':') >= 0 ? children : roots).Add(line);
             }
             List<string> lines = new List<string>(children);
             lines.Sort((a, b) => Depth(b).CompareTo(Depth(a)));
@@ -117,6 +117,8 @@ namespace UnityEngine
                     if (target.GetComponent(t) == null) target.AddComponent(t);
                 }
             }
+            // then the values the components hold
+            foreach (string line in values) PrefabValues.Apply(go, path, line, ChildAt);
             return go;
         }
 

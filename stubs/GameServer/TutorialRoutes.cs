@@ -1,0 +1,48 @@
+// Stand-in game server: the beginner guide and the tutorials (the role a new player creates, the guide's end,
+// the tutorial progress flag, and the formations the tutorials set up).
+using SimpleJson;
+
+namespace GameServer
+{
+    public static partial class Routes
+    {
+        /// <summary>The error a role request with no name gets.</summary>
+        const int ERR_EMPTY_NAME = 1003;
+
+        /// <summary>What changed of the player, as the onPlayerChange push carries it (RespPlayerChange).</summary>
+        internal static JsonObject ProfileChange(PlayerState p, JsonObject profile)
+        {
+            return new JsonObject { { "uid", p.Info.uid }, { "id", p.Info.id }, { "profile", profile } };
+        }
+
+        static void RegisterTutorial(Server server)
+        {
+            // the new player's role: name and avatar; the whole player goes back (onPlayerAll)
+            server.On("area.playerHandler.createRole", (s, msg) =>
+            {
+                string name = Str(msg, "playername");
+                if (string.IsNullOrEmpty(name) || name.Trim().Length == 0) return Error(ERR_EMPTY_NAME);
+                s.Player.Info.profile.name = name;
+                s.Player.Info.profile.career = Int(msg, "avatarid", 1);
+                PushPlayer(s);
+                return null;
+            });
+
+            // the beginner guide is over: the next login goes to the lobby
+            server.On("area.playerHandler.setGuideCompleted", (s, msg) =>
+            {
+                s.Player.GuideCompleted = Int(msg, "guideCompleted") == 1;
+                s.Push("onPlayerChange", ProfileChange(s.Player, new JsonObject()));
+                return null;
+            });
+
+            // the tutorials before a mission: how far the player got (guideFlag: flag << 16 | tutorialIndex)
+            server.On("area.playerHandler.setGuideFlag", (s, msg) =>
+            {
+                s.Player.Info.profile.guideFlag = Int(msg, "guideFlag");
+                s.Push("onPlayerChange", ProfileChange(s.Player, new JsonObject { { "guideFlag", s.Player.Info.profile.guideFlag } }));
+                return null;
+            });
+        }
+    }
+}
