@@ -81,7 +81,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             if (componentType == typeof(Transform)) return m_transform;
-            Component c = (Component)Activator.CreateInstance(componentType, true);
+            Component c = NewComponent(componentType);
             c.m_gameObject = this;
             m_components.Add(c);
             if (m_isPlaceholder) Engine.WirePlaceholderFields(c, m_placeholderDepth);
@@ -89,6 +89,21 @@ namespace UnityEngine
             return c;
         }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        /// <summary>A new component as Unity makes a script: by its parameterless constructor; a script that
+        /// declares only constructors with parameters is made without one, its base classes' set up.</summary>
+        static Component NewComponent(Type t)
+        {
+            const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            if (t.GetConstructor(any, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(t, true);
+            object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+            for (Type b = t.BaseType; b != null; b = b.BaseType)
+            {
+                System.Reflection.ConstructorInfo ctor = b.GetConstructor(any, null, Type.EmptyTypes, null);
+                if (ctor != null) { ctor.Invoke(c, null); break; }
+            }
+            return (Component)c;
+        }
         public Component AddComponent(string className)
         {
             Type t = Engine.FindType(className);
@@ -284,7 +299,7 @@ namespace UnityEngine
             foreach (Component c in m_components)
             {
                 if (c is Transform || c.m_destroyed) continue;
-                Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
+                Component cc = NewComponent(c.GetType());
                 cc.m_gameObject = copy;
                 Behaviour b = c as Behaviour;
                 if (b != null) ((Behaviour)cc).m_enabled = b.m_enabled;

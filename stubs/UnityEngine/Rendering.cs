@@ -289,9 +289,18 @@ namespace UnityEngine
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
 
+        // the clips the prefab's Animation holds (Unity's serialized list); each is a state under its name
+        [SerializeField] AnimationClip[] m_Animations = new AnimationClip[0];
+
         public AnimationState this[string name]
         {
-            get { AnimationState s; return m_states.TryGetValue(name, out s) ? s : null; }
+            get
+            {
+                AnimationState s;
+                if (m_states.TryGetValue(name, out s)) return s;
+                foreach (AnimationClip c in m_Animations) if (c != null && c.name == name) { AddClip(c, name); return m_states[name]; }
+                return null;
+            }
         }
 
         public void AddClip(AnimationClip c, string newName)
