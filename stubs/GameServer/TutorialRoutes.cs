@@ -8,6 +8,8 @@ namespace GameServer
     {
         /// <summary>The error a role request with no name gets.</summary>
         const int ERR_EMPTY_NAME = 1003;
+        /// <summary>The maid the gacha tutorial (BGB2_Gacha) draws.</summary>
+        const int GACHA_TUTORIAL_MAID = 3005;
 
         /// <summary>What changed of the player, as the onPlayerChange push carries it (RespPlayerChange).</summary>
         internal static JsonObject ProfileChange(PlayerState p, JsonObject profile)
@@ -17,6 +19,7 @@ namespace GameServer
 
         static void RegisterTutorial(Server server)
         {
+            World world = server.World;
             // the new player's role: name and avatar; the whole player goes back (onPlayerAll)
             server.On("area.playerHandler.createRole", (s, msg) =>
             {
@@ -36,11 +39,45 @@ namespace GameServer
                 return null;
             });
 
-            // the tutorials before a mission: how far the player got (guideFlag: flag << 16 | tutorialIndex)
+            // the tutorials before a mission: how far the player got (guideFlag: flag << 16 | tutorialIndex); each one
+            // passed gives the reward its result screen shows (BeginnerGuideManager.CommonReward), the gacha tutorial
+            // the maid it showed
             server.On("area.playerHandler.setGuideFlag", (s, msg) =>
             {
-                s.Player.Info.profile.guideFlag = Int(msg, "guideFlag");
-                s.Push("onPlayerChange", ProfileChange(s.Player, new JsonObject { { "guideFlag", s.Player.Info.profile.guideFlag } }));
+                ProfileInfo profile = s.Player.Info.profile;
+                int passed = profile.tutorialIndex;
+                profile.guideFlag = Int(msg, "guideFlag");
+                JsonObject change = new JsonObject { { "guideFlag", profile.guideFlag } };
+                JsonArray maids = new JsonArray();
+                if (profile.tutorialIndex > passed)
+                {
+                    profile.money += BeginnerGuideManager.CommonReward.reward_coin;
+                    profile.FP += BeginnerGuideManager.CommonReward.reward_fp;
+                    change["money"] = profile.money;
+                    change["FP"] = profile.FP;
+                    if (passed == 0) maids.Add(World.ToJson(world.AddMaid(s.Player, GACHA_TUTORIAL_MAID)));
+                }
+                JsonObject push = ProfileChange(s.Player, change);
+                push["maids_add"] = maids;
+                s.Push("onPlayerChange", push);
+                return null;
+            });
+
+            // the battle formation the tutorials set up (the maids in front, the items, the captain)
+            server.On("area.playerHandler.adjustBattleInfo", (s, msg) =>
+            {
+                ProfileInfo profile = s.Player.Info.profile;
+                object list;
+                if (msg.TryGetValue("battleformation", out list) && list is JsonArray)
+                {
+                    JsonArray ids = (JsonArray)list;
+                    for (int i = 0; i < profile.formation.Length; i++)
+                        profile.formation[i] = i < ids.Count ? System.Convert.ToInt64(ids[i]) : 0;
+                }
+                if (msg.TryGetValue("captain", out list) && list != null) profile.captain = System.Convert.ToInt64(list);
+                JsonArray formation = new JsonArray();
+                foreach (long id in profile.formation) formation.Add(id);
+                s.Push("onUpdateFormation", new JsonObject { { "battleformation", formation } });
                 return null;
             });
         }

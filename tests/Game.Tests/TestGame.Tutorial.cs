@@ -32,7 +32,11 @@ namespace Game.Tests
         public void TapThroughDialogue()
         {
             Assert.True(RunUntil(() => Singleton<MenuPlot>.ins.IsShown), "the dialogue shows");
-            for (int i = 0; i < 20 && Singleton<MenuPlot>.ins.IsShown; i++) Do("frames 40", "click MenuPlot");
+            for (int i = 0; i < 20 && Singleton<MenuPlot>.ins.IsShown; i++)
+            {
+                RunUntil(() => !Singleton<MenuBlackScreen>.ins.IsShown);
+                Do("frames 40", "click MenuPlot");
+            }
             Assert.True(RunUntil(() => !Singleton<MenuPlot>.ins.IsShown), "the dialogue ends");
         }
 

@@ -43,5 +43,38 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => game.LabelText("Lab") == "PLOT_1_1"), "the guide character talks");
             }
         }
+    
+        [Fact]
+        public void GachaTutorialBeforeAMissionGivesItsMaidAndMovesTheFlagOn()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.Server.World.Find("alice");
+                alice.Info.profile.captain = game.Server.World.AddMaid(alice, 2006).id;
+                game.LogIn("alice", "secret");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown), "the lobby opens");
+
+                game.Do("frames 5", "click MenuLobby OnMission");
+                Assert.True(game.RunUntil(() => Singleton<MenuTutorial>.ins.IsShown));
+                Assert.Equal("EP4. 召唤", game.LabelText("m_lbSectionName"));
+                game.Do("click MenuTutorial OnEnter");
+
+                game.TapThroughDialogue();
+                game.TapTutorialStep();
+                Assert.True(Singleton<MenuGacha>.ins.IsShown, "the step opens the gacha");
+                game.TapTutorialStep();
+                Assert.True(game.RunUntil(() => Singleton<MenuGetMaid>.ins.IsShown));
+                game.Do("frames 5", "click MenuGetMaid OnBack");
+                game.TapThroughDialogue();
+                Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown));
+                game.Do("frames 30", "click MenuMissionResult OnHide");
+
+                // the next tutorial before a mission; the server has the flag, the reward and the maid
+                Assert.True(game.RunUntil(() => alice.Info.profile.tutorialIndex == 1 && Singleton<MenuTutorial>.ins.IsShown));
+                Assert.Equal(6000, alice.Info.profile.money);
+                Assert.Contains(alice.Info.maidList, m => m.configid == 3005);
+                Assert.True(game.RunUntil(() => alice.Info.profile.formation[0] != 0), "the new maid joins the formation");
+            }
+        }
     }
 }
