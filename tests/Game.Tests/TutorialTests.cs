@@ -76,5 +76,27 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => alice.Info.profile.formation[0] != 0), "the new maid joins the formation");
             }
         }
+    
+        [Fact]
+        public void FeatureTutorialRunsOnceAndIsKeptInThePlayerPrefs()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.LogIn("alice", "secret");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown), "the lobby opens");
+
+                // the soul-give menu, and its tutorial step by step
+                game.Do("frames 5", "click MenuLobby OnSoulGive");
+                Assert.True(game.RunUntil(() => Singleton<MenuMaidGive>.ins.IsShown));
+                for (int i = 0; i < 2; i++) game.TapTutorialStep();
+                Assert.True(game.RunUntil(() => !Singleton<TutorialManager>.ins.IsInTutorial), "the tutorial ends");
+                Assert.Contains("17", PlayerPrefs.GetString("CLIENT_TUTORIAL"));
+
+                // once only
+                game.Do("click MenuMaidGive OnBack", "frames 30", "click MenuLobby OnSoulGive", "frames 60");
+                Assert.True(game.RunUntil(() => Singleton<MenuMaidGive>.ins.IsShown));
+                Assert.False(Singleton<MenuCommonTutorial>.ins.IsShown);
+            }
+        }
     }
 }
