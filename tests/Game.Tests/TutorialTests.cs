@@ -98,5 +98,73 @@ namespace Game.Tests
                 Assert.False(Singleton<MenuCommonTutorial>.ins.IsShown);
             }
         }
+    
+        [Fact]
+        public void TutorialStepsGoOnOnlyWithTheTouchTheyAskFor()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.LogIn("newbie", "pw");
+                Assert.True(game.RunUntil(() => Singleton<MenuRoleCreate>.ins.IsShown));
+                game.Do("type Input Nana", "frames 3", "click MenuRoleCreate OnButtonClickSure", "frames 3", "click MenuMessageBox OnOK");
+                game.TapTutorialStep();
+
+                // drag and drop: a drop beside the target does not count, a drop on it does
+                Assert.True(game.RunUntil(() => Singleton<MenuCommonTutorial>.ins.IsShown && game.CurrentStep.m_data.m_id == "ep0_2"));
+                game.Do("frames 5", "drag m_transDragCollider m_transDragCollider", "frames 5");
+                Assert.Equal("ep0_2", game.CurrentStep.m_data.m_id);
+                game.Do("drag m_transDragCollider m_transDropCollider");
+
+                // a highlight goes on with a tap anywhere; a tap-the-area step only with a tap on its area
+                Assert.True(game.RunUntil(() => Singleton<MenuCommonTutorial>.ins.IsShown && game.CurrentStep.m_data.m_id == "ep0_3"));
+                Assert.Equal(E_TutorialType.Highlight, game.CurrentStep.m_data.m_type);
+                game.Do("frames 5", "click MenuCommonTutorial OnScreenClicked");
+                Assert.True(game.RunUntil(() => Singleton<MenuCommonTutorial>.ins.IsShown && game.CurrentStep.m_data.m_id == "ep0_4"));
+                game.Do("frames 5", "click MenuCommonTutorial OnScreenClicked", "frames 30");
+                Assert.False(Singleton<MenuBattle>.ins.IsShown);
+                game.Do("click MenuCommonTutorial OnAreaClicked");
+                Assert.True(game.RunUntil(() => Singleton<MenuBattle>.ins.IsShown), "the tapped area starts the battle");
+            }
+        }
+
+        [Fact]
+        public void LockedLobbyButtonNamesTheTutorialThatOpensIt()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.LogIn("alice", "secret");
+                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown), "the lobby opens");
+                game.Do("frames 5", "click m_btnShopLock/ButtonLock OnLockClicked");
+                Assert.True(game.RunUntil(() => game.MessageBoxText != null));
+                Assert.Equal("完成商店后解锁（等级1）", game.MessageBoxText);
+            }
+        }
+
+        [Fact]
+        public void GuideResumesWhereItWasAndItsCharactersTakeTurnsToTalk()
+        {
+            using (TestGame game = new TestGame())
+            {
+                // a player who left the guide after the story's first part
+                GameServer.PlayerState p = game.Server.World.Create("tutee", "pw");
+                p.Info.profile.name = "Tutee";
+                PlayerPrefs.SetString("beginnerguidestate", "BGS_GameTarget@tutee");
+                game.LogIn("tutee", "pw");
+                Assert.True(game.RunUntil(() => Singleton<MenuMissionStart>.ins.IsShown), "the guide resumes at the game's target");
+                Assert.Equal("BGS_GameTarget", BeginnerGuideManager.Instance().CurrentState);
+                Assert.Equal("EP2. 游戏目标", game.LabelText("m_lbSectionName"));
+
+                game.Do("frames 10", "click MenuMissionStart OnOK");
+                Assert.True(game.RunUntil(() => game.LabelText("Lab") == "PLOT_3_1"), "the first character talks");
+                GuideNPCController first = NPCFactory.Instance().TalkingNPCs[0] as GuideNPCController;
+                Assert.Same(GuideNPCStateTalk.Instance(), first.StateMachine().CurrentState);
+
+                // the second one talks, the first one waits
+                game.Do("frames 40", "click MenuPlot", "frames 40", "click MenuPlot", "frames 40");
+                Assert.True(game.RunUntil(() => NPCFactory.Instance().TalkingNPCs[0] != first), "the second character talks");
+                Assert.Equal(102, NPCFactory.Instance().TalkingNPCs[0].NId);
+                Assert.Same(GuideNPCStateIdle.Instance(), first.StateMachine().CurrentState);
+            }
+        }
     }
 }
