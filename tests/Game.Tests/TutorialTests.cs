@@ -164,6 +164,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => NPCFactory.Instance().TalkingNPCs[0] != first), "the second character talks");
                 Assert.Equal(102, NPCFactory.Instance().TalkingNPCs[0].NId);
                 Assert.Same(GuideNPCStateIdle.Instance(), first.StateMachine().CurrentState);
+                game.TapThroughDialogue();
             }
         }
     }
