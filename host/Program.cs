@@ -64,6 +64,9 @@ namespace Host
                         Send(parts[1], rest[0], rest.Length > 1 ? rest[1] : null);
                     }
                     break;
+                case "drag":
+                    if (parts.Length > 2) Drag(parts[1], parts[2]);
+                    break;
                 case "type":
                     if (parts.Length > 1) Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
                     break;
@@ -103,7 +106,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], send NAME METHOD ARG, type NAME TEXT, touch X Y, touch up, key NAME, dump, load PATH, gui LABEL, tap NAME X Y, quit");
+                    Console.Out.WriteLine("[host] commands: frames N, click NAME [METHOD], send NAME METHOD ARG, drag NAME NAME, type NAME TEXT, touch X Y, touch up, key NAME, dump, load PATH, gui LABEL, tap NAME X Y, quit");
                     break;
             }
             return !Engine.QuitRequested;
@@ -172,6 +175,24 @@ namespace Host
                         if (typeof(Component).IsAssignableFrom(f.FieldType) && f.GetValue(script) == null && go.GetComponent(f.FieldType) != null)
                             f.SetValue(script, go.GetComponent(f.FieldType));
             }
+        }
+
+        /// <summary>A drag of the first object dropped on the second, as the UI camera sends it: press, drag,
+        /// release over the second (its collider the last hit), drop.</summary>
+        public void Drag(string from, string to)
+        {
+            GameObject a = FindActive(from), b = FindActive(to);
+            if (a == null || b == null)
+            {
+                Console.Out.WriteLine("[host] no object named " + (a == null ? from : to));
+                return;
+            }
+            UICamera.current = UICamera.FindCameraForLayer(a.layer);
+            a.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            a.SendMessage("OnDrag", Vector2.zero, SendMessageOptions.DontRequireReceiver);
+            UICamera.lastHit = new RaycastHit { collider = b.GetComponent<Collider>() };
+            a.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            b.SendMessage("OnDrop", a, SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>Text typed into the UIInput of that object (NAME gui: into the GUI text field).</summary>

@@ -137,6 +137,8 @@ namespace UnityEngine
         static void SetValue(GameObject root, string path, string line)
         {
             int eq = line.IndexOf('='), colon = line.LastIndexOf(':', eq);
+            // "+=" adds one element (JSON) to an array or list field
+            bool append = eq > 0 && line[eq - 1] == '+';
             string text = line.Substring(eq + 1).Trim(), member;
             GameObject target;
             Type only = null;
@@ -144,8 +146,8 @@ namespace UnityEngine
             {
                 // "a/b: Comp.member = value"
                 target = ChildAt(root, line.Substring(0, colon).Trim());
-                string lhs = line.Substring(colon + 1, eq - colon - 1).Trim();
-                int d = lhs.IndexOf('.');
+                string lhs = line.Substring(colon + 1, eq - colon - 1).Trim().TrimEnd('+').Trim();
+                int d = lhs.LastIndexOf('.');
                 only = d > 0 ? Engine.FindType(lhs.Substring(0, d)) : null;
                 member = lhs.Substring(d + 1);
             }
@@ -157,19 +159,36 @@ namespace UnityEngine
                 only = prefix.Length > 0 && prefix.IndexOf('/') < 0 ? Engine.FindType(prefix) : null;
                 if (only != null && root.GetComponent(only) == null) only = null;
                 target = only != null ? root : ChildAt(root, prefix);
-                member = line.Substring(dot + 1, eq - dot - 1).Trim();
+                member = line.Substring(dot + 1, eq - dot - 1).Trim().TrimEnd('+').Trim();
             }
             const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
             foreach (Component c in target.GetComponents<Component>())
             {
                 if (only != null && !only.IsInstanceOfType(c)) continue;
-                System.Reflection.FieldInfo f = c.GetType().GetField(member, flags);
+                System.Reflection.FieldInfo f = null;
+                for (Type ct = c.GetType(); f == null && ct != null; ct = ct.BaseType) f = ct.GetField(member, flags | System.Reflection.BindingFlags.DeclaredOnly);
                 System.Reflection.PropertyInfo p = f != null ? null : c.GetType().GetProperty(member, flags);
                 Type vt = f != null ? f.FieldType : p != null && p.CanWrite ? p.PropertyType : null;
                 if (vt == null) continue;
                 object value;
                 Type element = vt.IsArray ? vt.GetElementType() : vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>) ? vt.GetGenericArguments()[0] : null;
-                if (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt)) value = PrefabObject(root, text, vt);
+                if (append && element != null)
+                {
+                    object item = PrefabValues.Bind(text, element, root), current = f != null ? f.GetValue(c) : p.GetValue(c);
+                    if (vt.IsArray)
+                    {
+                        Array old = (Array)current ?? Array.CreateInstance(element, 0), grown = Array.CreateInstance(element, old.Length + 1);
+                        Array.Copy(old, grown, old.Length);
+                        grown.SetValue(item, old.Length);
+                        value = grown;
+                    }
+                    else
+                    {
+                        value = current ?? Activator.CreateInstance(vt);
+                        ((System.Collections.IList)value).Add(item);
+                    }
+                }
+                else if (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt)) value = PrefabObject(root, text, vt);
                 else if (element != null && typeof(Object).IsAssignableFrom(element))
                 {
                     // a list of objects: their paths, separated by commas
@@ -184,9 +203,9 @@ namespace UnityEngine
                     Array.Resize(ref n, 4);
                     value = vt == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : vt == typeof(Vector3) ? (object)new Vector3(n[0], n[1], n[2]) : new Vector4(n[0], n[1], n[2], n[3]);
                 }
-                // serialized data (lists, arrays, [Serializable] classes) is written as JSON
-                else if (text.StartsWith("[") || text.StartsWith("{"))
-                    value = System.Text.Json.JsonSerializer.Deserialize(text, vt, new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
+                // serialized data (lists, arrays, [Serializable] classes) and quoted text are written as JSON
+                else if (text.StartsWith("[") || text.StartsWith("{") || text.StartsWith("\""))
+                    value = PrefabValues.Bind(text, vt, root);
                 else if (vt.IsEnum) value = Enum.Parse(vt, text);
                 else value = Convert.ChangeType(text, vt, System.Globalization.CultureInfo.InvariantCulture);
                 if (f != null) f.SetValue(c, value);

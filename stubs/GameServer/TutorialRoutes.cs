@@ -1,0 +1,72 @@
+// Stand-in game server: the beginner guide and the tutorials (the role a new player creates, the guide's end,
+// the tutorial progress flag, and the formations the tutorials set up).
+using SimpleJson;
+
+namespace GameServer
+{
+    public static partial class Routes
+    {
+        /// <summary>The error a role request with no name gets.</summary>
+        const int ERR_EMPTY_NAME = 1003;
+        /// <summary>The maid the gacha tutorial (BGB2_Gacha) draws.</summary>
+        const int GACHA_TUTORIAL_MAID = 3005;
+
+        /// <summary>What changed of the player, as the onPlayerChange push carries it (RespPlayerChange).</summary>
+        internal static JsonObject ProfileChange(PlayerState p, JsonObject profile)
+        {
+            return new JsonObject { { "uid", p.Info.uid }, { "id", p.Info.id }, { "profile", profile } };
+        }
+
+        static void RegisterTutorial(Server server)
+        {
+            World world = server.World;
+            // a seeded player with maids has played the guide: the first maid leads the formation, as the
+            // tutorials' menus read it (UIMenuTutorial shows the captain)
+            foreach (PlayerState p in world.Players)
+                if (p.Info.profile.captain == 0 && p.Info.maidList.Count > 0)
+                    p.Info.profile.formation[0] = p.Info.profile.captain = p.Info.maidList[0].id;
+            // the new player's role: name and avatar; the whole player goes back (onPlayerAll)
+            server.On("area.playerHandler.createRole", (s, msg) =>
+            {
+                string name = Str(msg, "playername");
+                if (string.IsNullOrEmpty(name) || name.Trim().Length == 0) return Error(ERR_EMPTY_NAME);
+                s.Player.Info.profile.name = name;
+                s.Player.Info.profile.career = Int(msg, "avatarid", 1);
+                PushPlayer(s);
+                return null;
+            });
+
+            // the beginner guide is over: the next login goes to the lobby
+            server.On("area.playerHandler.setGuideCompleted", (s, msg) =>
+            {
+                s.Player.GuideCompleted = Int(msg, "guideCompleted") == 1;
+                s.Push("onPlayerChange", ProfileChange(s.Player, new JsonObject()));
+                return null;
+            });
+
+            // the tutorials before a mission: how far the player got (guideFlag: flag << 16 | tutorialIndex); each one
+            // passed gives the reward its result screen shows (BeginnerGuideManager.CommonReward), the gacha tutorial
+            // the maid it showed
+            server.On("area.playerHandler.setGuideFlag", (s, msg) =>
+            {
+                ProfileInfo profile = s.Player.Info.profile;
+                int passed = profile.tutorialIndex;
+                profile.guideFlag = Int(msg, "guideFlag");
+                JsonObject change = new JsonObject { { "guideFlag", profile.guideFlag } };
+                JsonArray maids = new JsonArray();
+                if (profile.tutorialIndex > passed)
+                {
+                    profile.money += BeginnerGuideManager.CommonReward.reward_coin;
+                    profile.FP += BeginnerGuideManager.CommonReward.reward_fp;
+                    change["money"] = profile.money;
+                    change["FP"] = profile.FP;
+                    if (passed == 0) maids.Add(World.ToJson(world.AddMaid(s.Player, GACHA_TUTORIAL_MAID)));
+                }
+                JsonObject push = ProfileChange(s.Player, change);
+                push["maids_add"] = maids;
+                s.Push("onPlayerChange", push);
+                return null;
+            });
+        }
+    }
+}
