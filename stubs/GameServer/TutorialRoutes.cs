@@ -20,11 +20,6 @@ namespace GameServer
         static void RegisterTutorial(Server server)
         {
             World world = server.World;
-            // a seeded player with maids has played the guide: the first maid leads the formation, as the
-            // tutorials' menus read it (UIMenuTutorial shows the captain)
-            foreach (PlayerState p in world.Players)
-                if (p.Info.profile.captain == 0 && p.Info.maidList.Count > 0)
-                    p.Info.profile.formation[0] = p.Info.profile.captain = p.Info.maidList[0].id;
             // the new player's role: name and avatar; the whole player goes back (onPlayerAll)
             server.On("area.playerHandler.createRole", (s, msg) =>
             {
