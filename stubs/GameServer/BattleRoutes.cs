@@ -11,7 +11,7 @@ namespace GameServer
     public static partial class Routes
     {
         /// <summary>Error codes of the battle routes (the client shows the text ERR_code).</summary>
-        public const int ERR_EMPTY_FORMATION = 8001, ERR_NO_SUCH_BATTLE = 8002, ERR_NO_SUCH_MAID = 8003, ERR_NOT_ENOUGH_MONEY = 8004, ERR_NO_SUCH_ITEM = 8005,
+        public const int ERR_EMPTY_FORMATION = 8001, ERR_NO_SUCH_BATTLE = 8002, ERR_NO_SUCH_MAID = 8003, ERR_NO_SUCH_ITEM = 8005,
             ERR_STAGE_NOT_CLEARED = 8006, ERR_NOT_ENOUGH_AP = 8007, ERR_NO_SWEEP_POINT = 8008;
         /// <summary>The PVP score a won fight adds.</summary>
         const int PVP_SCORE_WIN = 10, LADDER_SCORE_WIN = 20, LADDER_SCORE_LOSS = 10;
@@ -167,41 +167,15 @@ namespace GameServer
                 }
                 change = Reward(world, p, log, team1, exp, money, items);
                 log.m_battleResult.m_getMaids = caught.ToArray();
-                p.LastCatchable = caught;
+                p.CatchableMaids.Clear();
+                p.CatchableMaids.AddRange(caught);
             }
             PushBattle(s, log, change);
             return null;
         }
 
-        /// <summary>The player's front maids (the formation's first four) as the PVP entity others fight.</summary>
-        static JsonObject PvpEntityOf(PlayerState p, int chipId)
-        {
-            JsonObject e = new JsonObject { { "nDBID", p.Info.id }, { "nLv", p.Info.profile.lv }, { "sName", p.Info.profile.name }, { "nChipID", chipId },
-                { "nMaidNPC", 0 }, { "nMaidNPC_succeed", 0 }, { "nMaidNPC_failed", 0 }, { "nMaidNPC_times", 0 } };
-            List<MaidInfo> maids = p.Info.GetFrontMaids(E_FormationCategory.Explore);
-            for (int i = 0; i < 4; i++)
-            {
-                MaidInfo m = i < maids.Count ? maids[i] : null;
-                e["nMaidID" + i] = m == null ? 0 : m.configid;
-                e["nMaidLv" + i] = m == null ? 0 : m.lv;
-                e["nMaidForm" + i] = m == null ? 0 : m.form;
-                e["nMaidSCCount" + i] = m == null ? 0 : m.SCCount;
-            }
-            return e;
-        }
-
-        /// <summary>The opponents for a chip: the other players with maids in their formation.</summary>
-        static JsonArray PvpEntities(World world, PlayerState self, int chipId)
-        {
-            JsonArray list = new JsonArray();
-            foreach (PlayerState other in world.Players)
-                if (other != self && other.Info.GetFrontMaids(E_FormationCategory.Explore).Count > 0 && list.Count < 5)
-                    list.Add(PvpEntityOf(other, chipId));
-            return list;
-        }
-
-        /// <summary>A fight against another player's front maids: it costs the match money of the player's level; a
-        /// win takes one piece of the chip fought for and raises the PVP score.</summary>
+        /// <summary>A fight against the maids another player fights with (the search of PvpRoutes found them and took
+        /// the match money); a win takes one piece of the chip fought for and raises the PVP score.</summary>
         static JsonObject PvpBattle(World world, Session s, JsonObject msg)
         {
             PlayerState p = s.Player;
@@ -211,15 +185,12 @@ namespace GameServer
             PlayerState enemy = world.FindById(Long(msg, "enemy_player_id"));
             if (enemy == null) return PushError(s, "onResultOneBattle", ERR_NO_SUCH_BATTLE);
             List<BattleUnit> team2 = new List<BattleUnit>();
-            List<MaidInfo> foes = enemy.Info.GetFrontMaids(E_FormationCategory.Explore);
+            List<MaidInfo> foes = FightingMaids(enemy.Info);
             for (int i = 0; i < foes.Count; i++)
                 team2.Add(foes[i].GetBattleUnit((int)foes[i].id, 1, i + 1, i == 0 ? E_BattleUnitType.Leader : E_BattleUnitType.None));
             if (team2.Count == 0) return PushError(s, "onResultOneBattle", ERR_NO_SUCH_BATTLE);
             ProfileInfo profile = p.Info.profile;
-            int cost = PlayerInfo.GetPVPCostByLevel(profile.lv);
-            if (profile.money < cost) return PushError(s, "onResultOneBattle", ERR_NOT_ENOUGH_MONEY);
             BattleLog log = Fight(p, team1, team2);
-            profile.money -= cost;
             RespPlayerChange change = new RespPlayerChange { profile = new RespProfileChange { money = profile.money } };
             if (p.PvpLadder)
             {
@@ -232,7 +203,7 @@ namespace GameServer
             }
             else if (log.IsVictory())
             {
-                int chipId = p.PvpChip;
+                int chipId = p.PVPChip;
                 profile.pkWin++;
                 p.Info.pvp_score += PVP_SCORE_WIN;
                 ChipInfo chip = p.Info.chipList.Find(x => x.configid == chipId);
@@ -391,46 +362,9 @@ namespace GameServer
             return null;
         }
 
-        /// <summary>The contract items of a capture (MenuMaidCatch): big (0) and small (1).</summary>
-        const int BIG_CONTRACT_ITEM = 41, SMALL_CONTRACT_ITEM = 40;
-
-        /// <summary>Catches maids the last won stage battle offered: each one asked for with a contract the player
-        /// holds uses that contract and joins the player's maids.</summary>
-        static JsonObject CaptureMaids(World world, Session s, JsonObject msg)
-        {
-            PlayerState p = s.Player;
-            JsonArray results = new JsonArray();
-            List<RespMaidChange> added = new List<RespMaidChange>();
-            List<RespItemChange> items = new List<RespItemChange>();
-            object info;
-            if (msg.TryGetValue("capture_info", out info) && info is JsonArray)
-                foreach (object o in (JsonArray)info)
-                {
-                    JsonObject pair = (JsonObject)o;
-                    int maidId = Int(pair, "maidid");
-                    int itemId = Int(pair, "contract") == 0 ? BIG_CONTRACT_ITEM : SMALL_CONTRACT_ITEM;
-                    ItemInfo contract = p.Info.itemList.Find(x => x.configid == itemId);
-                    bool success = p.LastCatchable.Remove(maidId) && contract != null && contract.amount > 0;
-                    if (success)
-                    {
-                        contract.amount--;
-                        MaidInfo maid = world.AddMaid(p, maidId);
-                        added.Add(new RespMaidChange { id = maid.id, configid = maid.configid, lv = maid.lv, exp = maid.exp, form = maid.form });
-                        items.RemoveAll(x => x.configid == itemId);
-                        items.Add(new RespItemChange { configid = itemId, amount = contract.amount });
-                    }
-                    results.Add(new JsonObject { { "maidid", maidId }, { "success", success ? 1 : 0 } });
-                }
-            s.Push("onPlayerChange", World.ToJson(new RespPlayerChange { maids_add = added.ToArray(), items_mod = items.ToArray() }));
-            s.Push("onBattleCaptureMaid", new JsonObject { { "capture_result", results } });
-            return null;
-        }
-
         static void RegisterBattle(Server server)
         {
             World world = server.World;
-
-            server.On("area.fightHandler.battleCaptureMaid", (s, msg) => CaptureMaids(world, s, msg));
 
             server.On("area.mapHandler.sweepStage", (s, msg) => SweepStage(world, s, msg));
 
@@ -450,82 +384,27 @@ namespace GameServer
             });
 
             server.On("area.fightHandler.requestOneBattleSocialBoss", (s, msg) => BossBattle(world, s, msg));
-            server.On("area.playerHandler.useItem", (s, msg) => UseItem(world, s, msg));
 
             server.On("area.towerHandler.requestOneBattleTower", (s, msg) => TowerBattle(world, s, msg));
 
             server.On("area.fightHandler.requestOneBattlePvP", (s, msg) => PvpBattle(world, s, msg));
-
-            // the PVP menu: the player's chips and score
-            server.On("area.pvpHandler.getChipsInfo", (s, msg) =>
-            {
-                JsonArray chips = new JsonArray();
-                foreach (ChipInfo c in s.Player.Info.chipList) chips.Add(World.ToJson(c));
-                s.Push("onGetChipsInfo", new JsonObject { { "chips", chips }, { "nScore", s.Player.Info.pvp_score } });
-                return null;
-            });
-
-            // opponents for the chip the player chose
-            // ladder opponents (nType 1, the elite search, costs the gold of playerAttr.ladderEliteSearchGold)
-            server.On("area.pvpHandler.searchPlayerByPVPLadder", (s, msg) =>
-            {
-                ProfileInfo profile = s.Player.Info.profile;
-                int gold = Int(msg, "nType") == 1 ? world.Configure.playerAttr.ladderEliteSearchGold : 0;
-                if (profile.gold < gold) return PushError(s, "onSearchPlayerPVP", ERR_NOT_ENOUGH_MONEY);
-                profile.gold -= gold;
-                s.Player.PvpLadder = true;
-                s.Push("onSearchPlayerPVP", new JsonObject { { "pvpEntities", PvpEntities(world, s.Player, 0) } });
-                return null;
-            });
-
-            server.On("area.pvpHandler.searchPlayerByPVP", (s, msg) =>
-            {
-                s.Player.PvpLadder = false;
-                s.Player.PvpChip = Int(msg, "nChipID");
-                s.Push("onSearchPlayerPVP", new JsonObject { { "pvpEntities", PvpEntities(world, s.Player, s.Player.PvpChip) } });
-                return null;
-            });
-            server.On("area.pvpHandler.refreshPVPEntity", (s, msg) =>
-            {
-                s.Push("onRefreshPVPEntity", new JsonObject { { "pvpEntities", PvpEntities(world, s.Player, s.Player.PvpChip) } });
-                return null;
-            });
 
             // the opponent's battle line
             server.On("area.playerHandler.getTsukkomi", (s, msg) =>
             {
                 PlayerState target = world.FindById(Long(msg, "nID"));
                 if (target == null) return PushError(s, "onGetTsukkomi", ERR_NO_SUCH_BATTLE);
-                s.Push("onGetTsukkomi", new JsonObject { { "id", target.Info.id }, { "tsukkomi", target.Tsukkomi ?? string.Empty } });
+                s.Push("onGetTsukkomi", new JsonObject { { "id", target.Info.id }, { "tsukkomi", target.DetailsTsukkomi } });
                 return null;
             });
 
             server.On("area.fightHandler.requestOneBattleNPCHelp", (s, msg) => PveBattle(world, s, msg));
             server.On("area.fightHandler.requestOneBattleMaidHelp", (s, msg) => PveBattle(world, s, msg));
-
-            // the player's details shown beside the battle (name, level, signature)
-            server.On("area.playerHandler.getPlayerDetails", (s, msg) =>
-            {
-                PlayerState target = world.FindById(Long(msg, "playerid")) ?? s.Player;
-                s.Push("onPlayerDetails", PlayerDetailsOf(target));
-                return null;
-            });
-        }
-
-        static JsonObject PlayerDetailsOf(PlayerState p)
-        {
-            return new JsonObject { { "tsukkomi", p.Tsukkomi ?? string.Empty }, { "signature", p.Tsukkomi ?? string.Empty } };
         }
     }
 
     public partial class PlayerState
     {
-        /// <summary>The maids the last won stage battle let the player catch.</summary>
-        public List<int> LastCatchable = new List<int>();
-        /// <summary>The player's battle line that others see (area.playerHandler.getTsukkomi).</summary>
-        public string Tsukkomi;
-        /// <summary>The chip the player searched opponents for (area.pvpHandler.searchPlayerByPVP).</summary>
-        public int PvpChip;
         /// <summary>The last opponents searched were for the ladder; the player's ladder score.</summary>
         public bool PvpLadder;
         public int LadderScore;

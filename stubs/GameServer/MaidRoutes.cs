@@ -421,7 +421,7 @@ namespace GameServer
             });
 
             // capture: each maid defeated in the last battle may be bound by a contract (big: item 41, small: item
-            // 40), which succeeds at the item's rate (arg1, in percent); a captured maid joins the player
+            // 40) the player holds, which always succeeds; a captured maid joins the player
             server.On("area.fightHandler.battleCaptureMaid", (s, msg) =>
             {
                 PlayerState p = s.Player;
@@ -447,14 +447,9 @@ namespace GameServer
                     int item = Int((JsonObject)o, "contract") == (int)E_MaidContract.BigContract ? MenuMaidCatch.BIG_CONTACT_ID : MenuMaidCatch.SMALL_CONTACT_ID;
                     TakeItem(p, change, item, 1);
                     p.CatchableMaids.Remove(maid);
-                    ItemConfigure conf = Array.Find(world.Configure.items, x => x.ItemId == item);
-                    bool success = s_random.Next(100) < conf.arg1;
-                    if (success)
-                    {
-                        AddMaidChange(change, world.AddMaid(p, maid), true);
-                        Profile(change).collection = p.Info.profile.collection;
-                    }
-                    results.Add(new JsonObject { { "maidid", maid }, { "success", success ? 1 : 0 } });
+                    AddMaidChange(change, world.AddMaid(p, maid), true);
+                    Profile(change).collection = p.Info.profile.collection;
+                    results.Add(new JsonObject { { "maidid", maid }, { "success", 1 } });
                 }
                 PushChange(s, change);
                 s.Push("onBattleCaptureMaid", new JsonObject { { "capture_result", results } });

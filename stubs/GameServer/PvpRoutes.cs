@@ -115,6 +115,7 @@ namespace GameServer
                     me.PVPOpponents.Clear();
                     foreach (PlayerState p in found) me.PVPOpponents.Add(p.Info.id);
                     me.PVPChip = chipId;
+                    me.PvpLadder = false;
                     if (found.Count > 0)
                     {
                         me.Info.profile.money -= cost;
@@ -182,6 +183,7 @@ namespace GameServer
                     me.PVPOpponents.Clear();
                     foreach (PlayerState p in found) me.PVPOpponents.Add(p.Info.id);
                     me.PVPChip = 0;
+                    me.PvpLadder = true;
                     if (found.Count > 0 && coins + gold > 0)
                     {
                         pr.money -= coins;

@@ -269,12 +269,14 @@ namespace GameServer
                 return null;
             });
 
-            // using items of the bag: a gift box gives what its row names (arg1 an item, else gold; arg2 how many),
+            // using items of the bag: a box of boxConfig gives its contents; a gift box gives what its row names (arg1 an item, else gold; arg2 how many),
             // a maid's chips, gathered to the number the chip table asks, give the maid
             server.On("area.playerHandler.useItem", (s, msg) =>
             {
                 PlayerState p = s.Player;
                 int itemId = Int(msg, "itemID"), count = Int(msg, "count", 1);
+                // a box of the boxConfig table gives the items it holds
+                if (System.Array.Exists(world.Configure.boxConfig, x => x.BoxId == itemId)) return UseItem(world, s, msg);
                 ItemInfo have = p.Info.itemList.Find(x => x.configid == itemId);
                 ItemConfigure conf = System.Array.Find(world.Configure.items, x => x.ItemId == itemId);
                 PVEChipConfigure chip = System.Array.Find(world.Configure.pveChips, x => x.pveChipID == itemId);

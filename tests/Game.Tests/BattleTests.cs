@@ -63,9 +63,12 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
+                // the search finds only players who hold the chip fought for
+                game.Server.World.Find("rival").Info.chipList.Add(new ChipInfo { configid = 8701, amount = 1 });
                 game.EnterLobby("battler");
                 game.Do("click MenuLobby OnBattle");
                 Assert.True(game.RunUntil(() => Singleton<MenuPVP>.ins.IsShown), "the PVP menu opens");
+                Singleton<MenuPVP>.ins.m_meunCtrl.SendMessage("ClickChip", 3);
                 game.Do("frames 5", "click MenuPVP OnSearch");
                 game.FightFromPrepare();
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVP>.ins.IsShown, 12000), "the PVP result shows");
@@ -250,7 +253,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Singleton<MenuPVP>.ins.IsShown), "the PVP menu opens");
                 game.Do("frames 5", "click MenuPVP OnSearch");
                 Assert.True(game.RunUntil(() => game.MessageBoxText != null), "the search is refused");
-                Assert.Contains("PVP_MoneyNotEnough", game.MessageBoxText);
+                Assert.Contains(Localization.instance.Get("PVP_MoneyNotEnough"), game.MessageBoxText);
                 Assert.False(Singleton<MenuBattlePrepare>.ins.IsShown);
             }
         }

@@ -253,7 +253,8 @@ namespace Game.Tests
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnBattle");
                 UIMenuPVP menu = Singleton<MenuPVP>.ins.m_meunCtrl;
-                Assert.Equal(new[] { 0, 3, 0 }, menu.m_chipList.m_chipInfoList.Select(c => c.amount));
+                // the chip table's rows in order (11001-11003, then the battle's 8701)
+                Assert.Equal(new[] { 0, 3, 0, 0 }, menu.m_chipList.m_chipInfoList.Select(c => c.amount));
                 Assert.Contains("m_lbUnlock \"30级解锁\"", game.Screen);
 
                 // the first chip is picked: Lea and Kai hold it, Lea is nearer Alice's level
