@@ -224,6 +224,8 @@ namespace Game.Tests
                 game.Server.World.AddMaid(alice, 11002);
                 game.ServerPlayer("fr_ivy").Info.pvp_score = 300;
                 alice.Info.pvp_score = 200;
+                // a page holds ten rows: the host's maid player (level 20, seeded by the maids' part) leaves it
+                game.ServerPlayer("maidhost").Info.profile.lv = 1;
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnRanking");
                 UIMenuRanking menu = Singleton<MenuRanking>.ins.m_menuCtrl;
