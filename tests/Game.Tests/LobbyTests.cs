@@ -134,6 +134,8 @@ namespace Game.Tests
                 Assert.Equal(string.Format(L("LOBBY_ItemNotEnoughAndBuy"), L("ITEM_109")), game.MessageBoxText);
                 game.Do("click MenuMessageBox OnOK");
                 Assert.True(game.RunUntil(() => Singleton<MenuStore>.ins.IsShown));
+                // the store's buy history comes as an onPlayerChange: it must arrive before the next request waits for one
+                game.DoAndWait("frames 1");
                 Singleton<MenuStore>.ins.Hide();
                 game.Do("click MenuAPBP OnClose", "frames 3");
                 // AP: the small potion is not sold, so only its lack is told
