@@ -25,7 +25,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => stages.levelsInfo != null && stages.levelsInfo[System.Array.IndexOf(stages.levelsID, 5001)] != null));
                 int i = System.Array.IndexOf(stages.levelsID, 5001);
                 Assert.Equal(1, stages.levelsInfo[i].stages[0].firstCompeleted);
-                Assert.NotNull(stages.ActivitylevelsInfo);
+                Assert.True(game.RunUntil(() => stages.ActivitylevelsInfo != null), "the activity level arrives (its answer may come last)");
                 // the hint flag the server holds shows in the lobby tip once the stone maid wakes up
                 Assert.True(game.RunUntil(() => MonoSingleton<GameHintManager>.ins.IsNew(E_HintType.NewFriendRequest)));
                 Singleton<MenuLobby>.ins.SetPage(0);  // the first page puts a friend's request before a new map
