@@ -224,6 +224,8 @@ namespace Game.Tests
                 game.Server.World.AddMaid(alice, 11002);
                 game.ServerPlayer("fr_ivy").Info.pvp_score = 300;
                 alice.Info.pvp_score = 200;
+                // a page holds ten rows: the host's maid player (level 20, seeded by the maids' part) leaves it
+                game.ServerPlayer("maidhost").Info.profile.lv = 1;
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnRanking");
                 UIMenuRanking menu = Singleton<MenuRanking>.ins.m_menuCtrl;
@@ -253,7 +255,8 @@ namespace Game.Tests
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnBattle");
                 UIMenuPVP menu = Singleton<MenuPVP>.ins.m_meunCtrl;
-                Assert.Equal(new[] { 0, 3, 0 }, menu.m_chipList.m_chipInfoList.Select(c => c.amount));
+                // the chip table's rows in order (11001-11003, then the battle's 8701)
+                Assert.Equal(new[] { 0, 3, 0, 0 }, menu.m_chipList.m_chipInfoList.Select(c => c.amount));
                 Assert.Contains("m_lbUnlock \"30级解锁\"", game.Screen);
 
                 // the first chip is picked: Lea and Kai hold it, Lea is nearer Alice's level

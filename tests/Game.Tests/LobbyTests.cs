@@ -25,7 +25,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => stages.levelsInfo != null && stages.levelsInfo[System.Array.IndexOf(stages.levelsID, 5001)] != null));
                 int i = System.Array.IndexOf(stages.levelsID, 5001);
                 Assert.Equal(1, stages.levelsInfo[i].stages[0].firstCompeleted);
-                Assert.NotNull(stages.ActivitylevelsInfo);
+                Assert.True(game.RunUntil(() => stages.ActivitylevelsInfo != null), "the activity level arrives (its answer may come last)");
                 // the hint flag the server holds shows in the lobby tip once the stone maid wakes up
                 Assert.True(game.RunUntil(() => MonoSingleton<GameHintManager>.ins.IsNew(E_HintType.NewFriendRequest)));
                 Singleton<MenuLobby>.ins.SetPage(0);  // the first page puts a friend's request before a new map
@@ -134,6 +134,8 @@ namespace Game.Tests
                 Assert.Equal(string.Format(L("LOBBY_ItemNotEnoughAndBuy"), L("ITEM_109")), game.MessageBoxText);
                 game.Do("click MenuMessageBox OnOK");
                 Assert.True(game.RunUntil(() => Singleton<MenuStore>.ins.IsShown));
+                // the store's buy history comes as an onPlayerChange: it must arrive before the next request waits for one
+                game.DoAndWait("frames 1");
                 Singleton<MenuStore>.ins.Hide();
                 game.Do("click MenuAPBP OnClose", "frames 3");
                 // AP: the small potion is not sold, so only its lack is told
