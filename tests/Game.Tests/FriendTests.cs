@@ -120,7 +120,10 @@ namespace Game.Tests
                 List<FriendInfo> helpers = menu.m_friendList.m_friendInfoList;
                 Assert.Equal("Hana", helpers[0].sName);
                 Assert.Equal(new[] { "Fiona", "Hana", "Lea" }, helpers.Take(3).Select(f => f.sName).OrderBy(n => n));
-                Assert.Equal(new[] { "Gus", "Kai" }, helpers.Skip(3).Take(2).Select(f => f.sName).OrderBy(n => n));
+                // (Kai and Gus the nearest; other players of the server may come after them), by attack after the friends
+                List<FriendInfo> guests = helpers.Skip(3).ToList();
+                Assert.Subset(new HashSet<string>(guests.Select(f => f.sName)), new HashSet<string> { "Gus", "Kai" });
+                Assert.Equal(guests.Select(f => f.CachedMaid.CardAttack).OrderByDescending(a => a), guests.Select(f => f.CachedMaid.CardAttack));
 
                 game.Do("click MenuAssist OnSort", "frames 2");
                 Singleton<MenuPopupWheel>.ins.Controller.SendMessage("OnSelectionOK", 2);
