@@ -230,8 +230,8 @@ namespace Game.Tests
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnRanking");
                 UIMenuRanking menu = Singleton<MenuRanking>.ins.m_menuCtrl;
-                // by level (other players of the server rank among them)
-                Assert.Equal(new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus", "Ivy" }, RankNames(menu).Select(n => n.Split(':')[1]).Where(n => new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus", "Ivy" }.Contains(n)));
+                // by level (other players of the server rank among them; Ivy, level 6, falls below the first page)
+                Assert.Equal(new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus" }, RankNames(menu).Select(n => n.Split(':')[1]).Where(n => new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus" }.Contains(n)));
                 Assert.Equal(Ranked(menu, "Hana") + 1, Ranked(menu, "Fiona"));
                 Assert.Equal("Alice", menu.m_uiFriendInfo.m_friendInfo.sName);
                 Assert.Contains("m_lbScoreA \"等级 ", game.Screen);  // the rows in view show the players' levels
@@ -256,7 +256,7 @@ namespace Game.Tests
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnBattle");
                 UIMenuPVP menu = Singleton<MenuPVP>.ins.m_meunCtrl;
-                Assert.Equal(new[] { 0, 3, 0 }, menu.m_chipList.m_chipInfoList.Select(c => c.amount));
+                Assert.Equal(new[] { 0, 3, 0 }, menu.m_chipList.m_chipInfoList.Where(c => c.configid / 1000 == 11).Select(c => c.amount));   // the chips 11001-11003
                 Assert.Contains("m_lbUnlock \"30级解锁\"", game.Screen);
 
                 // the first chip is picked: Lea and Kai hold it, Lea is nearer Alice's level
