@@ -188,7 +188,7 @@ namespace UnityEngine
                         ((System.Collections.IList)value).Add(item);
                     }
                 }
-                else if (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt)) value = PrefabObject(root, text, vt);
+                else if (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt)) value = PrefabObject(root, text.Trim('"'), vt);
                 else if (element != null && typeof(Object).IsAssignableFrom(element))
                 {
                     // a list of objects: their paths, separated by commas

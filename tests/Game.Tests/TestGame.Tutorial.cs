@@ -35,7 +35,7 @@ namespace Game.Tests
             for (int i = 0; i < 20 && Singleton<MenuPlot>.ins.IsShown; i++)
             {
                 RunUntil(() => !Singleton<MenuBlackScreen>.ins.IsShown);
-                Do("frames 40", "click MenuPlot");
+                Do("frames 40", "click PlotInput");
             }
             Assert.True(RunUntil(() => !Singleton<MenuPlot>.ins.IsShown), "the dialogue ends");
         }

@@ -50,7 +50,7 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 GameServer.PlayerState alice = game.Server.World.Find("alice");
-                alice.Info.profile.captain = game.Server.World.AddMaid(alice, 2006).id;
+                alice.Info.profile.formation[0] = alice.Info.profile.captain = game.Server.World.AddMaid(alice, 2006).id;
                 game.LogIn("alice", "secret");
                 Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown), "the lobby opens");
 
@@ -73,7 +73,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => alice.Info.profile.tutorialIndex == 1 && Singleton<MenuTutorial>.ins.IsShown));
                 Assert.Equal(6000, alice.Info.profile.money);
                 Assert.Contains(alice.Info.maidList, m => m.configid == 3005);
-                Assert.True(game.RunUntil(() => alice.Info.profile.formation[0] != 0), "the new maid joins the formation");
+                Assert.True(game.RunUntil(() => alice.Info.profile.formation[1] == alice.Info.maidList.Find(m => m.configid == 3005).id), "the new maid joins the formation");
             }
         }
     
@@ -160,7 +160,7 @@ namespace Game.Tests
                 Assert.Same(GuideNPCStateTalk.Instance(), first.StateMachine().CurrentState);
 
                 // the second one talks, the first one waits
-                game.Do("frames 40", "click MenuPlot", "frames 40", "click MenuPlot", "frames 40");
+                game.Do("frames 40", "click PlotInput", "frames 40", "click PlotInput", "frames 40");
                 Assert.True(game.RunUntil(() => NPCFactory.Instance().TalkingNPCs[0] != first), "the second character talks");
                 Assert.Equal(102, NPCFactory.Instance().TalkingNPCs[0].NId);
                 Assert.Same(GuideNPCStateIdle.Instance(), first.StateMachine().CurrentState);
