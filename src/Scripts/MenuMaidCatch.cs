@@ -5,7 +5,7 @@ public class MenuMaidCatch : MenuBase<MenuMaidCatch>
 
     public UIMenuMaidCatch m_menuCtrl;
     
-    public void Show(int[] maidCardIDs, int bigContractCount = 0, int smallContractCount = 0, BattleResult battleResult = null)
+    public void Show(int[] maidCardIDs, int bigContractCount = 0, int smallContractCount = 1, BattleResult battleResult = null)
     {
         Show(true);
         m_menuCtrl = Controller as UIMenuMaidCatch;

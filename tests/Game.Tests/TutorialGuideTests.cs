@@ -1,0 +1,77 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TutorialGuideTests
+    {
+        [Fact]
+        public void GuideGivesTheNewMaidsThenFightsCatchesAndStrengthensUntilTheExplore()
+        {
+            using (TestGame game = new TestGame())
+            {
+                // a new player who left the guide before its new maids
+                GameServer.PlayerState p = game.Server.World.Create("guidee", "pw");
+                p.Info.profile.name = "Guidee";
+                PlayerPrefs.SetString("beginnerguidestate", "BGS_GetNewMaids@guidee");
+                game.LogIn("guidee", "pw");
+                Assert.True(game.RunUntil(() => Singleton<MenuMissionStart>.ins.IsShown), "the guide resumes at the new maids");
+                Assert.Equal("EP3. 新的女仆", game.LabelText("m_lbSectionName"));
+                game.Do("frames 10", "click MenuMissionStart OnOK");
+                game.TapThroughDialogue();
+
+                // the two new maids, welcomed one by one, then listed
+                game.TapThroughGetMaidAnim();
+                Assert.True(game.RunUntil(() => Singleton<MenuGetMaid>.ins.IsShown));
+                Assert.Equal(new[] { "maidT_2006・maidN_2006", "maidT_1019・maidN_1019" }, game.LabelTexts("m_maidGrid", "m_lbName"));
+                game.Do("frames 5", "click MenuGetMaid OnBack");
+                game.TapThroughDialogue();
+                Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown));
+                game.Do("frames 30", "click MenuMissionResult OnHide");
+
+                // the next chapter: the scripted battle of the new maids, paused twice for its steps, won
+                Assert.True(game.RunUntil(() => BeginnerGuideManager.Instance().CurrentState == "BGS2_BattleAndStrengthen" && Singleton<MenuMissionStart>.ins.IsShown && !Singleton<MenuBlackScreen>.ins.IsShown));
+                Assert.Equal("BGS2_BattleAndStrengthen@guidee", PlayerPrefs.GetString("beginnerguidestate"));
+                game.Do("frames 10", "click MenuMissionStart OnOK");
+                game.TapThroughDialogue();
+                game.TapTutorialSteps(4);
+                Assert.True(game.RunUntil(() => Singleton<MenuBattle>.ins.IsShown), "the battle plays");
+                game.TapTutorialSteps(2);
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the battle ends");
+                Assert.True(Singleton<MenuBattleResultPVE>.ins.m_menuCtrl.m_tabVictory.isChecked);
+                game.Do("frames 30", "click MenuBattleResultPVE OnOK");
+                game.TapThroughDialogue();
+
+                // the defeated maid caught with a contract
+                game.TapTutorialSteps(3);
+                Assert.Equal(new[] { "maidT_2013・maidN_2013" }, game.LabelTexts("m_maidGrid", "m_lbName"));
+                Assert.Equal("0", game.LabelText("m_lbSmallCount"));
+                game.TapThroughGetMaidAnim();
+                game.TapTutorialStep();
+                Assert.False(Singleton<MenuMaidCatch>.ins.IsShown);
+                game.TapThroughDialogue();
+
+                // the lobby, then the strengthen screen: the caught maid strengthened with a material maid
+                Assert.True(game.RunUntil(() => Singleton<MenuLobby>.ins.IsShown));
+                game.TapTutorialSteps(4);
+                Assert.True(Singleton<MenuMaidStrengthen>.ins.IsShown);
+                game.TapThroughGetMaidAnim();
+                game.TapTutorialSteps(6);
+                Assert.Equal("maidT_2013・maidN_2013", game.LabelTexts("m_targetMaid", "m_lbName")[0]);
+                Assert.Equal("maidT_102・maidN_102", game.LabelTexts("m_maidGrid", "m_lbName")[0]);
+                Assert.Equal("[FFFFFF]1[-]/10", game.LabelText("m_lbMaidMatCount"));
+                game.TapTutorialStep();
+                Assert.True(Singleton<MenuStrengthenAnim>.ins.IsShown, "the strengthen result shows");
+
+                // the evolution explained, the chapter's end, and the guide goes on to the exploring
+                game.TapTutorialSteps(3);
+                Assert.True(Singleton<MenuEvolveTutorial>.ins.IsShown);
+                game.TapThroughDialogue();
+                Assert.False(Singleton<MenuMaidStrengthen>.ins.IsShown);
+                Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown));
+                game.Do("frames 30", "click MenuMissionResult OnHide");
+                Assert.True(game.RunUntil(() => BeginnerGuideManager.Instance().CurrentState == "BGS2_Explore"), "the guide goes on to the exploring");
+            }
+        }
+    }
+}
