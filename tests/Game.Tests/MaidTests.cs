@@ -167,7 +167,7 @@ namespace Game.Tests
                 game.Select(maids[0].id, maids[1].id);
                 Assert.Contains("m_lbMoneyTotal \"5200cc\"", game.Screen);
                 game.Do("click MenuMaidSell OnOK");
-                Assert.Contains("QUEST_GetCoin", game.TakeMessage());
+                Assert.Contains("银币 x 5200", game.TakeMessage());
                 Assert.Equal(5000 + 5200, game.Alice.Info.profile.money);
                 Assert.Equal(5000 + 5200, game.LocalPlayer.profile.money);
                 Assert.Equal(new[] { maids[2].id }, game.Alice.Info.maidList.Select(x => x.id));

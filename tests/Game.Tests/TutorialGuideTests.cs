@@ -27,6 +27,7 @@ namespace Game.Tests
                 game.Do("frames 5", "click MenuGetMaid OnBack");
                 game.TapThroughDialogue();
                 Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown));
+                Assert.Equal(new[] { "银币 x 1000", "友情点 x 200" }, game.LabelTexts("_pGrid", "m_label"));
                 game.Do("frames 30", "click MenuMissionResult OnHide");
 
                 // the next chapter: the scripted battle of the new maids, paused twice for its steps, won
@@ -71,6 +72,21 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown));
                 game.Do("frames 30", "click MenuMissionResult OnHide");
                 Assert.True(game.RunUntil(() => BeginnerGuideManager.Instance().CurrentState == "BGS2_Explore"), "the guide goes on to the exploring");
+            }
+        }
+
+        [Fact]
+        public void GuideSavedForAnotherUserStartsFromTheFirstBattle()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState p = game.Server.World.Create("guidee", "pw");
+                p.Info.profile.name = "Guidee";
+                PlayerPrefs.SetString("beginnerguidestate", "BGS2_BattleAndStrengthen@someone");
+                game.LogIn("guidee", "pw");
+                Assert.True(game.RunUntil(() => Singleton<MenuBattlePrepare>.ins.IsShown), "the guide starts with its first battle");
+                Assert.Equal("BGS2_MaouBattle", BeginnerGuideManager.Instance().CurrentState);
+                Assert.Equal("BGS2_MaouBattle@guidee", PlayerPrefs.GetString("beginnerguidestate"));
             }
         }
     }
