@@ -55,7 +55,9 @@ namespace GameServer
                     profile.FP += BeginnerGuideManager.CommonReward.reward_fp;
                     change["money"] = profile.money;
                     change["FP"] = profile.FP;
-                    if (passed == 0) maids.Add(World.ToJson(world.AddMaid(s.Player, GACHA_TUTORIAL_MAID)));
+                    int[] given;
+                    if (TutorialMaids.TryGetValue(passed, out given))
+                        foreach (int id in given) maids.Add(World.ToJson(world.AddMaid(s.Player, id)));
                 }
                 JsonObject push = ProfileChange(s.Player, change);
                 push["maids_add"] = maids;
