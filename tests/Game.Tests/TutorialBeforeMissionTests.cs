@@ -36,5 +36,51 @@ namespace Game.Tests
                 Assert.Contains(alice.Info.maidList, m => m.configid == 2028);
             }
         }
+
+        [Fact]
+        public void FormationTutorialSetsUpTheTeamsFightsAndKeepsTheComboTeam()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.OpenTutorialBeforeMission(2);
+                Assert.Equal("EP6. 编队", game.LabelText("m_lbSectionName"));
+                game.Do("click MenuTutorial OnEnter");
+                game.TapThroughDialogue();
+                Assert.True(game.RunUntil(() => Singleton<MenuGetMaid>.ins.IsShown), "the two new maids are shown");
+                game.Do("frames 5", "click MenuGetMaid OnBack");
+
+                // the front team: the formation, then the maid selection; the combo team: its selection
+                game.TapTutorialStep();
+                Assert.True(Singleton<MenuMaidFormation>.ins.IsShown);
+                game.TapTutorialStep();
+                Assert.True(game.RunUntil(() => Singleton<MenuMaidSelection>.ins.IsShown));
+                for (int i = 0; i < 8; i++) game.TapTutorialStep();
+                Assert.True(Singleton<MenuComboSelection>.ins.IsShown, "the combo of the new maids is offered");
+                for (int i = 0; i < 3; i++) game.TapTutorialStep();
+                Assert.False(Singleton<MenuMaidFormation>.ins.IsShown);
+
+                // the player's info and spells, then a battle with the front team
+                game.TapTutorialStep();
+                game.TapTutorialStep();
+                Assert.True(Singleton<MenuSpell>.ins.IsShown);
+                game.TapTutorialStep();
+                game.TapTutorialStep();
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 12000), "the battle reaches its result");
+                game.Do("frames 30", "click MenuBattleResultPVE OnOK");
+                game.TapThroughLevelUps(() => Singleton<MenuPlot>.ins.IsShown);
+                game.TapThroughDialogue();
+                Assert.True(game.RunUntil(() => Singleton<MenuGetMaid>.ins.IsShown));
+                game.Do("frames 5", "click MenuGetMaid OnBack");
+                game.TapThroughDialogue();
+                Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown));
+                game.Do("frames 30", "click MenuMissionResult OnHide");
+
+                // the flag, the story's maid, and the new maids kept as the combo team on the server
+                Assert.True(game.RunUntil(() => alice.Info.profile.tutorialIndex == 3 && Singleton<MenuTutorial>.ins.IsShown));
+                Assert.Contains(alice.Info.maidList, m => m.configid == TutorialManager.MAID5);
+                long c1 = alice.Info.maidList.Find(m => m.configid == 1004).id, c2 = alice.Info.maidList.Find(m => m.configid == 2028).id;
+                Assert.True(game.RunUntil(() => alice.Info.profile.formation[4] == c1 && alice.Info.profile.formation[5] == c2), "the combo team is kept");
+            }
+        }
     }
 }
