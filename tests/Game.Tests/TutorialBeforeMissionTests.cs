@@ -82,5 +82,41 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => alice.Info.profile.formation[4] == c1 && alice.Info.profile.formation[5] == c2), "the combo team is kept");
             }
         }
+
+        [Fact]
+        public void CarriageTutorialGivesItsMaidAndEndsTheTutorialsBeforeAMission()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.OpenTutorialBeforeMission(3);
+                Assert.Equal("EP7. 马车", game.LabelText("m_lbSectionName"));
+                game.Do("click MenuTutorial OnEnter");
+                game.TapThroughDialogue();
+                Assert.True(game.RunUntil(() => Singleton<MenuGetMaid>.ins.IsShown), "the new maid is shown");
+                game.Do("frames 5", "click MenuGetMaid OnBack");
+                game.TapThroughDialogue();
+                Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown));
+                game.Do("frames 30", "click MenuMissionResult OnHide");
+
+                // the last one: no tutorial follows, the missions open; the server has the flag, reward and maid
+                Assert.True(game.RunUntil(() => alice.Info.profile.tutorialIndex == 4 && !Singleton<MenuTutorial>.ins.IsShown));
+                Assert.Equal(6000, alice.Info.profile.money);
+                Assert.Contains(alice.Info.maidList, m => m.configid == TutorialManager.MAID6);
+                Assert.True(game.RunUntil(() => Singleton<MenuMission>.ins.IsShown || Singleton<MenuWorldMap>.ins.IsShown), "the missions open");
+            }
+        }
+
+        [Fact]
+        public void CarriageTutorialBelowItsLevelShowsTheLockAndItsButtonIsOff()
+        {
+            using (TestGame game = new TestGame())
+            {
+                GameServer.PlayerState alice = game.OpenTutorialBeforeMission(3, lv: 4);
+                game.Do("frames 5");
+                Assert.Equal("需要等级5", game.LabelText("m_lbLock"));
+                Assert.False(Singleton<MenuTutorial>.ins.m_menuCtrl.m_btnOKTrans.GetComponent<Collider>().enabled);
+                Assert.Equal(3, alice.Info.profile.tutorialIndex);
+            }
+        }
     }
 }
