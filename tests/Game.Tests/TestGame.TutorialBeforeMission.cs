@@ -22,5 +22,14 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Singleton<MenuTutorial>.ins.IsShown), "the tutorial before the mission shows");
             return alice;
         }
+
+        /// <summary>Taps through the new maids' animation (one tap a maid), then closes the screen of the maids got.</summary>
+        public void TakeNewMaids(int count)
+        {
+            Assert.True(RunUntil(() => Singleton<MenuGetMaid>.ins.IsShown && Singleton<MenuGetMaidAnim>.ins.IsShown), "the new maids are shown");
+            for (int i = 0; i < count; i++) Do("frames 30", "click MenuGetMaidAnim OnClicked");
+            Assert.True(RunUntil(() => !Singleton<MenuGetMaidAnim>.ins.IsShown, 100), "each maid's animation was tapped");
+            Do("frames 5", "click MenuGetMaid OnBack");
+        }
     }
 }

@@ -46,8 +46,7 @@ namespace Game.Tests
                 Assert.Equal("EP6. 编队", game.LabelText("m_lbSectionName"));
                 game.Do("click MenuTutorial OnEnter");
                 game.TapThroughDialogue();
-                Assert.True(game.RunUntil(() => Singleton<MenuGetMaid>.ins.IsShown), "the two new maids are shown");
-                game.Do("frames 5", "click MenuGetMaid OnBack");
+                game.TakeNewMaids(2);
 
                 // the front team: the formation, then the maid selection; the combo team: its selection
                 game.TapTutorialStep();
@@ -69,8 +68,7 @@ namespace Game.Tests
                 game.Do("frames 30", "click MenuBattleResultPVE OnOK");
                 game.TapThroughLevelUps(() => Singleton<MenuPlot>.ins.IsShown);
                 game.TapThroughDialogue();
-                Assert.True(game.RunUntil(() => Singleton<MenuGetMaid>.ins.IsShown));
-                game.Do("frames 5", "click MenuGetMaid OnBack");
+                game.TakeNewMaids(1);
                 game.TapThroughDialogue();
                 Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown));
                 game.Do("frames 30", "click MenuMissionResult OnHide");
@@ -92,8 +90,7 @@ namespace Game.Tests
                 Assert.Equal("EP7. 马车", game.LabelText("m_lbSectionName"));
                 game.Do("click MenuTutorial OnEnter");
                 game.TapThroughDialogue();
-                Assert.True(game.RunUntil(() => Singleton<MenuGetMaid>.ins.IsShown), "the new maid is shown");
-                game.Do("frames 5", "click MenuGetMaid OnBack");
+                game.TakeNewMaids(1);
                 game.TapThroughDialogue();
                 Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown));
                 game.Do("frames 30", "click MenuMissionResult OnHide");
