@@ -1,5 +1,6 @@
 // Stand-in game server: the beginner guide and the tutorials (the role a new player creates, the guide's end,
 // the tutorial progress flag, and the formations the tutorials set up).
+using System.Collections.Generic;
 using SimpleJson;
 
 namespace GameServer
@@ -10,6 +11,18 @@ namespace GameServer
         const int ERR_EMPTY_NAME = 1003;
         /// <summary>The maid the gacha tutorial (BGB2_Gacha) draws.</summary>
         const int GACHA_TUTORIAL_MAID = 3005;
+
+        /// <summary>The maids the player gets when the tutorial before a mission of that index is passed
+        /// (area.playerHandler.setGuideFlag): the gacha's draw; after the shop the two maids the formation tutorial
+        /// shows first and puts in its combo team (BGB2_Formation: 1004, 2028); after the formation the maid its story
+        /// gives (MAID5); after the carriage the one it shows (MAID6).</summary>
+        internal static readonly Dictionary<int, int[]> TutorialMaids = new Dictionary<int, int[]>
+        {
+            { 0, new[] { GACHA_TUTORIAL_MAID } },
+            { 1, new[] { 1004, 2028 } },
+            { 2, new[] { TutorialManager.MAID5 } },
+            { 3, new[] { TutorialManager.MAID6 } },
+        };
 
         /// <summary>What changed of the player, as the onPlayerChange push carries it (RespPlayerChange).</summary>
         internal static JsonObject ProfileChange(PlayerState p, JsonObject profile)

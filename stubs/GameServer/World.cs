@@ -48,6 +48,7 @@ namespace GameServer
                 p.Info.profile.exp = Routes.Int(seed, "exp");
                 p.Info.profile.money = Routes.Int(seed, "money");
                 p.Info.profile.gold = Routes.Int(seed, "gold");
+                p.Info.profile.tutorialIndex = Routes.Int(seed, "tutorialIndex"); // how far the tutorials before a mission got
                 object list;
                 if (seed.TryGetValue("maids", out list))
                     foreach (object configid in (JsonArray)list) AddMaid(p, Convert.ToInt32(configid));

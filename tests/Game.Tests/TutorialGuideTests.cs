@@ -63,6 +63,8 @@ namespace Game.Tests
                 Assert.Equal("[FFFFFF]1[-]/10", game.LabelText("m_lbMaidMatCount"));
                 game.TapTutorialStep();
                 Assert.True(Singleton<MenuStrengthenAnim>.ins.IsShown, "the strengthen result shows");
+                Assert.True(game.TapUntil("send MenuStrengthenAnim OnClicked", () => Singleton<MenuEvolveAnim>.ins.IsShown), "the level-up, then her new form");
+                Assert.True(game.TapUntil("send MenuEvolveAnim OnClicked", () => !Singleton<MenuEvolveAnim>.ins.IsShown));
 
                 // the evolution explained, the chapter's end, and the guide goes on to the exploring
                 game.TapTutorialSteps(3);
