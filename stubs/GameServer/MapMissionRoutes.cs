@@ -184,6 +184,7 @@ namespace GameServer
                 int index = Int(msg, "arrayIndex", -1);
                 if (p.MissionEntities == null || Int(msg, "missionId") != pr.missionId || index < 0 || index >= p.MissionEntities.Count) return Error(ERR_NO_MISSION);
                 EntityData done = p.MissionEntities[index];
+                InMissionEntityDone(world, s, done);
                 int action;
                 if (done.state == 6 || index == p.MissionEntities.Count - 1)
                 {

@@ -189,7 +189,7 @@ namespace UnityEngine
                     }
                 }
                 else if (vt == typeof(GameObject) || typeof(Component).IsAssignableFrom(vt)) value = PrefabObject(root, text.Trim('"'), vt);
-                else if (element != null && typeof(Object).IsAssignableFrom(element))
+                else if (element != null && typeof(Object).IsAssignableFrom(element) && !text.StartsWith("["))
                 {
                     // a list of objects: their paths, separated by commas
                     string[] paths = text.Split(',');
