@@ -26,12 +26,16 @@ namespace Game.Tests
         public List<string> TapThroughTutorial(Func<bool> until)
         {
             List<string> steps = new List<string>();
-            for (int i = 0; i < 40 && !until(); i++)
+            for (int i = 0; i < 80 && !until(); i++)
             {
                 RunUntil(() => until() || Singleton<MenuCommonTutorial>.ins.IsShown || Singleton<MenuPlot>.ins.IsShown || Singleton<MenuGetMaidAnim>.ins.IsShown
                     || Singleton<MenuStoryBook>.ins.IsShown || Singleton<MenuBattleResultPVE>.ins.IsShown, 8000);
                 if (until()) break;
-                if (Singleton<MenuPlot>.ins.IsShown) TapThroughDialogue();
+                if (Singleton<MenuPlot>.ins.IsShown)
+                {
+                    RunUntil(() => !Singleton<MenuBlackScreen>.ins.IsShown);
+                    Do("frames 40", "click PlotInput");
+                }
                 else if (Singleton<MenuGetMaidAnim>.ins.IsShown) Do("frames 60", "click MenuGetMaidAnim OnClicked");
                 else if (Singleton<MenuStoryBook>.ins.IsShown) Do("frames 60", "click MenuStoryBook OnOK");
                 else if (Singleton<MenuBattleResultPVE>.ins.IsShown) Do("frames 30", "click MenuBattleResultPVE OnOK", "frames 30");
