@@ -29,7 +29,7 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 GameServer.PlayerState p = game.EnterTutorialMission(2);
-                var steps = game.TapThroughTutorial(() => Singleton<MenuItemSelection>.ins.IsShown && game.CurrentStep.m_data.m_id == "ep7_11");
+                var steps = game.TapThroughTutorial(() => Singleton<MenuItemSelection>.ins.IsShown && Singleton<MenuCommonTutorial>.ins.IsShown && game.CurrentStep.m_data.m_id == "ep7_11");
                 Assert.Equal(new[] { "ep7_40", "ep7_8", "ep7_9", "ep7_10" }, steps);
                 Assert.Contains("ITEM_7301_NAME", game.Screen);   // the player's battle item is offered
 
