@@ -1,8 +1,5 @@
 // Stand-in game server: the tutorials inside a mission (TutorialManager.StartInMission from a newbie entity of
-// CMissionEngine): what a tutorial's entity gives when it is done (area.missionHandler.finishEntity), and the seed
-// players who stand before such a mission (Players.jsonl "tutorialIndex", "missionId").
-using System;
-using System.IO;
+// CMissionEngine): what a tutorial's entity gives when it is done (area.missionHandler.finishEntity).
 using SimpleJson;
 
 namespace GameServer
@@ -23,24 +20,6 @@ namespace GameServer
             JsonObject push = ProfileChange(s.Player, new JsonObject());
             push["maids_add"] = maids;
             s.Push("onPlayerChange", push);
-        }
-
-        static void RegisterInMission(Server server)
-        {
-            World world = server.World;
-            // the seed players' tutorials before the missions passed and the mission they stand at, where their line gives them
-            string players = Path.Combine(AppContext.BaseDirectory, "Players.jsonl");
-            if (File.Exists(players))
-                foreach (string line in File.ReadAllLines(players))
-                {
-                    if (line.Trim().Length == 0) continue;
-                    JsonObject seed = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(line);
-                    PlayerState p = world.Find(Str(seed, "user"));
-                    if (p == null) continue;
-                    ProfileInfo prof = p.Info.profile;
-                    prof.tutorialIndex = Int(seed, "tutorialIndex", prof.tutorialIndex);
-                    prof.missionId = Int(seed, "missionId", prof.missionId);
-                }
         }
     }
 }

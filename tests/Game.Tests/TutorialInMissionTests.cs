@@ -11,7 +11,10 @@ namespace Game.Tests
             {
                 GameServer.PlayerState p = game.EnterTutorialMission(1);
                 Assert.Equal("EP1. 炼金与战斗道具", game.LabelText("m_lbSectionName"));
-                var steps = game.TapThroughTutorial(() => Singleton<TutorialManager>.ins.CurTutorialName == "BGB2_BattleItem");
+                var steps = game.TapThroughTutorial(() => Singleton<MenuCommonTutorial>.ins.IsShown && game.CurrentStep.m_data.m_id == "ep10_13");
+                // the pot of the tutorial's own player: the first formula loaded, started, finished at once and its product taken
+                Assert.Equal(22, SingletonProvider<DataCenter>.Instance.mTutorialPlayer.profile.Aexp);
+                steps.AddRange(game.TapThroughTutorial(() => Singleton<TutorialManager>.ins.CurTutorialName == "BGB2_BattleItem"));
                 Assert.Equal(new[] { "ep10_0", "ep10_1", "ep10_2", "ep10_3", "ep10_4", "ep10_5", "ep10_6", "ep10_7", "ep10_9", "ep10_11", "ep10_12", "ep10_13" }, steps);
 
                 // the maids it showed are the player's and the first pot's alchemists, on the server and in the client
