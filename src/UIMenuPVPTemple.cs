@@ -66,7 +66,8 @@ public class UIMenuPVPTemple : MenuRootController
         {
             m_npcDetails.SetNPC(npcNodeList[0]);
         }
-        Singleton<TutorialManager>.ins.StartInClient(20);
+        if (!Singleton<TutorialManager>.ins.IsInTutorial)
+            Singleton<TutorialManager>.ins.StartInClient(20);
 
         // 首次进入庙宇，如果次数用完，则弹出提示
         if (!Singleton<TutorialManager>.ins.IsInTutorial

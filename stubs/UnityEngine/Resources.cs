@@ -85,7 +85,7 @@ namespace UnityEngine
         /// it carries the components it lists. A line "Name" adds a component to the root; a line "a/b: X, Y" adds
         /// them to the child at that path, made where missing; a line "a/b.field = value" or "a/b: Comp.member = value"
         /// sets a serialized value of a component there (".field" or "Comp.field" on the root) as the prefab's inspector
-        /// would: JSON for serialized data (lists, arrays, [Serializable] classes), text,
+        /// would (".m_IsActive = false" leaves that object inactive): JSON for serialized data (lists, arrays, [Serializable] classes), text,
         /// number, true/false, enum name, a vector's numbers separated by spaces, or for an object field the path of
         /// an object of the prefab ("/" the root, "/a/b" a child; for a list of objects their paths separated by commas).</summary>
         static GameObject Prefab(string path, string prefabFile)
@@ -161,6 +161,8 @@ namespace UnityEngine
                 target = only != null ? root : ChildAt(root, prefix);
                 member = line.Substring(dot + 1, eq - dot - 1).Trim().TrimEnd('+').Trim();
             }
+            // "a/b.m_IsActive = false": the object's own active flag, as the prefab keeps it
+            if (member == "m_IsActive") { target.SetActive(bool.Parse(text)); return; }
             const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
             foreach (Component c in target.GetComponents<Component>())
             {

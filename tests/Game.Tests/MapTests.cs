@@ -165,7 +165,6 @@ namespace Game.Tests
 
                 // an activity stage: its banner, its difficulties (the elite one needs level 15), its own end screen
                 map = Singleton<MenuWorldMap>.ins.m_menuWorldMap;
-                map.SendMessage("OnBack");   // the activity panel, shown by the stand-in's prefab, closes
                 map.SendMessage("BtnActivity");
                 Transform banner = null;
                 Assert.True(game.RunUntil(() => (banner = map.m_activitySelectPanel.transform.Find("9021")) != null && banner.gameObject.activeSelf), "the activity's banner is listed");
