@@ -10,7 +10,7 @@ namespace Game.Tests
 
         static void OpenAlchemy(TestGame game)
         {
-            game.ToLobby("alchemist");
+            game.EnterLobby("alchemist");
             game.Do("click MenuLobby OnAlchemy");
             Assert.True(game.RunUntil(() => Singleton<MenuMetallurge>.ins.IsShown && Main != null && Main.mPanelTitle.text == "一号炉"), "the alchemy opens");
             game.Do("frames 2");

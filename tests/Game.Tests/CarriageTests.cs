@@ -11,7 +11,7 @@ namespace Game.Tests
 
         static void OpenCarriage(TestGame game)
         {
-            game.ToLobby("tower");
+            game.EnterLobby("tower");
             game.Do("click MenuLobby OnCarriage");
             Assert.True(game.RunUntil(() => Singleton<MenuCarriage>.ins.IsShown && Carriage != null), "the carriage menu opens");
             game.Do("frames 2");

@@ -12,7 +12,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.ToLobby();
+                game.EnterLobby();
                 game.OpenStoreTab("BuyItemButton");
                 game.WaitFor("Title \"体力药水\"");
                 game.Do("click ItemPanelScript/SlotControl/slot_00", "click ItemPanelScript/SlotControl/slot_00 OnClickBuy1Copy");
@@ -31,7 +31,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.ToLobby();
+                game.EnterLobby();
                 game.OpenStoreTab("BuyItemButton");
                 game.WaitFor("Title \"女仆之石\"");
                 game.Do("click ItemPanelScript/SlotControl/slot_00", "click ItemPanelScript/SlotControl/slot_00 OnClickBuy10Copy");
@@ -127,7 +127,7 @@ namespace Game.Tests
                 PlayerState alice = game.Server.World.Find("alice");
                 alice.Info.profile.vip = 1;
                 alice.Info.profile.goldrealin = 300;
-                game.ToLobby();
+                game.EnterLobby();
                 game.OpenStoreTab("BuyVIPButton");
                 game.WaitFor("Title \"VIP3\"");
                 string screen = game.Screen;
@@ -160,7 +160,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.ToLobby("storebag");
+                game.EnterLobby("storebag");
                 game.Do("click MenuLobby OnOpenBag", "frames 3");
                 Assert.True(Singleton<MenuBag>.ins.IsShown);
                 game.WaitFor("m_lbDetailName \"药水礼盒\"");
@@ -190,7 +190,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.ToLobby();
+                game.EnterLobby();
                 game.Do("click MenuLobby OnSign");
                 game.WaitFor("Name \"银币\"");
                 Assert.Equal(InnerSlotItemData.Available, Day("slot_00/Item0").CurrentInnerSlotItemData);
@@ -223,7 +223,7 @@ namespace Game.Tests
             {
                 PlayerState alice = game.Server.World.Find("alice");
                 alice.AchievementProgress[104] = 3;
-                game.ToLobby();
+                game.EnterLobby();
                 game.Do("click MenuLobby OnLoginReward");
                 game.WaitFor("LabelTitle \"抽卡1次\"");
                 game.WaitFor("Label \"0 / 1\"");
@@ -246,7 +246,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.ToLobby("storebag");
+                game.EnterLobby("storebag");
                 game.Do("click MenuLobby OnOrder");
                 game.WaitFor("lbl_frontTimes \"0/2次\"");
                 Assert.Contains("lbl_needNum \"2/4\"", game.Screen);
@@ -280,7 +280,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.ToLobby("storegift");
+                game.EnterLobby("storegift");
                 game.Do("click MenuLobby OnOpenBag", "frames 2", "click MenuBag OnGift");
                 game.WaitFor("m_lbBagCount \"2/50\"");
                 Assert.Contains("m_lbDetailName \"开服礼物\"", game.Screen);

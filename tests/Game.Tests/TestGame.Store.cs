@@ -6,14 +6,6 @@ namespace Game.Tests
     /// <summary>Steps of the store part: to the lobby, the store's tabs, the message box's buttons.</summary>
     public sealed partial class TestGame
     {
-        /// <summary>Logs in and waits for the lobby.</summary>
-        public void ToLobby(string user = "alice")
-        {
-            LogIn(user, "secret");
-            Assert.True(RunUntil(() => State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown), "the lobby opens");
-            Do("frames 3");
-        }
-
         /// <summary>Signs in through the Mobage stand-in and waits for the lobby (a TestGame made with mobage: true).</summary>
         public void ToLobbyWithMobage()
         {

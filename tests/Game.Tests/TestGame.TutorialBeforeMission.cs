@@ -17,7 +17,7 @@ namespace Game.Tests
             alice.Info.profile.formation[0] = alice.Info.profile.captain = alice.Info.maidList[0].id;
             alice.Info.profile.formation[1] = alice.Info.maidList[1].id;
             if (tutorialIndex >= 2) { Server.World.AddMaid(alice, 1004); Server.World.AddMaid(alice, 2028); } // given after the shop's
-            ToLobby();
+            EnterLobby();
             Do("frames 5", "click MenuLobby OnMission");
             Assert.True(RunUntil(() => Singleton<MenuTutorial>.ins.IsShown), "the tutorial before the mission shows");
             return alice;

@@ -31,7 +31,7 @@ namespace Game.Tests
                 PlayerState alice = game.Server.World.Find("alice");
                 // floor 1's guards beaten: the chest is the floor's node
                 alice.Info.towerInfo = new[] { new TowerInfo { towerid = 1, level = 1, state = 6, level_record = 1 } };
-                game.ToLobby("alice");
+                game.EnterLobby("alice");
                 OpenTower(game);
                 // the tower list with its reward preview (SelectTowerData over towerRewardConfigures)
                 string list = game.Screen;
@@ -79,7 +79,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.ToLobby("alice");
+                game.EnterLobby("alice");
                 OpenTower(game);
                 EnterTower(game);
                 // the second guard before the first: the code's own refusal
@@ -99,7 +99,7 @@ namespace Game.Tests
             {
                 PlayerState alice = game.Server.World.Find("alice");
                 alice.Info.towerInfo = new[] { new TowerInfo { towerid = 1, level = 3, state = 1, level_record = 3, current_tower = 1 } };
-                game.ToLobby("alice");
+                game.EnterLobby("alice");
                 OpenTower(game);
                 game.Tap(Tower, "BtnResetTower", "m_towerGrid/1/Open/1");
                 game.Do("click MenuTower BtnSure");
