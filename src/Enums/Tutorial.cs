@@ -1,19 +1,20 @@
 /// <summary>
-/// The tutorials, numbered as TutorialManager.TutorialNode.m_id and the clients' StartInClient ids are.
+/// The tutorials, numbered as TutorialManager.TutorialNode.m_id, the clients' StartInClient ids and the tutorials
+/// table's ids are (the guide's chapters open MenuMissionStart.Show(1) to Show(4)).
 /// </summary>
 public enum Tutorial
 {
-    CreateRole = 0,
-    GameTarget = 1,
-    GetNewMaids = 2,
-    BattleAndStrengthen = 3,
-    Gacha = 4,
-    Shop = 5,
-    Formation = 6,
-    Carriage = 7,
-    Alchemy = 8,
-    BattleItem = 9,
-    MaidTrigger4 = 10,
+    CreateRole = 1,
+    GameTarget = 2,
+    GetNewMaids = 3,
+    BattleAndStrengthen = 4,
+    Gacha = 5,
+    Shop = 6,
+    Formation = 7,
+    Carriage = 8,
+    Alchemy = 9,
+    BattleItem = 10,
+    MaidTrigger4 = 11,
     SoulGive = 17,
     SoulCombine = 18,
     PVP = 19,

@@ -11,7 +11,7 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 GameServer.PlayerState alice = game.OpenTutorialBeforeMission(1);
-                Assert.Equal("EP5. 商店", game.LabelText("m_lbSectionName"));
+                Assert.Equal("EP6. 商店", game.LabelText("m_lbSectionName"));
                 game.Do("click MenuTutorial OnEnter");
 
                 game.TapThroughDialogue();
@@ -30,7 +30,7 @@ namespace Game.Tests
 
                 // the next tutorial shows; the server has the flag, the reward and the formation tutorial's maids
                 Assert.True(game.RunUntil(() => alice.Info.profile.tutorialIndex == 2 && Singleton<MenuTutorial>.ins.IsShown));
-                Assert.Equal("EP6. 编队", game.LabelText("m_lbSectionName"));
+                Assert.Equal("EP7. 编队", game.LabelText("m_lbSectionName"));
                 Assert.Equal(6000, alice.Info.profile.money);
                 Assert.Contains(alice.Info.maidList, m => m.configid == 1004);
                 Assert.Contains(alice.Info.maidList, m => m.configid == 2028);
@@ -43,7 +43,7 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 GameServer.PlayerState alice = game.OpenTutorialBeforeMission(2);
-                Assert.Equal("EP6. 编队", game.LabelText("m_lbSectionName"));
+                Assert.Equal("EP7. 编队", game.LabelText("m_lbSectionName"));
                 game.Do("click MenuTutorial OnEnter");
                 game.TapThroughDialogue();
                 game.TakeNewMaids(2);
@@ -87,7 +87,7 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 GameServer.PlayerState alice = game.OpenTutorialBeforeMission(3);
-                Assert.Equal("EP7. 马车", game.LabelText("m_lbSectionName"));
+                Assert.Equal("EP8. 马车", game.LabelText("m_lbSectionName"));
                 game.Do("click MenuTutorial OnEnter");
                 game.TapThroughDialogue();
                 game.TakeNewMaids(1);

@@ -33,6 +33,7 @@ namespace Game.Tests
                 // the next chapter: the scripted battle of the new maids, paused twice for its steps, won
                 Assert.True(game.RunUntil(() => BeginnerGuideManager.Instance().CurrentState == "BGS2_BattleAndStrengthen" && Singleton<MenuMissionStart>.ins.IsShown && !Singleton<MenuBlackScreen>.ins.IsShown));
                 Assert.Equal("BGS2_BattleAndStrengthen@guidee", PlayerPrefs.GetString("beginnerguidestate"));
+                Assert.Equal("EP4. 战斗与强化", game.LabelText("m_lbSectionName"));
                 game.Do("frames 10", "click MenuMissionStart OnOK");
                 game.TapThroughDialogue();
                 game.TapTutorialSteps(4);

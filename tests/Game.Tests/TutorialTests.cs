@@ -56,7 +56,7 @@ namespace Game.Tests
 
                 game.Do("frames 5", "click MenuLobby OnMission");
                 Assert.True(game.RunUntil(() => Singleton<MenuTutorial>.ins.IsShown));
-                Assert.Equal("EP4. 召唤", game.LabelText("m_lbSectionName"));
+                Assert.Equal("EP5. 召唤", game.LabelText("m_lbSectionName"));
                 game.Do("click MenuTutorial OnEnter");
 
                 game.TapThroughDialogue();
