@@ -2,7 +2,6 @@
 // answered from the players the server keeps. Mistakes the player can make come back in the push as "_c".
 using System;
 using System.Collections.Generic;
-using System.IO;
 using SimpleJson;
 
 namespace GameServer
@@ -218,12 +217,8 @@ namespace GameServer
         /// an alchemy running for "alchemyMinutes", their assist boss ("socBoss") and PVP chips ("chips").</summary>
         static void SeedFriends(World world)
         {
-            string seeds = Path.Combine(AppContext.BaseDirectory, "Players.jsonl");
-            if (!File.Exists(seeds)) return;
-            foreach (string line in File.ReadAllLines(seeds))
+            foreach (JsonObject seed in world.Seeds)
             {
-                if (line.Trim().Length == 0) continue;
-                JsonObject seed = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(line);
                 PlayerState p = world.Find(Str(seed, "user"));
                 if (p == null) continue;
                 object list;

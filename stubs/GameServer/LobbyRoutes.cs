@@ -60,31 +60,27 @@ namespace GameServer
         {
             World world = server.World;
             // the seed players' AP, BP, sweep points, hint flags, VIP level, tower record and cleared stages, where their line gives them
-            string players = Path.Combine(AppContext.BaseDirectory, "Players.jsonl");
-            if (File.Exists(players))
-                foreach (string line in File.ReadAllLines(players))
-                {
-                    if (line.Trim().Length == 0) continue;
-                    JsonObject seed = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(line);
-                    PlayerState p = world.Find(Str(seed, "user"));
-                    if (p == null) continue;
-                    ProfileInfo prof = p.Info.profile;
-                    prof.AP = Int(seed, "AP", prof.AP);
-                    prof.BP = Int(seed, "BP", prof.BP);
-                    if (seed.ContainsKey("AP")) prof.useAPTime = world.Now;
-                    if (seed.ContainsKey("BP")) prof.useBPTime = world.Now;
-                    if (seed.ContainsKey("sweepPoint")) { prof.sweepPoint = Int(seed, "sweepPoint"); prof.lastSweepTime = world.Now; }
-                    p.NotifyFlag = (uint)Long(seed, "notify", p.NotifyFlag);
-                    // the feature tutorials' players: the VIP level, tower 1's best floor (climbed again from floor 1)
-                    // and the stages cleared once ([levelId, stageId] each)
-                    prof.vip = Int(seed, "vip", prof.vip);
-                    int record = Int(seed, "towerRecord");
-                    if (record > 0) p.Info.towerInfo = new[] { new TowerInfo { towerid = 1, level = 1, state = 1, level_record = record } };
-                    object cleared;
-                    if (seed.TryGetValue("cleared", out cleared))
-                        foreach (object stage in (JsonArray)cleared)
-                            StageRecord(p, Convert.ToInt32(((JsonArray)stage)[0]), Convert.ToInt32(((JsonArray)stage)[1])).firstCompeleted = 1;
-                }
+            foreach (JsonObject seed in world.Seeds)
+            {
+                PlayerState p = world.Find(Str(seed, "user"));
+                if (p == null) continue;
+                ProfileInfo prof = p.Info.profile;
+                prof.AP = Int(seed, "AP", prof.AP);
+                prof.BP = Int(seed, "BP", prof.BP);
+                if (seed.ContainsKey("AP")) prof.useAPTime = world.Now;
+                if (seed.ContainsKey("BP")) prof.useBPTime = world.Now;
+                if (seed.ContainsKey("sweepPoint")) { prof.sweepPoint = Int(seed, "sweepPoint"); prof.lastSweepTime = world.Now; }
+                p.NotifyFlag = (uint)Long(seed, "notify", p.NotifyFlag);
+                // the feature tutorials' players: the VIP level, tower 1's best floor (climbed again from floor 1)
+                // and the stages cleared once ([levelId, stageId] each)
+                prof.vip = Int(seed, "vip", prof.vip);
+                int record = Int(seed, "towerRecord");
+                if (record > 0) p.Info.towerInfo = new[] { new TowerInfo { towerid = 1, level = 1, state = 1, level_record = record } };
+                object cleared;
+                if (seed.TryGetValue("cleared", out cleared))
+                    foreach (object stage in (JsonArray)cleared)
+                        StageRecord(p, Convert.ToInt32(((JsonArray)stage)[0]), Convert.ToInt32(((JsonArray)stage)[1])).firstCompeleted = 1;
+            }
             // the gift codes the server knows (code, money, gold, items), each good once a player
             Dictionary<string, JsonObject> giftCodes = new Dictionary<string, JsonObject>();
             string codes = Path.Combine(AppContext.BaseDirectory, "GiftCodes.jsonl");

@@ -34,8 +34,12 @@ namespace GameServer
             string seeds = Path.Combine(AppContext.BaseDirectory, "Players.jsonl");
             if (File.Exists(seeds))
                 foreach (string line in File.ReadAllLines(seeds))
-                    if (line.Trim().Length > 0) Seed((JsonObject)SimpleJson.SimpleJson.DeserializeObject(line));
+                    if (line.Trim().Length > 0) Seeds.Add((JsonObject)SimpleJson.SimpleJson.DeserializeObject(line));
+            foreach (JsonObject seed in Seeds) Seed(seed);
         }
+
+        /// <summary>The lines of Players.jsonl, read once: the parts' routes read the keys of their own from them.</summary>
+        public readonly List<JsonObject> Seeds = new List<JsonObject>();
 
         /// <summary>A player who has played before (the beginner guide done): user, password, name, level, money, gold.</summary>
         public PlayerState Seed(JsonObject seed)
