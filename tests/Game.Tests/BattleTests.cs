@@ -182,19 +182,16 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                // the scene of the BattleTest2 tool, as the host starts it: a test team against a stage's NPCs
+                // the scene of the BattleTest2 tool, as the host starts it (a new run of the program: the built-in
+                // tables): a test team against a stage's NPCs, the team the scene's object holds
                 UnityEngine.Engine.Reset();
+                typeof(StaticConfigure).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
                 Host.Player tool = new Host.Player("BattleTest2");
                 tool.Start();
                 tool.Execute("click BattleTest2 StartBattle");
                 Assert.True(game.RunUntil(() => game.MessageBoxText != null), "an empty team is refused");
                 Assert.Contains("[ERR_MY_TEAM]Maid count is zero.", game.MessageBoxText);
-                BattleTest2 test2 = UnityEngine.Object.FindObjectOfType<BattleTest2>();
-                test2.m_battleType = E_BattleType.PVE;
-                test2.m_battleID = 8201;
-                test2.m_testMaids.Add(new BattleTestMaid { m_maidID = 8001, m_position = 0, m_level = 5 });
-                test2.m_testMaids.Add(new BattleTestMaid { m_maidID = 8003, m_position = 2, m_level = 5 });
-                tool.Execute("click BattleTest2 StartBattle");
+                game.Do("click MenuMessageBox OnOK", "load Prefabs/BattleTest2", "click BattleTest2 StartBattle");
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the test team's battle is replayed");
                 game.Do("frames 60", "click MenuBattleResultPVE OnOK");
                 Assert.True(game.RunUntil(() => !Singleton<MenuBattleResultPVE>.ins.IsShown && !Singleton<MenuBattle>.ins.IsShown), "the battle is over");

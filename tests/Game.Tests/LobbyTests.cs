@@ -255,13 +255,11 @@ namespace Game.Tests
         [Fact]
         public void BulletinEditorLoadsOrdersAddsEditsDeletesAndSavesTheBulletins()
         {
-            // the tool's folder beside its data folder, holding the bundle server's bulletins (and the configure its
-            // reward list reads, as the editor has it)
-            string folder = GameServer.BundleData.FindFolder(System.AppContext.BaseDirectory);
-            GameServer.BundleData.Make(folder);
+            // the tool's data folder beside its own, as the build ships it (the bundle server's bulletins), and the
+            // built-in configure its reward list reads: the tool starts as a new run of the program, no tables loaded
             string res = System.IO.Path.Combine(UnityEngine.Application.dataPath, "..", "WWWLoad", "BulletinRes");
-            System.IO.Directory.CreateDirectory(res);
-            System.IO.File.Copy(System.IO.Path.Combine(folder, "WWWLoad", "BulletinRes", "bulletins.bytes"), System.IO.Path.Combine(res, "bulletins.bytes"), true);
+            byte[] shipped = System.IO.File.ReadAllBytes(System.IO.Path.Combine(res, "bulletins.bytes"));
+            typeof(StaticConfigure).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             UnityEngine.Engine.Reset();
             UnityEngine.Engine.Paced = false;
             try
@@ -269,10 +267,12 @@ namespace Game.Tests
                 Host.Player tool = new Host.Player("CKBulletinEditor");
                 tool.Start();
                 System.Action<string[]> run = cmds => { foreach (string c in cmds) tool.Execute(c); };
-                run(new[] { "frames 3", "load MenuPrefabs/MenuBulletin", "click load", "frames 2" });
+                run(new[] { "load MenuPrefabs/MenuBulletin", "click load", "frames 2" });
                 CKBulletinEditor editor = (CKBulletinEditor)UnityEngine.Object.FindObjectOfType(typeof(CKBulletinEditor));
                 Assert.Equal(new[] { 5001, 1 }, editor.m_bulletinList.ConvertAll(b => b.id));
-                run(new[] { "click downward", "click add", "click edit", "frames 1", "type gui ", "type gui Spring festival", "frames 2", "click Save", "click save" });
+                run(new[] { "click downward", "click add", "click edit", "type gui", "type gui Spring festival", "frames 2" });
+                Assert.Contains("label: Reward", UnityEngine.GUI.LastFrame);
+                run(new[] { "click Save", "click save" });
                 Assert.Equal(new[] { "Spring festival", "Welcome", "Gift" }, editor.m_bulletinList.ConvertAll(b => b.title));
                 List<CKBulletin> saved = SerializerExtension.LoadProtoBuff<List<CKBulletin>>(System.IO.Path.Combine(res, "bulletins.bytes"));
                 Assert.Equal(new[] { "Spring festival", "Welcome", "Gift" }, saved.ConvertAll(b => b.title));
@@ -285,6 +285,7 @@ namespace Game.Tests
             {
                 UnityEngine.Engine.Reset();
                 typeof(CKBulletinEditor).GetProperty("InEditor").SetValue(null, false);
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(res, "bulletins.bytes"), shipped);
             }
         }
 
