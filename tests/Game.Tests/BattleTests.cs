@@ -220,7 +220,7 @@ namespace Game.Tests
                 // the tower checks its formation before the battle
                 BattleProxy.StartTowerBattle(8801, 0, Singleton<PlayerInfoManager>.ins.LocalPlayer.towerInfo[0], null);
                 Assert.True(game.RunUntil(() => game.MessageBoxText != null));
-                Assert.Contains("ERR_NoAliveMaids", game.MessageBoxText);
+                Assert.Equal(Localization.instance.Get("ERR_NoAliveMaids"), game.MessageBoxText);
                 Assert.False(Singleton<MenuBattlePrepare>.ins.IsShown);
                 game.Do("click MenuMessageBox OnOK", "frames 10");
                 // a stage battle goes to the server, which refuses it; the prepare screen stays

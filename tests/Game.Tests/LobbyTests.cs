@@ -20,6 +20,7 @@ namespace Game.Tests
                 Assert.Contains("m_lbPlayerName \"Alice\"", screen);
                 Assert.Contains("m_lbAPCurrent \"100\"", screen);
                 Assert.Contains("m_lbGold \"120", screen);
+                Assert.DoesNotMatch("[A-Za-z0-9]_[A-Za-z0-9]", TestGame.Label("m_btnGachaLock/ButtonLock/m_label"));   // a locked button says so in words
                 // the stage records the lobby preloaded (getAllLevelInfo), the activity level (getActivityLevels)
                 GameStageData stages = MonoSingleton<GameStageData>.ins;
                 Assert.True(game.RunUntil(() => stages.levelsInfo != null && stages.levelsInfo[System.Array.IndexOf(stages.levelsID, 5001)] != null));

@@ -26,7 +26,19 @@ namespace Game.Tests
             {
                 game.LogIn("", "secret");
                 Assert.True(game.RunUntil(() => game.MessageBoxText != null));
-                Assert.Contains("ErrorUserIDOrName", game.MessageBoxText);
+                Assert.Equal(Localization.instance.Get("Assets.Scripts.Menu.MenuLoginUI.States.StateConnectToGameServerWithUserID_ErrorUserIDOrName"), game.MessageBoxText);
+                Assert.IsType<GS_Startup>(game.State);
+            }
+        }
+
+        [Fact]
+        public void WrongPasswordIsToldInWordsNotByItsTextKey()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.LogIn("alice", "wrong");
+                Assert.True(game.RunUntil(() => game.MessageBoxText != null));
+                Assert.DoesNotMatch("[A-Za-z0-9]_[A-Za-z0-9]", game.MessageBoxText);
                 Assert.IsType<GS_Startup>(game.State);
             }
         }
@@ -66,7 +78,7 @@ namespace Game.Tests
                 game.Server.Version = "2.0.0";
                 game.LogIn("alice", "secret");
                 Assert.True(game.RunUntil(() => game.MessageBoxText != null));
-                Assert.Contains("QueryConnector_VersionNotMatched", game.MessageBoxText);
+                Assert.Equal(Localization.instance.Get("Assets.Scripts.Menu.MenuLoginUI.States.StateConnectToGameServerWithUserID_QueryConnector_VersionNotMatched"), game.MessageBoxText);
             }
         }
     }

@@ -19,7 +19,7 @@ namespace Game.Tests
 
                 game.Do("send MenuMaidCollection OnFilter", "frames 20", "send MenuPopupWheel OnSelectionOK 2", "frames 20");
                 int liquid = StaticConfigure.ins.maids.Count(x => x.collectId > 0 && x.Nature == E_MaidNature.Liquid);
-                Assert.Contains("m_lbFilter \"MAID_FilterLiquid\"", game.Screen);
+                Assert.Contains("m_lbFilter \"" + Localization.instance.Get("MAID_FilterLiquid") + "\"", game.Screen);
                 Assert.Contains("m_lbCollection \"1/" + liquid + "\"", game.Screen);
 
                 UnityEngine.GameObject bella = game.Node<UIMaidColNode>(x => x.m_node.m_maidInfo.configid == 7002);
@@ -68,7 +68,7 @@ namespace Game.Tests
                 game.Do("send MenuMaidStrengthen OnMaterialClicked MenuMaidStrengthen/m_maidList/m_maidGrid/m_prototype#1");
                 game.Select(maids[1].id);
                 game.Do("send MenuMaidStrengthen OnMaidAdvancedStrengthen");
-                Assert.Equal("MAID_PromptAdvancedStrengthen", game.MessageBoxText);
+                Assert.Equal(string.Format(Localization.instance.Get("MAID_PromptAdvancedStrengthen"), "183%", 1), game.MessageBoxText);
                 game.Do("click MenuMessageBox OnOK");
                 Assert.True(game.RunUntil(() => Singleton<MenuStrengthenAnim>.ins.IsShown), "the strengthen animation plays");
                 Assert.Equal(120 - 1, game.Alice.Info.profile.gold);         // the gold cost of a rarity 1 material
@@ -85,17 +85,17 @@ namespace Game.Tests
                 game.Alice.Info.profile.money = 10;
                 var maids = game.EnterLobbyWithMaids(7001, 7002);
                 game.Do("click MenuLobby OnSoulUpgrade", "frames 5", "click MenuMaidStrengthen OnOK");
-                Assert.Equal("MAID_StrengthenSelectTarget", game.TakeMessage());
+                Assert.Equal(Localization.instance.Get("MAID_StrengthenSelectTarget"), game.TakeMessage());
                 game.Do("send MenuMaidStrengthen OnTargetClicked m_targetMaid");
                 game.Select(maids[0].id);
                 game.Do("click MenuMaidStrengthen OnOK");
-                Assert.Equal("MAID_StrengthenSelectMaterial", game.TakeMessage());
+                Assert.Equal(Localization.instance.Get("MAID_StrengthenSelectMaterial"), game.TakeMessage());
                 game.Do("send MenuMaidStrengthen OnMaterialClicked MenuMaidStrengthen/m_maidList/m_maidGrid/m_prototype#1");
                 game.Select(maids[1].id);
                 game.Do("click MenuMaidStrengthen OnOK");
-                Assert.Equal("MAID_StrengthenMoneyNotEnough", game.TakeMessage());
+                Assert.Equal(Localization.instance.Get("MAID_StrengthenMoneyNotEnough"), game.TakeMessage());
                 game.Do("send MenuMaidStrengthen OnMaidAdvancedStrengthen");
-                Assert.Equal("MAID_StrengthenVIP", game.MessageBoxText);
+                Assert.Equal(Localization.instance.Get("MAID_StrengthenVIP"), game.MessageBoxText);
                 Assert.Equal(2, game.Alice.Info.maidList.Count);
             }
         }
@@ -111,11 +111,11 @@ namespace Game.Tests
                 clara.lv = 10;
                 var maids = game.EnterLobbyWithMaids(7003, 7006);
                 game.Do("click MenuLobby OnSoulGive", "frames 5", "click MenuMaidGive OnOK");
-                Assert.Equal("MAID_GiveSelectTarget", game.TakeMessage());
+                Assert.Equal(Localization.instance.Get("MAID_GiveSelectTarget"), game.TakeMessage());
                 game.Do("send MenuMaidGive OnTargetClicked m_targetMaid");
                 game.Select(clara.id);
                 game.Do("click MenuMaidGive OnOK");
-                Assert.Equal("MAID_GiveSelectMaterial", game.TakeMessage());
+                Assert.Equal(Localization.instance.Get("MAID_GiveSelectMaterial"), game.TakeMessage());
                 game.Do("send MenuMaidGive OnMaterialClicked MenuMaidGive/m_maidList/m_maidGrid/m_prototype#1");
                 game.Select(maids[0].id, maids[1].id);
                 Assert.Contains("m_lbMoneyCost \"9000cc\"", game.Screen);
@@ -140,11 +140,11 @@ namespace Game.Tests
                 game.Server.World.AddItem(game.Alice, clara.CachedConf.riseitemID, 1);
                 game.EnterLobbyWithMaids();
                 game.Do("click MenuLobby OnSoulCombine", "frames 5", "click MenuMaidCombine OnOK");
-                Assert.Equal("MAID_CombineSelectTarget", game.TakeMessage());
+                Assert.Equal(Localization.instance.Get("MAID_CombineSelectTarget"), game.TakeMessage());
                 game.Do("send MenuMaidCombine OnMaidClicked");
                 game.Select(clara.id);
                 game.Do("frames 3", "click MenuMaidCombine OnOK");
-                Assert.Equal("MAID_CombineItemConfirm", game.MessageBoxText);
+                Assert.Equal(string.Format(Localization.instance.Get("MAID_CombineItemConfirm"), 5, Localization.instance.Get("ITEM_42_NAME")), game.MessageBoxText);
                 game.Do("click MenuMessageBox OnOK");
                 Assert.True(game.RunUntil(() => Singleton<MenuCombineAnim>.ins.IsShown), "the combine animation plays");
                 Assert.Equal(7004, clara.configid);
@@ -162,7 +162,7 @@ namespace Game.Tests
             {
                 var maids = game.EnterLobbyWithMaids(7001, 7007, 7002);
                 game.Do("click MenuLobby OnSoulSell", "frames 5", "click MenuMaidSell OnOK");
-                Assert.Equal("MAID_DismissSelectTarget", game.TakeMessage());
+                Assert.Equal(Localization.instance.Get("MAID_DismissSelectTarget"), game.TakeMessage());
                 game.Do("send MenuMaidSell OnMaidClicked MenuMaidSell/m_maidList/m_transItemRoot/m_prototype#1");
                 game.Select(maids[0].id, maids[1].id);
                 Assert.Contains("m_lbMoneyTotal \"5200cc\"", game.Screen);
@@ -176,7 +176,7 @@ namespace Game.Tests
                         "send MenuMaidDedication OnMaidClicked MenuMaidDedication/m_maidList/m_transItemRoot/m_prototype#1");
                 game.Select(maids[2].id);
                 game.Do("click MenuMaidDedication OnOK");
-                Assert.StartsWith("BTL_YouGot\n获得灵魂水晶", game.TakeMessage());
+                Assert.StartsWith(Localization.instance.Get("BTL_YouGot") + "\n获得灵魂水晶", game.TakeMessage());
                 Assert.InRange(game.LocalPlayer.GetItemCount(401), 10, 20);
                 Assert.Empty(game.Alice.Info.maidList);
             }
@@ -203,7 +203,7 @@ namespace Game.Tests
                 Assert.InRange(game.LocalPlayer.maids.Single().ATKEnhanced, 1, 2);
                 Assert.True(game.RunUntil(() => game.Screen.Contains("lbItem \"x2 [ff0000](0)[-]\"") || game.Screen.Contains("lbItem \"x3 [ff0000](0)[-]\"")), "the next level's items show");
                 game.Do("send MenuMaidEnhance OnAttrClicked MenuMaidEnhance/m_maidDetails/m_grid/attr#1");
-                Assert.Equal("MAID_EnhanceItemNotEnough", game.TakeMessage());
+                Assert.Equal(Localization.instance.Get("MAID_EnhanceItemNotEnough"), game.TakeMessage());
             }
         }
 
@@ -250,7 +250,7 @@ namespace Game.Tests
                 game.Server.World.AddItem(game.Alice, 7301, 2);
                 var maids = game.EnterLobbyWithMaids(7003, 7008, 7009, 7008, 7009); // CP 1, 2, 4; Dora and Elsa combine
                 game.Do("click MenuLobby OnFormation", "frames 5", "click MenuMaidFormation OnOK");
-                Assert.Equal("MAID_frontOneMaid", game.TakeMessage());
+                Assert.Equal(Localization.instance.Get("MAID_frontOneMaid"), game.TakeMessage());
 
                 game.Do("send MenuMaidFormation OnAutoFormation", "click MenuMaidFormation OnCombo", "send MenuMaidFormation OnMaidClicked");
                 Assert.True(game.RunUntil(() => Singleton<MenuComboSelection>.ins.IsShown), "the combos open");
@@ -288,7 +288,7 @@ namespace Game.Tests
                 Singleton<MenuMaidCatch>.ins.Show(new[] { 7001, 7002 }, game.LocalPlayer.GetItemCount(MenuMaidCatch.BIG_CONTACT_ID),
                                                   game.LocalPlayer.GetItemCount(MenuMaidCatch.SMALL_CONTACT_ID));
                 game.Do("frames 3", "send MenuMaidCatch OnOK");
-                Assert.Equal("MAID_CatchSelectMaid", game.TakeMessage());
+                Assert.Equal(Localization.instance.Get("MAID_CatchSelectMaid"), game.TakeMessage());
                 var nodes = Singleton<MenuMaidCatch>.ins.m_menuCtrl.m_maidList.m_maidInfoList;
                 game.Tap("MenuMaidCatch", "OnMaidClicked", nodes[0].gameObject);
                 game.Do("send MenuMaidCatch OnBigContract");
@@ -313,7 +313,7 @@ namespace Game.Tests
                 game.Alice.Info.profile.FP = 2000;
                 game.EnterLobbyWithMaids();
                 game.Do("click MenuLobby OnGacha", "frames 10", "send MenuGacha PickButtonRight");
-                Assert.Equal("GACHA_PayTips", game.MessageBoxText);
+                Assert.Equal(Localization.instance.Get("GACHA_PayTips"), game.MessageBoxText);
                 game.Do("click MenuMessageBox OnCancel", "frames 5", "send MenuGacha PickButtonLeft");
                 Assert.True(game.RunUntil(() => Singleton<MenuGachaAnim>.ins.IsShown && Singleton<MenuGetMaid>.ins.IsShown), "the drawn maid is shown");
                 Assert.Equal(0, game.Alice.Info.profile.gachaticket);

@@ -45,7 +45,7 @@ namespace Game.Tests
                 alice.DailyPurchases[6002] = 2;
                 game.Do("click ItemPanelScript/SlotControl/slot_01", "click ItemPanelScript/SlotControl/slot_01 OnClickBuy1Copy");
                 game.ConfirmMessage();
-                Assert.Contains("ERR_2103", game.ConfirmMessage());
+                Assert.Equal(Localization.instance.Get("ERR_2103"), game.ConfirmMessage());
                 Assert.Null(Item(alice, 6102));
             }
         }
@@ -60,7 +60,7 @@ namespace Game.Tests
                 game.WaitFor("MobageMCost \"梦宝币 30\"");
                 game.Do("click GoldPanelScript/SlotControl/slot_00");
                 Assert.Equal("确定用梦宝币购买吗？", game.ConfirmMessage());
-                Assert.Contains("StateCreateTransaction_UnknownErrorCode", game.ConfirmMessage());
+                Assert.Equal(Localization.instance.Get("Assets.Scripts.Mobage.States.StateCreateTransaction_UnknownErrorCode"), game.ConfirmMessage());
                 Assert.False(MobageClient.Instance.IsTransactionCompleted);
                 Assert.Equal(20, game.Server.World.Find("928988707").Info.profile.gold);
             }
@@ -103,7 +103,7 @@ namespace Game.Tests
                     game.WaitFor("Buy1CopyCostLabel \"30梦宝币\"");
                     game.Do("click BuyMonthlyUserScript OnClickBuy1MonthlyUser");
                     game.ConfirmMessage();
-                    Assert.Contains("StateCreateTransaction_UnknownErrorCode", game.ConfirmMessage());
+                    Assert.Equal(Localization.instance.Get("Assets.Scripts.Mobage.States.StateCreateTransaction_UnknownErrorCode"), game.ConfirmMessage());
                     PlayerState player = game.Server.World.Find("928988707");
                     Assert.Equal(0, player.Info.profile.monthly);
 
@@ -211,7 +211,7 @@ namespace Game.Tests
 
                 // today's reward again: already claimed
                 game.Do("click slot_00/Item0 OnClickClaimItemAtAvailableState");
-                Assert.Equal("ERR_2109", game.ConfirmMessage());
+                Assert.Equal(Localization.instance.Get("ERR_2109"), game.ConfirmMessage());
                 Assert.Equal(2, alice.DailyRewardsClaimed);
             }
         }
@@ -231,7 +231,7 @@ namespace Game.Tests
                 Assert.Equal("领取成功", game.ConfirmMessage());
                 Assert.Equal(2, Item(alice, 6101).amount);
                 Assert.Equal(130, alice.Info.profile.gold);
-                game.WaitFor("LabelTitle \"Achievement_TYPE_TITLE_-104\"");
+                game.WaitFor("LabelTitle \"" + Localization.instance.Get("Achievement_TYPE_TITLE_-104") + "\"");
                 Assert.Single(alice.AchievementsClaimed);
 
                 // the monthly pass's "Go": the store's monthly tab

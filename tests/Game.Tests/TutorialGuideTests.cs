@@ -5,6 +5,9 @@ namespace Game.Tests
 {
     public class TutorialGuideTests
     {
+        /// <summary>A maid's name as the screens show it (title・name).</summary>
+        static string Name(int id) { return System.Array.Find(StaticConfigure.ins.maids, x => x.id == id).FullName; }
+
         [Fact]
         public void GuideGivesTheNewMaidsThenFightsCatchesAndStrengthensUntilTheExplore()
         {
@@ -23,7 +26,7 @@ namespace Game.Tests
                 // the two new maids, welcomed one by one, then listed
                 game.TapThroughGetMaidAnim();
                 Assert.True(game.RunUntil(() => Singleton<MenuGetMaid>.ins.IsShown));
-                Assert.Equal(new[] { "maidT_2006・maidN_2006", "maidT_1019・maidN_1019" }, game.LabelTexts("m_maidGrid", "m_lbName"));
+                Assert.Equal(new[] { Name(2006), Name(1019) }, game.LabelTexts("m_maidGrid", "m_lbName"));
                 game.Do("frames 5", "click MenuGetMaid OnBack");
                 game.TapThroughDialogue();
                 Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown));
@@ -46,7 +49,7 @@ namespace Game.Tests
 
                 // the defeated maid caught with a contract
                 game.TapTutorialSteps(3);
-                Assert.Equal(new[] { "maidT_2013・maidN_2013" }, game.LabelTexts("m_maidGrid", "m_lbName"));
+                Assert.Equal(new[] { Name(2013) }, game.LabelTexts("m_maidGrid", "m_lbName"));
                 Assert.Equal("0", game.LabelText("m_lbSmallCount"));
                 game.TapThroughGetMaidAnim();
                 game.TapTutorialStep();
@@ -59,8 +62,8 @@ namespace Game.Tests
                 Assert.True(Singleton<MenuMaidStrengthen>.ins.IsShown);
                 game.TapThroughGetMaidAnim();
                 game.TapTutorialSteps(6);
-                Assert.Equal("maidT_2013・maidN_2013", game.LabelTexts("m_targetMaid", "m_lbName")[0]);
-                Assert.Equal("maidT_102・maidN_102", game.LabelTexts("m_maidGrid", "m_lbName")[0]);
+                Assert.Equal(Name(2013), game.LabelTexts("m_targetMaid", "m_lbName")[0]);
+                Assert.Equal(Name(102), game.LabelTexts("m_maidGrid", "m_lbName")[0]);
                 Assert.Equal("[FFFFFF]1[-]/10", game.LabelText("m_lbMaidMatCount"));
                 game.TapTutorialStep();
                 Assert.True(Singleton<MenuStrengthenAnim>.ins.IsShown, "the strengthen result shows");

@@ -34,7 +34,7 @@ namespace Game.Tests
                 GameServer.PlayerState p = game.EnterTutorialMission(2);
                 var steps = game.TapThroughTutorial(() => Singleton<MenuItemSelection>.ins.IsShown && Singleton<MenuCommonTutorial>.ins.IsShown && game.CurrentStep.m_data.m_id == "ep7_11");
                 Assert.Equal(new[] { "ep7_40", "ep7_8", "ep7_9", "ep7_10" }, steps);
-                Assert.Contains("ITEM_7301_NAME", game.Screen);   // the player's battle item is offered
+                Assert.Contains(Localization.instance.Get("ITEM_7301_NAME"), game.Screen);   // the player's battle item is offered
 
                 // the item goes into the formation's first slot, then the battle with its item bar and two pauses
                 game.TapTutorialStep();

@@ -40,7 +40,7 @@ namespace Game.Tests
                 // the story: the chapter card, then the guide characters talk
                 Assert.True(game.RunUntil(() => Singleton<MenuMissionStart>.ins.IsShown && !Singleton<MenuBlackScreen>.ins.IsShown));
                 game.Do("frames 10", "click MenuMissionStart OnOK");
-                Assert.True(game.RunUntil(() => game.LabelText("Lab") == "PLOT_1_1"), "the guide character talks");
+                Assert.True(game.RunUntil(() => game.LabelText("Lab") == Localization.instance.Get("PLOT_1_1")), "the guide character talks");
             }
         }
     
@@ -155,7 +155,7 @@ namespace Game.Tests
                 Assert.Equal("EP2. 游戏目标", game.LabelText("m_lbSectionName"));
 
                 game.Do("frames 10", "click MenuMissionStart OnOK");
-                Assert.True(game.RunUntil(() => game.LabelText("Lab") == "PLOT_3_1"), "the first character talks");
+                Assert.True(game.RunUntil(() => game.LabelText("Lab") == Localization.instance.Get("PLOT_3_1")), "the first character talks");
                 GuideNPCController first = NPCFactory.Instance().TalkingNPCs[0] as GuideNPCController;
                 Assert.Same(GuideNPCStateTalk.Instance(), first.StateMachine().CurrentState);
 
