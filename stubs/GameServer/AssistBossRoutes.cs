@@ -159,7 +159,7 @@ namespace GameServer
                     if (body == null)
                     {
                         if (!boss.Attackers.Contains(me.Info.id)) boss.Attackers.Add(me.Info.id);
-                        if (owner != me) LeaveMessage(world, owner, me, 3, "ASSISTB_LogAttacked");
+                        if (owner != me) LeaveMessage(world, owner, me, 3, "攻击了你的援助BOSS");
                         PushPlayer(s);
                         body = new JsonObject { { "nBossFrom", owner.Info.id }, { "nBossLv", boss.Lv } };
                     }
