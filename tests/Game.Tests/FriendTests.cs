@@ -34,6 +34,9 @@ namespace Game.Tests
                 Assert.Contains(game.ServerPlayer("fr_gus").Info.id, game.ServerPlayer("alice").Friends);
                 Assert.Contains(game.ServerPlayer("alice").Info.id, game.ServerPlayer("fr_gus").Friends);
                 game.CloseMessageBox();
+                // back on the friend tab: Gus is among the friends
+                game.DoAndWait("click MenuFriendList OnFriend");
+                Assert.Equal("Fiona,Hana,Lea,Gus", Names(menu.m_tabFriendList.m_friendList));
 
                 // find Ivy and ask her
                 game.Do("click MenuFriendList OnSearch", "type m_tabSearchFriend/m_input Ivy");
@@ -240,7 +243,11 @@ namespace Game.Tests
 
                 // the ladder ranking through the wheel: by PVP score
                 game.Do("click MenuRanking OnRankType", "frames 2");
-                Singleton<MenuPopupWheel>.ins.Controller.SendMessage("OnSelectionOK", 0);
+                // the first option: a tap brings it to the centre, a second tap picks it and closes the wheel
+                game.Do("click node#1");
+                Assert.True(game.RunUntil(() => !Singleton<MenuPopupWheel>.ins.Controller.GetComponent<SpringPanel>().enabled), "the option comes to the centre");
+                game.Do("click node#1");
+                Assert.True(game.RunUntil(() => !Singleton<MenuPopupWheel>.ins.IsShown), "the wheel closes");
                 game.DoAndWait("frames 1");
                 Assert.Equal(Localization.instance.Get("PINFO_RankType10"), menu.m_lbRankType.text);
                 Assert.Equal(new[] { "1:Ivy", "2:Alice" }, RankNames(menu).Take(2));
