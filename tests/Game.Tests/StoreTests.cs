@@ -174,7 +174,9 @@ namespace Game.Tests
                 Assert.Contains("m_lbDetailCount \"x1\"", game.Screen);
 
                 // a material cannot be used: the page of materials shows it without the use button
-                game.Do("click MenuBag BtnSureGet", "click MenuBag OnMaterial", "frames 2");
+                game.Do("click MenuBag BtnSureGet");
+                Assert.DoesNotContain("lbl_countX", game.Screen);
+                game.Do("click MenuBag OnMaterial", "frames 2");
                 Assert.Contains("m_lbDetailName \"女仆之石\"", game.Screen);
                 Assert.Null(Host.Player.FindActive("m_btnUseTrans"));
             }

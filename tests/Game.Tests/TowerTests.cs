@@ -50,6 +50,7 @@ namespace Game.Tests
                 Assert.Contains("lbl_tips \"宝箱奖励预览\"", game.Screen);
                 Assert.Contains("lbl_countX \"x5\"", game.Screen);
                 game.Do("click MenuTower BtnSureGet", "frames 2");
+                Assert.DoesNotContain("lbl_countX", game.Screen);
                 Assert.Equal(0, alice.Info.GetItemCount(10001));
 
                 // floor 1's guards are beaten (the battle issue's part): its chest opens
