@@ -50,6 +50,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Singleton<MenuCarriageRegion>.ins.IsShown), "the region pick opens");
                 game.Do("frames 2");
                 Assert.Contains("近郊森林", game.Screen);
+                Assert.Contains("m_lbName \"塔之徽章\"", game.Screen);   // the region's rewards
                 game.Do("click MenuCarriageRegion OnOK");
                 Assert.True(game.RunUntil(() => Carriage.transform.Find("btnOKLabel").GetComponent<UILabel>().text == "加速"), "the carriage sets out");
                 CarriageInfo c = tower.Info.carriageList[0];
