@@ -62,6 +62,8 @@ namespace Game.Tests
                 Assert.Equal(1, tower.Info.GetItemCount(10002));
                 Assert.Equal(2950, tower.Info.profile.money);
                 Assert.True(pot.endTime > game.Server.World.Now + 1700);
+                Assert.Contains("mLabelAlchemyTime \"00:", game.Screen);
+                Assert.Contains("mLabelProgress \"0%\"", game.Screen);
 
                 // finished at once with gold: the product and the alchemy experience
                 // the finish-now button in the pot's finish-now group
