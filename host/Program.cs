@@ -55,7 +55,7 @@ namespace Host
                     Engine.RunFrames(parts.Length > 1 && int.TryParse(parts[1], out n) ? n : 1);
                     break;
                 case "click":
-                    if (parts.Length > 1) Click(parts[1], parts.Length > 2 ? parts[2] : "OnClick");
+                    if (parts.Length > 1) Click(parts[1], parts.Length > 2 ? parts[2] : null);
                     break;
                 case "send":
                     if (parts.Length > 2)
@@ -112,8 +112,8 @@ namespace Host
             return !Engine.QuitRequested;
         }
 
-        /// <summary>A tap on the object of that name: the message goes to it as the UI camera would send it; where
-        /// no object has that name, the GUI button of that label is pressed at the next OnGUI.</summary>
+        /// <summary>A tap on the object of that name: the message goes to it as the UI camera would send it (no METHOD:
+        /// pressed, released and clicked); where no object has that name, the GUI button of that label is pressed at the next OnGUI.</summary>
         public void Click(string name, string method)
         {
             GameObject go = FindNth(name);
@@ -123,7 +123,15 @@ namespace Host
                 Engine.RunFrames(1);
                 return;
             }
-            go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+            if (method != null)
+            {
+                go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+                return;
+            }
+            UICamera.current = UICamera.FindCameraForLayer(go.layer);
+            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>METHOD sent to the object NAME with the object ARG as its parameter, as a UIButtonMessage on ARG

@@ -74,7 +74,7 @@ namespace Game.Tests
                 LoadMap map = MonoSingleton<LoadMap>.ins;
 
                 // the stage's info button: its goal and how far it is met
-                GameObject.Find("LvObject").SendMessage("OnPress", true);
+                game.Do("click LvObject");
                 Assert.True(game.RunUntil(() => game.MessageBoxText != null), "the goal is shown");
                 Assert.Equal("找到森林里的草药\n收集  森林草药  0 / 1", game.MessageBoxText);
                 Assert.Equal(SelectMode.INFOMode, map.CurrentMode);
@@ -130,9 +130,9 @@ namespace Game.Tests
                 Singleton<MenuWorldMap>.ins.m_menuWorldMap.SendMessage("OnConfirm");
                 Assert.True(game.RunUntilExploring(), "the stage's map is explored");
                 Assert.Equal(15, bob.Info.profile.AP);
-                GameObject.Find("QuitButtonEx").SendMessage("OnPress", true);
+                game.Do("click QuitButtonEx");
                 Assert.True(game.RunUntil(() => GameObject.Find("WarningUI") != null));
-                GameObject.Find("WarningUI").SendMessage("OnQuit");
+                game.Do("click WarningUI OnQuit");
                 Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuWorldMap>.ins.IsShown), "back on the world map");
                 Assert.Equal(0, bob.InStage);
                 Assert.Equal(0, bob.Stages[9004][0].firstCompeleted);
