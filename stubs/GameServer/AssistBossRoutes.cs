@@ -31,7 +31,7 @@ namespace GameServer
             if (p.SocBosses.Count == 0 && world.Configure.assistBossConfigure.Length > 0 && ShownMaid(p.Info) != null)
             {
                 AssistBossConfigure conf = world.Configure.assistBossConfigure[(int)(p.Info.id % world.Configure.assistBossConfigure.Length)];
-                p.SocBosses.Add(new SocBoss { Lv = 1, BossId = conf.id, State = 0, EndTime = world.Now + conf.disappearTime });
+                p.SocBosses.Add(new SocBoss { Lv = 1, BossId = conf.id, State = 0, RebirthTime = world.Now, EndTime = world.Now + conf.disappearTime });
             }
             foreach (SocBoss b in p.SocBosses)
                 if (b.State == 3 && b.RebirthTime <= world.Now) Reborn(world, b);
@@ -244,6 +244,7 @@ namespace GameServer
             if (!seed.TryGetValue("socBoss", out o) || !(o is JsonObject)) return;
             JsonObject b = (JsonObject)o;
             SocBoss boss = new SocBoss { Lv = Int(b, "lv", 1), BossId = Int(b, "bossId"), State = Int(b, "state") };
+            boss.RebirthTime = world.Now;
             boss.EndTime = world.Now + BossDisappearSeconds(world, boss.BossId);
             PlayerState killer = world.Find(Str(b, "killer"));
             if (killer != null) boss.KillerId = killer.Info.id;

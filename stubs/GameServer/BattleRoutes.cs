@@ -340,9 +340,10 @@ namespace GameServer
             StageInfoData record = p.Stages.TryGetValue(levelId, out records) ? records.Find(x => x.configid == stageId) : null;
             if (scene == null || scene.Sweep == 0) return PushError(s, "onPlayerChange", ERR_NO_SUCH_BATTLE);
             if (record == null || record.firstCompeleted != 1) return PushError(s, "onPlayerChange", ERR_STAGE_NOT_CLEARED);
-            if (profile.AP < scene.requireAP) return PushError(s, "onPlayerChange", ERR_NOT_ENOUGH_AP);
+            int ap = CurAP(world, p);
+            if (ap < scene.requireAP) return PushError(s, "onPlayerChange", ERR_NOT_ENOUGH_AP);
             if (profile.sweepPoint < 1) return PushError(s, "onPlayerChange", ERR_NO_SWEEP_POINT);
-            profile.AP -= scene.requireAP;
+            SetAP(world, p, ap - scene.requireAP);
             profile.sweepPoint--;
             List<int> items = new List<int>();
             int[] collect = { scene.LevelItem1ID, scene.LevelItem2ID, scene.LevelItem3ID, scene.LevelItem4ID, scene.LevelItem5ID };
@@ -352,6 +353,7 @@ namespace GameServer
             BattleLog log = new BattleLog { m_battleResult = new BattleResult() };
             RespPlayerChange change = Reward(world, p, log, front, scene.LevelExp, scene.LevelCoin, items);
             change.profile.AP = profile.AP;
+            change.profile.useAPTime = profile.useAPTime;
             change.profile.sweepPoint = profile.sweepPoint;
             // the items the player did not have yet are new ones
             List<RespItemChange> added = new List<RespItemChange>(), changed = new List<RespItemChange>();

@@ -11,7 +11,7 @@ namespace GameServer
         /// <summary>Error codes of the friend routes (texts ERR_code in Simplified.txt).</summary>
         internal const int ERR_FRIEND_SELF = 11001, ERR_NO_PLAYER = 11002, ERR_ALREADY_FRIEND = 11003,
             ERR_FRIEND_FULL = 11004, ERR_NO_REQUEST = 11005, ERR_NOT_FRIEND = 11006, ERR_EMPTY_MESSAGE = 11007,
-            ERR_NO_ALCHEMY = 11008, ERR_TARGET_FRIEND_FULL = 11009;
+            ERR_NO_ALCHEMY = 11008, ERR_TARGET_FRIEND_FULL = 11009, ERR_ALCHEMY_ASSISTED = 11010;
 
         /// <summary>The maid a player shows to others: the captain, else the first maid.</summary>
         internal static MaidInfo ShownMaid(PlayerInfo p)
@@ -34,6 +34,7 @@ namespace GameServer
             }
             info.bFriend = viewer != null && viewer.Friends.Contains(p.Info.id);
             info.nFriendCount = p.Friends.Count;
+            info.nLastLogin = p.LastLogin;
             info.alchemyState = info.bFriend && AlchemyRunning(p, world) != null && !p.AlchemyHelpers.Contains(viewer.Info.id) ? 1 : 0;
             return World.ToJson(info);
         }
@@ -199,7 +200,8 @@ namespace GameServer
                 AlchemyPotInfo pot = friend == null ? null : AlchemyRunning(friend, world);
                 JsonObject body;
                 if (friend == null || !me.Friends.Contains(friend.Info.id)) body = Fail(ERR_NOT_FRIEND);
-                else if (pot == null || friend.AlchemyHelpers.Contains(me.Info.id)) body = Fail(ERR_NO_ALCHEMY);
+                else if (pot == null) body = Fail(ERR_NO_ALCHEMY);
+                else if (friend.AlchemyHelpers.Contains(me.Info.id)) body = Fail(ERR_ALCHEMY_ASSISTED);
                 else
                 {
                     pot.endTime -= world.Configure.playerAttr.friendPoint * AlchemyPotInfo.SECONDS_PER_FRIENDSHIP_POINT;

@@ -6,6 +6,8 @@ namespace GameServer
 {
     public partial class PlayerState
     {
+        /// <summary>When the player last logged in (a seed player: the server's start).</summary>
+        public int LastLogin;
         /// <summary>The player ids of the friends (both sides hold each other).</summary>
         public readonly List<long> Friends = new List<long>();
         /// <summary>The player ids who asked to be this player's friend and have no answer yet.</summary>

@@ -304,7 +304,7 @@ namespace GameServer
             });
 
             // dedicate: the maids leave for soul crystals (item 401), each between the least and the most her rarity's
-            // row of the dedication table gives
+            // row of the dedication table gives, for the money (costmoney) that row asks
             server.On("area.playerHandler.maidDedicate", (s, msg) =>
             {
                 PlayerState p = s.Player;
@@ -313,14 +313,19 @@ namespace GameServer
                 if (maids.Count == 0) return Refuse(s, "onPlayerChange", ERR_NO_MATERIAL);
                 if (maids.Exists(m => m.CachedConf.canSoulSacrifice == 0 || InFormation(p, m.id))) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
                 int crystals = 0;
+                int cost = 0;
                 foreach (MaidInfo m in maids)
                 {
                     string rowId = m.CachedConf.rarity + (m.CachedConf.isBornHuman == 1 ? "s" : string.Empty);
                     MaidDedication row = Array.Find(world.Configure.maidDedication, x => x.id == rowId);
                     if (row == null) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
                     crystals += s_random.Next(row.minSoulCrystal, row.maxSoulCrystal + 1);
+                    cost += row.costmoney;
                 }
+                if (p.Info.profile.money < cost) return Refuse(s, "onPlayerChange", ERR_MONEY);
                 RespPlayerChange change = NewChange(p);
+                p.Info.profile.money -= cost;
+                Profile(change).money = p.Info.profile.money;
                 AddItemChange(change, world.AddItem(p, 401, crystals));
                 RemoveMaids(p, change, maids.ConvertAll(x => x.id));
                 PushChange(s, change);
@@ -502,6 +507,7 @@ namespace GameServer
                     int configid = Draw(world, hunter);
                     if (configid > 0) AddMaidChange(change, world.AddMaid(p, configid), true);
                 }
+                Count(world, p, ACHIEVEMENT_GACHA, count);
                 Profile(change).collection = pr.collection;
                 PushChange(s, change);
                 return null;

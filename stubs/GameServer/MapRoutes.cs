@@ -142,6 +142,7 @@ namespace GameServer
                 }
                 if (box.AP > 0) SetAP(world, p, CurAP(world, p) + box.AP);
                 p.Info.profile.BP += box.BP;
+                PushStageChange(s, null);
                 s.Push("onOpenBox", new JsonObject
                 {
                     { "uid", p.Info.uid }, { "id", boxId }, { "items_add", added },
@@ -159,6 +160,7 @@ namespace GameServer
                 SceneConfigure sc = FindStage(world, levelId, stageId);
                 if (sc == null || p.InLevel != levelId || p.InStage != stageId) return Error(ERR_NOT_IN_STAGE);
                 p.InLevel = p.InStage = 0;
+                Count(world, p, ACHIEVEMENT_STAGES, 1);
                 ProfileInfo pr = p.Info.profile;
                 pr.money += sc.LevelRewardsCoin;
                 pr.FP += sc.LevelRewardsFP;

@@ -69,6 +69,7 @@ namespace GameServer
                 else if (player.Password != pwd) return Error(1002);
                 else stage = player.GuideCompleted ? STAGE_LOBBY : STAGE_GUIDE_NOT_COMPLETED;
                 s.Player = player;
+                player.LastLogin = world.Now;
                 Server.Log("entry " + name + " -> " + stage);
                 return new JsonObject { { "_s", stage } };
             });

@@ -16,6 +16,8 @@ namespace GameServer
         public int DailyRewardMonth, DailyRewardsClaimed, DailyRewardLastDay;
         /// <summary>The progress of the achievements and daily activities by category (what the player did today or so far).</summary>
         public readonly Dictionary<int, int> AchievementProgress = new Dictionary<int, int>();
+        /// <summary>The day (yyyymmdd) the daily counters of AchievementProgress count.</summary>
+        public int AchievementDay;
         /// <summary>The achievements whose rewards were taken, with the day (yyyymmdd) they were.</summary>
         public readonly Dictionary<int, int> AchievementsClaimed = new Dictionary<int, int>();
         /// <summary>How many times each order (orderListConfigures id) was handed in.</summary>
@@ -194,6 +196,8 @@ namespace GameServer
         }
 
         const int ACHIEVEMENT_DAILY = 1, ACHIEVEMENT_MONTHLY_CATEGORY = 103;
+        /// <summary>The categories the achievement rows name: stages finished and gacha draws today, the level reached.</summary>
+        internal const int ACHIEVEMENT_STAGES = 104, ACHIEVEMENT_GACHA = 109, ACHIEVEMENT_LEVEL = 201;
         /// <summary>The daily counters the achievement list carries, by the category they count for.</summary>
         static readonly Dictionary<int, string> DailyCounters = new Dictionary<int, string>
         {
@@ -208,6 +212,23 @@ namespace GameServer
             return d.Year * 10000 + d.Month * 100 + d.Day;
         }
 
+        /// <summary>The progress of a category: the player's level, else what she did of it today.</summary>
+        static int Progress(World world, PlayerState p, int category)
+        {
+            int progress;
+            if (category == ACHIEVEMENT_LEVEL) return p.Info.profile.lv;
+            return p.AchievementDay == Today(world) && p.AchievementProgress.TryGetValue(category, out progress) ? progress : 0;
+        }
+
+        /// <summary>The player did that many of a daily category (the counters start again each day).</summary>
+        internal static void Count(World world, PlayerState p, int category, int count)
+        {
+            int progress = Progress(world, p, category);
+            if (p.AchievementDay != Today(world)) p.AchievementProgress.Clear();
+            p.AchievementDay = Today(world);
+            p.AchievementProgress[category] = progress + count;
+        }
+
         /// <summary>An achievement's state (the client's AchievementDragSlotData.State): 2 taken (today, for a daily
         /// one), 1 reached (the monthly pass held, or the progress up to Parameter1), else 0.</summary>
         static int AchievementState(World world, PlayerState p, AchievementConfigure a)
@@ -215,9 +236,7 @@ namespace GameServer
             int day;
             if (p.AchievementsClaimed.TryGetValue(a.ID, out day) && (a.SubType != ACHIEVEMENT_DAILY || day == Today(world))) return 2;
             if (a.CategoryType == ACHIEVEMENT_MONTHLY_CATEGORY) return p.Info.profile.monthly > world.Now ? 1 : 0;
-            int progress;
-            p.AchievementProgress.TryGetValue(a.CategoryType, out progress);
-            return progress >= a.Parameter1 ? 1 : 0;
+            return Progress(world, p, a.CategoryType) >= a.Parameter1 ? 1 : 0;
         }
 
         static void RegisterStore(Server server)
@@ -356,12 +375,7 @@ namespace GameServer
                 foreach (AchievementConfigure a in world.Configure.achievementConfigure)
                     if (a.ID > 0) flags[a.ID - 1] = (char)('0' + AchievementState(world, s.Player, a));
                 JsonObject push = new JsonObject { { "flags", new string(flags) } };
-                foreach (KeyValuePair<int, string> counter in DailyCounters)
-                {
-                    int progress;
-                    s.Player.AchievementProgress.TryGetValue(counter.Key, out progress);
-                    push[counter.Value] = progress;
-                }
+                foreach (KeyValuePair<int, string> counter in DailyCounters) push[counter.Value] = Progress(world, s.Player, counter.Key);
                 s.Push("onGetAchievementList", push);
                 return null;
             });

@@ -54,6 +54,7 @@ namespace GameServer
                 p.Info.profile.gold = Routes.Int(seed, "gold");
                 p.Info.profile.tutorialIndex = Routes.Int(seed, "tutorialIndex"); // how far the tutorials before a mission got
                 p.Info.profile.missionId = Routes.Int(seed, "missionId", p.Info.profile.missionId); // the mission it stands at
+                p.LastLogin = Now; // it played until the server's start
                 object list;
                 if (seed.TryGetValue("maids", out list))
                     foreach (object configid in (JsonArray)list) AddMaid(p, Convert.ToInt32(configid));

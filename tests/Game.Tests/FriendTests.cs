@@ -61,6 +61,9 @@ namespace Game.Tests
                 Assert.Equal(Localization.instance.Get("FRND_AssistOK"), game.MessageBoxText);
                 Assert.True(game.ServerPlayer("fr_fiona").Info.pots[0].endTime < fionaEnd);
                 game.CloseMessageBox();
+                game.DoAndWait("click MenuFriendDetail OnAlchemy");
+                Assert.Equal(Localization.instance.Get("ERR_11010"), game.MessageBoxText);   // helped once already
+                game.CloseMessageBox();
                 game.Do("click MenuFriendDetail OnBack");
                 friends.m_uiFriendInfoList[1].SendMessage("OnMaidClicked", null);
                 game.Do("click MenuFriendDetail OnDelete");
@@ -71,11 +74,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FriendsShowWhenTheyLastLoggedIn()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobby("fr_fiona");
+                GameMain.ReLogin();
+                game.EnterLobby("alice");
+                game.DoAndWait("click MenuLobby OnFriend");
+                string justNow = string.Format(Localization.instance.Get("FRND_LastLogin"), System.TimeSpan.Zero.LocalizedShortStringAgo());
+                Assert.Equal(justNow, Singleton<MenuFriendList>.ins.m_menuCtrl.m_tabFriendList.m_friendList.m_uiFriendInfoList[0].m_lbLastLogin.text);
+            }
+        }
+
+        [Fact]
         public void FriendMistakesGiveTheCodesMessages()
         {
             using (TestGame game = new TestGame())
             {
-                game.Server.World.AddMaid(game.ServerPlayer("alice"), 11002);
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnFriend");
                 UIMenuFriendList menu = Singleton<MenuFriendList>.ins.m_menuCtrl;
@@ -148,29 +164,20 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 PlayerState alice = game.ServerPlayer("alice");
-                game.Server.World.AddMaid(alice, 11002);
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnAssistBoss");
                 UIMenuAssistBoss menu = Singleton<MenuAssistBoss>.ins.m_menuCtrl;
                 string screen = game.Screen;
                 Assert.Contains("lbl_nameLv \"Fiona Lv15\"", screen);
                 Assert.Contains("lbl_nameLv \"Lea Lv11\"", screen);
-
-                // Fiona's boss (the list holds Alice's own first): attack it, then the battle is the battle's
-                Transform list = menu.m_listDragePanel.transform;
-                menu.SendMessage("OnClickItem", list.Find("1").gameObject);
-                Assert.Contains("lbl_name \"Fiona\"", game.Screen);
-                int sp = alice.Info.profile.CurSP;
-                game.DoAndWait("click MenuAssistBoss BtnAttack");
-                Assert.Equal(sp - 1, alice.Info.profile.CurSP);
-                Assert.Contains(alice.Info.id, game.ServerPlayer("fr_fiona").SocBosses[0].Attackers);
-                Assert.Equal(3, game.ServerPlayer("fr_fiona").Messages[0].Type);
-                // BattleProxy.StartBossBattle has it: Alice has no maids in her formation
-                Assert.Equal(Localization.instance.Get("ERR_NoAliveMaids"), game.MessageBoxText);
-                game.CloseMessageBox();
+                // Fiona's boss came when the list first looked for it
+                SocBoss fionas = game.ServerPlayer("fr_fiona").SocBosses[0];
+                Assert.InRange(fionas.RebirthTime, game.Server.World.Now - 60, game.Server.World.Now);
+                System.DateTime came = ServerTime.CPPTime2DateTime(fionas.RebirthTime);
+                Assert.Contains("lbl_appearTime \"" + string.Format(Localization.instance.Get("ASSISTB_AppearTime"), came.Month, came.Day, came.ToString("HH:mm:ss")) + "\"", screen);
 
                 // Lea's boss was killed by Lea, Alice helped: the killer, then Alice's share
-                game.Do("click MenuAssistBoss BtnDetailBack");
+                Transform list = menu.m_listDragePanel.transform;
                 menu.SendMessage("OnClickItem", list.Find("3").gameObject);
                 game.DoAndWait("frames 1");
                 Assert.Contains("lbl_killName \"Lea\"", game.Screen);
@@ -179,6 +186,17 @@ namespace Game.Tests
                 Assert.Equal(5100, alice.Info.profile.money);
                 Assert.Equal(5100, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
                 Assert.Contains(alice.Info.id, game.ServerPlayer("fr_lea").SocBosses[0].Rewarded);
+                game.CloseMessageBox();
+
+                // Fiona's boss (the list holds Alice's own first): attack it, then the battle is the battle's
+                game.Do("click MenuAssistBoss BtnDetailBack");
+                menu.SendMessage("OnClickItem", list.Find("1").gameObject);
+                Assert.Contains("lbl_name \"Fiona\"", game.Screen);
+                int sp = alice.Info.profile.CurSP;
+                game.DoAndWait("click MenuAssistBoss BtnAttack");
+                Assert.Equal(sp - 1, alice.Info.profile.CurSP);
+                Assert.Contains(alice.Info.id, fionas.Attackers);
+                Assert.Equal(3, game.ServerPlayer("fr_fiona").Messages[0].Type);
             }
         }
 
@@ -188,7 +206,6 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 PlayerState alice = game.ServerPlayer("alice");
-                game.Server.World.AddMaid(alice, 11002);
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnAssistBoss");
                 UIMenuAssistBoss menu = Singleton<MenuAssistBoss>.ins.m_menuCtrl;
@@ -224,7 +241,6 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 PlayerState alice = game.ServerPlayer("alice");
-                game.Server.World.AddMaid(alice, 11002);
                 game.ServerPlayer("fr_ivy").Info.pvp_score = 300;
                 alice.Info.pvp_score = 200;
                 // a page holds ten rows: the host's maid player (level 20, seeded by the maids' part) leaves it
@@ -232,9 +248,9 @@ namespace Game.Tests
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnRanking");
                 UIMenuRanking menu = Singleton<MenuRanking>.ins.m_menuCtrl;
-                // by level (other players of the server rank among them; Ivy, level 6, falls below the first page)
-                Assert.Equal(new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus" }, RankNames(menu).Select(n => n.Split(':')[1]).Where(n => new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus" }.Contains(n)));
-                Assert.Equal(Ranked(menu, "Hana") + 1, Ranked(menu, "Fiona"));
+                // by level (other players of the server rank among them; Gus and Ivy, levels 9 and 6, fall below the first page)
+                Assert.Equal(new[] { "Hana", "Fiona", "Kai", "Alice", "Lea" }, RankNames(menu).Select(n => n.Split(':')[1]).Where(n => new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus" }.Contains(n)));
+                Assert.Equal(Ranked(menu, "Hana") + 2, Ranked(menu, "Fiona"));   // Ann, level 15 as Fiona, between them
                 Assert.Equal("Alice", menu.m_uiFriendInfo.m_friendInfo.sName);
                 Assert.Contains("m_lbScoreA \"等级 ", game.Screen);  // the rows in view show the players' levels
 
@@ -253,7 +269,6 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 PlayerState alice = game.ServerPlayer("alice");
-                game.Server.World.AddMaid(alice, 11002);
                 alice.Info.chipList.Add(new ChipInfo { configid = 11002, amount = 3 });
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnBattle");
@@ -279,7 +294,6 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 PlayerState alice = game.ServerPlayer("alice");
-                game.Server.World.AddMaid(alice, 11002);
                 game.ServerPlayer("fr_lea").Info.chipList.RemoveAll(c => c.configid == 11002);
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnBattle");
@@ -301,7 +315,6 @@ namespace Game.Tests
         static UIMenuPVPRank OpenLadder(TestGame game)
         {
             PlayerState alice = game.ServerPlayer("alice");
-            game.Server.World.AddMaid(alice, 11002);
             game.ServerPlayer("fr_ivy").Info.pvp_score = 300;
             alice.Info.pvp_score = 200;
             game.ServerPlayer("fr_gus").Info.pvp_score = 100;

@@ -48,9 +48,9 @@ namespace Game.Tests
                 MaidInfo clara = game.Alice.Info.maidList.Single(x => x.configid == 7003);
                 Assert.Equal(10, clara.lv);
                 Assert.Equal((int)E_MaidForm.Evolved, clara.form);
-                Assert.Equal(1, game.Alice.Info.maidList.Count);
+                Assert.Equal(3, game.Alice.Info.maidList.Count); // hers and the two of the beginner guide
                 Assert.Equal(5000 - 100, game.LocalPlayer.profile.money);
-                Assert.Equal(10, game.LocalPlayer.maids.Single().lv);
+                Assert.Equal(10, game.LocalPlayer.maids.Single(x => x.id == clara.id).lv);
 
                 Assert.True(game.TapUntil("send MenuStrengthenAnim OnClicked", () => Singleton<MenuEvolveAnim>.ins.IsShown), "her new form is shown");
             }
@@ -96,7 +96,7 @@ namespace Game.Tests
                 Assert.Equal("MAID_StrengthenMoneyNotEnough", game.TakeMessage());
                 game.Do("send MenuMaidStrengthen OnMaidAdvancedStrengthen");
                 Assert.Equal("MAID_StrengthenVIP", game.MessageBoxText);
-                Assert.Equal(2, game.Alice.Info.maidList.Count);
+                Assert.Equal(4, game.Alice.Info.maidList.Count);
             }
         }
     
@@ -122,7 +122,7 @@ namespace Game.Tests
                 game.Do("click MenuMaidGive OnOK");
                 Assert.True(game.RunUntil(() => Singleton<MenuSoulGiveAnim>.ins.IsShown), "the soul give animation plays");
                 Assert.Equal(2, clara.SGCount);
-                Assert.Equal(20, game.LocalPlayer.maids.Single().CurMaxLevel);
+                Assert.Equal(20, game.LocalPlayer.maids.Single(x => x.id == clara.id).CurMaxLevel);
                 Assert.Equal(20000 - 9000, game.Alice.Info.profile.money);
             }
         }
@@ -151,7 +151,7 @@ namespace Game.Tests
                 Assert.Equal(1, clara.lv);
                 Assert.Equal(2, game.LocalPlayer.GetItemCount(UIMenuMaidCombine.SMALL_ITEM_ID));
                 Assert.Equal(0, game.LocalPlayer.GetItemCount(7101));
-                Assert.Equal(7004, game.LocalPlayer.maids.Single().configid);
+                Assert.Equal(7004, game.LocalPlayer.maids.Single(x => x.id == clara.id).configid);
             }
         }
 
@@ -170,15 +170,17 @@ namespace Game.Tests
                 Assert.Contains("银币 x 5200", game.TakeMessage());
                 Assert.Equal(5000 + 5200, game.Alice.Info.profile.money);
                 Assert.Equal(5000 + 5200, game.LocalPlayer.profile.money);
-                Assert.Equal(new[] { maids[2].id }, game.Alice.Info.maidList.Select(x => x.id));
+                Assert.Equal(new[] { maids[2].id }, game.Alice.Info.maidList.Select(x => x.id).Skip(2));
 
                 game.Do("click MenuMaidSell OnEnterMaidDedicationPanel", "frames 5",
                         "send MenuMaidDedication OnMaidClicked MenuMaidDedication/m_maidList/m_transItemRoot/m_prototype#1");
                 game.Select(maids[2].id);
+                Assert.Contains("m_lbMoneyCurrent \"2cc\"", game.Screen);
                 game.Do("click MenuMaidDedication OnOK");
                 Assert.StartsWith("BTL_YouGot\n获得灵魂水晶", game.TakeMessage());
                 Assert.InRange(game.LocalPlayer.GetItemCount(401), 10, 20);
-                Assert.Empty(game.Alice.Info.maidList);
+                Assert.Equal(5000 + 5200 - 2, game.Alice.Info.profile.money); // the rarity 2 row's cost
+                Assert.Equal(2, game.Alice.Info.maidList.Count);
             }
         }
 
@@ -188,19 +190,13 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 game.Server.World.AddItem(game.Alice, 7111, 1);
-                var maids = game.EnterLobbyWithMaids(7001);
-                // this test's formula: the target level's count of items (the bundle's table holds zeros)
-                foreach (MaidEnhanceItemFormulaConfigure f in new[] { StaticConfigure.ins.maidEnhanceItemFormula, game.Server.World.Configure.maidEnhanceItemFormula })
-                {
-                    f.rareConst = 1;
-                    f.lvLinrFactor = 1;
-                }
+                var maids = game.EnterLobbyWithMaids(7001);   // the table's formula: rarity x the target level
                 game.Do("click MenuLobby OnTraining", "frames 5", "send MenuMaidEnhance OnMaidClicked");
                 game.Select(maids[0].id);
                 Assert.Contains("lbItem \"x1 [f8cf3c](1)[-]\"", game.Screen);
                 game.Do("send MenuMaidEnhance OnAttrClicked MenuMaidEnhance/m_maidDetails/m_grid/attr#1");
                 Assert.True(game.RunUntil(() => maids[0].ATKEnhanced > 0 && game.LocalPlayer.GetItemCount(7111) == 0), "the attack is trained");
-                Assert.InRange(game.LocalPlayer.maids.Single().ATKEnhanced, 1, 2);
+                Assert.InRange(game.LocalPlayer.maids.Single(x => x.id == maids[0].id).ATKEnhanced, 1, 2);
                 Assert.True(game.RunUntil(() => game.Screen.Contains("lbItem \"x2 [ff0000](0)[-]\"") || game.Screen.Contains("lbItem \"x3 [ff0000](0)[-]\"")), "the next level's items show");
                 game.Do("send MenuMaidEnhance OnAttrClicked MenuMaidEnhance/m_maidDetails/m_grid/attr#1");
                 Assert.Equal("MAID_EnhanceItemNotEnough", game.TakeMessage());
@@ -248,15 +244,13 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 game.Server.World.AddItem(game.Alice, 7301, 2);
-                var maids = game.EnterLobbyWithMaids(7003, 7008, 7009, 7008, 7009); // CP 1, 2, 4; Dora and Elsa combine
-                game.Do("click MenuLobby OnFormation", "frames 5", "click MenuMaidFormation OnOK");
-                Assert.Equal("MAID_frontOneMaid", game.TakeMessage());
-
-                game.Do("send MenuMaidFormation OnAutoFormation", "click MenuMaidFormation OnCombo", "send MenuMaidFormation OnMaidClicked");
+                var maids = game.EnterLobbyWithMaids(7003, 7008, 7009, 7008, 7009); // CP 1, 2, 4 (the guide's two: 0); Dora and Elsa combine
+                game.Do("click MenuLobby OnFormation", "frames 5", "send MenuMaidFormation OnAutoFormation", "click MenuMaidFormation OnCombo", "send MenuMaidFormation OnMaidClicked");
                 Assert.True(game.RunUntil(() => Singleton<MenuComboSelection>.ins.IsShown), "the combos open");
                 game.Tap("MenuComboSelection", "OnComboClicked", game.Node<UIComboSelNode>(x => x.m_node.m_conf.id == 7201));
-                Assert.Contains("m_lbCP \"CP: 13/44\"", game.Screen);
-                game.Do("click MenuComboSelection OnOK", "frames 20", "click MenuMaidFormation OnItem",
+                game.Do("click MenuComboSelection OnOK", "frames 20");
+                Assert.Contains("m_lbCP \"CP: 11/44\"", game.Screen);
+                game.Do("click MenuMaidFormation OnItem",
                         "send MenuMaidFormation OnItemClicked MenuMaidFormation/m_itemList/m_itemGrid/m_prototype#1");
                 Assert.True(game.RunUntil(() => Singleton<MenuItemSelection>.ins.IsShown), "the battle items open");
                 game.Do("send MenuItemSelection OnItemClicked MenuItemSelection/m_itemList/m_itemGrid/m_prototype#1",
@@ -264,14 +258,15 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => !Singleton<MenuMaidFormation>.ins.IsShown), "the formation is saved");
 
                 ProfileInfo saved = game.Alice.Info.profile;
-                Assert.Equal(new long[] { maids[0].id, maids[2].id, maids[1].id, 0, maids[3].id, maids[4].id, 0, 0, 0, 0, 0, 0 }, saved.formation);
-                Assert.Equal(maids[0].id, saved.captain);
+                long[] guide = game.Alice.Info.maidList.Take(2).Select(x => x.id).ToArray(); // the beginner guide's, the strongest
+                Assert.Equal(new long[] { guide[0], guide[1], maids[0].id, maids[2].id, maids[1].id, maids[4].id, 0, 0, 0, 0, 0, 0 }, saved.formation);
+                Assert.Equal(guide[0], saved.captain);
                 Assert.Equal(new[] { 7301, 0, 0, 0 }, saved.itemformation);
                 Assert.Equal(saved.formation, game.LocalPlayer.profile.formation);
 
                 Singleton<MenuMaidFormation>.ins.Show(E_FormationCategory.Tower);
                 game.Do("send MenuMaidFormation OnAutoFormation", "click MenuMaidFormation OnOK");
-                Assert.True(game.RunUntil(() => saved.tower_formation != null && saved.tower_formation[0] == maids[0].id), "the tower team is saved");
+                Assert.True(game.RunUntil(() => saved.tower_formation != null && saved.tower_formation[0] == guide[0]), "the tower team is saved");
             }
         }
 
@@ -317,21 +312,21 @@ namespace Game.Tests
                 game.Do("click MenuMessageBox OnCancel", "frames 5", "send MenuGacha PickButtonLeft");
                 Assert.True(game.RunUntil(() => Singleton<MenuGachaAnim>.ins.IsShown && Singleton<MenuGetMaid>.ins.IsShown), "the drawn maid is shown");
                 Assert.Equal(0, game.Alice.Info.profile.gachaticket);
-                Assert.Single(game.Alice.Info.maidList);
+                Assert.Equal(3, game.Alice.Info.maidList.Count);
                 Assert.Equal(120, game.LocalPlayer.profile.gold);
 
                 game.Do("send MenuGacha SelectPage1", "frames 5", "send MenuGacha PickButton");
-                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 2), "the free delegation brings a maid");
-                Assert.InRange(game.Alice.Info.maidList[1].CachedConf.rarity, 1, 2); // the free hunter's rates: stars 1 and 2
+                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 4), "the free delegation brings a maid");
+                Assert.InRange(game.Alice.Info.maidList[3].CachedConf.rarity, 1, 2); // the free hunter's rates: stars 1 and 2
                 game.Do("frames 5", "send MenuGacha PickButton");
                 Assert.Equal("现在不能委托", game.TakeMessage());
-                Assert.Equal(2, game.Alice.Info.maidList.Count);
+                Assert.Equal(4, game.Alice.Info.maidList.Count);
 
                 // ten draws for friend points: the friend hunter's rates give stars 1 and 2 only
                 game.Do("frames 5", "send MenuGacha PickButtonRight");
-                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 12), "ten maids for friend points");
+                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 14), "ten maids for friend points");
                 Assert.Equal(0, game.Alice.Info.profile.FP);
-                Assert.All(game.Alice.Info.maidList.Skip(2), m => Assert.InRange(m.CachedConf.rarity, 1, 2));
+                Assert.All(game.Alice.Info.maidList.Skip(4), m => Assert.InRange(m.CachedConf.rarity, 1, 2));
             }
         }
 
@@ -342,7 +337,7 @@ namespace Game.Tests
             {
                 game.EnterLobbyWithMaids(7001, 7002);
                 // as a won battle's result shows them: the level-ups, then a maid won
-                MaidInfo before = game.LocalPlayer.maids[0];
+                MaidInfo before = game.LocalPlayer.maids.First(x => x.configid == 7001);
                 MaidInfo after = before.ToJSonString().FromJSonString<MaidInfo>();
                 after.AddExp(MaidInfo.GetExpByLevel(1, 5));
                 bool levelUpsEnded = false, summonEnded = false;

@@ -222,16 +222,21 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 PlayerState alice = game.Server.World.Find("alice");
-                alice.AchievementProgress[104] = 3;
                 game.EnterLobby();
-                game.Do("click MenuLobby OnLoginReward");
-                game.WaitFor("LabelTitle \"抽卡1次\"");
-                game.WaitFor("Label \"0 / 1\"");
+                // a draw of the free delegation: today's gacha activity is reached
+                game.Do("click MenuLobby OnGacha", "frames 10", "send MenuGacha SelectPage1", "frames 5", "send MenuGacha PickButton");
+                Assert.True(game.RunUntil(() => alice.Info.maidList.Count == 3), "the free delegation brings a maid");
+                game.Do("frames 30", "send MenuGacha OnExit", "frames 5", "click MenuLobby OnLoginReward");
+                game.WaitFor("LabelTitle \"完成3次关卡\"");
+                game.WaitFor("Label \"0 / 3\"");
                 game.Do("click slot_01/TiggerElement/PureButton/ButtonTigger");
                 Assert.Equal("领取成功", game.ConfirmMessage());
-                Assert.Equal(2, Item(alice, 6101).amount);
-                Assert.Equal(130, alice.Info.profile.gold);
-                game.WaitFor("LabelTitle \"Achievement_TYPE_TITLE_-104\"");
+                Assert.Equal(5500, alice.Info.profile.money);
+                // the claim again, as the row's button sends it: refused
+                game.WaitFor("LabelTitle \"" + Localization.instance.Get("Achievement_TYPE_TITLE_-109") + "\"");
+                game.Do("click slot_02 OnClaimAchievement");
+                Assert.Equal(Localization.instance.Get("ERR_2109"), game.ConfirmMessage());
+                Assert.Equal(5500, alice.Info.profile.money);
                 Assert.Single(alice.AchievementsClaimed);
 
                 // the monthly pass's "Go": the store's monthly tab
