@@ -94,6 +94,7 @@ namespace Game.Tests
                 // the chest (box 9001) gives the herb, which meets the goal; then the door ends the stage
                 Assert.True(game.WalkTo(1, 4, () => map.FindObjectFromHash(MapObjectType.ItemObject, 9001) == 1), "the chest gives the herb");
                 Assert.Contains("收集 森林草药  1 / 1", game.Screen);
+                Assert.Equal(100, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.CurAP);   // and its 5 AP
                 Assert.True(game.WalkTo(8, 8, () => map.PopSceneOverUI.activeSelf), "the door ends the stage");
                 map.PopSceneOverUIObj.SendMessage("OnPanelPress");
                 Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuWorldMap>.ins.IsShown), "back on the world map");
@@ -326,7 +327,6 @@ namespace Game.Tests
             {
                 GameServer.PlayerState alice = game.Server.World.Find("alice");
                 alice.Info.profile.tutorialIndex = Singleton<TutorialManager>.ins.TutorialsBeforeMission.Length;   // the guides before the missions done
-                alice.Info.profile.captain = game.Server.World.AddMaid(alice, 9001).id;
                 game.LogIn("alice", "secret");
                 Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown));
                 game.Do("frames 3", "click MenuLobby OnMission");
@@ -363,7 +363,6 @@ namespace Game.Tests
             {
                 GameServer.PlayerState alice = game.Server.World.Find("alice");
                 alice.Info.profile.tutorialIndex = Singleton<TutorialManager>.ins.TutorialsBeforeMission.Length;
-                alice.Info.profile.captain = game.Server.World.AddMaid(alice, 9001).id;
                 alice.Info.profile.missionId = 9002;   // the first mission done
                 game.LogIn("alice", "secret");
                 Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown));
@@ -401,7 +400,6 @@ namespace Game.Tests
             {
                 GameServer.PlayerState alice = game.Server.World.Find("alice");
                 alice.Info.profile.tutorialIndex = Singleton<TutorialManager>.ins.TutorialsBeforeMission.Length;
-                alice.Info.profile.captain = game.Server.World.AddMaid(alice, 9001).id;
                 game.LogIn("alice", "secret");
                 Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown));
                 game.Do("frames 3", "click MenuLobby OnMission");

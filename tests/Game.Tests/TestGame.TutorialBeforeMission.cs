@@ -5,17 +5,15 @@ namespace Game.Tests
     /// <summary>Steps of the tutorials before a mission: the server's player set to a tutorial, then from the lobby to it.</summary>
     public sealed partial class TestGame
     {
-        /// <summary>Sets the server's alice to that tutorial before a mission (with a captain and a few maids), logs
+        /// <summary>Sets the server's alice to that tutorial before a mission (a few maids more), logs
         /// in and opens it from the lobby's mission button; gives back alice's server state.</summary>
         public GameServer.PlayerState OpenTutorialBeforeMission(int tutorialIndex, int lv = 12)
         {
             GameServer.PlayerState alice = Server.World.Find("alice");
             alice.Info.profile.tutorialIndex = tutorialIndex;
             alice.Info.profile.lv = lv;
-            foreach (int id in new[] { TutorialManager.MAID1, TutorialManager.MAID4, TutorialManager.MAID2, TutorialManager.MAID3 })
+            foreach (int id in new[] { TutorialManager.MAID4, TutorialManager.MAID3 }) // with the guide's two in her formation
                 Server.World.AddMaid(alice, id);
-            alice.Info.profile.formation[0] = alice.Info.profile.captain = alice.Info.maidList[0].id;
-            alice.Info.profile.formation[1] = alice.Info.maidList[1].id;
             if (tutorialIndex >= 2) { Server.World.AddMaid(alice, 1004); Server.World.AddMaid(alice, 2028); } // given after the shop's
             EnterLobby();
             Do("frames 5", "click MenuLobby OnMission");

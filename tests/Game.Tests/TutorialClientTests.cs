@@ -76,6 +76,7 @@ namespace Game.Tests
                 game.Do("click MenuWorldMap OnQuickBattle");
                 Assert.True(game.RunUntil(() => p.Info.profile.sweepPoint == 1 && Singleton<MenuQuickBattleResultPVE>.ins.IsShown), "the stage is swept");
                 Assert.Equal(3100, p.Info.profile.money);
+                Assert.Equal(p.Info.profile.AP, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.CurAP);   // the stage's AP spent, not full
             }
         }
     }

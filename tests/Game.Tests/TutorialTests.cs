@@ -49,8 +49,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                GameServer.PlayerState alice = game.Server.World.Find("alice");
-                alice.Info.profile.formation[0] = alice.Info.profile.captain = game.Server.World.AddMaid(alice, 2006).id;
+                GameServer.PlayerState alice = game.Server.World.Find("alice");   // the guide's two maids in her formation
                 game.LogIn("alice", "secret");
                 Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown), "the lobby opens");
 
@@ -73,7 +72,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => alice.Info.profile.tutorialIndex == 1 && Singleton<MenuTutorial>.ins.IsShown));
                 Assert.Equal(6000, alice.Info.profile.money);
                 Assert.Contains(alice.Info.maidList, m => m.configid == 3005);
-                Assert.True(game.RunUntil(() => alice.Info.profile.formation[1] == alice.Info.maidList.Find(m => m.configid == 3005).id), "the new maid joins the formation");
+                Assert.True(game.RunUntil(() => alice.Info.profile.formation[2] == alice.Info.maidList.Find(m => m.configid == 3005).id), "the new maid joins the formation");
             }
         }
     
