@@ -312,8 +312,7 @@ namespace GameServer
                 if (maids == null) return Refuse(s, "onPlayerChange", ERR_MAID_NOT_FOUND);
                 if (maids.Count == 0) return Refuse(s, "onPlayerChange", ERR_NO_MATERIAL);
                 if (maids.Exists(m => m.CachedConf.canSoulSacrifice == 0 || InFormation(p, m.id))) return Refuse(s, "onPlayerChange", ERR_MAID_RULE);
-                int crystals = 0;
-                int cost = 0;
+                int crystals = 0, cost = 0;
                 foreach (MaidInfo m in maids)
                 {
                     string rowId = m.CachedConf.rarity + (m.CachedConf.isBornHuman == 1 ? "s" : string.Empty);
