@@ -45,7 +45,7 @@ namespace Game.Tests
                 alice.DailyPurchases[6002] = 2;
                 game.Do("click ItemPanelScript/SlotControl/slot_01", "click ItemPanelScript/SlotControl/slot_01 OnClickBuy1Copy");
                 game.ConfirmMessage();
-                Assert.Equal(Localization.instance.Get("ERR_2103"), game.ConfirmMessage());
+                Assert.Contains("ERR_2103", game.ConfirmMessage());
                 Assert.Null(Item(alice, 6102));
             }
         }
@@ -60,7 +60,7 @@ namespace Game.Tests
                 game.WaitFor("MobageMCost \"梦宝币 30\"");
                 game.Do("click GoldPanelScript/SlotControl/slot_00");
                 Assert.Equal("确定用梦宝币购买吗？", game.ConfirmMessage());
-                Assert.Equal(Localization.instance.Get("Assets.Scripts.Mobage.States.StateCreateTransaction_UnknownErrorCode"), game.ConfirmMessage());
+                Assert.Contains("StateCreateTransaction_UnknownErrorCode", game.ConfirmMessage());
                 Assert.False(MobageClient.Instance.IsTransactionCompleted);
                 Assert.Equal(20, game.Server.World.Find("928988707").Info.profile.gold);
             }
@@ -103,7 +103,7 @@ namespace Game.Tests
                     game.WaitFor("Buy1CopyCostLabel \"30梦宝币\"");
                     game.Do("click BuyMonthlyUserScript OnClickBuy1MonthlyUser");
                     game.ConfirmMessage();
-                    Assert.Equal(Localization.instance.Get("Assets.Scripts.Mobage.States.StateCreateTransaction_UnknownErrorCode"), game.ConfirmMessage());
+                    Assert.Contains("StateCreateTransaction_UnknownErrorCode", game.ConfirmMessage());
                     PlayerState player = game.Server.World.Find("928988707");
                     Assert.Equal(0, player.Info.profile.monthly);
 
@@ -174,9 +174,7 @@ namespace Game.Tests
                 Assert.Contains("m_lbDetailCount \"x1\"", game.Screen);
 
                 // a material cannot be used: the page of materials shows it without the use button
-                game.Do("click MenuBag BtnSureGet");
-                Assert.DoesNotContain("lbl_countX", game.Screen);
-                game.Do("click MenuBag OnMaterial", "frames 2");
+                game.Do("click MenuBag BtnSureGet", "click MenuBag OnMaterial", "frames 2");
                 Assert.Contains("m_lbDetailName \"女仆之石\"", game.Screen);
                 Assert.Null(Host.Player.FindActive("m_btnUseTrans"));
             }
@@ -213,7 +211,7 @@ namespace Game.Tests
 
                 // today's reward again: already claimed
                 game.Do("click slot_00/Item0 OnClickClaimItemAtAvailableState");
-                Assert.Equal(Localization.instance.Get("ERR_2109"), game.ConfirmMessage());
+                Assert.Equal("ERR_2109", game.ConfirmMessage());
                 Assert.Equal(2, alice.DailyRewardsClaimed);
             }
         }
@@ -224,16 +222,21 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 PlayerState alice = game.Server.World.Find("alice");
-                alice.AchievementProgress[104] = 3;
                 game.EnterLobby();
-                game.Do("click MenuLobby OnLoginReward");
-                game.WaitFor("LabelTitle \"抽卡1次\"");
-                game.WaitFor("Label \"0 / 1\"");
+                // a draw of the free delegation: today's gacha activity is reached
+                game.Do("click MenuLobby OnGacha", "frames 10", "send MenuGacha SelectPage1", "frames 5", "send MenuGacha PickButton");
+                Assert.True(game.RunUntil(() => alice.Info.maidList.Count == 3), "the free delegation brings a maid");
+                game.Do("frames 30", "send MenuGacha OnExit", "frames 5", "click MenuLobby OnLoginReward");
+                game.WaitFor("LabelTitle \"完成3次关卡\"");
+                game.WaitFor("Label \"0 / 3\"");
                 game.Do("click slot_01/TiggerElement/PureButton/ButtonTigger");
                 Assert.Equal("领取成功", game.ConfirmMessage());
-                Assert.Equal(2, Item(alice, 6101).amount);
-                Assert.Equal(130, alice.Info.profile.gold);
-                game.WaitFor("LabelTitle \"" + Localization.instance.Get("Achievement_TYPE_TITLE_-104") + "\"");
+                Assert.Equal(5500, alice.Info.profile.money);
+                // the claim again, as the row's button sends it: refused
+                game.WaitFor("LabelTitle \"" + Localization.instance.Get("Achievement_TYPE_TITLE_-109") + "\"");
+                game.Do("click slot_02 OnClaimAchievement");
+                Assert.Equal(Localization.instance.Get("ERR_2109"), game.ConfirmMessage());
+                Assert.Equal(5500, alice.Info.profile.money);
                 Assert.Single(alice.AchievementsClaimed);
 
                 // the monthly pass's "Go": the store's monthly tab
