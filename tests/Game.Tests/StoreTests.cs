@@ -45,7 +45,7 @@ namespace Game.Tests
                 alice.DailyPurchases[6002] = 2;
                 game.Do("click ItemPanelScript/SlotControl/slot_01", "click ItemPanelScript/SlotControl/slot_01 OnClickBuy1Copy");
                 game.ConfirmMessage();
-                Assert.Contains("ERR_2103", game.ConfirmMessage());
+                Assert.Equal(Localization.instance.Get("ERR_2103"), game.ConfirmMessage());
                 Assert.Null(Item(alice, 6102));
             }
         }
@@ -60,7 +60,7 @@ namespace Game.Tests
                 game.WaitFor("MobageMCost \"梦宝币 30\"");
                 game.Do("click GoldPanelScript/SlotControl/slot_00");
                 Assert.Equal("确定用梦宝币购买吗？", game.ConfirmMessage());
-                Assert.Contains("StateCreateTransaction_UnknownErrorCode", game.ConfirmMessage());
+                Assert.Equal(Localization.instance.Get("Assets.Scripts.Mobage.States.StateCreateTransaction_UnknownErrorCode"), game.ConfirmMessage());
                 Assert.False(MobageClient.Instance.IsTransactionCompleted);
                 Assert.Equal(20, game.Server.World.Find("928988707").Info.profile.gold);
             }
@@ -103,7 +103,7 @@ namespace Game.Tests
                     game.WaitFor("Buy1CopyCostLabel \"30梦宝币\"");
                     game.Do("click BuyMonthlyUserScript OnClickBuy1MonthlyUser");
                     game.ConfirmMessage();
-                    Assert.Contains("StateCreateTransaction_UnknownErrorCode", game.ConfirmMessage());
+                    Assert.Equal(Localization.instance.Get("Assets.Scripts.Mobage.States.StateCreateTransaction_UnknownErrorCode"), game.ConfirmMessage());
                     PlayerState player = game.Server.World.Find("928988707");
                     Assert.Equal(0, player.Info.profile.monthly);
 
@@ -174,7 +174,9 @@ namespace Game.Tests
                 Assert.Contains("m_lbDetailCount \"x1\"", game.Screen);
 
                 // a material cannot be used: the page of materials shows it without the use button
-                game.Do("click MenuBag BtnSureGet", "click MenuBag OnMaterial", "frames 2");
+                game.Do("click MenuBag BtnSureGet");
+                Assert.DoesNotContain("lbl_countX", game.Screen);
+                game.Do("click MenuBag OnMaterial", "frames 2");
                 Assert.Contains("m_lbDetailName \"女仆之石\"", game.Screen);
                 Assert.Null(Host.Player.FindActive("m_btnUseTrans"));
             }
@@ -211,7 +213,7 @@ namespace Game.Tests
 
                 // today's reward again: already claimed
                 game.Do("click slot_00/Item0 OnClickClaimItemAtAvailableState");
-                Assert.Equal("ERR_2109", game.ConfirmMessage());
+                Assert.Equal(Localization.instance.Get("ERR_2109"), game.ConfirmMessage());
                 Assert.Equal(2, alice.DailyRewardsClaimed);
             }
         }
