@@ -55,8 +55,10 @@ namespace GameServer
             return npcs;
         }
 
-        /// <summary>Computes the battle with the game's engine, as the client does in local mode.</summary>
-        public static BattleLog Fight(PlayerState p, List<BattleUnit> team1, List<BattleUnit> team2)
+        /// <summary>Computes the battle with the game's engine, as the client does in local mode; the player's team
+        /// brings the combo maids of its formation (places 5..12, the explore one unless given) with their combos, and
+        /// the battle items of the item formation in the amounts held.</summary>
+        public static BattleLog Fight(PlayerState p, List<BattleUnit> team1, List<BattleUnit> team2, long[] formation = null)
         {
             BattleLog log = new BattleLog
             {
@@ -71,6 +73,16 @@ namespace GameServer
             };
             log.m_init.m_team1Init.SetFighters(team1);
             log.m_init.m_team2Init.SetFighters(team2);
+            BattleInitTeam mine = log.m_init.m_team1Init;
+            formation = formation ?? p.Info.profile.formation;
+            List<MaidInfo> combo = new List<MaidInfo>();
+            for (int i = 4; i < formation.Length; i++) combo.AddRange(p.Info.maidList.FindAll(x => x.id == formation[i]));
+            List<SkillConfigure> combos = MaidInfo.GetBattleCombosByMaids(combo);
+            mine.m_comboMaid = combo.ConvertAll(x => new BattleInitComboMaid { m_maidID = x.configid, m_form = x.form }).ToArray();
+            mine.m_activeCombo = combos.FindAll(x => x.Type == E_SkillType.ActiveCombo).ConvertAll(x => x.id).ToArray();
+            mine.m_passiveCombo = combos.FindAll(x => x.Type == E_SkillType.PassiveCombo).ConvertAll(x => x.id).ToArray();
+            mine.m_battleItem = p.Info.profile.itemformation ?? new int[0];
+            mine.m_itemAmount = Array.ConvertAll(mine.m_battleItem, x => p.Info.GetItemCount(x));
             JFBattle battle = new JFBattle();
             battle.Init(log.m_init);
             battle.DoBattle(log);
@@ -115,6 +127,25 @@ namespace GameServer
             return change;
         }
 
+        /// <summary>The battle items the player's team used leave the bag; their amounts go into the change (made where
+        /// there is none).</summary>
+        static RespPlayerChange SpendItems(PlayerState p, BattleLog log, RespPlayerChange change)
+        {
+            foreach (BattleRound round in log.m_roundList)
+                foreach (BattleAction a in round.m_actionList)
+                {
+                    if (a.Action != E_BattleAction.BattleItem || a.m_actorIDs[0] != 0) continue;
+                    ItemInfo item = p.Info.itemList.Find(x => x.configid == a.m_skillID);
+                    item.amount--;
+                    change = change ?? new RespPlayerChange();
+                    List<RespItemChange> items = new List<RespItemChange>(change.items_mod ?? new RespItemChange[0]);
+                    items.RemoveAll(x => x.configid == item.configid);
+                    items.Add(new RespItemChange { configid = item.configid, amount = item.amount });
+                    change.items_mod = items.ToArray();
+                }
+            return change;
+        }
+
         /// <summary>Sends the change and then the battle log.</summary>
         static void PushBattle(Session s, BattleLog log, RespPlayerChange change)
         {
@@ -131,7 +162,8 @@ namespace GameServer
             return null;
         }
 
-        /// <summary>A stage battle against the NPCs of pveBattles[enemy_id], with an NPC helper or none.</summary>
+        /// <summary>A stage battle against the NPCs of pveBattles[enemy_id], with an NPC helper, the maid of the helper
+        /// picked for the stage (area.pveHandler.setAssist) or none.</summary>
         static JsonObject PveBattle(World world, Session s, JsonObject msg)
         {
             PlayerState p = s.Player;
@@ -144,9 +176,12 @@ namespace GameServer
             List<BattleUnit> team2 = NpcUnits(world.Configure, new[] { conf.battleNPC1, conf.battleNPC2, conf.battleNPC3, conf.battleNPC4, conf.battleNPC5 });
             int helper = Int(msg, "friend_npcid");
             NPCConfigure helperConf = Array.Find(world.Configure.battlenpcs, x => x.id == helper);
-            if (helperConf != null)
+            PlayerState friend = world.FindById(p.AssistHelper);
+            MaidInfo lent = friend == null ? null : ShownMaid(friend.Info);
+            BattleUnit assist = helperConf != null ? helperConf.GetBattleUnit(-1, 0, Int(msg, "friend_npcpos"), E_BattleUnitType.NPC | E_BattleUnitType.Assist)
+                : lent != null && lent.configid == Int(msg, "friend_maidid") ? lent.GetBattleUnit(-1, 0, Int(msg, "friend_maidpos"), E_BattleUnitType.Assist) : null;
+            if (assist != null)
             {
-                BattleUnit assist = helperConf.GetBattleUnit(-1, 0, Int(msg, "friend_npcpos"), E_BattleUnitType.NPC | E_BattleUnitType.Assist);
                 team1.RemoveAll(x => x.m_position == assist.m_position);
                 team1.Add(assist);
             }
@@ -170,7 +205,7 @@ namespace GameServer
                 p.CatchableMaids.Clear();
                 p.CatchableMaids.AddRange(caught);
             }
-            PushBattle(s, log, change);
+            PushBattle(s, log, SpendItems(p, log, change));
             return null;
         }
 
@@ -194,12 +229,17 @@ namespace GameServer
             RespPlayerChange change = new RespPlayerChange { profile = new RespProfileChange { money = profile.money } };
             if (p.PvpLadder)
             {
-                // a ladder fight: the ladder score goes up by a win, down by a loss (never below 0); the result shows
-                // the change
-                int before = p.LadderScore;
-                p.LadderScore = Math.Max(0, p.LadderScore + (log.IsVictory() ? LADDER_SCORE_WIN : -LADDER_SCORE_LOSS));
-                log.m_battleResult.m_pvpScore = p.LadderScore - before;
+                // a ladder fight: the ladder score (the PVP score the ladder and the ranking read) goes up by a win, down
+                // by a loss (never below 0); the result shows the change, a record of it is left for both players
+                int before = p.Info.pvp_score;
+                p.Info.pvp_score = Math.Max(0, before + (log.IsVictory() ? LADDER_SCORE_WIN : -LADDER_SCORE_LOSS));
+                log.m_battleResult.m_pvpScore = p.Info.pvp_score - before;
+                change.pvp_score = p.Info.pvp_score;
+                p.LadderTimes++;
                 if (log.IsVictory()) profile.pkWin++; else profile.pkLose++;
+                string score = "天梯积分" + (log.IsVictory() ? "+" : "-") + Math.Abs(log.m_battleResult.m_pvpScore);
+                LeaveMessage(world, p, enemy, 2, (log.IsVictory() ? "战胜了" : "败给了") + enemy.Info.profile.name + "，" + score);
+                LeaveMessage(world, enemy, p, 2, p.Info.profile.name + (log.IsVictory() ? "战胜了你" : "向你挑战失败"));
             }
             else if (log.IsVictory())
             {
@@ -217,7 +257,7 @@ namespace GameServer
             else profile.pkLose++;
             change.profile.pkWin = profile.pkWin;
             change.profile.pkLose = profile.pkLose;
-            PushBattle(s, log, change);
+            PushBattle(s, log, SpendItems(p, log, change));
             return null;
         }
 
@@ -235,7 +275,7 @@ namespace GameServer
             TowerInfo tower = Array.Find(p.Info.towerInfo, x => x.towerid == towerId);
             if (conf == null || tower == null) return PushError(s, "onResultOneBattle", ERR_NO_SUCH_BATTLE);
             List<BattleUnit> team2 = NpcUnits(world.Configure, new[] { conf.battleNPC1, conf.battleNPC2, conf.battleNPC3, conf.battleNPC4, conf.battleNPC5 });
-            BattleLog log = Fight(p, team1, team2);
+            BattleLog log = Fight(p, team1, team2, p.Info.profile.tower_formation);
             log.m_battleResult.m_quickBattle = Int(msg, "quick_battle");
             BattleRound last = log.m_roundList[log.m_roundList.Count - 1];
             List<int> dead = new List<int>();
@@ -255,33 +295,38 @@ namespace GameServer
             {
                 int score = 0;
                 foreach (BattleUnit u in team2) score += Array.Find(world.Configure.battlenpcs, x => x.id == u.m_cardID).exp;
+                // on to the floor's next node (a guard or its chest), past the empty ones
+                TowerConfigure[] floors = TowerFloors(world, towerId);
+                TowerConfigure floor = tower.level >= 1 && tower.level <= floors.Length ? floors[tower.level - 1] : null;
                 tower.state_record = tower.state;
-                tower.state++;
+                do tower.state++; while (floor != null && tower.state < 6 && floor.levelTypes[tower.state - 1] == 0);
                 tower.once_score += score;
                 log.m_battleResult.m_towerScore = score;
             }
-            s.Push("onPlayerChange", World.ToJson(new RespPlayerChange { maids_mod = maids.ToArray() }));
+            s.Push("onPlayerChange", World.ToJson(SpendItems(p, log, new RespPlayerChange { maids_mod = maids.ToArray() })));
             s.Push("onTowerChange", World.ToJson(new TowerInfoArray { towerInfoArray = p.Info.towerInfo }));
             PushBattle(s, log, null);
             return null;
         }
 
-        /// <summary>A fight against the social boss another player found (enemy_player_id) at its level: the boss and
-        /// its clones from assistBossConfigure. A win defeats the boss and gives its gift boxes (the items whose arg1 names
-        /// the boss), which the player opens on the result screen (area.playerHandler.useItem).</summary>
+        /// <summary>A fight against the assist boss of a player (enemy_player_id) at its level (enemy_boss_lv), alive:
+        /// the boss and its clones from assistBossConfigure. A win kills the boss (the player its killer) and gives its
+        /// gift boxes (the items whose arg1 names the boss), which the player opens on the result screen
+        /// (area.playerHandler.useItem).</summary>
         static JsonObject BossBattle(World world, Session s, JsonObject msg)
         {
             PlayerState p = s.Player;
             int error;
             List<BattleUnit> team1 = FormationUnits(p, msg, out error);
             if (team1 == null) return PushError(s, "onResultOneBattle", error);
-            PlayerState owner = world.FindById(Long(msg, "enemy_player_id"));
-            AssistBossInfo boss = owner == null ? null : owner.SocialBoss;
-            if (boss == null || boss.nState != 0) return PushError(s, "onResultOneBattle", ERR_NO_SUCH_BATTLE);
-            int lv = Int(msg, "enemy_boss_lv", boss.nLv);
+            int lv = Int(msg, "enemy_boss_lv");
+            PlayerState owner;
+            SocBoss boss = FindBoss(world, Long(msg, "enemy_player_id"), lv, out owner);
+            if (boss == null || boss.State > 1 || boss.EndTime <= world.Now) return PushError(s, "onResultOneBattle", ERR_NO_SUCH_BATTLE);
             List<BattleUnit> team2 = new List<BattleUnit>();
-            int[] ids = { boss.nBossID, boss.nCloneID0, boss.nCloneID1, boss.nCloneID2, boss.nCloneID3 };
-            for (int i = 0; i < ids.Length; i++)
+            List<int> ids = new List<int> { boss.BossId };
+            ids.AddRange(boss.Clones);
+            for (int i = 0; i < ids.Count; i++)
             {
                 AssistBossConfigure conf = Array.Find(world.Configure.assistBossConfigure, x => x.id == ids[i]);
                 if (conf != null) team2.Add(conf.GetBattleUnit(i + 5, 1, i + 1, E_BattleUnitType.NPC, lv));
@@ -291,14 +336,15 @@ namespace GameServer
             RespPlayerChange change = null;
             if (log.IsVictory())
             {
-                boss.nState = 1;
+                boss.State = 2;
+                boss.KillerId = p.Info.id;
                 List<int> gifts = new List<int>();
                 foreach (BattleUnit u in team2)
                     foreach (ItemConfigure item in world.Configure.items)
                         if (item.arg1 == u.m_cardID) gifts.Add((int)item.ItemId);
                 change = Reward(world, p, log, team1, 0, 0, gifts);
             }
-            PushBattle(s, log, change);
+            PushBattle(s, log, SpendItems(p, log, change));
             return null;
         }
 
@@ -405,10 +451,7 @@ namespace GameServer
 
     public partial class PlayerState
     {
-        /// <summary>The last opponents searched were for the ladder; the player's ladder score.</summary>
+        /// <summary>The last opponents searched were for the ladder.</summary>
         public bool PvpLadder;
-        public int LadderScore;
-        /// <summary>The social boss this player found (nState 0 while it lives), which others fight.</summary>
-        public AssistBossInfo SocialBoss;
     }
 }

@@ -8,20 +8,19 @@ namespace Game.Tests
     public class BattleTests
     {
         [Fact]
-        public void StageBattleIsFoughtOnTheServerReplayedAndRewarded()
+        public void MapEnemyIsFoughtRewardedItsMaidCaughtAndTheStageGoesOn()
         {
             using (TestGame game = new TestGame())
             {
-                game.EnterLobby("battler");
-                BattleLog finished = null;
-                BattleProxy.StartPVEBattle(8201, log => finished = log, E_BattleAssistType.NPC, 8110);
-                Assert.True(game.RunUntil(() => Singleton<MenuBattlePrepare>.ins.IsShown), "the prepare screen opens");
+                game.OpenWorldMap("battler");
+                game.EnterStage("第一章 森林", "森林入口");
+                Assert.True(game.RunUntilExploring(), "the stage's map is explored");
+                // the map's goblin (battle 9001) meets the player who walks up to it
+                Assert.True(game.WalkTo(1, 8, () => Singleton<MenuBattlePrepare>.ins.IsShown), "the enemy's battle opens");
                 game.DragMaid(1, 4);
                 game.FightFromPrepare();
                 Assert.True(game.RunUntil(() => Singleton<MenuBattle>.ins.IsShown), "the replay starts");
-                List<BattleUnit> mine = Singleton<MenuBattlePrepare>.ins.m_battleLog.m_init.Team1Units;
-                Assert.Equal(4, mine.Find(x => x.m_cardID == 8001).m_position);
-                Assert.Equal(5, mine.Find(x => x.m_cardID == 8110 && x.HasAttribute(E_BattleUnitType.Assist)).m_position);
+                Assert.Equal(4, Singleton<MenuBattlePrepare>.ins.m_battleLog.m_init.Team1Units.Find(x => x.m_cardID == 8001).m_position);
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the result shows");
                 Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbCount \"x120\"")), "the money won is shown");
                 Assert.Contains("m_lbName \"魔石\"", game.Screen);
@@ -29,9 +28,56 @@ namespace Game.Tests
                 Assert.Equal(3120, p.Info.profile.money);
                 Assert.Equal(3120, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
                 Assert.Equal(2, Singleton<PlayerInfoManager>.ins.LocalPlayer.maidList[0].lv);
-                game.Do("click MenuBattleResultPVE OnOK");
-                Assert.True(game.TapThroughLevelUps(() => finished != null), "the battle ends back where it began");
-                Assert.True(finished.IsVictory());
+                game.Do("frames 60", "click MenuBattleResultPVE OnOK");
+                Assert.True(game.TapThroughLevelUps(() => Singleton<MenuMaidCatch>.ins.IsShown), "the maid met can be caught");
+                Assert.Contains("m_lbSmallCount \"1\"", game.Screen);
+                UIMaidInfo met = Singleton<MenuMaidCatch>.ins.m_menuCtrl.m_maidList.m_maidInfoList[0];
+                game.Do("click " + met.name, "click MenuMaidCatch OnSmallContract", "click MenuMaidCatch OnOK");
+                Assert.True(game.RunUntil(() => p.Info.maidList.Count == 4), "the maid joins");
+                Assert.Equal(8002, p.Info.maidList[3].configid);
+                Assert.Equal(0, p.Info.GetItemCount(MenuMaidCatch.SMALL_CONTACT_ID));
+                Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.LocalPlayer.maidList.Count == 4), "the client has her too");
+                // back on the map, the enemy beaten: the door ends the stage
+                game.Do("click MenuGetMaidAnim OnClicked", "frames 5", "click MenuMaidCatch OnOK");
+                LoadMap map = MonoSingleton<LoadMap>.ins;
+                Assert.True(game.RunUntil(() => map.CurrentMode == SelectMode.MapMode && LoadMap.SceneShow), "back on the map");
+                Assert.Equal(1, map.FindObjectFromHash(MapObjectType.EnemyObject, 9001));
+                Assert.True(game.WalkTo(8, 8, () => map.PopSceneOverUI.activeSelf), "the door ends the stage");
+            }
+        }
+
+        [Fact]
+        public void AHelpersMaidAndABattleItemFightWithTheTeam()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState p = game.Server.World.Find("battler");
+                game.EnterLobby("battler");
+                game.Do("click MenuLobby OnFormation", "frames 5", "click MenuMaidFormation OnItem",
+                        "send MenuMaidFormation OnItemClicked MenuMaidFormation/m_itemList/m_itemGrid/m_prototype#1");
+                Assert.True(game.RunUntil(() => Singleton<MenuItemSelection>.ins.IsShown), "the battle items open");
+                game.Do("send MenuItemSelection OnItemClicked MenuItemSelection/m_itemList/m_itemGrid/m_prototype#1",
+                        "click MenuItemSelection OnOK", "frames 20", "click MenuMaidFormation OnOK");
+                Assert.True(game.RunUntil(() => p.Info.profile.itemformation[0] == 7301), "the item formation is kept");
+                game.Do("frames 5", "click MenuLobby OnMap");
+                Assert.True(game.RunUntil(() => Singleton<MenuWorldMap>.ins.IsShown), "the world map opens");
+                // a stage with helpers: the friend Rival lends her captain
+                game.EnterStage("序章 见习之路", "见习森林");
+                Assert.True(game.RunUntil(() => Singleton<MenuAssist>.ins.IsShown), "the helpers are offered");
+                game.Do("frames 5", "click MenuAssist OnClickFirstFriend", "click MenuAssist OnOK");
+                Assert.True(game.RunUntilExploring(), "the stage's map is explored");
+                Assert.True(game.WalkTo(1, 8, () => Singleton<MenuBattlePrepare>.ins.IsShown), "the enemy's battle opens");
+                game.FightFromPrepare();
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the result shows");
+                BattleLog log = Singleton<MenuBattlePrepare>.ins.m_battleLog;
+                BattleUnit helper = log.m_init.Team1Units.Find(x => x.HasAttribute(E_BattleUnitType.Assist));
+                Assert.Equal(8002, helper.m_cardID);
+                Assert.Equal(5, helper.m_position);
+                Assert.Equal(7301, log.m_init.m_team1Init.m_battleItem[0]);
+                int used = log.m_roundList.SelectMany(r => r.m_actionList).Count(a => a.Action == E_BattleAction.BattleItem && a.m_actorIDs[0] == 0);
+                Assert.True(used > 0, "the item is used in the fight");
+                Assert.Equal(2 - used, p.Info.GetItemCount(7301));
+                Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.LocalPlayer.GetItemCount(7301) == 2 - used), "the client's bag too");
             }
         }
     
@@ -63,8 +109,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                // the search finds only players who hold the chip fought for
-                game.Server.World.Find("rival").Info.chipList.Add(new ChipInfo { configid = 8701, amount = 1 });
+                // the search finds only players who hold the chip fought for: Rival holds it
                 game.EnterLobby("battler");
                 game.Do("click MenuLobby OnBattle");
                 Assert.True(game.RunUntil(() => Singleton<MenuPVP>.ins.IsShown), "the PVP menu opens");
@@ -88,67 +133,57 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void TowerQuickBattleGoesStraightToTheResultAndMovesTheTowerOn()
+        public void AFriendsAssistBossIsBeatenAndItsGiftBoxOpened()
         {
             using (TestGame game = new TestGame())
             {
-                PlayerState p = game.PrepareTower("battler");
                 game.EnterLobby("battler");
-                BattleLog finished = null;
-                TowerInfo tower = Singleton<PlayerInfoManager>.ins.LocalPlayer.towerInfo[0];
-                BattleProxy.StartTowerBattle(8801, 1, tower, log => finished = log);
-                game.FightFromPrepare();
-                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 3000), "the result shows");
-                Assert.False(Singleton<MenuBattle>.ins.IsShown);
-                Assert.Equal(2, p.Info.towerInfo[0].state);
-                Assert.Equal(80, p.Info.towerInfo[0].once_score);
-                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbCount \"x80\"")), "the tower score is shown");
-                Assert.Equal(2, Singleton<PlayerInfoManager>.ins.TowerEngine.GetTowerInfo(1).state);
-            }
-        }
-    
-        [Fact]
-        public void SocialBossIsBeatenAndItsGiftBoxOpened()
-        {
-            using (TestGame game = new TestGame())
-            {
-                PlayerState rival = game.Server.World.Find("rival");
-                rival.SocialBoss = new AssistBossInfo { nPlayerID = (int)rival.Info.id, nLv = 3, nBossID = 8901, nCloneID0 = 8902, sPlayerName = "Rival" };
-                game.EnterLobby("battler");
-                BattleLog finished = null;
-                BattleProxy.StartBossBattle((int)rival.Info.id, 3, rival.SocialBoss, log => finished = log);
-                Assert.True(game.RunUntil(() => Singleton<MenuBattlePrepare>.ins.IsShown), "the prepare screen opens");
-                Assert.Equal(2, Singleton<MenuBattlePrepare>.ins.m_menuCtrl.m_units.FindAll(u => u.m_playerID == 1).Count);
+                game.DoAndWait("click MenuLobby OnAssistBoss");
+                UIMenuAssistBoss menu = Singleton<MenuAssistBoss>.ins.m_menuCtrl;
+                menu.SendMessage("OnClickItem", menu.m_listDragePanel.transform.Find("1").gameObject);
+                Assert.Contains("lbl_name \"Rival\"", game.Screen);
+                game.DoAndWait("click MenuAssistBoss BtnAttack");
                 game.FightFromPrepare();
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVBoss>.ins.IsShown, 12000), "the boss result shows");
                 Assert.True(Singleton<MenuBattlePrepare>.ins.m_battleLog.IsVictory());
-                Assert.Equal(1, rival.SocialBoss.nState);
+                PlayerState p = game.Server.World.Find("battler");
+                SocBoss boss = game.Server.World.Find("rival").SocBosses[0];
+                Assert.Equal(2, boss.State);
+                Assert.Equal(p.Info.id, boss.KillerId);
                 Assert.True(game.RunUntil(() => game.Screen.Contains("m_giftTxt1 \"魔像的礼盒\"")), "the gift box is offered");
                 game.Do("click 8602");
                 Assert.True(game.RunUntil(() => game.Screen.Contains("lbl_countX \"x2\"")), "the box's contents are shown");
-                PlayerState p = game.Server.World.Find("battler");
                 Assert.Equal(2, p.Info.itemList.Find(x => x.configid == 8601).amount);
                 Assert.Equal(0, p.Info.itemList.Find(x => x.configid == 8602).amount);
             }
         }
     
         [Fact]
-        public void LadderFightChangesTheLadderScore()
+        public void LadderFightsScoreIsKeptCountedAndRecorded()
         {
             using (TestGame game = new TestGame())
             {
                 game.EnterLobby("battler");
-                BattleLog finished = null;
-                UIMenuPVPRank.SendPVPLadderSearchRequest(0, () => BattleProxy.StartLadderBattle(l => finished = l, true));
+                game.DoAndWait("click MenuLobby OnBattle");
+                game.DoAndWait("click MenuPVP OnRanking");
+                Assert.Contains("m_labSessionLeft \"剩余 10 场\"", game.Screen);
+                game.Do("click MenuPVPRank OnButtonClickMatch");
                 Assert.True(game.RunUntil(() => Singleton<MenuBattlePrepareLadder>.ins.IsShown), "the ladder prepare screen opens");
                 game.Do("frames 5", "click MenuBattlePrepareLadder OnBattle");
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultLadder>.ins.IsShown, 12000), "the ladder result shows");
-                BattleLog log = Singleton<MenuBattlePrepareLadder>.ins.m_battleLog;
-                PlayerState p = game.Server.World.Find("battler");
-                Assert.Equal(log.IsVictory() ? 20 : 0, p.LadderScore);
-                Assert.Contains(log.IsVictory() ? "天梯积分+20" : "天梯积分-0", game.Screen);
+                bool won = Singleton<MenuBattlePrepareLadder>.ins.m_battleLog.IsVictory();
+                int score = won ? 20 : 0;
+                Assert.Equal(score, game.Server.World.Find("battler").Info.pvp_score);
+                Assert.Contains(won ? "天梯积分+20" : "天梯积分-0", game.Screen);
                 game.Do("frames 60", "click MenuBattleResultLadder OnOK");
-                Assert.True(game.RunUntil(() => finished != null), "the ladder battle ends");
+                Assert.True(game.RunUntil(() => !Singleton<MenuBattle>.ins.IsShown && Singleton<MenuPVPRank>.ins.IsShown), "back on the ladder");
+                // opened again: the score, the matches left and the fight's record are the server's
+                Singleton<MenuPVPRank>.ins.Unload();
+                game.DoAndWait("click MenuPVP OnRanking");
+                Assert.Contains("m_labPVPScore \"天梯积分 " + score + "\"", game.Screen);
+                Assert.Contains("m_labSessionLeft \"剩余 9 场\"", game.Screen);
+                game.DoAndWait("click MenuPVPRank OnBattleRecord");
+                Assert.Contains("m_lbMessage \"" + (won ? "战胜了" : "败给了") + BattleProxy.s_lastPVPEnemy.sName, game.Screen);
             }
         }
     
@@ -255,33 +290,6 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => game.MessageBoxText != null), "the search is refused");
                 Assert.Contains(Localization.instance.Get("PVP_MoneyNotEnough"), game.MessageBoxText);
                 Assert.False(Singleton<MenuBattlePrepare>.ins.IsShown);
-            }
-        }
-    
-        [Fact]
-        public void AMaidMetInAStageBattleIsCaughtWithAContract()
-        {
-            using (TestGame game = new TestGame())
-            {
-                PlayerState p = game.Server.World.Find("battler");
-                game.Server.World.AddItem(p, MenuMaidCatch.SMALL_CONTACT_ID, 2);
-                game.EnterLobby("battler");
-                BattleLog finished = null;
-                BattleProxy.StartPVEBattle(8203, log => finished = log, E_BattleAssistType.NPC, 0);
-                game.FightFromPrepare();
-                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the result shows");
-                Assert.Equal(new[] { 8002 }, Singleton<MenuBattlePrepare>.ins.m_battleLog.m_battleResult.m_getMaids);
-                game.Do("frames 60", "click MenuBattleResultPVE OnOK");
-                Assert.True(game.TapThroughLevelUps(() => Singleton<MenuMaidCatch>.ins.IsShown), "the maid can be caught");
-                Assert.Contains("m_lbSmallCount \"2\"", game.Screen);
-                UIMaidInfo met = Singleton<MenuMaidCatch>.ins.m_menuCtrl.m_maidList.m_maidInfoList[0];
-                game.Do("click " + met.name, "click MenuMaidCatch OnSmallContract", "frames 5");
-                Assert.Contains("m_lbSmallCount \"1\"", game.Screen);
-                game.Do("click MenuMaidCatch OnOK");
-                Assert.True(game.RunUntil(() => p.Info.maidList.Count == 4), "the maid joins");
-                Assert.Equal(8002, p.Info.maidList[3].configid);
-                Assert.Equal(1, p.Info.itemList.Find(x => x.configid == MenuMaidCatch.SMALL_CONTACT_ID).amount);
-                Assert.True(game.RunUntil(() => Singleton<PlayerInfoManager>.ins.LocalPlayer.maidList.Count == 4), "the client has her too");
             }
         }
     }

@@ -331,20 +331,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LadderRecordsAndWorshipOncePerDay()
+        public void LadderWorshipOncePerDay()
         {
             using (TestGame game = new TestGame())
             {
-                game.ServerPlayer("alice").Messages.Add(new FriendMessage { FromId = game.ServerPlayer("fr_ivy").Info.id, Type = 2, Words = "Ivy won", Time = game.Server.World.Now });
                 UIMenuPVPRank menu = OpenLadder(game);
-                game.DoAndWait("click MenuPVPRank OnBattleRecord");
-                Assert.Contains("m_lbMessage \"Ivy won\"", game.Screen);
-                game.Do("click MenuPVPLadderRecord OnBack");
-
                 UIFriendInfoUsedPVPRank first = menu.m_friendList.m_uiFriendInfoList[0];
                 first.SendMessage("OnButtonClickWorship", first.gameObject);
                 game.DoAndWait("frames 1");
                 Assert.Equal(game.Server.World.Now / 86400, game.ServerPlayer("alice").WorshipDay);
+                Assert.Equal("膜拜成功，获得 100 银币", game.MessageBoxText);
+                Assert.Equal(5100, game.ServerPlayer("alice").Info.profile.money);
+                game.CloseMessageBox();
                 Assert.False(first.m_btnWorship.gameObject.activeSelf);
                 first.SendMessage("OnButtonClickWorship", first.gameObject);
                 game.DoAndWait("frames 1");

@@ -28,10 +28,8 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                PlayerState alice = game.Server.World.Find("alice");
-                // floor 1's guards beaten: the chest is the floor's node
-                alice.Info.towerInfo = new[] { new TowerInfo { towerid = 1, level = 1, state = 6, level_record = 1 } };
-                game.EnterLobby("alice");
+                PlayerState towa = game.Server.World.Find("tower");
+                game.EnterLobby("tower");
                 OpenTower(game);
                 // the tower list with its reward preview (SelectTowerData over towerRewardConfigures)
                 string list = game.Screen;
@@ -40,7 +38,7 @@ namespace Game.Tests
                 Assert.Contains("Name \"炼金药瓶\"", list);
 
                 EnterTower(game);
-                Assert.Equal(1, alice.Info.towerInfo[0].current_tower);
+                Assert.Equal(1, towa.Info.towerInfo[0].current_tower);
                 Assert.Contains("lbl_currLevel \"第10层\"", game.Screen);
                 Assert.Contains("m_lblCurrAdvance \"当前进度:1/10层\"", game.Screen);
 
@@ -50,17 +48,28 @@ namespace Game.Tests
                 Assert.Contains("lbl_tips \"宝箱奖励预览\"", game.Screen);
                 Assert.Contains("lbl_countX \"x5\"", game.Screen);
                 game.Do("click MenuTower BtnSureGet", "frames 2");
-                Assert.Equal(0, alice.Info.GetItemCount(10001));
+                Assert.Equal(0, towa.Info.GetItemCount(10001));
 
-                // floor 1's guards are beaten (the battle issue's part): its chest opens
+                // the tower team, then floor 1's two guards, node after node, up to its chest
+                game.Do("click MenuTower BtnTeam", "frames 5", "send MenuMaidFormation OnAutoFormation", "click MenuMaidFormation OnOK");
+                Assert.True(game.RunUntil(() => towa.Info.profile.tower_captain != 0 && !Singleton<MenuMaidFormation>.ins.IsShown), "the tower team is kept");
+                for (int guard = 1; guard <= 2; guard++)
+                {
+                    game.Tap(Tower, "BtnMonster" + guard, "m_towerLevelPanel/1/MonsterPos" + guard);
+                    game.FightFromPrepare();
+                    Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the guard's result shows");
+                    game.Do("frames 60", "click MenuBattleResultPVE OnOK");
+                    Assert.True(game.RunUntil(() => !Singleton<MenuBattle>.ins.IsShown && Singleton<MenuTower>.ins.IsShown), "back in the tower");
+                }
+                Assert.Equal(6, towa.Info.towerInfo[0].state);
                 game.Tap(Tower, "BtnOpenBox", "m_towerLevelPanel/1/CloseBox");
                 Assert.True(game.RunUntil(() => Tower.m_boxResultMgr.activeSelf && game.Screen.Contains("lbl_tips \"获得宝箱奖励\"")), "the chest opens");
-                Assert.Equal(2, alice.Info.GetItemCount(10001));
-                Assert.Equal(1, alice.Info.GetItemCount(10002));
-                Assert.Equal(5500, alice.Info.profile.money);
-                Assert.Equal(2, alice.Info.towerInfo[0].level);
+                Assert.Equal(2, towa.Info.GetItemCount(10001));
+                Assert.Equal(1, towa.Info.GetItemCount(10002));
+                Assert.Equal(3500, towa.Info.profile.money);
+                Assert.Equal(2, towa.Info.towerInfo[0].level);
                 PlayerInfo local = Singleton<PlayerInfoManager>.ins.LocalPlayer;
-                Assert.Equal(5500, local.profile.money);
+                Assert.Equal(3500, local.profile.money);
                 Assert.Equal(2, local.GetItemCount(10001));
                 game.Do("click MenuTower BtnSureGet", "frames 3");
                 Assert.Contains("m_lblCurrAdvance \"当前进度:2/10层\"", game.Screen);
