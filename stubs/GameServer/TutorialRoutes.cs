@@ -24,6 +24,12 @@ namespace GameServer
             { 3, new[] { TutorialManager.MAID6 } },
         };
 
+        /// <summary>The maids the beginner guide gives: the two BGS_GetNewMaids shows, then the one its catch gives.</summary>
+        static readonly int[] GUIDE_MAIDS = { TutorialManager.MAID1, TutorialManager.MAID2, TutorialManager.MAID3 };
+        /// <summary>The guide's chapters that end with a result (BeginnerGuideManager.CommonReward): BGS_CreateRole,
+        /// BGS_GameTarget, BGS_GetNewMaids and BGS2_BattleAndStrengthen.</summary>
+        const int GUIDE_RESULTS = 4;
+
         /// <summary>What changed of the player, as the onPlayerChange push carries it (RespPlayerChange).</summary>
         internal static JsonObject ProfileChange(PlayerState p, JsonObject profile)
         {
@@ -44,11 +50,36 @@ namespace GameServer
                 return null;
             });
 
-            // the beginner guide is over: the next login goes to the lobby
+            // the beginner guide is over: the next login goes to the lobby. The guide's chapters show their maids and
+            // rewards on the client only and send nothing for them; its end gives them: each result's reward, the maids
+            // in the formation as the guide's battle has them (the first captain), and the caught one
             server.On("area.playerHandler.setGuideCompleted", (s, msg) =>
             {
-                s.Player.GuideCompleted = Int(msg, "guideCompleted") == 1;
-                s.Push("onPlayerChange", ProfileChange(s.Player, new JsonObject()));
+                PlayerState p = s.Player;
+                ProfileInfo pr = p.Info.profile;
+                JsonObject change = new JsonObject();
+                JsonArray maids = new JsonArray();
+                if (!p.GuideCompleted && Int(msg, "guideCompleted") == 1)
+                {
+                    change["money"] = pr.money += GUIDE_RESULTS * BeginnerGuideManager.CommonReward.reward_coin;
+                    change["FP"] = pr.FP += GUIDE_RESULTS * BeginnerGuideManager.CommonReward.reward_fp;
+                    List<MaidInfo> given = new List<MaidInfo>();
+                    foreach (int id in GUIDE_MAIDS) given.Add(world.AddMaid(p, id));
+                    foreach (MaidInfo maid in given) maids.Add(World.ToJson(maid));
+                    if (pr.captain == 0)
+                    {
+                        pr.formation[0] = pr.captain = given[0].id;
+                        pr.formation[1] = given[1].id;
+                        JsonArray ids = new JsonArray();
+                        foreach (long id in pr.formation) ids.Add(id);
+                        change["formation"] = ids;
+                        change["captain"] = pr.captain;
+                    }
+                }
+                p.GuideCompleted = Int(msg, "guideCompleted") == 1;
+                JsonObject push = ProfileChange(p, change);
+                push["maids_add"] = maids;
+                s.Push("onPlayerChange", push);
                 return null;
             });
 

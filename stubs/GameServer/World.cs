@@ -46,7 +46,7 @@ namespace GameServer
         {
             {
                 PlayerState p = Create(Routes.Str(seed, "user"), Routes.Str(seed, "password"));
-                p.GuideCompleted = true;
+                p.GuideCompleted = Routes.Int(seed, "guideCompleted", 1) == 1; // 0: a player inside the beginner guide
                 p.Info.profile.name = Routes.Str(seed, "name");
                 p.Info.profile.lv = Routes.Int(seed, "lv", 1);
                 p.Info.profile.exp = Routes.Int(seed, "exp");

@@ -10,13 +10,10 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                // a player who left the guide before its last stage, with the maids it gave
-                GameServer.PlayerState p = game.Server.World.Create("explorer", "pw");
-                p.Info.profile.name = "Explorer";
-                p.Info.profile.formation[0] = p.Info.profile.captain = game.Server.World.AddMaid(p, 2006).id;
-                p.Info.profile.formation[1] = game.Server.World.AddMaid(p, 1019).id;
-                PlayerPrefs.SetString("beginnerguidestate", "BGS2_Explore@explorer");
-                game.LogIn("explorer", "pw");
+                // the seeded player inside the guide, resumed at its last stage as the README does
+                GameServer.PlayerState p = game.Server.World.Find("nana");
+                PlayerPrefs.SetString("beginnerguidestate", "BGS2_Explore@nana");
+                game.LogIn("nana", "secret");
                 Assert.True(game.RunUntil(() => Singleton<MenuCommonTutorial>.ins.IsShown), "the guide resumes at its last stage");
                 Assert.Equal("BGS2_Explore", BeginnerGuideManager.Instance().CurrentState);
 
@@ -49,6 +46,14 @@ namespace Game.Tests
                 game.TapTutorialStep();
                 Assert.True(game.RunUntil(() => p.GuideCompleted), "the guide is completed on the server");
 
+                // what the guide showed given is the player's: its maids, the first captain, and four chapters' rewards
+                PlayerInfo me = Singleton<PlayerInfoManager>.ins.LocalPlayer;
+                Assert.True(game.RunUntil(() => me.maidList.Count == 3));
+                Assert.Equal(new[] { 2006, 1019, 2013 }, p.Info.maidList.ConvertAll(m => m.configid));
+                Assert.Equal(p.Info.maidList[0].id, me.profile.captain);
+                Assert.Equal(1000 + 100 + 4 * 1000, me.profile.money);   // the start, the learn stage, the four results
+                Assert.Equal(5 + 4 * 200, p.Info.profile.FP);
+
                 // no tutorial before a mission yet (tutorialIndex 0): the client leads to the first one
                 Assert.True(game.RunUntil(() => Singleton<TutorialManager>.ins.IsInTutorial && Singleton<MenuCommonTutorial>.ins.IsShown));
                 game.TapTutorialStep();
@@ -56,7 +61,7 @@ namespace Game.Tests
 
                 // the next login: the lobby, no guide
                 GameMain.ReLogin();
-                game.LogIn("explorer", "pw");
+                game.LogIn("nana", "secret");
                 Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown), "the lobby opens");
                 Assert.Equal(E_PlayerStage.Lobby, MonoSingleton<WWWConnect>.ins.Stage);
                 game.Do("frames 60");

@@ -10,11 +10,9 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                // a new player who left the guide before its new maids
-                GameServer.PlayerState p = game.Server.World.Create("guidee", "pw");
-                p.Info.profile.name = "Guidee";
-                PlayerPrefs.SetString("beginnerguidestate", "BGS_GetNewMaids@guidee");
-                game.LogIn("guidee", "pw");
+                // the seeded player inside the guide, resumed before its new maids as the README does
+                PlayerPrefs.SetString("beginnerguidestate", "BGS_GetNewMaids@nana");
+                game.LogIn("nana", "secret");
                 Assert.True(game.RunUntil(() => Singleton<MenuMissionStart>.ins.IsShown), "the guide resumes at the new maids");
                 Assert.Equal("EP3. 新的女仆", game.LabelText("m_lbSectionName"));
                 game.Do("frames 10", "click MenuMissionStart OnOK");
@@ -32,7 +30,7 @@ namespace Game.Tests
 
                 // the next chapter: the scripted battle of the new maids, paused twice for its steps, won
                 Assert.True(game.RunUntil(() => BeginnerGuideManager.Instance().CurrentState == "BGS2_BattleAndStrengthen" && Singleton<MenuMissionStart>.ins.IsShown && !Singleton<MenuBlackScreen>.ins.IsShown));
-                Assert.Equal("BGS2_BattleAndStrengthen@guidee", PlayerPrefs.GetString("beginnerguidestate"));
+                Assert.Equal("BGS2_BattleAndStrengthen@nana", PlayerPrefs.GetString("beginnerguidestate"));
                 Assert.Equal("EP4. 战斗与强化", game.LabelText("m_lbSectionName"));
                 game.Do("frames 10", "click MenuMissionStart OnOK");
                 game.TapThroughDialogue();
@@ -83,13 +81,11 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                GameServer.PlayerState p = game.Server.World.Create("guidee", "pw");
-                p.Info.profile.name = "Guidee";
                 PlayerPrefs.SetString("beginnerguidestate", "BGS2_BattleAndStrengthen@someone");
-                game.LogIn("guidee", "pw");
+                game.LogIn("nana", "secret");
                 Assert.True(game.RunUntil(() => Singleton<MenuBattlePrepare>.ins.IsShown), "the guide starts with its first battle");
                 Assert.Equal("BGS2_MaouBattle", BeginnerGuideManager.Instance().CurrentState);
-                Assert.Equal("BGS2_MaouBattle@guidee", PlayerPrefs.GetString("beginnerguidestate"));
+                Assert.Equal("BGS2_MaouBattle@nana", PlayerPrefs.GetString("beginnerguidestate"));
             }
         }
     }

@@ -162,8 +162,10 @@ namespace Game.Tests
                 // the second one talks, the first one waits
                 game.Do("frames 40", "click PlotInput", "frames 40", "click PlotInput", "frames 40");
                 Assert.True(game.RunUntil(() => NPCFactory.Instance().TalkingNPCs[0] != first), "the second character talks");
-                Assert.Equal(102, NPCFactory.Instance().TalkingNPCs[0].NId);
+                Assert.Equal(2, NPCFactory.Instance().TalkingNPCs[0].NId);
                 Assert.Same(GuideNPCStateIdle.Instance(), first.StateMachine().CurrentState);
+                // both are characters of their own, not the player
+                Assert.DoesNotContain(NPCFactory.Instance().AllDisplayNPC, npc => npc.GetNPC.Name == "Tutee");
                 game.TapThroughDialogue();
             }
         }
