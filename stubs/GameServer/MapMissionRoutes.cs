@@ -1,6 +1,6 @@
 // Stand-in game server: the main-story missions (area.missionHandler.getMissionInfo, startMission, finishEntity), as
-// CMissionEngine asks for them: the player's mission and its state, the entities of a mission from its table row,
-// and the mission's end moving the player on to the next mission of the table; the side quests (getBranchInfo,
+// CMissionEngine asks for them: the player's mission and its state, the entities of a mission from its table row
+// (and the stages of the scene table whose questID names it, explored in it), and the mission's end moving the player on to the next mission of the table; the side quests (getBranchInfo,
 // startOneBranch, finishBranchEntity) as CBranchEngine asks for them, each open when the player has what it needs.
 using System;
 using System.Collections.Generic;
@@ -20,7 +20,7 @@ namespace GameServer
     public static partial class Routes
     {
         const int ERR_MISSION_LOCKED = 9004, ERR_NO_MISSION = 9005;
-        const int ENTITY_DIALOG = 1, ENTITY_BATTLE = 2, ENTITY_NEWBIE = 5;
+        const int ENTITY_DIALOG = 1, ENTITY_BATTLE = 2, ENTITY_EXPLORE = 4, ENTITY_NEWBIE = 5;
         const int ACTION_NEXT_ENTITY = 1, ACTION_MISSION_FINISHED = 2, ACTION_AUTO_NEXT_ENTITY = 4;
         const int BRANCH_INIT = 0, BRANCH_OPEN = 1, BRANCH_FINISHED = 7;
 
@@ -74,19 +74,33 @@ namespace GameServer
             return configid <= 0 || p.Info.itemList.Exists(x => x.configid == configid && x.amount > 0);
         }
 
-        /// <summary>A mission's entities from a state on: its dialogues (a newbie mission's guides), and for a battle
-        /// mission its battles.</summary>
-        static List<EntityData> MissionEntities(MissionConfigure mc, int fromState)
+        /// <summary>A mission's entities from a state on: its dialogues (a newbie mission's guides), the stages whose
+        /// questID is the mission explored after the opening, and for a battle mission its battles.</summary>
+        static List<EntityData> MissionEntities(StaticConfigure conf, MissionConfigure mc, int fromState)
         {
             List<EntityData> list = new List<EntityData>();
             for (int state = Math.Max(1, fromState); state <= 6; state++)
             {
                 int dialog = mc.GetDialogIdByIndex(state);
                 if (dialog != 0) list.Add(new EntityData { state = state, type = mc.type == ENTITY_NEWBIE ? ENTITY_NEWBIE : ENTITY_DIALOG, value = dialog });
+                if (state == 2)
+                    foreach (SceneConfigure sc in conf.sceneConfig)
+                        if (sc.questID == mc.id) list.Add(new EntityData { state = state, type = ENTITY_EXPLORE, level = sc.LevelID, stage = sc.StageId });
                 int battle = mc.type == ENTITY_BATTLE ? mc.GetBattleIdByIndex(state) : 0;
                 if (battle != 0) list.Add(new EntityData { state = state, type = ENTITY_BATTLE, boss = battle });
             }
             return list;
+        }
+
+        /// <summary>The entity the player goes on to: an exploration puts them in its stage, as entering it from the world
+        /// map does, without its AP (the client sends no enterStage for it).</summary>
+        static void EnterEntity(PlayerState p, EntityData next)
+        {
+            if (next.type != ENTITY_EXPLORE) return;
+            p.InLevel = next.level;
+            p.InStage = next.stage;
+            p.OpenedBoxes.Clear();
+            p.StageItems.Clear();
         }
 
         static void RegisterMapMissions(Server server)
@@ -107,8 +121,9 @@ namespace GameServer
                 MissionConfigure mc = CurrentMission(world, p);
                 if (mc == null || mc.id != Int(msg, "missionId")) return Error(ERR_NO_MISSION);
                 if (p.Info.profile.missionState == 0) return Error(ERR_MISSION_LOCKED);
-                p.MissionEntities = MissionEntities(mc, p.Info.profile.missionState);
+                p.MissionEntities = MissionEntities(world.Configure, mc, p.Info.profile.missionState);
                 if (p.MissionEntities.Count == 0) return Error(ERR_NO_MISSION);
+                EnterEntity(p, p.MissionEntities[0]);
                 JsonArray entities = new JsonArray();
                 foreach (EntityData e in p.MissionEntities) entities.Add(World.ToJson(e));
                 s.Push("onStartMission", new JsonObject { { "entityDataArray", entities }, { "dialogFail", mc.dialog_fail }, { "buddy", mc.buddy } });
@@ -202,7 +217,8 @@ namespace GameServer
                 else
                 {
                     pr.missionState = p.MissionEntities[index + 1].state;
-                    action = done.type == ENTITY_BATTLE ? ACTION_NEXT_ENTITY : ACTION_AUTO_NEXT_ENTITY;
+                    EnterEntity(p, p.MissionEntities[index + 1]);
+                    action = done.type == ENTITY_BATTLE || done.type == ENTITY_EXPLORE ? ACTION_NEXT_ENTITY : ACTION_AUTO_NEXT_ENTITY;
                 }
                 s.Push("onFinishEntity", new JsonObject { { "action", action } });
                 return null;

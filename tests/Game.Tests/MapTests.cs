@@ -320,32 +320,40 @@ namespace Game.Tests
     
 
         [Fact]
-        public void MainStoryMissionPlaysItsDialogueAndOpensTheNextMission()
+        public void StoryMissionPlaysItsDialogueExplorationAndBattleAndOpensTheNextMission()
         {
             using (TestGame game = new TestGame())
             {
-                GameServer.PlayerState alice = game.Server.World.Find("alice");
-                alice.Info.profile.tutorialIndex = Singleton<TutorialManager>.ins.TutorialsBeforeMission.Length;   // the guides before the missions done
-                alice.Info.profile.captain = game.Server.World.AddMaid(alice, 9001).id;
-                game.LogIn("alice", "secret");
-                Assert.True(game.RunUntil(() => game.State is GS_Lobby && Singleton<MenuLobby>.ins.IsShown));
-                game.Do("frames 3", "click MenuLobby OnMission");
+                GameServer.PlayerState p = game.Server.World.Find("story");   // the seeded player at story mission 9001
+                game.EnterLobby("story");
+                game.Do("click MenuLobby OnMission");
                 Assert.True(game.RunUntil(() => Singleton<MenuMission>.ins.IsShown && Singleton<MenuMission>.ins.m_menuCtrl.m_lbHintText.text != ""), "the missions open");
                 UIMenuMission menu = Singleton<MenuMission>.ins.m_menuCtrl;
                 Assert.Equal("第一章", menu.m_lbChapterCount.text);
                 Assert.Equal("EP1. 哥布林的传闻", menu.m_lbSectionName.text);
                 Assert.Equal("新的任务来了！", menu.m_lbHintText.text);
 
-                // the mission's one entity is a dialogue; its end ends the mission
-                menu.SendMessage("OnEnter");
-                Assert.True(game.RunUntil(() => Singleton<MenuPlot>.ins.IsShown && TalkContentViewController.Instance() != null), "the mission's dialogue opens");
-                for (int i = 0; i < 8 && Singleton<MenuPlot>.ins.IsShown; i++)
+                // the dialogue, then the stage the mission explores, walked to its door
+                game.Do("click MenuMission OnEnter");
+                game.TapThroughDialogue();
+                Assert.True(game.RunUntilExploring(), "the mission's stage is explored");
+                Assert.Equal("森林深处", MonoSingleton<LoadMap>.ins.SceneName);
+                Assert.True(game.WalkTo(8, 8, () => !LoadMap.SceneShow), "the door ends the exploration");
+
+                // then its battle, won; its end ends the mission
+                Assert.True(game.RunUntil(() => Singleton<MenuBattlePrepare>.ins.IsShown && !Singleton<MenuBlackScreen>.ins.IsShown), "the battle's prepare screen opens");
+                game.FightFromPrepare();
+                Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "the battle ends");
+                Assert.Equal(new[] { 8101, 8102 }, System.Array.ConvertAll(Singleton<MenuBattlePrepare>.ins.m_battleLog.m_init.m_team2Init.m_fighters, f => f.m_maidID));
+                Assert.True(Singleton<MenuBattleResultPVE>.ins.m_menuCtrl.m_tabVictory.isChecked);
+                game.Do("frames 60", "click MenuBattleResultPVE OnOK");
+                Assert.True(game.TapThroughLevelUps(() =>
                 {
-                    PlotInput.Instance().SendMessage("OnClick");
-                    game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown, 60);
-                }
-                Assert.True(game.RunUntil(() => Singleton<MenuMissionResult>.ins.IsShown), "the mission's result shows");
-                Assert.Equal(9002, alice.Info.profile.missionId);
+                    if (Singleton<MenuEvolveAnim>.ins.IsShown) game.Do("click MenuEvolveAnim OnClicked");
+                    return Singleton<MenuMissionResult>.ins.IsShown;
+                }), "the mission's result shows");
+                Assert.Equal(9002, p.Info.profile.missionId);
+                Assert.Equal(3000 + 200 + 120, p.Info.profile.money);   // the stage's coins and the battle's
 
                 // on to the next mission, which needs level 30
                 Assert.True(game.RunUntil(() => !Singleton<MenuBlackScreen>.ins.IsShown), "the screen fades back");
@@ -390,6 +398,14 @@ namespace Game.Tests
                 }
                 Assert.True(game.RunUntil(() => !Singleton<MenuPlot>.ins.IsShown), "the replay ends");
                 Assert.Equal(9002, alice.Info.profile.missionId);   // a replay moves nothing on
+
+                // the guide's chapter: each section it lists has its replay; the first plays its dialogue again
+                menu.m_recall.SendMessage("OnMissionChapter", chapters.GetChild(0).gameObject);
+                Assert.Equal("EP1. 魔王与女仆", sections.GetChild(0).GetComponent<UIMissionInfo>().m_lbSectionName.text);
+                foreach (Transform section in sections)
+                    Assert.Contains(Singleton<TutorialManager>.ins.TutorialsToRecall, t => t.m_id == section.GetComponent<UIMissionInfo>().m_tutorialConf.id);
+                menu.m_recall.SendMessage("OnMissionSection", sections.GetChild(0).gameObject);
+                game.TapThroughDialogue();
             }
         }
     
