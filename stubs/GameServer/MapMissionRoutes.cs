@@ -1,7 +1,8 @@
 // Stand-in game server: the main-story missions (area.missionHandler.getMissionInfo, startMission, finishEntity), as
 // CMissionEngine asks for them: the player's mission and its state, the entities of a mission from its table row
-// (and the stages of the scene table whose questID names it, explored in it), and the mission's end moving the player on to the next mission of the table; the side quests (getBranchInfo,
-// startOneBranch, finishBranchEntity) as CBranchEngine asks for them, each open when the player has what it needs.
+// (and the stages of the scene table whose questID names it, explored in it), and the mission's end moving the player
+// on to the next mission of the table; the side quests (getBranchInfo, startOneBranch, finishBranchEntity) as
+// CBranchEngine asks for them, each open when the player has what it needs.
 using System;
 using System.Collections.Generic;
 using SimpleJson;

@@ -41,7 +41,8 @@ namespace GameServer
         /// <summary>The lines of Players.jsonl, read once: the parts' routes read the keys of their own from them.</summary>
         public readonly List<JsonObject> Seeds = new List<JsonObject>();
 
-        /// <summary>A player who has played before (the beginner guide done): user, password, name, level, money, gold.</summary>
+        /// <summary>A player who has played before (the beginner guide done unless guideCompleted is 0): user, password,
+        /// name, level, money, gold.</summary>
         public PlayerState Seed(JsonObject seed)
         {
             {
