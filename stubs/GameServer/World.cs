@@ -41,12 +41,13 @@ namespace GameServer
         /// <summary>The lines of Players.jsonl, read once: the parts' routes read the keys of their own from them.</summary>
         public readonly List<JsonObject> Seeds = new List<JsonObject>();
 
-        /// <summary>A player who has played before (the beginner guide done): user, password, name, level, money, gold.</summary>
+        /// <summary>A player who has played before (the beginner guide done unless guideCompleted is 0): user, password,
+        /// name, level, money, gold.</summary>
         public PlayerState Seed(JsonObject seed)
         {
             {
                 PlayerState p = Create(Routes.Str(seed, "user"), Routes.Str(seed, "password"));
-                p.GuideCompleted = true;
+                p.GuideCompleted = Routes.Int(seed, "guideCompleted", 1) == 1; // 0: a player inside the beginner guide
                 p.Info.profile.name = Routes.Str(seed, "name");
                 p.Info.profile.lv = Routes.Int(seed, "lv", 1);
                 p.Info.profile.exp = Routes.Int(seed, "exp");
