@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's asset loading: Resources (reads src/Resources/ as copied to the output;
-// a prefab or art that is not there is a blank placeholder), TextAsset, AssetBundle, AsyncOperation and WWW
-// (real HTTP with HttpClient, file:// read from disk).
+// a prefab or art that is not there is a blank placeholder, unless it was built into a bundle), TextAsset,
+// AssetBundle (a text naming its main asset), AsyncOperation and WWW (real HTTP with HttpClient, file:// read from disk).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +38,21 @@ namespace UnityEngine
             set { s_root = value; }
         }
 
+        static string s_bundles;
+
+        /// <summary>The folder of the asset bundles built from the game's assets (the bundle server's, BundleServer/Android
+        /// the nearest above the program): an asset built into a bundle there (PATH.unity3d) is not in the Resources.</summary>
+        public static string BundlesPath
+        {
+            get
+            {
+                for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); s_bundles == null && dir != null; dir = dir.Parent)
+                    if (Directory.Exists(Path.Combine(dir.FullName, "BundleServer", "Android"))) s_bundles = Path.Combine(dir.FullName, "BundleServer", "Android");
+                return s_bundles;
+            }
+            set { s_bundles = value; }
+        }
+
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
@@ -53,6 +68,8 @@ namespace UnityEngine
             // art there as an image file is a texture also where the caller asks for no type
             if (wantsAny && (File.Exists(basePath + ".png") || File.Exists(basePath + ".jpg")))
                 return new Texture2D(2, 2) { name = Path.GetFileName(path) };
+            // as in Unity, what was built into a bundle is not in the Resources: no placeholder for it
+            if (BundlesPath != null && File.Exists(Path.Combine(BundlesPath, path.Replace('\\', '/') + ".unity3d"))) return null;
             if (wantsAny || systemTypeInstance == typeof(GameObject))
                 return Prefab(path, basePath + ".prefab.txt");
             if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(AssetBundle)) return null;
@@ -254,17 +271,20 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        /// <summary>Bundles hold art that is not here: the main asset is a blank placeholder.</summary>
+        /// <summary>No art is written: a bundle here is a text naming its main asset, an engine type and a name
+        /// ("Texture2D npc_fira_1"), and the main asset is a blank placeholder of that type and name.</summary>
         public Object mainAsset { get; private set; }
 
         public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
         {
-            if (binary == null || binary.Length == 0) return new AssetBundleCreateRequest(null);
-            AssetBundle bundle = new AssetBundle();
-            GameObject placeholder = new GameObject("AssetBundle", true);
-            placeholder.m_isPlaceholder = true;
-            bundle.mainAsset = placeholder;
-            return new AssetBundleCreateRequest(bundle);
+            string[] words = new TextAsset(binary).text.Split(new[] { ' ', '\r', '\n' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            Type type = words.Length < 2 ? null : typeof(Object).Assembly.GetType("UnityEngine." + words[0]);
+            // data that is not a bundle loads none, as in Unity
+            if (type == null || !typeof(Object).IsAssignableFrom(type) || type.IsAbstract || typeof(Component).IsAssignableFrom(type))
+                return new AssetBundleCreateRequest(null);
+            Object asset = type == typeof(GameObject) ? new GameObject(words[1], true) { m_isPlaceholder = true } : (Object)Activator.CreateInstance(type, true);
+            asset.name = words[1];
+            return new AssetBundleCreateRequest(new AssetBundle { mainAsset = asset });
         }
 
         public Object Load(string name) { return mainAsset; }

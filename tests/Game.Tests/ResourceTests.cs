@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -100,27 +101,67 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void BatchDownloadFromTheSettingsLoadsEveryListedBundleAndKeepsTheProgress()
+        /// <summary>A login of alice on the device of that data folder, then the settings' batch download to its end.</summary>
+        static void BatchDownload(string device, string server, List<string> shown)
         {
-            using (TestGame game = new TestGame())
+            using (TestGame game = new TestGame(data: device))
             {
+                Singleton<GameDefine>.ins.BUNDLE_SERVER_PATH_ROOT_LIST = new[] { "file://" + server + "/" };
                 game.LogIn("alice", "secret");
                 Assert.True(game.RunUntil(() => game.State is GS_Lobby));
-                Singleton<MenuSetting>.ins.Show(null);
-                game.Do("frames 3", "click MenuSetting OnBatchDownload", "frames 3", "click MenuBatchDownload OnBeginDownload");
-                Assert.True(game.RunUntil(() => game.MessageBoxText != null));
-                Assert.Equal(Localization.instance.Get("BD_UpToDate"), game.MessageBoxText);
+                game.Do("click MenuLobby OnPlayerInfo");
+                Assert.True(game.RunUntil(() => Singleton<MenuPlayerInfo>.ins.IsShown));
+                game.Do("click MenuPlayerInfo OnSetting", "frames 3", "click MenuSetting OnBatchDownload", "frames 3", "click MenuBatchDownload OnBeginDownload");
                 UIMenuBatchDownload menu = (UIMenuBatchDownload)Singleton<MenuBatchDownload>.ins.Controller;
-                Assert.Equal("npc_fira_1", menu.m_texMaid.mainTexture.name);
+                Assert.True(game.RunUntil(() => { shown.Add(menu.m_lbProgress.text); return game.MessageBoxText != null; }));
+                Assert.Equal("全部资源已是最新", game.MessageBoxText);
                 Assert.Equal("100.0%", menu.m_lbProgress.text);
-                int listed = Mgr.CurBundleInfo.metaList.FindAll(m => !m.path.Contains("1024")).Count;
+                // the NPC art comes from its bundle
+                Assert.Equal(State.LoadedFromBundle, Mgr.GetState("NPC512/npc_fira_1"));
+                Assert.Same(Mgr.Load("NPC512/npc_fira_1"), menu.m_texMaid.mainTexture);
                 Assert.Equal(State.Unused, Mgr.GetState("Maid1024/maid_001"));
-
                 game.Do("click MenuBatchDownload OnClose");
-                Assert.Equal(listed, PlayerPrefs.GetInt("CK_BD_PROGRESS", 0));
+                Assert.Equal(Mgr.CurBundleInfo.metaList.FindAll(m => !m.path.Contains("1024")).Count, PlayerPrefs.GetInt("CK_BD_PROGRESS", 0));
                 Assert.Equal(Mgr.CurBundleInfo.version, PlayerPrefs.GetInt("CK_BD_VERSION", 0));
             }
+        }
+
+        [Fact]
+        public void BatchDownloadFetchesEachListedBundleOnceAndAgainWhenTheServersMd5Changes()
+        {
+            string server = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")), device = server + "-device";
+            string checkout = GameServer.BundleData.FindFolder(System.AppContext.BaseDirectory);
+            foreach (string f in Directory.GetFiles(checkout, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(server + f.Substring(checkout.Length)));
+                File.Copy(f, server + f.Substring(checkout.Length));
+            }
+            // the bundles of the server's list: each in the local bundle folder with the listed MD5; when each came
+            System.Func<System.DateTime[]> fetched = () => File.ReadAllBytes(server + "/Android/BundleInfo.bytes").FromProtoBuff<BundleInfo>()
+                .metaList.FindAll(m => !m.path.Contains("1024") && !m.path.StartsWith("..")).ConvertAll(m =>
+                {
+                    string local = device + "/CKBundles/Android/" + m.path + ".unity3d";
+                    Assert.Equal(m.md5, BundleMeta.GetMD5HashFromFile(local));
+                    return File.GetLastWriteTimeUtc(local);
+                }).ToArray();
+            List<string> shown = new List<string>();
+            BatchDownload(device, server, shown);
+            Assert.Contains(shown, t => t.EndsWith("%") && t != "100.0%");
+            System.DateTime[] first = fetched();
+            Assert.Equal(3, first.Length); // Maid128/maid_001, NPC512/npc_fira_1 and _2
+
+            // a second login finds them up to date
+            BatchDownload(device, server, shown);
+            Assert.Equal(first, fetched());
+
+            // the server's npc_fira_2 redrawn, its list remade with a new version by the server's bundle step
+            File.AppendAllText(server + "/Android/NPC512/npc_fira_2.unity3d", "redrawn\n");
+            File.WriteAllText(server + "/Android/BundleVersion.txt", "2");
+            GameServer.BundleData.Make(server);
+            BatchDownload(device, server, shown);
+            System.DateTime[] third = fetched();
+            Assert.Equal(new[] { first[0], first[1] }, new[] { third[0], third[1] });
+            Assert.NotEqual(first[2], third[2]);
         }
 
         [Fact]

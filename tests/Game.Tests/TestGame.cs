@@ -18,7 +18,8 @@ namespace Game.Tests
         public readonly Server Server;
         public readonly Host.Player Player;
 
-        public TestGame(bool mobage = false)
+        /// <param name="data">The data folder of a device used before (a second run of the program there).</param>
+        public TestGame(bool mobage = false, string data = null)
         {
             Engine.Reset();
             foreach (Type t in typeof(GameMain).Assembly.GetTypes())
@@ -31,7 +32,7 @@ namespace Game.Tests
             Engine.Paced = false;
             // the game's lists kept in statics start empty, as in a new run of the program
             UITabFriendList.s_lastUpdateTime = ServerTime.CPP_TIME_0;
-            string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            data = data ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Application.SetPersistentDataPath(data);
             CKResMgr.ChangeBundleLocalPath(data + "/CKBundles/Android/");
 
