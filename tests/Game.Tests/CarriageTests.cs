@@ -9,9 +9,9 @@ namespace Game.Tests
     {
         static UIMenuCarriage Carriage { get { return Singleton<MenuCarriage>.ins.m_menuCtrl; } }
 
-        static void OpenCarriage(TestGame game)
+        static void OpenCarriage(TestGame game, string user = "tower")
         {
-            game.EnterLobby("tower");
+            game.EnterLobby(user);
             game.Do("click MenuLobby OnCarriage");
             Assert.True(game.RunUntil(() => Singleton<MenuCarriage>.ins.IsShown && Carriage != null), "the carriage menu opens");
             game.Do("frames 2");
@@ -82,6 +82,34 @@ namespace Game.Tests
                 game.Do("click MenuCarriageRepair OnBack", "frames 2", "click MenuCarriage OnBack");
                 Assert.True(game.RunUntil(() => !Singleton<MenuCarriage>.ins.IsShown), "the carriage menu closes");
                 Assert.Equal(new[] { first, second }, tower.Info.carriageList[0].members);
+            }
+        }
+
+        [Fact]
+        public void AFriendsBornHumanMaidEscortsAndHerRarityFourRewardsComeBack()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PlayerState kai = game.Server.World.Find("fr_kai");   // two Minas (11003, rarity 4), the first her captain
+                OpenCarriage(game, "fr_kai");
+                game.Tap(Carriage, "OnMaidClicked", "MaidGrid/Maid");
+                Assert.True(game.RunUntil(() => Singleton<MenuMaidSelection>.ins.IsShown), "the maid selection opens");
+                MaidSelNode[] nodes = Singleton<MenuMaidSelection>.ins.m_menuCtrl.m_list.m_nodes;
+                Assert.Equal("MAID_ReasonInFront", System.Array.Find(nodes, x => x.m_info.id == kai.Info.profile.captain).m_reason);
+                long mina = kai.Info.maidList[1].id;
+                game.Select(mina);
+                Assert.Contains("lbFare \"400cc\"", game.Screen);
+
+                game.Do("click MenuCarriage OnOK");
+                Assert.True(game.RunUntil(() => Singleton<MenuCarriageRegion>.ins.IsShown), "the region pick opens");
+                game.Do("frames 2", "click MenuCarriageRegion OnOK");
+                Assert.True(game.RunUntil(() => kai.Info.carriageList.Count > 0 && kai.Info.carriageList[0].state == 1), "the carriage sets out");
+                Assert.Equal(new[] { mina }, kai.Info.carriageList[0].members);
+                game.Do("frames 5", "click MenuCarriage OnOK");
+                game.ConfirmMessage();
+                Assert.True(game.RunUntil(() => Singleton<MenuReward>.ins.IsShown), "the rewards show");
+                Assert.Equal(3, kai.Info.GetItemCount(10002));
+                Assert.Equal(3500 - 400 + 400, kai.Info.profile.money);   // the fare, then the rarity-4 row's coins
             }
         }
 

@@ -46,6 +46,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NewQuestHintOfASeededFriendOpensTheTutorialMenuWithHerCaptain()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.EnterLobby("fr_lea");   // before the first tutorial (tutorialIndex 0), her one maid her captain
+                Singleton<MenuLobby>.ins.SetPage(1);
+                game.Do("click m_stone Activate");
+                Assert.True(game.RunUntil(() => TestGame.Label("LobbyTip/m_label") == "有新的任务！"));
+                game.Do("click LobbyTip OnHint", "frames 5");
+                Assert.Equal("EP5. 召唤", game.LabelText("m_lbSectionName"));
+                UITexture leader = Singleton<MenuTutorial>.ins.m_menuCtrl.m_texLeader;   // her captain's portrait
+                Assert.Equal(Singleton<PlayerInfoManager>.ins.LocalPlayer.maidList[0].SpriteName, leader.GetComponent<UIMaidIcon512>().m_textureName);
+            }
+        }
+
+        [Fact]
         public void BackKeyAsksBeforeQuittingNoCancelsYesQuits()
         {
             using (TestGame game = new TestGame())

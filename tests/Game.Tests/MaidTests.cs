@@ -208,7 +208,7 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.Alice.Info.profile.lv = 2; // CP 24
+                game.Alice.Info.profile.lv = 3; // CP 26
                 MaidInfo dora = game.Server.World.AddMaid(game.Alice, 7008); // CP 2
                 dora.lv = 10;
                 dora.form = (int)E_MaidForm.Completed;
@@ -219,10 +219,14 @@ namespace Game.Tests
                 Func<long, MaidSelNode> node = id => Singleton<MenuMaidSelection>.ins.m_menuCtrl.m_list.m_nodes.Single(x => x.m_info.id == id);
                 Assert.Equal("MAID_ReasonCP", node(maids[3].id).m_reason);
                 Assert.False(node(maids[3].id).CanSelect);
-
-                game.Tap("MenuMaidSelection", "OnMaidClicked", game.Node<UIMaidSelNode>(x => x.m_node.m_info.id == maids[0].id));
-                game.Tap("MenuMaidSelection", "OnMaidClicked", game.Node<UIMaidSelNode>(x => x.m_node.m_info.id == dora.id));
-                Assert.Contains("m_lbCP \"CP: 22/24\"", game.Screen);
+                // the beginner guide's two (2006, 1019) stand in the front, a CP each; 1019 out, 7010 and Dora in
+                long[] guide = { game.Alice.Info.maidList[0].id, game.Alice.Info.maidList[1].id };
+                Assert.True(node(guide[0]).m_isSelected && node(guide[1]).m_isSelected);
+                Assert.Contains("m_lbCP \"CP: 2/26\"", game.Screen);
+                foreach (long id in new[] { guide[1], maids[0].id, dora.id })
+                    game.Tap("MenuMaidSelection", "OnMaidClicked", game.Node<UIMaidSelNode>(x => x.m_node.m_info.id == id));
+                Assert.Contains("m_lbCP \"CP: 23/26\"", game.Screen);
+                Assert.True(node(guide[1]).CanSelect);
                 Assert.Equal("MAID_ReasonSameMaids", node(maids[1].id).m_reason);
                 Assert.Equal("MAID_ReasonCP", node(maids[2].id).m_reason);
 
@@ -244,12 +248,12 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 game.Server.World.AddItem(game.Alice, 7301, 2);
-                var maids = game.EnterLobbyWithMaids(7003, 7008, 7009, 7008, 7009); // CP 1, 2, 4 (the guide's two: 0); Dora and Elsa combine
+                var maids = game.EnterLobbyWithMaids(7003, 7008, 7009, 7008, 7009); // CP 1, 2, 4 (the guide's two: 1); Dora and Elsa combine
                 game.Do("click MenuLobby OnFormation", "frames 5", "send MenuMaidFormation OnAutoFormation", "click MenuMaidFormation OnCombo", "send MenuMaidFormation OnMaidClicked");
                 Assert.True(game.RunUntil(() => Singleton<MenuComboSelection>.ins.IsShown), "the combos open");
                 game.Tap("MenuComboSelection", "OnComboClicked", game.Node<UIComboSelNode>(x => x.m_node.m_conf.id == 7201));
                 game.Do("click MenuComboSelection OnOK", "frames 20");
-                Assert.Contains("m_lbCP \"CP: 11/44\"", game.Screen);
+                Assert.Contains("m_lbCP \"CP: 13/44\"", game.Screen);
                 game.Do("click MenuMaidFormation OnItem",
                         "send MenuMaidFormation OnItemClicked MenuMaidFormation/m_itemList/m_itemGrid/m_prototype#1");
                 Assert.True(game.RunUntil(() => Singleton<MenuItemSelection>.ins.IsShown), "the battle items open");

@@ -353,6 +353,8 @@ namespace Game.Tests
                     if (Singleton<MenuEvolveAnim>.ins.IsShown) game.Do("click MenuEvolveAnim OnClicked");
                     return Singleton<MenuMissionResult>.ins.IsShown;
                 }), "the mission's result shows");
+                // the guide's 2006 and 1019 had their first experience and keep their first form (they evolve at level 10)
+                Assert.All(p.Info.maidList.GetRange(0, 2), m => Assert.True(m.exp > 0 && m.form == (int)E_MaidForm.Normal));
                 Assert.Equal(9002, p.Info.profile.missionId);
                 Assert.Equal(3000 + 200 + 120, p.Info.profile.money);   // the stage's coins and the battle's
 
