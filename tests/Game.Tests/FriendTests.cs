@@ -355,18 +355,20 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                UIMenuPVPRank menu = OpenLadder(game);
-                UIFriendInfoUsedPVPRank first = menu.m_friendList.m_uiFriendInfoList[0];
-                first.SendMessage("OnButtonClickWorship", first.gameObject);
-                game.DoAndWait("frames 1");
+                OpenLadder(game);
+                // the worship button shows on the first's row only
+                Assert.Equal(2, game.Screen.Split("m_btnWorship").Length);
+                game.DoAndWait("click m_btnWorship");
                 Assert.Equal(game.Server.World.Now / 86400, game.ServerPlayer("alice").WorshipDay);
                 Assert.Equal("膜拜成功，获得 100 银币", game.MessageBoxText);
                 Assert.Equal(5100, game.ServerPlayer("alice").Info.profile.money);
                 game.CloseMessageBox();
-                Assert.False(first.m_btnWorship.gameObject.activeSelf);
-                first.SendMessage("OnButtonClickWorship", first.gameObject);
-                game.DoAndWait("frames 1");
-                Assert.Equal(Localization.instance.Get("ERR_11205"), game.MessageBoxText);
+                Assert.Null(Host.Player.FindActive("m_btnWorship"));
+                // the same day, the ladder opened again shows no worship button
+                game.DoAndWait("click MenuPVPRank OnButtonClickBack");
+                game.DoAndWait("click MenuPVP OnRanking");
+                Assert.Equal("Ivy", Singleton<MenuPVPRank>.ins.m_menuCtrl.m_friendList.m_friendInfoList[0].sName);
+                Assert.Null(Host.Player.FindActive("m_btnWorship"));
             }
         }
 

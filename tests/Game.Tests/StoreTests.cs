@@ -266,8 +266,10 @@ namespace Game.Tests
                 Assert.Equal(900, p.Info.profile.money);
                 Assert.Equal(15, p.Info.profile.gold);
 
-                // the second order: a gift box for a gacha ticket
-                game.Do("click MenuOrder BtnSureGet", "click m_orderList/1", "frames 2");
+                // 确定 closes the results; the second order: a gift box for a gacha ticket
+                game.Do("click MenuOrder BtnSureGet");
+                Assert.DoesNotContain("lbl_countX", game.Screen);
+                game.Do("click m_orderList/1", "frames 2");
                 Assert.Contains("lbl_name \"药水礼盒\"", game.Screen);
                 game.Do("click MenuOrder BtnSubmit");
                 Assert.True(game.RunUntil(() => p.Info.profile.gachaticket == 1));
