@@ -34,6 +34,7 @@ namespace Game.Tests
                 Assert.Contains(game.ServerPlayer("fr_gus").Info.id, game.ServerPlayer("alice").Friends);
                 Assert.Contains(game.ServerPlayer("alice").Info.id, game.ServerPlayer("fr_gus").Friends);
                 game.CloseMessageBox();
+                Assert.Contains("m_lbNoRequest \"暂无好友申请\"", game.Screen);
                 // back on the friend tab: Gus is among the friends
                 game.DoAndWait("click MenuFriendList OnFriend");
                 Assert.Equal("Fiona,Hana,Lea,Gus", Names(menu.m_tabFriendList.m_friendList));
@@ -103,7 +104,7 @@ namespace Game.Tests
                 game.Do("click MenuFriendList OnSearch", "type m_tabSearchFriend/m_input Nobody");
                 game.DoAndWait("click m_tabSearchFriend OnSearchFriend");
                 Assert.Empty(menu.m_tabSearchFriend.m_friendList.m_friendInfoList);
-                Assert.True(menu.m_tabSearchFriend.m_lbNoResult.enabled);
+                Assert.Contains("m_lbNoResult \"没有找到该玩家\"", game.Screen);
 
                 // oneself: the server refuses
                 game.Do("type m_tabSearchFriend/m_input Alice");
