@@ -346,7 +346,8 @@ public class BetterList<T> : IEnumerable<T>
 }
 
 /// <summary>The texts of the current language: "key = value" lines of the TextAsset of that name under
-/// Resources. A key that is missing gives itself back.</summary>
+/// Resources. A key that is missing gives itself back. The language set is kept in PlayerPrefs ("Language"), and a
+/// new Localization starts with it (else with startingLanguage), as NGUI's does.</summary>
 public class Localization : MonoBehaviour
 {
     static Localization mInst;
@@ -383,9 +384,16 @@ public class Localization : MonoBehaviour
                 foreach (TextAsset l in languages) if (l != null && l.name == value) asset = l;
             if (asset == null) { Debug.LogWarning("Localization: no language file " + value); return; }
             mLanguage = value;
+            PlayerPrefs.SetString("Language", value);
             mDictionary.Clear();
             Append(asset);
         }
+    }
+
+    void Awake()
+    {
+        string language = PlayerPrefs.GetString("Language", startingLanguage);
+        if (Resources.Load(language, typeof(TextAsset)) != null) currentLanguage = language;
     }
 
     void OnDestroy() { if (mInst == this) mInst = null; }

@@ -217,6 +217,8 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
+                // the game has started once on this device (it sets the texts' language, which the tools start with)
+                Assert.True(game.RunUntil(() => Singleton<MenuLogin>.ins.IsShown), "the login screen opens");
                 // the scene of the BattleTest2 tool, as the host starts it (a new run of the program: the built-in
                 // tables): a test team against a stage's NPCs, the team the scene's object holds
                 UnityEngine.Engine.Reset();
@@ -231,12 +233,15 @@ namespace Game.Tests
                 game.Do("frames 60", "click MenuBattleResultPVE OnOK");
                 Assert.True(game.RunUntil(() => !Singleton<MenuBattleResultPVE>.ins.IsShown && !Singleton<MenuBattle>.ins.IsShown), "the battle is over");
 
-                // the BattleTest scene replays the log file it finds
-                TestGame.LocalBattle(3, new[] { 8104, 8105 }, new[] { 8101, 8102 }).Save("BattleLog.xml");
+                // the BattleTest scene replays the log file it finds (as a chip PVP's: a fragment of chip 8701 won)
+                BattleLog log = TestGame.LocalBattle(3, new[] { 8104, 8105 }, new[] { 8101, 8102 });
+                log.m_battleResult.m_soulFragment = new[] { 8701 };
+                log.Save("BattleLog.xml");
                 UnityEngine.Engine.Reset();
                 new Host.Player("BattleTest").Start();
                 Assert.True(game.RunUntil(() => Singleton<MenuBattle>.ins.IsShown), "the log file is replayed");
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 6000), "to its result");
+                Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbName \"艾琳的碎片\"")), "the chip's name in the game's language");
             }
         }
     
