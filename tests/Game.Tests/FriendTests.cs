@@ -34,6 +34,7 @@ namespace Game.Tests
                 Assert.Contains(game.ServerPlayer("fr_gus").Info.id, game.ServerPlayer("alice").Friends);
                 Assert.Contains(game.ServerPlayer("alice").Info.id, game.ServerPlayer("fr_gus").Friends);
                 game.CloseMessageBox();
+                Assert.Contains("m_lbNoRequest \"暂无好友申请\"", game.Screen);
                 // back on the friend tab: Gus is among the friends
                 game.DoAndWait("click MenuFriendList OnFriend");
                 Assert.Equal("Fiona,Hana,Lea,Gus", Names(menu.m_tabFriendList.m_friendList));
@@ -103,7 +104,7 @@ namespace Game.Tests
                 game.Do("click MenuFriendList OnSearch", "type m_tabSearchFriend/m_input Nobody");
                 game.DoAndWait("click m_tabSearchFriend OnSearchFriend");
                 Assert.Empty(menu.m_tabSearchFriend.m_friendList.m_friendInfoList);
-                Assert.True(menu.m_tabSearchFriend.m_lbNoResult.enabled);
+                Assert.Contains("m_lbNoResult \"没有找到该玩家\"", game.Screen);
 
                 // oneself: the server refuses
                 game.Do("type m_tabSearchFriend/m_input Alice");
@@ -355,18 +356,20 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                UIMenuPVPRank menu = OpenLadder(game);
-                UIFriendInfoUsedPVPRank first = menu.m_friendList.m_uiFriendInfoList[0];
-                first.SendMessage("OnButtonClickWorship", first.gameObject);
-                game.DoAndWait("frames 1");
+                OpenLadder(game);
+                // the worship button shows on the first's row only
+                Assert.Equal(2, game.Screen.Split("m_btnWorship").Length);
+                game.DoAndWait("click m_btnWorship");
                 Assert.Equal(game.Server.World.Now / 86400, game.ServerPlayer("alice").WorshipDay);
                 Assert.Equal("膜拜成功，获得 100 银币", game.MessageBoxText);
                 Assert.Equal(5100, game.ServerPlayer("alice").Info.profile.money);
                 game.CloseMessageBox();
-                Assert.False(first.m_btnWorship.gameObject.activeSelf);
-                first.SendMessage("OnButtonClickWorship", first.gameObject);
-                game.DoAndWait("frames 1");
-                Assert.Equal(Localization.instance.Get("ERR_11205"), game.MessageBoxText);
+                Assert.Null(Host.Player.FindActive("m_btnWorship"));
+                // the same day, the ladder opened again shows no worship button
+                game.DoAndWait("click MenuPVPRank OnButtonClickBack");
+                game.DoAndWait("click MenuPVP OnRanking");
+                Assert.Equal("Ivy", Singleton<MenuPVPRank>.ins.m_menuCtrl.m_friendList.m_friendInfoList[0].sName);
+                Assert.Null(Host.Player.FindActive("m_btnWorship"));
             }
         }
 
