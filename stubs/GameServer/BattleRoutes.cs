@@ -388,9 +388,12 @@ namespace GameServer
             if (record == null || record.firstCompeleted != 1) return PushError(s, "onPlayerChange", ERR_STAGE_NOT_CLEARED);
             int ap = CurAP(world, p);
             if (ap < scene.requireAP) return PushError(s, "onPlayerChange", ERR_NOT_ENOUGH_AP);
-            if (profile.sweepPoint < 1) return PushError(s, "onPlayerChange", ERR_NO_SWEEP_POINT);
+            // the sweep points are full again a day after they were last used (the CN rule of ProfileInfo.CurSweepPoint)
+            int points = world.Now < profile.lastSweepTime + 86400 ? profile.sweepPoint : profile.MaxSweepPoint;
+            if (points < 1) return PushError(s, "onPlayerChange", ERR_NO_SWEEP_POINT);
             SetAP(world, p, ap - scene.requireAP);
-            profile.sweepPoint--;
+            profile.sweepPoint = points - 1;
+            profile.lastSweepTime = world.Now;
             List<int> items = new List<int>();
             int[] collect = { scene.LevelItem1ID, scene.LevelItem2ID, scene.LevelItem3ID, scene.LevelItem4ID, scene.LevelItem5ID };
             for (int i = 0; i < collect.Length; i++)
@@ -401,6 +404,7 @@ namespace GameServer
             change.profile.AP = profile.AP;
             change.profile.useAPTime = profile.useAPTime;
             change.profile.sweepPoint = profile.sweepPoint;
+            change.profile.lastSweepTime = profile.lastSweepTime;
             // the items the player did not have yet are new ones
             List<RespItemChange> added = new List<RespItemChange>(), changed = new List<RespItemChange>();
             foreach (RespItemChange c in change.items_mod) (c.amount == items.FindAll(x => x == c.configid).Count ? added : changed).Add(c);

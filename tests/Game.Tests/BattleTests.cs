@@ -193,22 +193,30 @@ namespace Game.Tests
             using (TestGame game = new TestGame())
             {
                 PlayerState p = game.Server.World.Find("battler");
-                StageInfoData record = new StageInfoData { configid = 1, firstCompeleted = 1 };
-                p.Stages[8301] = new List<StageInfoData> { record };
-                p.Info.profile.sweepPoint = 3;
+                game.OpenWorldMap("battler");
+                // cleared by its door (the stage's goal: the exit), then swept from the world map
+                game.EnterStage("魔王城外", "城外草原");
+                Assert.True(game.RunUntilExploring(), "the stage's map is explored");
+                LoadMap stage = MonoSingleton<LoadMap>.ins;
+                Assert.True(game.WalkTo(8, 8, () => stage.PopSceneOverUI.activeSelf), "the door ends the stage");
+                stage.PopSceneOverUIObj.SendMessage("OnPanelPress");
+                Assert.True(game.RunUntil(() => Singleton<MenuWorldMap>.ins.IsShown && p.Stages[8301][0].firstCompeleted == 1), "the stage is cleared");
                 int ap = p.Info.profile.AP;
-                game.EnterLobby("battler");
-                bool closed = false;
-                Singleton<MenuQuickBattleResultPVE>.ins.Show(() => closed = true, 8301, 1);
+                UIMenuWorldMap map = Singleton<MenuWorldMap>.ins.m_menuWorldMap;
+                game.TapWorldMapEntry("城外草原");
+                Assert.True(game.RunUntil(() => map.SweepPointName.text == "10/10"), "the sweep points show");
+                map.SendMessage("OnQuickBattle");
+                Assert.Contains("通关过的关卡可以扫荡", game.TakeMessage());   // the client's sweep tutorial, once
+                map.SendMessage("OnQuickBattle");
                 Assert.True(game.RunUntil(() => Singleton<MenuQuickBattleResultPVE>.ins.IsShown), "the sweep result shows");
                 Assert.True(game.RunUntil(() => game.Screen.Contains("m_lbCount \"x50\"")), "the coins are shown");
                 Assert.Contains("m_lbName \"魔石\"", game.Screen);
                 Assert.Equal(ap - 5, p.Info.profile.AP);
-                Assert.Equal(2, p.Info.profile.sweepPoint);
+                Assert.Equal(9, p.Info.profile.sweepPoint);
                 Assert.Equal(3050, Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.money);
                 game.Do("click MenuQuickBattleResultPVE OnOK");
-                Assert.True(game.TapThroughLevelUps(() => closed), "the sweep result closes");
-                Assert.True(game.RunUntil(() => record.achievementCompeleted[0] == 1), "the collected item is recorded on the stage");
+                Assert.True(game.TapThroughLevelUps(() => !Singleton<MenuQuickBattleResultPVE>.ins.IsShown), "the sweep result closes");
+                Assert.True(game.RunUntil(() => p.Stages[8301][0].achievementCompeleted[0] == 1), "the collected item is recorded on the stage");
             }
         }
     

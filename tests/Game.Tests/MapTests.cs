@@ -262,6 +262,8 @@ namespace Game.Tests
                 Assert.Equal(new[] { 1, 0, 0, 0, 0 }, map.CurrentInfoData.achievementCompeleted);
                 map.CurrentSceneConfig = new SceneConfigure { GoalType = -1 };
                 Assert.True(map.CheckGoalEnd());
+                // every stage of the tables has a goal its door knows (-1: the exit; 1, 2, 3 as above): another never ends
+                Assert.All(StaticConfigure.ins.sceneConfig, c => Assert.Contains(c.GoalType, new[] { -1, 1, 2, 3 }));
 
                 // a battle mission's entities from a state on: its dialogues and, from state 2, its battles
                 CMissionEngine missions = Singleton<PlayerInfoManager>.ins.MissionEngine;
