@@ -204,27 +204,40 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AssistBossGoneOrNoRecallsLeftAreRefused()
+        public void AssistBossGoneIsRefusedAndOnesOwnKilledBossIsRecalledOnceADay()
         {
             using (TestGame game = new TestGame())
             {
-                PlayerState alice = game.ServerPlayer("alice");
-                game.EnterLobby("alice");
+                PlayerState lea = game.ServerPlayer("fr_lea"), alice = game.ServerPlayer("alice");
+                game.EnterLobby("fr_lea");
                 game.DoAndWait("click MenuLobby OnAssistBoss");
                 UIMenuAssistBoss menu = Singleton<MenuAssistBoss>.ins.m_menuCtrl;
 
-                // Fiona's boss leaves while Alice looks at it
+                // Alice's boss leaves while Lea looks at it
                 menu.SendMessage("OnClickItem", menu.m_listDragePanel.transform.Find("1").gameObject);
-                game.ServerPlayer("fr_fiona").SocBosses[0].EndTime = game.Server.World.Now - 1;
+                alice.SocBosses[0].EndTime = game.Server.World.Now - 1;
                 game.DoAndWait("click MenuAssistBoss BtnAttack");
-                Assert.Equal(Localization.instance.Get("ERR_11101"), game.MessageBoxText);
-                Assert.Empty(game.ServerPlayer("fr_fiona").SocBosses[0].Attackers);
+                Assert.Equal("援助BOSS已经不在了", game.MessageBoxText);
+                Assert.Empty(alice.SocBosses[0].Attackers);
                 game.CloseMessageBox();
 
-                // calling her own boss back: no recalls a day without VIP (playerAttr.sBossDailyForceReborn 0)
-                game.Do("click MenuAssistBoss BtnDetailBack", "click MenuAssistBoss BtnRecallTimes");
-                Assert.Equal(Localization.instance.Get("ASSISTB_RecallCostOver"), game.MessageBoxText);
-                Assert.Equal(120, alice.Info.profile.gold);
+                // Lea's own boss, which she killed: its reward taken, it is called back for gold, once a day
+                game.Do("click MenuAssistBoss BtnDetailBack");
+                menu.SendMessage("OnClickItem", menu.m_listDragePanel.transform.Find("0").gameObject);
+                game.DoAndWait("click MenuAssistBoss BtnGetOneReward");
+                game.CloseMessageBox();
+                Assert.True(game.RunUntil(() => ServerTime.CPPTime2DateTime(Singleton<PlayerInfoManager>.ins.AssistBossData.m_assistBossInfoList.bossInfo[0].nRebirthTime) > ServerTime.Now), "the list comes again: the boss's time to come back");
+                game.DoAndWait("click MenuAssistBoss BtnRewardBack");
+                Assert.True(game.RunUntil(() => game.Screen.Contains("lbl_recallTimes \"今日召回：0/1\"")), "the boss waits to come back");
+                game.Do("click MenuAssistBoss BtnRecallTimes");
+                Assert.Equal("召回需要1金币（持有35），确定吗？", game.MessageBoxText);
+                game.DoAndWait("click MenuMessageBox OnOK");
+                Assert.Equal(2, lea.SocBosses[0].Lv);
+                Assert.Equal(34, lea.Info.profile.gold);
+                Assert.Contains("lbl_bossNameLv \"沼泽巨兽 Lv2\"", game.Screen);
+                game.Do("click MenuAssistBoss BtnRecallTimes");
+                Assert.Equal("今天的召回次数已用完", game.MessageBoxText);
+                Assert.Equal(1, lea.Info.profile.socBossFRTimes);
             }
         }
 
