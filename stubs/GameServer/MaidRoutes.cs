@@ -468,7 +468,9 @@ namespace GameServer
                 HunterConfigure hunter = Array.Find(world.Configure.hunters, x => x.id == Int(msg, "hunterid"));
                 int count = Int(msg, "type");
                 if (hunter == null || count < 1 || count > 10) return Refuse(s, "onPlayerChange", ERR_GACHA);
-                if (p.Info.maidList.Count + count > pr.MaxMaidCount) return Refuse(s, "onPlayerChange", ERR_GACHA);
+                // the gold hunter's ten draws bring an eleventh maid (GACHA_GachaEleven)
+                int draws = count == 10 && (hunter.CoinType == COIN_TICKET || hunter.CoinType == COIN_GOLD) ? 11 : count;
+                if (p.Info.maidList.Count + draws > pr.MaxMaidCount) return Refuse(s, "onPlayerChange", ERR_GACHA);
                 int price = hunter.Price * count;
                 RespPlayerChange change = NewChange(p);
                 if (hunter.id == HUNTER_FREE)
@@ -501,7 +503,7 @@ namespace GameServer
                         Profile(change).FP = pr.FP;
                         break;
                 }
-                for (int i = 0; i < count; i++)
+                for (int i = 0; i < draws; i++)
                 {
                     int configid = Draw(world, hunter);
                     if (configid > 0) AddMaidChange(change, world.AddMaid(p, configid), true);

@@ -304,29 +304,35 @@ namespace Game.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.Alice.Info.profile.gachaticket = 1;
+                game.Alice.Info.profile.gachaticket = 11;
                 game.Alice.Info.profile.FP = 2000;
                 game.EnterLobbyWithMaids();
-                game.Do("click MenuLobby OnGacha", "frames 10", "send MenuGacha PickButtonRight");
-                Assert.Equal(Localization.instance.Get("GACHA_PayTips"), game.MessageBoxText);
-                game.Do("click MenuMessageBox OnCancel", "frames 5", "send MenuGacha PickButtonLeft");
+                game.Do("click MenuLobby OnGacha", "frames 10", "send MenuGacha PickButtonLeft");
                 Assert.True(game.RunUntil(() => Singleton<MenuGachaAnim>.ins.IsShown && Singleton<MenuGetMaid>.ins.IsShown), "the drawn maid is shown");
-                Assert.Equal(0, game.Alice.Info.profile.gachaticket);
+                Assert.Equal(10, game.Alice.Info.profile.gachaticket);
                 Assert.Equal(3, game.Alice.Info.maidList.Count);
+                // the ten draws: eleven maids, as the button says, for ten tickets; then neither tickets nor gold are left
+                Assert.Contains("Label \"召唤11次\"", game.Screen);
+                game.Do("frames 5", "send MenuGacha PickButtonRight");
+                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 14), "eleven maids for ten tickets");
+                Assert.Equal(0, game.Alice.Info.profile.gachaticket);
+                game.Do("frames 5", "send MenuGacha PickButtonRight");
+                Assert.Equal("金币不足，要去购买金币吗？", game.MessageBoxText);
+                game.Do("click MenuMessageBox OnCancel");
                 Assert.Equal(120, game.LocalPlayer.profile.gold);
 
                 game.Do("send MenuGacha SelectPage1", "frames 5", "send MenuGacha PickButton");
-                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 4), "the free delegation brings a maid");
-                Assert.InRange(game.Alice.Info.maidList[3].CachedConf.rarity, 1, 2); // the free hunter's rates: stars 1 and 2
+                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 15), "the free delegation brings a maid");
+                Assert.InRange(game.Alice.Info.maidList[14].CachedConf.rarity, 1, 2); // the free hunter's rates: stars 1 and 2
                 game.Do("frames 5", "send MenuGacha PickButton");
                 Assert.Equal("现在不能委托", game.TakeMessage());
-                Assert.Equal(4, game.Alice.Info.maidList.Count);
+                Assert.Equal(15, game.Alice.Info.maidList.Count);
 
                 // ten draws for friend points: the friend hunter's rates give stars 1 and 2 only
                 game.Do("frames 5", "send MenuGacha PickButtonRight");
-                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 14), "ten maids for friend points");
+                Assert.True(game.RunUntil(() => game.LocalPlayer.maids.Length == 25), "ten maids for friend points");
                 Assert.Equal(0, game.Alice.Info.profile.FP);
-                Assert.All(game.Alice.Info.maidList.Skip(4), m => Assert.InRange(m.CachedConf.rarity, 1, 2));
+                Assert.All(game.Alice.Info.maidList.Skip(15), m => Assert.InRange(m.CachedConf.rarity, 1, 2));
             }
         }
 
