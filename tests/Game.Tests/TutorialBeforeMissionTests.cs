@@ -65,6 +65,7 @@ namespace Game.Tests
                 game.TapTutorialStep();
                 game.TapTutorialStep();
                 Assert.True(game.RunUntil(() => Singleton<MenuBattleResultPVE>.ins.IsShown, 12000), "the battle reaches its result");
+                Assert.DoesNotContain("战斗失败", game.Screen);   // the new team wins the scripted battle
                 game.Do("frames 30", "click MenuBattleResultPVE OnOK");
                 game.TapThroughLevelUps(() => Singleton<MenuPlot>.ins.IsShown);
                 game.TapThroughDialogue();
