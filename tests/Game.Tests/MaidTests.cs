@@ -390,6 +390,9 @@ namespace Game.Tests
             bella.AddExp(1000000);
             Assert.Equal(15, bella.lv);
             Assert.Equal(2, MaidInfo.GetLevelByExp(2, MaidInfo.GetExpByLevel(2, 3) - 1));
+            MaidInfo victoria = new MaidInfo { id = 2, configid = TutorialManager.MAID5, lv = 1 };  // rarity 5, max level 80
+            victoria.AddExp(1000000);
+            Assert.Equal(80, victoria.lv);
         }
 
         [Fact]
