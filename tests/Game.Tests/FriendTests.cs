@@ -140,9 +140,9 @@ namespace Game.Tests
                 List<FriendInfo> helpers = menu.m_friendList.m_friendInfoList;
                 Assert.Equal("Hana", helpers[0].sName);
                 Assert.Equal(new[] { "Fiona", "Hana", "Lea" }, helpers.Take(3).Select(f => f.sName).OrderBy(n => n));
-                // (Kai and Gus the nearest; other players of the server may come after them), by attack after the friends
+                // (Gobby, level 12, then Kai, Bagger and Gifted, two levels off, the nearest), by attack after the friends
                 List<FriendInfo> guests = helpers.Skip(3).ToList();
-                Assert.Subset(new HashSet<string>(guests.Select(f => f.sName)), new HashSet<string> { "Gus", "Kai" });
+                Assert.Subset(new HashSet<string>(guests.Select(f => f.sName)), new HashSet<string> { "Gobby", "Kai", "Bagger", "Gifted" });
                 Assert.Equal(guests.Select(f => f.CachedMaid.CardAttack).OrderByDescending(a => a), guests.Select(f => f.CachedMaid.CardAttack));
 
                 game.Do("click MenuAssist OnSort", "frames 2");
@@ -265,8 +265,8 @@ namespace Game.Tests
                 game.EnterLobby("alice");
                 game.DoAndWait("click MenuLobby OnRanking");
                 UIMenuRanking menu = Singleton<MenuRanking>.ins.m_menuCtrl;
-                // by level (other players of the server rank among them; Gus and Ivy, levels 9 and 6, fall below the first page)
-                Assert.Equal(new[] { "Hana", "Fiona", "Kai", "Alice", "Lea" }, RankNames(menu).Select(n => n.Split(':')[1]).Where(n => new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus" }.Contains(n)));
+                // by level (other players of the server rank among them; Lea, Gus and Ivy, levels 11, 9 and 6, fall below the first page)
+                Assert.Equal(new[] { "Hana", "Fiona", "Kai", "Alice" }, RankNames(menu).Select(n => n.Split(':')[1]).Where(n => new[] { "Hana", "Fiona", "Kai", "Alice", "Lea", "Gus" }.Contains(n)));
                 Assert.Equal(Ranked(menu, "Hana") + 2, Ranked(menu, "Fiona"));   // Ann, level 15 as Fiona, between them
                 Assert.Equal("Alice", menu.m_uiFriendInfo.m_friendInfo.sName);
                 Assert.Contains("m_lbScoreA \"等级 ", game.Screen);  // the rows in view show the players' levels
