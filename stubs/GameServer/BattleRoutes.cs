@@ -388,8 +388,7 @@ namespace GameServer
             if (record == null || record.firstCompeleted != 1) return PushError(s, "onPlayerChange", ERR_STAGE_NOT_CLEARED);
             int ap = CurAP(world, p);
             if (ap < scene.requireAP) return PushError(s, "onPlayerChange", ERR_NOT_ENOUGH_AP);
-            // the sweep points are full again a day after they were last used (the CN rule of ProfileInfo.CurSweepPoint)
-            int points = world.Now < profile.lastSweepTime + 86400 ? profile.sweepPoint : profile.MaxSweepPoint;
+            int points = CurSweepPoint(world, profile);
             if (points < 1) return PushError(s, "onPlayerChange", ERR_NO_SWEEP_POINT);
             SetAP(world, p, ap - scene.requireAP);
             profile.sweepPoint = points - 1;

@@ -168,9 +168,7 @@ namespace GameServer
                 }
                 else
                 {
-                    // sweep points come back a day after they were last used (the CN rule of ProfileInfo.CurSweepPoint)
-                    int cur = world.Now < prof.lastSweepTime + 86400 ? prof.sweepPoint : prof.MaxSweepPoint;
-                    prof.sweepPoint = System.Math.Min(prof.MaxSweepPoint, cur + SWEEP_POINTS_A_TICKET * amount);
+                    prof.sweepPoint = System.Math.Min(prof.MaxSweepPoint, CurSweepPoint(world, prof) + SWEEP_POINTS_A_TICKET * amount);
                     prof.lastSweepTime = world.Now;
                     change["sweepPoint"] = prof.sweepPoint;
                     change["lastSweepTime"] = prof.lastSweepTime;

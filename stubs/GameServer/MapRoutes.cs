@@ -49,6 +49,13 @@ namespace GameServer
             return (int)Math.Min(max, pr.AP + since / Math.Max(1, world.Configure.playerAttr.APRecovery));
         }
 
+        /// <summary>The sweep points the player has now: full again a day after they were last used (the CN rule of
+        /// ProfileInfo.CurSweepPoint).</summary>
+        static int CurSweepPoint(World world, ProfileInfo pr)
+        {
+            return world.Now < pr.lastSweepTime + 86400 ? pr.sweepPoint : pr.MaxSweepPoint;
+        }
+
         static void SetAP(World world, PlayerState p, int ap)
         {
             p.Info.profile.AP = ap;
