@@ -172,7 +172,13 @@ namespace Host
         /// scene's scripts that take one of its components point at them, as the scene's references would.</summary>
         public static void Load(string path)
         {
-            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path));
+            UnityEngine.Object prefab = Resources.Load(path);
+            if (prefab == null)
+            {
+                Console.Out.WriteLine("[host] no resource named " + path);
+                return;
+            }
+            GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
             go.name = System.IO.Path.GetFileName(path);
             foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
             {
