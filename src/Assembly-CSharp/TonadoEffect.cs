@@ -31,15 +31,15 @@ public class TonadoEffect : MonoBehaviour {
         var startTime = Time.time;
         while (true) {
             var deltaTime = Time.time - startTime;
-            var c = this.m_mesh.sharedMaterial.GetColor("_TintColor");
+            var c = this.m_mesh.material.GetColor("_TintColor");
             if (deltaTime < 1f) {
                 c.a = 1f - deltaTime;
-                this.m_mesh.sharedMaterial.SetColor("_TintColor", c);
+                this.m_mesh.material.SetColor("_TintColor", c);
                 yield return null;
             }
             else {
                 c.a = 0f;
-                this.m_mesh.sharedMaterial.SetColor("_TintColor", c);
+                this.m_mesh.material.SetColor("_TintColor", c);
                 break;
             }
         }
