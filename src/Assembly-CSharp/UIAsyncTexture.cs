@@ -27,6 +27,16 @@ public class UIAsyncTexture : MonoBehaviour
 
     protected Texture m_defaultTexture;
 
+    private Material m_material;
+
+    private void OnDestroy()
+    {
+        if (m_material != null)
+        {
+            Destroy(m_material);
+        }
+    }
+
     protected virtual void DoLoad()
     {
         if (!string.IsNullOrEmpty(m_textureName) && !string.IsNullOrEmpty(m_textureFormat))
@@ -90,7 +100,11 @@ public class UIAsyncTexture : MonoBehaviour
             }
         }
 
-        m_uiTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+        if (m_material == null)
+        {
+            m_material = new Material(Shader.Find("Unlit/Transparent Colored"));
+        }
+        m_uiTexture.material = m_material;
         m_uiTexture.mainTexture = tex;
 
         if (size == E_Size.PixelPerfect)
