@@ -360,6 +360,14 @@ private CKResPackage mPack;
                 SectionContentConf _content = mSectionContents[i];
                 if (i == mSectionContents.Length - 1)
                 {
+                    if (_content.SectionId != section)
+                    {
+                        int[] prev_npcs = npcs.Distinct().ToArray();
+                        mSectionNPCsH.Add(section, prev_npcs);
+                        section = _content.SectionId;
+
+                        npcs.Clear();
+                    }
                     string[] nms = (_content.NPCId + '_' + _content.ParticipateNPCId).Split('_');
                     int[] nmis = PublicFunction.TranslateStringS(nms);
 
