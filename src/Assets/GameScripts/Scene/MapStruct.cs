@@ -727,7 +727,7 @@ public class MapStruct
 			{
 				if(InstanceObjList[i].Blend==BlendType.One)
 				{
-					countID=GenObjMesh(true, countID, vertices, uv, triangles, InstanceObjList[i]);
+					countID=GenObjMesh(false, countID, vertices, uv, triangles, InstanceObjList[i]);
 				}
 			}
 			mesh.vertices =vertices;
@@ -1220,10 +1220,10 @@ public class MapStruct
 			}
 			else if(SourceObj.Type==ObjType.VPanelObject)
 			{
-				vertices[countID*4]=new Vector3(SourceObj.Position.x, SourceObj.ObjectYSize*0.03f*SourceObj.ZoomSize+SourceObj.Position.y, SourceObj.ObjectYSize*0.015f*SourceObj.ZoomSize+SourceObj.Position.z);
+				vertices[countID*4]=new Vector3(SourceObj.Position.x, SourceObj.ObjectYSize*0.03f*SourceObj.ZoomSize+SourceObj.Position.y, SourceObj.ObjectXSize*0.015f*SourceObj.ZoomSize+SourceObj.Position.z);
 				vertices[countID*4+1]=new Vector3(SourceObj.Position.x, -0.01f+SourceObj.Position.y, SourceObj.ObjectXSize*0.015f*SourceObj.ZoomSize+SourceObj.Position.z);
 				vertices[countID*4+2]=new Vector3(SourceObj.Position.x, -0.01f+SourceObj.Position.y, -SourceObj.ObjectXSize*0.015f*SourceObj.ZoomSize+SourceObj.Position.z);
-				vertices[countID*4+3]=new Vector3(SourceObj.Position.x, SourceObj.ObjectYSize*0.03f*SourceObj.ZoomSize+SourceObj.Position.y, -SourceObj.ObjectYSize*0.015f*SourceObj.ZoomSize+SourceObj.Position.z);
+				vertices[countID*4+3]=new Vector3(SourceObj.Position.x, SourceObj.ObjectYSize*0.03f*SourceObj.ZoomSize+SourceObj.Position.y, -SourceObj.ObjectXSize*0.015f*SourceObj.ZoomSize+SourceObj.Position.z);
 			}
 			else if(SourceObj.Type==ObjType.ModelObject)
 			{
