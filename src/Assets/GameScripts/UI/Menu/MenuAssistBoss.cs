@@ -383,7 +383,7 @@ public class UIMenuAssistBoss : MenuRootController
             );
             transform.FindChild("lbl_tips").GetComponent<UILabel>().text = msgInfo_[j].words;
             transform.FindChild("lbl_nameLv").GetComponent<UILabel>().text = string.Format(
-                Localization.instance.Get("ASSISTB_NameLv"), m_friendInfoMe.sName, m_friendInfoMe.nLv
+                Localization.instance.Get("ASSISTB_NameLv"), msgInfo_[j].friend.sName, msgInfo_[j].friend.nLv
             );
             DateTime dateTime = ServerTime.CPPTime2DateTime(msgInfo_[j].nTime);
             transform.FindChild("lbl_appearTime").GetComponent<UILabel>().text = string.Format(
