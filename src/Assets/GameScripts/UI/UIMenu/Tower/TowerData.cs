@@ -23,7 +23,7 @@ public class TowerData : MonoBehaviour
         if (StaticConfigure.ins.towerConfigures[level_ - 1].type6 == 2 && towerId_ == 1)
         {
             itemBoxId = StaticConfigure.ins.towerConfigures[level_ - 1].state6;
-        }else if (StaticConfigure.ins.towerConfigures[level_ - 1].type6 == 2 && towerId_ == 2)
+        }else if (StaticConfigure.ins.towerConfigures2[level_ - 1].type6 == 2 && towerId_ == 2)
         {
             itemBoxId = StaticConfigure.ins.towerConfigures2[level_ - 1].state6;
         }
