@@ -80,7 +80,7 @@ public class UIMenuLogin : MenuRootController
     {
         var id = UnityEngine.PlayerPrefs.GetString("SELECTED_SERVER");
         var serverInfo = MobageClient.Instance.GetServerInfoFromId(id);
-        Singleton<MenuPopupWheel>.ins.Show(MobageClient.Instance.ServersName, serverInfo.name, OnServerChanged);
+        Singleton<MenuPopupWheel>.ins.Show(MobageClient.Instance.ServersName, serverInfo != null ? serverInfo.name : string.Empty, OnServerChanged);
     }
 
 
@@ -103,7 +103,7 @@ public class UIMenuLogin : MenuRootController
     public void OnConnect(string name, string password)
     {
         UnityEngine.PlayerPrefs.SetString("CK_USER_NAME", name);
-        var pw = UnityEngine.PlayerPrefs.GetString("CK_USER_PW", password);
+        UnityEngine.PlayerPrefs.SetString("CK_USER_PW", password);
 
         var manager = new TranscationManager();
         manager.Init(this);
