@@ -374,7 +374,7 @@ namespace Game.Tests
             int average = 0, early = 4, late = 11; // HP grows Average, Early, Late
             Assert.Equal(new[] { 100, 100, 100 }, new[] { conf(average).GetCardHealth(1, 0), conf(early).GetCardHealth(1, 0), conf(late).GetCardHealth(1, 0) });
             Assert.Equal(new[] { 1000, 1000, 1000 }, new[] { conf(average).GetCardHealth(10, 0), conf(early).GetCardHealth(10, 0), conf(late).GetCardHealth(10, 0) });
-            Assert.Equal(new[] { 500, 656, 263 }, new[] { conf(average).GetCardHealth(5, 0), conf(early).GetCardHealth(5, 0), conf(late).GetCardHealth(5, 0) });
+            Assert.Equal(new[] { 500, 656, 300 }, new[] { conf(average).GetCardHealth(5, 0), conf(early).GetCardHealth(5, 0), conf(late).GetCardHealth(5, 0) });
             Assert.Equal(510, conf(average).GetCardHealth(5, 1)); // each critical combine +2%
         }
 

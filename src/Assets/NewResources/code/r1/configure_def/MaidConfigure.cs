@@ -350,7 +350,7 @@ public class MaidConfigure
 				}
 				break;
 			case E_MaidGrowth.Late:
-				a = (maxVal - initVal)/((maxLv+1f)*maxLv/2f);
+				a = (maxVal - initVal)/((maxLv-1f)*maxLv/2f);
 				fixVal = initVal + a * ((1f+curLv)*curLv/2f-1f - (curLv-1f) );	
 				break;
 			default:
