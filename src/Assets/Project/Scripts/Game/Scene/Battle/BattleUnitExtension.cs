@@ -72,9 +72,10 @@ public static class BattleUnitExtension
                     maidid = id,
                     pos = u.m_position
                 };
+                count++;
             }
-            count++;
         }
+        Array.Resize(ref tmp.formation, count);
         return tmp;
     }
 
@@ -103,12 +104,18 @@ public static class BattleUnitExtension
         }
         foreach (BattleFormation.Node node in nodes)
         {
-            if(!units.Exists(x=>x.m_guid == node.maidid)) return false;
+            if(!units.Exists(x=>MatchesNode(x, node))) return false;
         }
         foreach (BattleFormation.Node node in nodes)
         {
-            units.Find(x => x.m_guid == node.maidid).m_position = node.pos;
+            units.Find(x => MatchesNode(x, node)).m_position = node.pos;
         }
         return true;
+    }
+
+    private static bool MatchesNode(BattleUnit x, BattleFormation.Node node)
+    {
+        if (x.HasAttribute(E_BattleUnitType.NPC)) return x.m_cardID == node.maidid;
+        return x.m_guid == node.maidid;
     }
 }
