@@ -67,6 +67,7 @@ public class UITypewriter : MonoBehaviour
 			enabled = false;
 			mOffset = 0;
 			mNextChar = 0f;
+			mStarted = false;
             if (mAudioSrc != null)
             {
                 MonoSingleton<AudioManager>.ins.StopSFX(mAudioSrc);
