@@ -10,12 +10,15 @@ public class UIMenuMaidLevelUpAnim : MenuRootController
 
 	List<MaidInfo> m_maidsBefore;	//歌舞姬有升级数据
 	List<MaidInfo> m_maidsAfter;
+	Coroutine m_playAnimCo;
 
 	public void Initialize( List<MaidInfo> maidsBefore, List<MaidInfo> maidsAfter )
 	{
 		m_maidsBefore = new List<MaidInfo>(maidsBefore);
 		m_maidsAfter = new List<MaidInfo>(maidsAfter);
-		StartCoroutine(PlayAnim());
+		if( m_playAnimCo != null )
+			StopCoroutine(m_playAnimCo);
+		m_playAnimCo = StartCoroutine(PlayAnim());
 	}
 
 	private bool m_waitingForClick;
