@@ -68,7 +68,7 @@ public class GameStageData : MonoSingleton<GameStageData>
 				SimpleJson.JsonObject json = new SimpleJson.JsonObject ();
 				
 				json.Add ("type", 0);
-				MonoSingleton<WWWConnect>.ins.Request ("area.mapHandler.getActivityLevels", json, E_SignalType.OnLevelInfo, GetActivityLevelInfo);
+				MonoSingleton<WWWConnect>.ins.Request ("area.mapHandler.getActivityLevels", json, E_SignalType.OnLevelInfo, (SimpleJson.JsonObject data) => { m_action = action; GetActivityLevelInfo(data); });
 			}
 			else
 			{
@@ -92,7 +92,7 @@ public class GameStageData : MonoSingleton<GameStageData>
 				SimpleJson.JsonObject json = new SimpleJson.JsonObject ();
 				
 				json.Add ("levelId", LevelID);
-				MonoSingleton<WWWConnect>.ins.Request ("area.mapHandler.getLevelInfo", json, E_SignalType.OnLevelInfo, GetLevelInfo);
+				MonoSingleton<WWWConnect>.ins.Request ("area.mapHandler.getLevelInfo", json, E_SignalType.OnLevelInfo, (SimpleJson.JsonObject data) => { m_action = action; GetLevelInfo(data); });
 			}
 		}
 	}
