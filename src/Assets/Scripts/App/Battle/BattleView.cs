@@ -391,6 +391,11 @@ public class BattleView : MonoBehaviour
 		}
 		int display = (attacker != null) ? attacker.m_unit.Conf.attackAnim : 1;
 		BattleSkill skill = BattleManager.ins.m_skillLib.m_skillList.Find((BattleSkill x) => x.m_displayID == display);
+		if (skill == null)
+		{
+			this.m_actionState = 0;
+			yield break;
+		}
 		bool waiting = true;
 		base.StartCoroutine(RadicalRoutine.Run(this.PlayBattleSkill(skill, attacker, defenders, damages, delegate
 		{
@@ -414,6 +419,10 @@ public class BattleView : MonoBehaviour
 		{
 			int display = (attackers[i] != null) ? attackers[i].m_unit.Conf.attackAnim : 1;
 			BattleSkill skill = BattleManager.ins.m_skillLib.m_skillList.Find((BattleSkill x) => x.m_displayID == display);
+			if (skill == null)
+			{
+				continue;
+			}
 			bool waiting = true;
 			base.StartCoroutine(RadicalRoutine.Run(this.PlayBattleSkill(skill, attackers[i], defenders, new int[]
 			{
