@@ -22,7 +22,7 @@ public class MetallurgeFormula
     /// </summary>
     public static int MaidAlchemyValueToRuduceTimePercent(int all_maids_alchemy_value)
     {
-        int percent = all_maids_alchemy_value * ALCHEMY_SKILL_PERCENT_BASE / 600000;
+        int percent = (int)((long)all_maids_alchemy_value * ALCHEMY_SKILL_PERCENT_BASE / 600000);
         return percent;
     }
 
