@@ -95,6 +95,11 @@ public abstract class MenuBase<T> : Singleton<T>, IMenuInterface where T : class
         if (m_menuTrans != null)
         {
             MenuManager.ins.ShowMenu(m_menuTrans, m_isModal, m_curLayer);
+            Controller = m_menuTrans.GetComponent<MenuRootController>();
+            if (Controller != null)
+            {
+                Controller.MenuBase = this;
+            }
             m_isLoading = false;
             m_isShown = true;
             if (m_isModal && IsFullScreen)
