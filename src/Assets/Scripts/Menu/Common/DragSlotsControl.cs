@@ -127,6 +127,7 @@ namespace Assets.Scripts.Menu.Common
                                 itemListForOneSlot.Add(allItemStateList[itemIndex]);
                             }
                         }
+                        SlotItemList[i].gameObject.SetActive(true);
                         SlotItemList[i].Init(i, itemListForOneSlot);
                         yield return null;
                     }
@@ -138,6 +139,7 @@ namespace Assets.Scripts.Menu.Common
                         yield return null;
                     }
                 }
+                AllSlotsPackageGrid.gameObject.SetActive(true);
                 AllSlotsPackageGrid.enabled = true;
                 AllSlotsPackageGrid.sorted = true;
                 AllSlotsPackageGrid.repositionNow = true;
