@@ -23,9 +23,10 @@ public class UIMenuLOMO : MenuRootController
 	public void FadeIn(Action onFadeIn)
 	{
 		m_onFadeIn = onFadeIn;
-		if (!m_isFadingIn && !m_isFadingOut)
+		if (!m_isFadingIn)
 		{
 			m_isFadingIn = true;
+			m_isFadingOut = false;
 			m_texLOMO.color = Singleton<MenuLOMO>.ins.m_color;
 			m_texLOMO.alpha = 0.0f;
 			TweenAlpha.Begin(m_texLOMO.cachedGameObject, Singleton<MenuLOMO>.ins.m_duration, 1.0f).onFinished = (x) =>
