@@ -14,9 +14,10 @@ public class UIMenuBlackScreen : MenuRootController
     public void FadeIn(Action onFadeIn, bool showLoadingAnim)
     {
         m_onFadeIn = onFadeIn;
-        if (!m_isFadingIn && !m_isFadingOut)
+        if (!m_isFadingIn)
         {
             m_isFadingIn = true;
+            m_isFadingOut = false;
             m_sprBlack.color = Singleton<MenuBlackScreen>.ins.m_color;
             m_sprBlack.alpha = 0f;
             TweenAlpha tween = TweenAlpha.Begin(m_sprBlack.cachedGameObject, 1f, 1f);
