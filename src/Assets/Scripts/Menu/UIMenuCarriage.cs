@@ -158,10 +158,14 @@ public class UIMenuCarriage : MenuRootController {
 		PlayerInfo player = Singleton<PlayerInfoManager>.ins.LocalPlayer;
 
 		CarriageInfo crgInfo2 = CarriageInfo.GetCarriageInfo (player, 1);
-		m_transCarriageLock2.gameObject.SetActive (crgInfo2.unlocked == 0);
+		if (m_transCarriageLock2 != null) {
+			m_transCarriageLock2.gameObject.SetActive (crgInfo2.unlocked == 0);
+		}
 
 		CarriageInfo crgInfo3 = CarriageInfo.GetCarriageInfo (player, 2);
-		m_transCarriageLock3.gameObject.SetActive (crgInfo3.unlocked == 0);
+		if (m_transCarriageLock3 != null) {
+			m_transCarriageLock3.gameObject.SetActive (crgInfo3.unlocked == 0);
+		}
 	}
 
 	// 押运车状态显示
