@@ -1307,7 +1307,7 @@ public class UIMenuTower : MenuRootController
         {
             return 16;
         }
-        if (currLevel_ > 20 && currLevel_ < 30)
+        if (currLevel_ > 20 && currLevel_ <= 30)
         {
             return 21;
         }
