@@ -335,7 +335,7 @@ public class AlchemistControllerAdd : MonoBehaviour
         MainPanelController.Instance().ExpressData();
 
         // 修改成功调转主界面
-        MainPanelController.Instance().mIsChangedFormation = lastFormation.ToString() == MainPanelController.Instance().CurrentFormation.ToString() ? true : false;
+        MainPanelController.Instance().mIsChangedFormation = !lastFormation.SequenceEqual(MainPanelController.Instance().CurrentFormation);
 
     }
 
