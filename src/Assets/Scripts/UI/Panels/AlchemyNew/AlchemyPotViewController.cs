@@ -606,7 +606,7 @@ public class AlchemyPotViewController : BasePanelController
         }
 
         //倒计时结束时重新刷新
-        if (leftSeconds == 0)
+        if (leftSeconds <= 0)
         {
             mTimer.StopRun();
             DataCenter dataCenter = SingletonProvider<DataCenter>.Instance;
