@@ -147,7 +147,7 @@ public class UICKDraggableList<T> : MonoBehaviour where T : CKListNode
 
 		if (m_direction == E_CKDragDir.Vertical)
 		{
-			float newAmount = nodes.Length / (float)(oldCount - CachedPanel.clipRange.w / CachedItem.CachedCollider.size.y);
+			float newAmount = nodes.Length / (float)(m_nodes.Length - CachedPanel.clipRange.w / CachedItem.CachedCollider.size.y);
 			if (newAmount > 1.0f) {
 				StartCoroutine(TemporarilyOpenPanelRestriction());
 			}
@@ -156,7 +156,7 @@ public class UICKDraggableList<T> : MonoBehaviour where T : CKListNode
 		}
 		else
 		{
-			float newAmount = nodes.Length / (float)(oldCount - CachedPanel.clipRange.z / CachedItem.CachedCollider.size.x);
+			float newAmount = nodes.Length / (float)(m_nodes.Length - CachedPanel.clipRange.z / CachedItem.CachedCollider.size.x);
 			if (newAmount > 1.0f) {
 				StartCoroutine(TemporarilyOpenPanelRestriction());
 			}
@@ -207,13 +207,13 @@ public class UICKDraggableList<T> : MonoBehaviour where T : CKListNode
 		//reposition panel
 		if (m_direction == E_CKDragDir.Vertical)
 		{
-			float newAmount = oldCount / (float)(oldCount - CachedPanel.clipRange.w / CachedItem.CachedCollider.size.y); 
+			float newAmount = (oldCount - CachedPanel.clipRange.w / CachedItem.CachedCollider.size.y) / (float)(m_nodes.Length - CachedPanel.clipRange.w / CachedItem.CachedCollider.size.y); 
 			if (newAmount > 1.0f) newAmount = 1.0f;
 			CachedDragPanel.SetDragAmount(0.0f, newAmount, false, false);
 		}
 		else
 		{
-			float newAmount = oldCount / (float)(oldCount - CachedPanel.clipRange.z / CachedItem.CachedCollider.size.x); 
+			float newAmount = (oldCount - CachedPanel.clipRange.z / CachedItem.CachedCollider.size.x) / (float)(m_nodes.Length - CachedPanel.clipRange.z / CachedItem.CachedCollider.size.x); 
 			if (newAmount > 1.0f) newAmount = 1.0f;
 			CachedDragPanel.SetDragAmount(newAmount, 0.0f, false, false);
 		}
