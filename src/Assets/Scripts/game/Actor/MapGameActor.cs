@@ -883,6 +883,7 @@ public class ConfigureManager : SingletonProvider<ConfigureManager>
 	{
 		var npcs = StaticConfigure.ins.npcs;
 		npcs = npcs.Distinct().ToArray();
+		StaticConfigure.ins.npcs = npcs;
 	}
 
 	public int GetExpFromAlchemyLevel(int alchemy_level)
