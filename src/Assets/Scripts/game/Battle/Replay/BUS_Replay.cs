@@ -181,6 +181,10 @@ public class BUS_Replay : BattleUnitState
 			return;
 		}
 		BattleSkill battleSkill = BattleManager.ins.m_skillLib.m_skillList.Find((BattleSkill x) => x.m_displayID == skillBuffConfigure.display);
+		if (battleSkill == null)
+		{
+			battleSkill = BattleManager.ins.m_skillLib.m_skillList.Find((BattleSkill x) => x.m_displayID == 10);
+		}
 		foreach (BattleSkillCommand battleSkillCommand in battleSkill.m_commands)
 		{
 			if (battleSkillCommand.m_command == E_SkillCommand.SingleParticle)
