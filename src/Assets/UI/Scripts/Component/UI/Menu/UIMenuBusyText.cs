@@ -44,6 +44,8 @@ public class UIMenuBusyText : MenuRootController
         m_busyTexts = busy_texts;
         m_currentBusyTextIndex = 0;
         m_currentBusyText = m_busyTexts[m_currentBusyTextIndex];
+        StopAllCoroutines();
+        CancelInvoke("CheckShowOrHide");
         // 循环播放
         StartCoroutine(LoopRefreshAccordingFixedInterval());
 
