@@ -572,6 +572,9 @@ public class LoadMap : MonoSingleton<LoadMap>
         LevelID = OLevelID;
 		StageID = OStageID;
         AssistID = OAssistID;
+        FirstCcNum = Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.CP;
+        FirstFpNum = Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.FP;
+        FirstGoldNum = Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.gold;
 		for( int i = 0 ; i < StaticConfigure.ins.sceneConfig.Length ; i++ )
 		{
 			if (StaticConfigure.ins.sceneConfig[i].LevelID == LevelID && StaticConfigure.ins.sceneConfig[i].StageId == StageID)
@@ -591,9 +594,6 @@ public class LoadMap : MonoSingleton<LoadMap>
                 return;
             }
 		}
-        FirstCcNum = Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.CP;
-        FirstFpNum = Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.FP;
-        FirstGoldNum = Singleton<PlayerInfoManager>.ins.LocalPlayer.profile.gold;
 	}
 
     public void CloseCollectPanel()
@@ -1384,7 +1384,7 @@ public class LoadMap : MonoSingleton<LoadMap>
                 {
                     EventObj.Hp = 0;
                 }
-                if(EventObj.IndexName != string.Empty)
+                if(!string.IsNullOrEmpty(EventObj.IndexName))
                 {
                     RequestBoxInfo(int.Parse(EventObj.IndexName));
                 }
