@@ -17,7 +17,7 @@ public class OneShotParticle : MonoBehaviour
         ParticleSystem[] systems = GetComponentsInChildren<ParticleSystem>(true);
         for (int i = 0; i < systems.Length; i++)
         {
-            lifetime = Mathf.Max(lifetime, systems[i].duration);
+            lifetime = Mathf.Max(lifetime, systems[i].startDelay + systems[i].duration + systems[i].startLifetime);
             measured = true;
         }
 

@@ -399,6 +399,8 @@ namespace UnityEngine
         public void Clear() { }
         public bool isPlaying { get { return m_playing; } }
         public float duration { get; set; }
+        public float startDelay { get; set; }
+        public float startLifetime { get; set; }
     }
 
     public class Light : Behaviour
