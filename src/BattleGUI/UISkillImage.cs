@@ -25,7 +25,7 @@ public class UISkillImage : MonoBehaviour {
 		UISkillImage uiSkillImage = null;
 
 		string resName = string.Empty;
-		switch( maidPicNames.Length ) {
+		switch( count ) {
 		case 1:  resName = "Skill"; break;
 		case 2:  resName = "Combo2"; break;
 		case 3:  resName = "Combo3"; break;
