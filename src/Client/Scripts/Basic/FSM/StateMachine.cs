@@ -120,8 +120,16 @@ namespace Assets.Scripts.FSM
                 kv.Value.Unit();
             }
 
+            lock (_locker)
+            {
+                _waitingStates.Clear();
+            }
             _toDoStates.Clear();
             _statesInstance.Clear();
+            if (_container != null)
+            {
+                _container.StopAllCoroutines();
+            }
             _container = null;
         }
 
