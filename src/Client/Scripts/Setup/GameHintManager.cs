@@ -164,7 +164,7 @@ public class GameHintManager : MonoSingleton<GameHintManager>
                 {
                     return true;
                 }
-                return (m_lastNotifyFlag & (uint)(int)E_HintType.NewMail) != 0;
+                return false;
 
             case E_HintType.NewDailyActivityAchievement:
                 if (PlayerInfoManager.ins.LocalPlayer == null)
