@@ -929,7 +929,7 @@ public class DataCenter : SingletonProvider<DataCenter> {
 		pot.PotState = AlchemyPotState.Metallurge;
 		long[] formation = GetSinglePotMembers(MainPanelController.Instance().CurrentFormation, MainPanelController.Instance().CurrentAlchemyPot, true);
 		pot.memberIds = formation;
-		formation.CopyTo(PlayerInfo.profile.alchemyformation, MainPanelController.Instance().CurrentAlchemyPot * 4);
+		GetSinglePotMembers(MainPanelController.Instance().CurrentFormation, MainPanelController.Instance().CurrentAlchemyPot, false).CopyTo(PlayerInfo.profile.alchemyformation, MainPanelController.Instance().CurrentAlchemyPot * 4);
 		if (MonoSingleton<WWWConnect>.ins.State == E_ConnectionState.Local || Singleton<TutorialManager>.ins.IsInTutorial) {
 			pot.endTime = ServerTime.DateTime2CPPTime(DateTime.Now) + 1800;
 			pot.memberIds = GetSinglePotMembers(MainPanelController.Instance().CurrentFormation, MainPanelController.Instance().CurrentAlchemyPot, true);
