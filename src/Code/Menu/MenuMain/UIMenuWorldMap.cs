@@ -731,6 +731,7 @@ public class UIMenuWorldMap : MenuRootController
         {
             for (int i = 0; i < SecItemListObject.Length; i++)
             {
+                if (SecItemListObject[i] == null) continue;
                 SecItemListObject[i].SetActive(false);
                 Destroy(SecItemListObject[i]);
             }
@@ -1850,7 +1851,7 @@ public class UIMenuWorldMap : MenuRootController
                 case 2:
                     //作战开启
                     m_lblOpenLimit.color = Color.green;
-                    if (MonoSingleton<GameStageData>.ins.GetCanSweep(LevelId, StageId) == 1 && LevelInfoActivity.stages[SelectActivityId].firstCompeleted == 1)
+                    if (SelectActivityId != -1 && MonoSingleton<GameStageData>.ins.GetCanSweep(LevelId, StageId) == 1 && LevelInfoActivity.stages[SelectActivityId].firstCompeleted == 1)
                     {
                         m_btnQuickBattle.SetActive(true);
                         RefreshActySweepPoint();
@@ -2074,7 +2075,7 @@ public class UIMenuWorldMap : MenuRootController
 
     void ShowActivityNewClear(int levelId_, int stageId_, int diffLv_)
     {
-        int foundIndex = 0;
+        int foundIndex = -1;
         int activityLvPassTimeType = 2;
         if (LevelInfoActivity != null)
         {
