@@ -46,8 +46,8 @@ public class MessageDispatcher
                     t.message == pMessage)
                     return;
             }
+            this.mPriorityQ.Add(telegraph);
         }
-        this.mPriorityQ.Add(telegraph);
     }
 
     //  handle messages scheduled to arrive
@@ -59,6 +59,8 @@ public class MessageDispatcher
             Telegraph telegraph = mPriorityQ[i];
             if (telegraph.dispatchTime < currentTime && telegraph.dispatchTime > 0)
             {
+                mPriorityQ.RemoveAt(i);
+                i--;
                 BaseGameEntity receiverEntity = EntityManager.Instance().GetEntityFromId(telegraph.receiver);
                 this.Discharge(receiverEntity, telegraph);
             }
