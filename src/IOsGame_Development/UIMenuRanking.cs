@@ -265,6 +265,7 @@ public class UIMenuRanking : MenuRootController
 
 		if (resp.rank == 1)
 			m_topReached = true;
+		m_bottomReached = false;
 
 		// 更新页大小。
 		m_pageSize = resp.count;
