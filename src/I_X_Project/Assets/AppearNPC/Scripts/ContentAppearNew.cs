@@ -89,6 +89,8 @@ public class ContentAppearNew : MonoBehaviour {
 		m_spNameBg.spriteName = "bg_name_bubble" + name_background_flag;
 		if (mDirection == true)
 		{
+			mBubbleIcon.transform.localEulerAngles = new Vector3(mBubbleIcon.transform.localEulerAngles.x, 0, mBubbleIcon.transform.localEulerAngles.z);
+			mBubbleShadow.transform.localEulerAngles = new Vector3(mBubbleShadow.transform.localEulerAngles.x, 0, mBubbleShadow.transform.localEulerAngles.z);
 			mBubbleShadow.pivot = mBubbleIcon.pivot = UIWidget.Pivot.TopLeft;
 			Vector3 p = mBubbleIcon.transform.localPosition;
 
