@@ -193,7 +193,7 @@ public class UIMenuMaidFormation : MenuRootController
 
         if (MonoSingleton<WWWConnect>.ins.State != E_ConnectionState.Local)
         {
-            float[] _BattleFormation = new float[12];
+            long[] _BattleFormation = new long[12];
             for (int i = 0; i < 4; ++i)
             {
                 _BattleFormation[i] = i < m_frontTeam.Count ? m_frontTeam[i] : 0;
