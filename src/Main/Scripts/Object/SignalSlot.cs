@@ -14,22 +14,23 @@ public class SignalSlot : Singleton<SignalSlot>
 
         public void Fire(object obj)
         {
-            for (int i = 0; i < m_objectHandlerList.Count; ++i)
+            var handlers = m_objectHandlerList.ToArray();
+            for (int i = 0; i < handlers.Length; ++i)
             {
-                var handler = m_objectHandlerList[i];
+                var handler = handlers[i];
                 if (handler != null && handler.m_objectHandler != null)
                 {
+                    if (!m_objectHandlerList.Contains(handler))
+                        continue;
                     handler.m_objectHandler.Invoke(obj);
                     if (handler.m_isOneShot)
                     {
-                        m_objectHandlerList.RemoveAt(i);
-                        --i;
+                        m_objectHandlerList.Remove(handler);
                     }
                 }
                 else
                 {
-                    m_objectHandlerList.RemoveAt(i);
-                    --i;
+                    m_objectHandlerList.Remove(handler);
                 }
             }
         }
