@@ -166,7 +166,15 @@ public class UIAnimController : MonoBehaviour
             {
                 ApplyTween(frame, state, target, 1f);
             }
-            state.m_frameStart += frame.m_duration;
+            if (frame.m_type == E_UIAnimType.SubAnim || frame.m_type == E_UIAnimType.SubAnimGroup)
+            {
+                // 子动画可能比帧本身更长，下一帧从子动画结束时开始
+                state.m_frameStart = Mathf.Max(state.m_frameStart + frame.m_duration, t);
+            }
+            else
+            {
+                state.m_frameStart += frame.m_duration;
+            }
             state.m_frameIndex++;
             state.m_frameBegun = false;
         }
