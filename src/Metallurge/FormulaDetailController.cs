@@ -279,6 +279,7 @@ public class FormulaDetailController : BasePanelController
 		else
 		{
 			ClearMaterials(parent);
+			mc = CreateMaterial(parent);
 
 		}
 
