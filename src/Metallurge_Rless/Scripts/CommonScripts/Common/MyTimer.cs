@@ -12,6 +12,8 @@ public class MyTimer : MonoBehaviour
 	private bool mFlag;
     // 线程开关
     private bool mThreadFlag;
+    // 当前协程
+    private Coroutine mCoroutine;
 
     /// <summary>
     /// 初始化
@@ -43,7 +45,11 @@ public class MyTimer : MonoBehaviour
     public void StartRun()
     {
         mFlag = true;
-        StartCoroutine(OnTimedEvent());
+        if (mCoroutine != null)
+        {
+            StopCoroutine(mCoroutine);
+        }
+        mCoroutine = StartCoroutine(OnTimedEvent());
     }
 
     /// <summary>
