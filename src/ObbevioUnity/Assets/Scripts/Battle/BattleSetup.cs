@@ -91,6 +91,7 @@ public class BattleInitFighter
 			m_form = unit.m_form,
 			m_type = unit.m_attribute,
 			m_npcType = unit.m_npcType,
+			m_SGCount = unit.m_SGCount,
 		};
 		return fighter;
 	}
