@@ -303,9 +303,17 @@ public class WWWConnect : MonoSingleton<WWWConnect>
     //离开 MonoBehaviourX::Update(), 通知 Singleton<T>::ins 进行 DispatchCallbackData
     private void DispatchCallbackData()
     {
-        while (m_callbackQueue.Count > 0)
+        while (true)
         {
-            ActionDataPair data = MonoSingleton<WWWConnect>.ins.m_callbackQueue.Dequeue();
+            ActionDataPair data;
+            lock (m_callbackQueue)
+            {
+                if (m_callbackQueue.Count == 0)
+                {
+                    break;
+                }
+                data = MonoSingleton<WWWConnect>.ins.m_callbackQueue.Dequeue();
+            }
             if (data != null && data.m_action != null)
             {
                 if (data.m_data != null)
@@ -402,7 +410,10 @@ public class WWWConnect : MonoSingleton<WWWConnect>
 
         ConnectResult connectResult = new ConnectResult();
         m_isCallbacksRegistered = false;
-        m_callbackDict.Clear();
+        lock (m_callbackDict)
+        {
+            m_callbackDict.Clear();
+        }
 
         //Init connection.
         JsonObject userMsg = new JsonObject();
@@ -716,7 +727,10 @@ public class WWWConnect : MonoSingleton<WWWConnect>
                 continue;
             }
             RequestHandlerAttribute attr = attrs[0] as RequestHandlerAttribute;
-            m_callbackDict.Add(attr.m_route, Delegate.CreateDelegate(typeof(Action<JsonObject>), MonoSingleton<WWWCallback>.ins, method, false) as Action<JsonObject>);
+            lock (m_callbackDict)
+            {
+                m_callbackDict.Add(attr.m_route, Delegate.CreateDelegate(typeof(Action<JsonObject>), MonoSingleton<WWWCallback>.ins, method, false) as Action<JsonObject>);
+            }
             try
             {
                 Singleton<PC>.ins.pc.on(attr.m_route, CommonRequestAction);
@@ -740,12 +754,20 @@ public class WWWConnect : MonoSingleton<WWWConnect>
             {
                 string ret = Convert.ToString(r_val);
                 Action<JsonObject> action = null;
-                if (m_callbackDict.TryGetValue(ret, out action))
+                bool found;
+                lock (m_callbackDict)
+                {
+                    found = m_callbackDict.TryGetValue(ret, out action);
+                }
+                if (found)
                 {
                     shouldDrop = false;
                     if (action != null)
                     {
-                        m_callbackQueue.Enqueue(new ActionDataPair(action, data));
+                        lock (m_callbackQueue)
+                        {
+                            m_callbackQueue.Enqueue(new ActionDataPair(action, data));
+                        }
                     }
                 }
             }
@@ -1032,6 +1054,10 @@ public class WWWConnect : MonoSingleton<WWWConnect>
                 {
                     Debug.LogWarning("Ack time out: " + this.m_route);
                     this.m_result.Set(false, null);
+                    if (this.m_action != null)
+                    {
+                        this.m_action(null);
+                    }
                     return true;
                 }
                 if (this.m_isDone)
