@@ -240,7 +240,7 @@ public class MainPanelController : BasePanelController
         {
             if (childTrans.name != "HeadView")
             {
-                Destroy(childTrans);
+                Destroy(childTrans.gameObject);
             }
         }
 
@@ -596,6 +596,11 @@ public class MainPanelController : BasePanelController
             dataCenter.ResetAlchemyPotMembers(mCurrentFormation);
             RefreshData();
             Instance().mIsChangedFormation = false;
+
+            if (mIsUnload)
+            {
+                Singleton<MenuMetallurge>.ins.Unload();
+            }
         }
         else
         {
