@@ -391,6 +391,16 @@ public class ProfileInfo
 	}
 	public bool UseSweepPoint(int consume)
 	{
+		if (StaticConfigure.APP_REAGION == "CN")
+		{
+			var cur = CurSweepPoint;
+			if (cur < consume)
+				return false;
+			if (cur == MaxSweepPoint)
+				dtUseSweepPointTime = ServerTime.Now;
+			sweepPoint = cur - consume;
+			return true;
+		}
 		return TryUseAP(ref sweepPoint, MaxSweepPoint, ref dtUseSweepPointTime
 			, StaticConfigure.ins.playerAttr.SweepPointRecovery, consume);
 
