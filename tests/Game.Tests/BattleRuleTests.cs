@@ -151,6 +151,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEffectAimedAtOneEnemyTakesItFromTheEnemyTeam()
+        {
+            JFTeam mine = Team(0, InitTeam(0, 8110)), foes = Team(1, InitTeam(1, 8110, 8101, 8102));
+            foreach (int target in new[] { 1, 2 })   // one enemy; one enemy and its neighbours
+            {
+                JFSkillParam para = new JFSkillParam { enemy_team = foes };
+                mine.GetSkillTarget(para, new EffectConfigure { target = target });
+                Assert.Contains(para.enemy, foes.fighters);
+            }
+        }
+
+        [Fact]
         public void ABattleThatOutlastsTheRoundLimitIsLost()
         {
             BattleLog log = new BattleLog { m_init = new BattleInitInfo { m_randomSeed = 5, m_team1Init = InitTeam(0, 8111), m_team2Init = InitTeam(1, 8111) } };

@@ -506,12 +506,12 @@ public class JFTeam
 		case 1://单体
 			skill_para.target_team = skill_para.enemy_team;
 			skill_para.all_target_seat = skill_para.target_team.GetTargetsAliveRandom(1);
-			skill_para.enemy = this.GetFighterFromSeat(skill_para.all_target_seat[0]);
+			skill_para.enemy = skill_para.target_team.GetFighterFromSeat(skill_para.all_target_seat[0]);
 			break;
 		case 2://自身及左右
 			skill_para.target_team = skill_para.enemy_team;
 			skill_para.all_target_seat = skill_para.target_team.GetTargetsAliveRandom(1);
-			skill_para.enemy = this.GetFighterFromSeat(skill_para.all_target_seat[0]);
+			skill_para.enemy = skill_para.target_team.GetFighterFromSeat(skill_para.all_target_seat[0]);
 			skill_para.all_target_seat = skill_para.all_target_seat.Concat(JFTeam.seat_relation[skill_para.enemy.seat]);
 			break;
 		case 3://伙伴 随机生成1到5个角色
