@@ -66,6 +66,7 @@ public class UIMenuMissionResult : MenuRootController
             UINPCIcon512.SetTexture(m_texNPC, "npc_fira_2");
 		}
 		MonoSingleton<AudioManager>.ins.ScaleBGMVolume(0.5f);
+		_pOnFinish = onFinish;
 
 		if (pFinish != null)
         {
