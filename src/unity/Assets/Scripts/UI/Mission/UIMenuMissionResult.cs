@@ -70,8 +70,6 @@ public class UIMenuMissionResult : MenuRootController
 
 		if (pFinish != null)
         {
-            _pOnFinish = onFinish;
-
             int[] itemIds = pFinish.rewardsItem;
             int[] itemQuantities = pFinish.rewardsQuantity;
             Transform grid = _pGrid.transform;
