@@ -312,7 +312,7 @@ public class WWWConnect : MonoSingleton<WWWConnect>
                 {
                     break;
                 }
-                data = MonoSingleton<WWWConnect>.ins.m_callbackQueue.Dequeue();
+                data = m_callbackQueue.Dequeue();
             }
             if (data != null && data.m_action != null)
             {
