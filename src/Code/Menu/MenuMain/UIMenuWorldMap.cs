@@ -2374,7 +2374,7 @@ public class UIMenuWorldMap : MenuRootController
 
         if (MonoSingleton<WWWConnect>.ins.State != E_ConnectionState.Local)
         {
-            if (MonoSingleton<GameStageData>.ins.GetStageEnterTimes(LevelId, StageId) > 0 && LevelInfoActivity.stages[SelectActivityId].enterCount >= MonoSingleton<GameStageData>.ins.GetStageEnterTimes(LevelId, StageId))
+            if (MonoSingleton<GameStageData>.ins.GetStageEnterTimes(LevelId, StageId) > 0 && SelectActivityId != -1 && LevelInfoActivity.stages[SelectActivityId].enterCount >= MonoSingleton<GameStageData>.ins.GetStageEnterTimes(LevelId, StageId))
             {
                 Singleton<MenuMessageBox>.ins.Show(Localization.instance.Get("EXPLORE_MaxEnterTimes"), string.Empty, UIWidget.Pivot.Center, null);
                 return;
