@@ -465,6 +465,7 @@ public class DataCenter : SingletonProvider<DataCenter> {
 				string screen = "maid not find, " + maidId;
 				Singleton<MenuMessageBox>.ins.Show(screen, "", UIWidget.Pivot.Center, null, 0);
 				Debug.LogError(screen);
+				continue;
 			}
 			MaidList.Add(fuck);
 		}
