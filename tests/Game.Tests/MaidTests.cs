@@ -370,12 +370,13 @@ namespace Game.Tests
         public void GrowthCurvesMeetAtTheEndsEarlyAboveAverageAboveLate()
         {
             new GameServer.World(GameServer.BundleData.FindFolder(AppContext.BaseDirectory)); // the configure tables
-            Func<int, MaidConfigure> conf = growType => new MaidConfigure { startHP = 100, maxHP = 1000, maxLV = 10, growType = growType };
+            Func<int, MaidConfigure> conf = growType => new MaidConfigure { startHP = 100, maxHP = 1000, startATK = 100, maxATK = 1000, startDEF = 100, maxDEF = 1000, maxLV = 10, growType = growType };
             int average = 0, early = 4, late = 11; // HP grows Average, Early, Late
             Assert.Equal(new[] { 100, 100, 100 }, new[] { conf(average).GetCardHealth(1, 0), conf(early).GetCardHealth(1, 0), conf(late).GetCardHealth(1, 0) });
             Assert.Equal(new[] { 1000, 1000, 1000 }, new[] { conf(average).GetCardHealth(10, 0), conf(early).GetCardHealth(10, 0), conf(late).GetCardHealth(10, 0) });
             Assert.Equal(new[] { 500, 656, 300 }, new[] { conf(average).GetCardHealth(5, 0), conf(early).GetCardHealth(5, 0), conf(late).GetCardHealth(5, 0) });
             Assert.Equal(510, conf(average).GetCardHealth(5, 1)); // each critical combine +2%
+            Assert.Equal(new[] { 300, 500, 300 }, new[] { conf(12).GetCardHealth(5, 0), conf(12).GetCardAttack(5, 0), conf(12).GetCardDefence(5, 0) }); // Late, Average, Late
         }
 
         [Fact]

@@ -23,8 +23,8 @@ public static class MaidExtension
         new E_MaidGrowth[]{ E_MaidGrowth.Average, E_MaidGrowth.Late, E_MaidGrowth.Average},
         new E_MaidGrowth[]{ E_MaidGrowth.Average, E_MaidGrowth.Late, E_MaidGrowth.Late},
         new E_MaidGrowth[]{ E_MaidGrowth.Late, E_MaidGrowth.Average, E_MaidGrowth.Average},
-        new E_MaidGrowth[]{ E_MaidGrowth.Late, E_MaidGrowth.Late, E_MaidGrowth.Average},
         new E_MaidGrowth[]{ E_MaidGrowth.Late, E_MaidGrowth.Average, E_MaidGrowth.Late},
+        new E_MaidGrowth[]{ E_MaidGrowth.Late, E_MaidGrowth.Late, E_MaidGrowth.Average},
         new E_MaidGrowth[]{ E_MaidGrowth.Late, E_MaidGrowth.Late, E_MaidGrowth.Late},
     };
     public static float GetNatureFactor(this E_MaidNature myNature, E_MaidNature targetNature)
